@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GalmeRen.UserControls.About.Views
+{
+    /// <summary>
+    /// ToolInfoView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ToolInfoView : UserControl
+    {
+        /// <summary>
+        /// Loads ToolInfoView.xaml, which declares no child content.
+        /// </summary>
+        public ToolInfoView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace GalmeRen.UserControls.FolderList.Events
+{
+    /// <summary>
+    /// Carries the icon mode chosen from the list header button.
+    /// </summary>
+    public class OnClickFolderListHeaderIconModeButtonEvent : PubSubEvent<bool>
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace GalmeRen.UserControls.History.Modal.Views;
+
+/// <summary>
+/// RestoreHistoryDetailView.xaml の相互作用ロジック
+/// </summary>
+public partial class RestoreHistoryDetailView : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML layout; this control has no code-behind logic.
+    /// </summary>
+    public RestoreHistoryDetailView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GalmeRen.UserControls.Preference.Modal.Views;
+
+public partial class IPv6PreferenceView : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML; all behaviour is in the view model.
+    /// </summary>
+    public IPv6PreferenceView()
+    {
+        InitializeComponent();
+    }
+}

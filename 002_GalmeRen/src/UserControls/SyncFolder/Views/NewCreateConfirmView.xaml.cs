@@ -1,0 +1,19 @@
+using GalmeRen.UserControls.SyncFolder.ViewModels;
+using System.Windows.Controls;
+
+namespace GalmeRen.UserControls.SyncFolder.Views
+{
+    /// <summary>
+    /// NewCreateConfirmView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class NewCreateConfirmView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML; the screen's logic lives elsewhere.
+        /// </summary>
+        public NewCreateConfirmView()
+        {
+            InitializeComponent();
+        }
+    }
+}

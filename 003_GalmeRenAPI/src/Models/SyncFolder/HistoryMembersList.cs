@@ -1,0 +1,30 @@
+using System.Xml.Serialization;
+
+namespace GalmeRen.API.Models.SyncFolder
+{
+    /// <summary>
+    ///     フォルダ利用者の追加/削除の履歴の利用者情報群のモデルです。
+    /// </summary>
+    [Serializable]
+    [XmlRoot("member")]
+    public record HistoryMembersList
+    {
+        /// <summary>
+        ///     アカウントIDを設定、または取得します。
+        /// </summary>
+        [XmlElement("account_id")]
+        public string? AccountId { get; set; }
+
+        /// <summary>
+        ///     ログインIDを設定、または取得します。
+        /// </summary>
+        [XmlElement("login_id")]
+        public string? LoginId { get; set; }
+
+        /// <summary>
+        ///     メールアドレスを設定、または取得します。
+        /// </summary>
+        [XmlElement("email")]
+        public string? Email { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Net.Http.Headers;
+using System.Xml.Serialization;
+
+using GalmeRen.API.Internal;
+
+namespace GalmeRen.API.Models.UnApi;
+
+/// <summary>
+/// サーバ側の並行アップロードのライセンス数を定義する
+/// </summary>
+[Serializable]
+[XmlRoot("multiplicity_setting")]
+public class UploadMultiplicityResponseModel : IHttpResponseHeaders
+{
+    /// <summary>
+    /// ライセンス数
+    /// </summary>
+    [XmlElement("multiplicity")]
+    public required int Multiplicity { get; set; }
+
+    /// <inheritdoc cref="IHttpResponseHeaders.ResponseHeaders" />
+    [XmlIgnore]
+    public HttpResponseHeaders? ResponseHeaders { get; set; }
+}

@@ -1,0 +1,62 @@
+using GalmeRen.API.Const;
+using GalmeRen.API.Models;
+using GalmeRen.API.Models.FileSystemObject;
+using System.Net.Http;
+using System.Threading;
+using systemModels = System.Net.Http;
+
+namespace GalmeRen.API.Repositories.FileSystemObject
+{
+    /// <summary>
+    /// 安心おまかせバックアップ 復元世代一覧取得（web API）を呼び出すHTTPクライアントです。
+    /// </summary>
+    public class FetchSecurityFolderRestorePointsClient : ApiClientBase, IFetchRestorePoints
+    {
+        #region メンバー変数
+
+        /// <summary>
+        /// ファイルオブジェクトID。
+        /// </summary>
+        internal string _fileId { get; set; }
+        #endregion // メンバ変数
+
+        #region コンストラクタ
+        public FetchSecurityFolderRestorePointsClient(InternetProtocolType internetProtocolType) : base(internetProtocolType)
+        {
+        }
+        #endregion
+
+        #region プロパティ
+        /// <summary>
+        /// The ID is inserted directly into the path; a null ID gives
+        /// "securitybackup//restorepoint".
+        /// </summary>
+        protected internal override string _UrlPath => "/service/fbs/securitybackup/" + _fileId + "/restorepoint";
+        #endregion
+
+        #region 公開メソッド
+        /// <summary>
+        /// 復元月一覧を取得する。
+        /// </summary>
+        /// <param name="injectionModel">共通パラメータモデル。</param>
+        /// <param name="fileId">ファイルオブジェクトID。</param>
+        /// <param name="cancelToken">キャンセルトークン。</param>
+        /// <returns>web APIの実行結果。復元月一覧。</returns>
+        public async System.Threading.Tasks.Task<FetchRestorePointsResponseModel> GetAsync(CommonInjectionModel injectionModel, string fileId, CancellationToken? cancelToken = null)
+        {
+            // Set before the call, because the path reads it.
+            _fileId = fileId;
+
+            // Only the path identifies the target; no query parameters are sent, and the timeout
+            // is 3600.
+            return await SendAsync<FetchRestorePointsResponseModel>(
+                       method: systemModels.HttpMethod.Get
+                     , content: null
+                     , injectionModel: injectionModel
+                     , timeout: 3600
+                     , cancelToken: cancelToken
+                     );
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace GalmeRen.Core
+{
+    public class Class1
+    {
+    }
+}

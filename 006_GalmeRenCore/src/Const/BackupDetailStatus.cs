@@ -1,0 +1,53 @@
+namespace GalmeRen.Core.Const
+{
+    /// <summary>
+    /// バックアップの詳細のバックアップ状態を指す値。
+    /// </summary>
+    public enum BackupDetailStatus
+    {
+        /// <summary>
+        /// 実行完了
+        /// </summary>
+        Completed,
+
+        /// <summary>
+        /// ファイル数が多く詳細を記録できない
+        /// </summary>
+        Compressed,
+
+        /// <summary>
+        /// 未実行ファイル数が多く詳細を記録できない
+        /// </summary>
+        NotExecutedCompressed,
+
+        /// <summary>
+        /// 実行完了したが結果表示できない
+        /// </summary>
+        CompletedButError,
+
+        /// <summary>
+        /// 実行されなかった
+        /// </summary>
+        NotExecuted,
+
+        /// <summary>
+        /// 実行されなかったが結果表示できない
+        /// </summary>
+        NotExecutedButError,
+
+        /// <summary>
+        /// 前回と差分がないため未実行
+        /// </summary>
+        NoDifference,
+
+        /// <summary>
+        /// キャンセル
+        /// </summary>
+        Cancelled,
+
+        /// <summary>
+        /// エラー
+        /// </summary>
+        Error,
+    }
+}

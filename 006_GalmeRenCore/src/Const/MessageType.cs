@@ -1,0 +1,13 @@
+namespace GalmeRen.Core.Const
+{
+    /// <summary>
+    /// NONE is 0; the rest follow as 1, 2 and 3.
+    /// </summary>
+    public enum MessageType
+    {
+        NONE = 0,
+        UI,
+        SVC,
+        COMMON
+    }
+}
