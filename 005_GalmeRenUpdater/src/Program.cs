@@ -18,7 +18,7 @@ namespace GalmeRen.Updater
                 case "PRO":
                 case "PC":
                 case "VPN":
-                    companyName = "Example Company";
+                    companyName = "CALTEVEX east";
                     break;
                 case "OEM":
                     companyName = "BackupStorageService_LV";
@@ -43,8 +43,8 @@ namespace GalmeRen.Updater
             }
 
             // Builds the path under the machine-wide ProgramData folder, so the installer is found
-            // the same way for every user; e.g. "PRO" gives ...\Example
-            // Company\LV_Pro_Backup_Tool\Installer\Installer.exe.
+            // the same way for every user; e.g. "PRO" gives ...\CALTEVEX
+            // east\LV_Pro_Backup_Tool\Installer\Installer.exe.
             string installerPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), companyName, appName, "Installer", installerFileName);
 
             Console.WriteLine($"installerPath: {installerPath}");

@@ -67,7 +67,7 @@ public class GetObjectDetailWrapperClient
             FetchFileDetailInfoResponseModel result;
             using (FetchFileDetailInfoClient detail = repos.GetClient(internetProtocol))
             {
-                result = await detail.GetAsync(injectionModel, fileID, null);
+                result = await detail.GetAsync(injectionModel, fileID);
             }
 
             FileDetailInfoResponseBaseModel commonData = new FileDetailInfoResponseBaseModel();
@@ -84,7 +84,7 @@ public class GetObjectDetailWrapperClient
 
                 using (FetchSecurityFileDetailInfoClient detail = s.GetClient(internetProtocol))
                 {
-                    result = await detail.GetAsync(injectionModel, fileID, null);
+                    result = await detail.GetAsync(injectionModel, fileID);
                 }
                 return result.ObjectInfo;
             }

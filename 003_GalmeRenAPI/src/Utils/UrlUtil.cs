@@ -10,7 +10,7 @@ public static class UrlUtil
     /// </summary>
     public static string GetBaseUrl(InternetProtocolType internetProtocol)
     {
-        return internetProtocol switch
+        string baseUrl = internetProtocol switch
         {
             InternetProtocolType.IPv4 => ApiConstFactory.Const.BASE_URL_IPv4,
             InternetProtocolType.IPv6 => ApiConstFactory.Const.BASE_URL_IPv6,
@@ -19,5 +19,8 @@ public static class UrlUtil
             InternetProtocolType.WestLine => ApiConstFactory.Const.BASE_URL_WestLine,
             _ => throw new ArgumentException(),
         };
+        // 設定 GALMEREN_API_BASE_URL があれば、エディションの接続先に代えてその URL に接続する（この端末上のサーバーなど）
+        string? overrideUrl = Environment.GetEnvironmentVariable("GALMEREN_API_BASE_URL");
+        return string.IsNullOrWhiteSpace(overrideUrl) ? baseUrl : overrideUrl;
     }
 }

@@ -1,5 +1,4 @@
 using GalmeRen.API.Const;
-using GalmeRen.API.Models.System;
 using System.Xml.Serialization;
 using System.Net.Http.Headers;
 

@@ -1,5 +1,4 @@
 using GalmeRen.API.Const;
-using GalmeRen.API.Models.System;
 using System.Net.Http.Headers;
 using System.Xml.Serialization;
 

@@ -1,5 +1,4 @@
 using GalmeRen.API.Attributes;
-using GalmeRen.API.Models.System;
 
 namespace GalmeRen.API.Models.Authentication
 {

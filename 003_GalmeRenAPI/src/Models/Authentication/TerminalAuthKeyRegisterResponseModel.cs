@@ -1,4 +1,3 @@
-using GalmeRen.API.Models.System;
 using System.Net.Http.Headers;
 using System.Xml.Serialization;
 

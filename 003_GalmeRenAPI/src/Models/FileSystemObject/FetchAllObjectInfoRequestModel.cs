@@ -11,7 +11,7 @@ public record FetchAllObjectInfoRequestModel : RequestModelBase<FetchAllObjectIn
     public string OrderByStr
     {
         // Any value other than Asc, including an undefined enum value, serializes as "desc".
-        get { return OrderBy == SortOrder.Asc ? "asc" : "desc"; }
+        get { return OrderBy == SortOrder.Ascending ? "asc" : "desc"; }
     }
 
     public SortOrder OrderBy { get; set; } = default!;

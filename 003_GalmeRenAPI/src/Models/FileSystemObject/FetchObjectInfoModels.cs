@@ -4,13 +4,7 @@ using System.Net.Http.Headers;
 using System.Text.Json;
 using GalmeRen.API.Attributes;
 using GalmeRen.API.Const;
-using GalmeRen.API.Interfaces;
 using GalmeRen.Exceptions;
-using GalmeRen.Http;
-using HttpClientUtil.HttpCommon;
-using HttpClientUtil.HttpRequest;
-using HttpClientUtil.HttpResponse;
-using UnauthorizedAccessException = GalmeRen.Exceptions.UnauthorizedAccessException;
 
 namespace GalmeRen.API.Models.FileSystemObject;
 

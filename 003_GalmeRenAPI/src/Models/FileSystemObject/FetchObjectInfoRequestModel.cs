@@ -15,11 +15,11 @@ public record FetchObjectInfoRequestModel : RequestModelBase<FetchObjectInfoRequ
     /// ソート順
     /// (API用の文字列に変換した値)
     /// </summary>
-    [QueryStringKey(0, "order_by", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(0, "order_by", isSkippable: false)]
     public string OrderByStr
     {
         // Any value other than Asc is sent as "desc".
-        get => OrderBy == SortOrder.Asc ? "asc" : "desc";
+        get => OrderBy == SortOrder.Ascending ? "asc" : "desc";
     }
 
     /// <summary>
@@ -30,22 +30,22 @@ public record FetchObjectInfoRequestModel : RequestModelBase<FetchObjectInfoRequ
     /// <summary>
     /// ソート対象
     /// </summary>
-    [QueryStringKey(1, "sort_by", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(1, "sort_by", isSkippable: false)]
     public string SortBy { get; set; }
 
     /// <summary>
     /// Defaults to 100 items per page; always sent, even when left at its default.
     /// </summary>
-    [QueryStringKey(2, "limit", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(2, "limit", isSkippable: false)]
     public long Limit { get; set; } = 100;
 
     /// <summary>
     /// Starts at 0; advance by Limit to page, e.g. the third page of 100 uses offset 200.
     /// </summary>
-    [QueryStringKey(3, "offset", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(3, "offset", isSkippable: false)]
     public long Offset { get; set; } = 0;
 
-    [QueryStringKey(4, "kind", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(4, "kind", isSkippable: false)]
     public string KindStr
     {
         // The enum member name, lowercased; an undefined Kind value gives a null name and throws
@@ -58,17 +58,17 @@ public record FetchObjectInfoRequestModel : RequestModelBase<FetchObjectInfoRequ
     /// </summary>
     public Kind Kind { get; set; }
 
-    [QueryStringKey(5, "from_date_time", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(5, "from_date_time", isSkippable: false)]
     public string FromDateTimeStr
     {
-        // Sent as an empty string when unset, since ignoreIfEmpty is false; the format uses the
+        // Sent as an empty string when unset, since isSkippable is false; the format uses the
         // current culture's date separator.
         get => FromDateTime?.ToString("yyyy/MM/dd") ?? "";
     }
 
     public DateTime? FromDateTime { get; set; }
 
-    [QueryStringKey(6, "to_date_time", isNullable: false, ignoreIfEmpty: false)]
+    [QueryStringKey(6, "to_date_time", isSkippable: false)]
     public string ToDateTimeStr
     {
         // Formatted like FromDateTimeStr; only the date part is sent, so the time of day is

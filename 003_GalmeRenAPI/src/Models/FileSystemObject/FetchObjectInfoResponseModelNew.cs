@@ -1,7 +1,6 @@
 using System.Net.Http.Headers;
 using System.Xml.Serialization;
 using GalmeRen.API.Const;
-using GalmeRen.API.Models.Interfaces;
 using GalmeRen.API.Utils;
 
 namespace GalmeRen.API.Models.FileSystemObject;

@@ -1,5 +1,4 @@
 using GalmeRen.API.Const;
-using GalmeRen.API.Models.Exchange;
 using GalmeRen.API.Utils;
 using System.Xml.Serialization;
 

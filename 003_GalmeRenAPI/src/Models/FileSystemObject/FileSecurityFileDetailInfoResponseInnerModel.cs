@@ -1,5 +1,3 @@
-using GalmeRen.API.Models.Preview;
-using GalmeRen.API.Models.Tags;
 using GalmeRen.API.Utils;
 using System.Xml.Serialization;
 

@@ -18,7 +18,7 @@ namespace GalmeRen.API.Models.FileSystemObject
     /// ソート順です.
     /// </summary>
     [QueryStringKey(0, "order_by")]
-    public string OrderByStr => (OrderBy == SortOrder.ASC) ? "asc" : "desc";
+    public string OrderByStr => (OrderBy == SortOrder.Ascending) ? "asc" : "desc";
 
     /// <summary>
     /// ソート順です.

@@ -81,7 +81,7 @@ public record MessageInnerModel
     /// 表示する枠のサイズ。
     /// </summary>
     [XmlIgnore]
-    public NotifyAreaSize AreaSize => !string.IsNullOrWhiteSpace(Area) ? Area == "Large" ? NotifyAreaSize.Large : NotifyAreaSize.Small : NotifyAreaSize.Medium;
+    public NotifyAreaSize AreaSize => !string.IsNullOrWhiteSpace(Area) ? Area == "Large" ? NotifyAreaSize.Large : NotifyAreaSize.Small : NotifyAreaSize.None;
 
     /// <summary>
     /// Unlike the other elements here, file_placement has no doc comment; like them it is kept as

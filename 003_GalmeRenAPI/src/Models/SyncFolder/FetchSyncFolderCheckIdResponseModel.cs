@@ -1,7 +1,6 @@
 using System.Net.Http.Headers;
 using System.Xml.Serialization;
 
-using GalmeRen.API.Internal;
 
 namespace GalmeRen.API.Models.SyncFolder;
 

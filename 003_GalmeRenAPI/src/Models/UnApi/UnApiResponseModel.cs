@@ -1,6 +1,5 @@
 using System.Net.Http.Headers;
 
-using GalmeRen.API.Internal;
 
 namespace GalmeRen.API.Models.UnApi;
 

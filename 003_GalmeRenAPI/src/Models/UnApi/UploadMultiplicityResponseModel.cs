@@ -1,7 +1,6 @@
 using System.Net.Http.Headers;
 using System.Xml.Serialization;
 
-using GalmeRen.API.Internal;
 
 namespace GalmeRen.API.Models.UnApi;
 
@@ -16,7 +15,7 @@ public class UploadMultiplicityResponseModel : IHttpResponseHeaders
     /// ライセンス数
     /// </summary>
     [XmlElement("multiplicity")]
-    public required int Multiplicity { get; set; }
+    public int Multiplicity { get; set; }
 
     /// <inheritdoc cref="IHttpResponseHeaders.ResponseHeaders" />
     [XmlIgnore]

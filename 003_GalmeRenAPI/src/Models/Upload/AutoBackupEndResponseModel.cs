@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Net.Http.Headers;
 using System.Xml.Serialization;
-using GalmeRen.Util;
 
 namespace GalmeRen.API.Models.Upload;
 /// <summary>

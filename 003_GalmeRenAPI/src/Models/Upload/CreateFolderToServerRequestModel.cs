@@ -22,7 +22,7 @@ public record CreateFolderToServerRequestModel : RequestModelBase<CreateFolderTo
     public int ExistsFlg { get; set; }
 
     /// <summary>タグ情報(ポストのJSONの"tag[]"に含める)</summary>
-    [RequestBodyParameterKey(2, "tag[]", isArray: true)]
+    [RequestBodyParameterKey(2, "tag[]", isList: true)]
     public string? Tags { get; set; }
 
     /// <summary>バックアップ対象フォルダ情報の最終アクセス時刻</summary>
@@ -71,7 +71,7 @@ public record CreateFolderToServerRequestModel : RequestModelBase<CreateFolderTo
         builder.Append(this.FolderName);
         builder.Append(", ExistsFlg = ");
         builder.Append(this.ExistsFlg.ToString());
-        // Tags is a single string even though it is sent under the array key "tag[]"; the isArray
+        // Tags is a single string even though it is sent under the array key "tag[]"; the isList
         // flag marks how it is placed in the body.
         builder.Append(", Tags = ");
         builder.Append(this.Tags);

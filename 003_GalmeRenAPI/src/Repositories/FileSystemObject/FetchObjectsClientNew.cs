@@ -58,7 +58,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                      , injectionModel: injectionModel
                      , queryParams: queryParams.GetDictionary<QueryStringKeyAttribute>()
                      , timeout: 3600
-                     , cancelToken: token
+                     , ct: token
                      );
         }
         #endregion

@@ -53,7 +53,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                      , content: null
                      , injectionModel: injectionModel
                      , timeout: 3600
-                     , cancelToken: cancelToken
+                     , ct: cancelToken
                      );
         }
         #endregion

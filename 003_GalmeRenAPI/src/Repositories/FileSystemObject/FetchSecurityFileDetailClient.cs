@@ -51,7 +51,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                 method: HttpMethod.Get,
                 content: null,
                 injectionModel: injectionModel,
-                cancelToken: cancelToken
+                ct: cancelToken
             );
             return response;
         }

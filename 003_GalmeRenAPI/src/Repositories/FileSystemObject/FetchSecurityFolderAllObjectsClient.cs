@@ -56,7 +56,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                          , injectionModel
                          , queryParams.GetDictionary<QueryStringKeyAttribute>()
                          , timeout: timeout
-                         , cancelToken: ct);
+                         , ct: ct);
             }
 
             return await SendAsync<FetchAllObjectInfoResponseModel>(
@@ -64,7 +64,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                      , null
                      , injectionModel
                      , queryParams.GetDictionary<QueryStringKeyAttribute>()
-                     , cancelToken: ct);            
+                     , ct: ct);            
         }
         #endregion
     }

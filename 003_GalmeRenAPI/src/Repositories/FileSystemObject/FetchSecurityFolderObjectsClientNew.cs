@@ -57,7 +57,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                      , injectionModel
                      , queryParams.GetDictionary<QueryStringKeyAttribute>()
                      , timeout: 3600
-                     , cancelToken: token
+                     , ct: token
                      );
         }
         #endregion

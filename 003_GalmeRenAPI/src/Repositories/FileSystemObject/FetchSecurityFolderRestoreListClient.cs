@@ -54,7 +54,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                      , injectionModel: injectionModel
                      , queryParams: requestModel.GetDictionary<QueryStringKeyAttribute>()
                      , timeout: 3600
-                     , cancelToken: cancelToken
+                     , ct: cancelToken
                      );
         }
         #endregion

@@ -54,7 +54,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                      , content: null
                      , injectionModel: injectionModel
                      , timeout: 3600
-                     , cancelToken: cancelToken
+                     , ct: cancelToken
                      );
         }
         #endregion

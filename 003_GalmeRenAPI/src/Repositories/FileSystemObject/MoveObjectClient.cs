@@ -54,7 +54,7 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                        method: HttpMethod.Post
                        , content: content
                        , injectionModel: injectionModel
-                       , cancelToken: cancelToken
+                       , ct: cancelToken
                        , timeout: API_TIME_OUT
                        );
         }

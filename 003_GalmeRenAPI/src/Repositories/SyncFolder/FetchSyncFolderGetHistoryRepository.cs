@@ -20,7 +20,7 @@ namespace GalmeRen.API.Repositories.SyncFolder
         public async Task<FetchSyncFolderGetHistoryResponseModel?> GetAsync(CommonInjectionModel injectionModel, FetchSyncFolderGetHistoryRequestModel requestModel)
         {
             //HTTPリクエスト Get送信
-            return await SendAsync<FetchSyncFolderGetHistoryResponseModel>(HttpMethod.Get, null, injectionModel, queryStringProperties: requestModel.GetDictionary<QueryStringKeyAttribute>());
+            return await SendAsync<FetchSyncFolderGetHistoryResponseModel>(HttpMethod.Get, null, injectionModel, queryParams: requestModel.GetDictionary<QueryStringKeyAttribute>());
         }
     }
 }

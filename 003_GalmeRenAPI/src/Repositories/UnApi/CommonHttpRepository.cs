@@ -105,7 +105,7 @@ namespace GalmeRen.API.Repositories.UnApi
 
             // No request body is sent; the reader below replaces the normal body handling, so the
             // result model is empty.
-            return await SendAsync<EmptyBodyResponseModel>(HttpMethod.Get, null, injectionModel, responseBodyReaderMethodOverride: ResponseBodyReaderMethod);
+            return await SendAsync<EmptyBodyResponseModel>(HttpMethod.Get, null, injectionModel, ResponseBodyReader: ResponseBodyReaderMethod);
            
         }
 

@@ -1,6 +1,5 @@
 using GalmeRen.API.Const;
 using GalmeRen.API.Models;
-using GalmeRen.API.Models.Update;
 using System.Net;
 using System.Net.Http;
 

@@ -32,7 +32,7 @@ namespace GalmeRen.API.Repositories.Upload
 
 
                 //アップロード用HTTPリクエスト送信
-                return await SendAsync<CreateFolderToServerResponseModel>(HttpMethod.Post, content, injectionModel, cancelToken: cancelToken);
+                return await SendAsync<CreateFolderToServerResponseModel>(HttpMethod.Post, content, injectionModel, ct: cancelToken);
             }
             return null;
         }

@@ -62,7 +62,7 @@ namespace GalmeRen.API.Repositories.Upload
 
 
             //アップロード用HTTPリクエスト送信
-            return await SendAsync<FileUploadResponseModel>(HttpMethod.Post, content, injectionModel, additionalHeader: additionalHeaders, timeout: timeout, cancelToken: ct);
+            return await SendAsync<FileUploadResponseModel>(HttpMethod.Post, content, injectionModel, additionalHeader: additionalHeaders, timeout: timeout, ct: ct);
 
         }
     }
