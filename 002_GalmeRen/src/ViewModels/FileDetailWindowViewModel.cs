@@ -369,7 +369,7 @@ namespace GalmeRen.ViewModels
                        if (bmpImg == null)
                        {
                            this.dialogController = new MessageDialogController(InjectionModel);
-                           this.dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.PreviewImageError);
+                           this.dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗);
                            // This return only leaves the lambda. The error dialog is shown, but
                            // the detail fields are never filled and the window stays open.
                            return;
@@ -388,10 +388,10 @@ namespace GalmeRen.ViewModels
                            if (!IsPreviewImageGenerated)
                            {
                                this.dialogController = new MessageDialogController(InjectionModel);
-                               this.dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.FileInfoListNotExist);
+                               this.dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定);
                                // As above, a failed download leaves the window open with empty
-                               // fields. The message is FileInfoListNotExist, not
-                               // PreviewImageError.
+                               // fields. The message is E_COMMON_090007, not
+                               // E_PROJ0000_100001.
                                return;
                            }
                        }
@@ -448,7 +448,7 @@ namespace GalmeRen.ViewModels
                 LogSingleton.Instance.Error(ex);
                 // This is the fallback message for any exception that does not match one of the
                 // branches below.
-                MessagesForUsers message = MessagesForUsers.PreviewImageError;
+                MessagesForUsers message = MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                 if (ex is OperationCanceledException)
                 {
                     // Cancellation means the user already closed the window, so it just closes
@@ -494,7 +494,7 @@ namespace GalmeRen.ViewModels
                 }, token: token);
 
                 // A null MemoryStream is treated as "no image", and the caller shows
-                // FileInfoListNotExist. The bitmap itself is built from ByteImage.
+                // E_COMMON_090007. The bitmap itself is built from ByteImage.
                 if (client.MemoryStream == null)
                 {
                     return false;
@@ -701,30 +701,30 @@ namespace GalmeRen.ViewModels
         /// <returns>表示するエラーメッセージ</returns>
         private static MessagesForUsers GenerateErrorMessage(ApiErrorException ex)
         {
-            // Only 404 and 409 are mapped. Every other status falls through to PreviewImageError.
+            // Only 404 and 409 are mapped. Every other status falls through to E_PROJ0000_100001.
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.NotFound:
-                    return MessagesForUsers.FileInfoListNotExist;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 
                 case System.Net.HttpStatusCode.Conflict:
                     // For 409, the XFBS error code picks the message. Several codes share a
-                    // message, and unknown codes fall back to PreviewImageError.
+                    // message, and unknown codes fall back to E_PROJ0000_100001.
                     return ex.XFBSErrorCode switch
                     {
-                        XFBSErrorCode.ErrNoConnection => MessagesForUsers.PreviewImageError,
-                        XFBSErrorCode.ErrConnectionLost => MessagesForUsers.DisconnectionNAS,
-                        XFBSErrorCode.ErrBattery => MessagesForUsers.OverView,
-                        XFBSErrorCode.ErrDeleteLater => MessagesForUsers.PreviewImageError,
-                        XFBSErrorCode.ErrAuthentication => MessagesForUsers.AccountNotAuthorityOfPath,
-                        XFBSErrorCode.ErrDiskFull => MessagesForUsers.AccountNotAuthorityOfPath,
-                        XFBSErrorCode.ErrPathLengthLimmitation => MessagesForUsers.CannotFindPath,
-                        XFBSErrorCode.ErrDuplicate => MessagesForUsers.ThishasBeenAlreadySaved,
-                        XFBSErrorCode.ErrPathInvalid => MessagesForUsers.AccountNotAuthorityOfPath,
-                        _ => MessagesForUsers.PreviewImageError,
+                        XFBSErrorCode.ErrNoConnection => MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗,
+                        XFBSErrorCode.ErrConnectionLost => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        XFBSErrorCode.ErrBattery => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.ErrDeleteLater => MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗,
+                        XFBSErrorCode.ErrAuthentication => MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない,
+                        XFBSErrorCode.ErrDiskFull => MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない,
+                        XFBSErrorCode.ErrPathLengthLimmitation => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
+                        XFBSErrorCode.ErrDuplicate => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.ErrPathInvalid => MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない,
+                        _ => MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗,
                     };
             }
-            return MessagesForUsers.PreviewImageError;
+            return MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
         }
 
         /// <summary>

@@ -286,7 +286,7 @@ namespace GalmeRen.ViewModels
             if (prev == null || prev.Length == 0)
             {
                 dialogController = new MessageDialogController(InjectionModel);
-                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.MESSAGE_CODE_404_14);
+                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗);
                 // A page with no image data closes the whole window after the dialog instead of
                 // leaving a blank page on screen.
                 window.Close();
@@ -296,7 +296,7 @@ namespace GalmeRen.ViewModels
             if (bitmap == null)
             {
                 dialogController = new MessageDialogController(InjectionModel);
-                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.MESSAGE_CODE_404_14);
+                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗);
                 window.Close();
                 return false;
             }
@@ -385,7 +385,7 @@ namespace GalmeRen.ViewModels
             catch (Exception e)
             {
                 LogSingleton.Instance.Error(e);
-                MessagesForUsers message = MessagesForUsers.MESSAGE_CODE_404_13;
+                MessagesForUsers message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 var dialogController = new MessageDialogController(InjectionModel);
                 // Cancellation comes from the window being closed, so no dialog is shown.
                 if (e is OperationCanceledException)
@@ -408,11 +408,11 @@ namespace GalmeRen.ViewModels
                         // An API error that maps to the generic message is reported to the user as
                         // the preview-not-available message, with the same window title as the
                         // main window.
-                        if (message == MessagesForUsers.MESSAGE_CODE_404_13)
+                        if (message == MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生)
                         {
                             string dialogTitle = Application.Current.MainWindow.Title;
                             LogSingleton.Instance.Error(message.GenerateMessage());
-                            MessagesForUsers messageForUsers = MessagesForUsers.MESSAGE_CODE_404_14;
+                            MessagesForUsers messageForUsers = MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                             dialogController.ShowDialog(
                                 dataContext.DialogService,
                                 messageForUsers.MessageId(),
@@ -486,34 +486,34 @@ namespace GalmeRen.ViewModels
         private static MessagesForUsers GenerateErrorMessage(ApiErrorException ex)
         {
             // Maps API failures to user messages; any status or error code not listed here falls
-            // back to the generic message MESSAGE_CODE_404_13.
+            // back to the generic message E_COMMON_090012.
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.NotFound:
-                    return MessagesForUsers.MESSAGE_CODE_404_16;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 
                 case System.Net.HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case Exceptions.XFBSErrorCode.Code07h:  /* 制限エラー */
-                            return MessagesForUsers.MESSAGE_CODE_404_13;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case Exceptions.XFBSErrorCode.Code09h:
-                            return MessagesForUsers.MESSAGE_CODE_404_07;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case Exceptions.XFBSErrorCode.Code1Fh:  /* ファイルロックされている */
-                            return MessagesForUsers.MESSAGE_CODE_404_01;
+                            return MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                         case Exceptions.XFBSErrorCode.Code6Eh:  /* 該当データ無し（10）*/
                         case Exceptions.XFBSErrorCode.Code6Fh:  /* 状態不正（30）*/
                         case Exceptions.XFBSErrorCode.Code74h:  /* 状態不正(移動開始時指定コピー先ファイル) */
-                            return MessagesForUsers.MESSAGE_CODE_404_04;
+                            return MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                         case Exceptions.XFBSErrorCode.Code72h: /* 状態不正（プレビュー作成中） */
                             return MessagesForUsers.MESSAGE_CODE_404_05;
                         case Exceptions.XFBSErrorCode.Code73h: /* 状態不正（プレビュー作成エラー） */
-                            return MessagesForUsers.MESSAGE_CODE_404_06;
+                            return MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                         default:/* 他エラーは「予期せぬエラーが発生」メッセージを返す */
-                            return MessagesForUsers.MESSAGE_CODE_404_13;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     }
                 default:
-                    return MessagesForUsers.MESSAGE_CODE_404_13;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             }
         }
     }

@@ -415,7 +415,7 @@ namespace GalmeRen.ViewModels
             catch (Exception e)
             {
                 LogSingleton.Instance.Error(e);
-                var message = MessagesForUsers.MESSAGE_CODE_404_13;
+                var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 var dialogController = new MessageDialogController(InjectionModel);
                 if (e is OperationCanceledException)
                 {
@@ -541,45 +541,45 @@ namespace GalmeRen.ViewModels
         private static MessagesForUsers GenerateErrorMessage(ApiErrorException ex)
         {
             // Every status code and XFBS error code except NotFound and the listed conflicts falls
-            // back to the generic message MESSAGE_CODE_404_13.
+            // back to the generic message E_COMMON_090012.
             switch (ex.StatusCode)
             {
                 case HttpStatusCode.BadRequest:
                 case HttpStatusCode.Unauthorized:
-                    return MessagesForUsers.MESSAGE_CODE_404_13;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case HttpStatusCode.NotFound:
-                    return MessagesForUsers.MESSAGE_CODE_404_16;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                 case HttpStatusCode.MethodNotAllowed:
-                    return MessagesForUsers.MESSAGE_CODE_404_13;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case HttpStatusCode.Forbidden:
                 case HttpStatusCode.PaymentRequired:
-                    return MessagesForUsers.MESSAGE_CODE_404_13;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case Exceptions.XFBSErrorCode.Code06h: /* 外部控制により、処理を中断 */
-                            return MessagesForUsers.MESSAGE_CODE_404_13;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case Exceptions.XFBSErrorCode.Code07h: /* 制限エラー */
-                            return MessagesForUsers.MESSAGE_CODE_404_13;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case Exceptions.XFBSErrorCode.Code09h: /* スーパーユーザ認証済みではないのでログイン失敗している。 */
-                            return MessagesForUsers.MESSAGE_CODE_404_07;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case Exceptions.XFBSErrorCode.Code1Fh: /* ファイルロックされている */
-                            return MessagesForUsers.MESSAGE_CODE_404_01;
+                            return MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                         case Exceptions.XFBSErrorCode.Code41h: /* 異常な場所 (オブジェクトがあるべき場所ではない。
                                                                 * もしくは、対処の方法上あるべき場所にないが、
                                                                 * 特別な対処が必要な場所
                                                                 * (例えば、アクションの途中で短時間だけ置かれる場所など)。 */
-                            return MessagesForUsers.MESSAGE_CODE_404_13;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case Exceptions.XFBSErrorCode.Code72h: /* 状態不正（プレビュー作成中） */
                             return MessagesForUsers.MESSAGE_CODE_404_05;
                         case Exceptions.XFBSErrorCode.Code73h: /* 状態不正（プレビュー作成エラー） */
-                            return MessagesForUsers.MESSAGE_CODE_404_06;
+                            return MessagesForUsers.E_PROJ0000_100001__プレビュー__プレビュー表示失敗;
                         default:
-                            return MessagesForUsers.MESSAGE_CODE_404_13;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     };
                 case HttpStatusCode.ServiceUnavailable:/* ライセンスエラーは 503を返す。 */
                 default:
-                    return MessagesForUsers.MESSAGE_CODE_404_13;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             }
         }
     }

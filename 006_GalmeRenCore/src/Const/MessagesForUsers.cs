@@ -635,6 +635,46 @@ public enum MessagesForUsers
 
 		#endregion
 
+		#region issue 8 フォルダ一覧・ファイル操作
+
+		[MessageDescription("E_PROJ0000_110042", "フォルダ・ファイルの移行処理中のため、この操作は行えません。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		I10118,
+
+		[MessageDescription("E_PROJ0000_110043", "フォルダ・ファイルが他のサービスへ移行中のため、この操作は行えません。", true, true, false, DialogButtonType.OnlyOK)]
+		I10120,
+
+		[MessageDescription("E_PROJ0000_110044", "移行用のフォルダのため、この操作は行えません。", true, true, false, DialogButtonType.OnlyOK)]
+		I10121,
+
+		[MessageDescription("E_PROJ0000_110045", "圧縮処理中のファイルが含まれているため、この操作は行えません。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		FileIsBeingCompressed,
+
+		[MessageDescription("E_PROJ0000_110046", "移動元のフォルダのサブフォルダは、移動先に指定できません。", true, true, false, DialogButtonType.OnlyOK)]
+		YouCannotMoveYourselfToAnyOfThe,
+
+		[MessageDescription("E_PROJ0000_110047", "移動元と同じフォルダには移動できません。", true, true, false, DialogButtonType.OnlyOK)]
+		CannotMoveToSameFolder,
+
+		[MessageDescription("E_PROJ0000_110048", "この場所にはフォルダを作成できません。", true, true, false, DialogButtonType.OnlyOK)]
+		NewFolderCreateAtRoomRoot,
+
+		[MessageDescription("E_PROJ0300_110008", "保存先のフォルダ内のフォルダ・ファイル数が上限に達しているため、バックアップできません。", true, true, false, DialogButtonType.OnlyOK)]
+		ERR_USE_LIMIT_FLD_FILES,
+
+		[MessageDescription("E_PROJ0800_110002", "許可されていないホストからのアクセスのため、ダウンロードできません。", true, true, false, DialogButtonType.OnlyOK)]
+		ER118,
+
+		[MessageDescription("E_PROJ0800_110003", "アクセスを許可するホストが設定されていないため、ダウンロードできません。", true, true, false, DialogButtonType.OnlyOK)]
+		ER120,
+
+		[MessageDescription("E_PROJ0800_110004", "アクセスを許可するホストの登録数が上限を超えているため、ダウンロードできません。", true, true, false, DialogButtonType.OnlyOK)]
+		ER121,
+
+		[MessageDescription("E_PROJ0000_100006", "プレビューを作成中です。しばらくしてから再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		MESSAGE_CODE_404_05,
+
+		#endregion issue 8
+
 		#region 同期フォルダ
 
 		[MessageDescription("E_PROM0000_110001", "同期フォルダ作成者の都合により、この操作は行えません。\n同期フォルダ作成者にお問い合わせください。")]

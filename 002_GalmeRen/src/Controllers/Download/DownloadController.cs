@@ -295,7 +295,7 @@ namespace GalmeRen.Controllers.Download
                 {
                     // An over-long target path is rejected before any network call and is counted
                     // as a failure in the catch below.
-                    throw new Exception(MessagesForUsers.MessageSameNameFileMoveError.GenerateMessage());
+                    throw new Exception(MessagesForUsers.E_PROJ0000_110030__ダウンロード__パス長超過.GenerateMessage());
                 }
                 // ダウンロード前にファイル情報を取得して取得失敗した場合はダウンロードしない
                 long fileSize = GetFileSize(item);
@@ -303,7 +303,7 @@ namespace GalmeRen.Controllers.Download
                 // without setting a size.
                 if (fileSize == long.MinValue)
                 {
-                    throw new Exception(MessagesForUsers.MessageInternalError.GenerateMessage());
+                    throw new Exception(MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生.GenerateMessage());
                 }
                 using (var client = SecurityOnlineFactory.GetDownloadFileClient(connectSetting.InternetProtocol, isOnline))
                 {
@@ -375,22 +375,22 @@ namespace GalmeRen.Controllers.Download
         /// <param name="ex">API実行時に発生した例外</param>
         private void OutputDownloadExceptionLog(ApiErrorException ex)
         {
-            // MessageInternalError is the default for status codes and error codes not listed
+            // E_COMMON_090012 is the default for status codes and error codes not listed
             // below.
-            var message = MessagesForUsers.MessageInternalError;
+            var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.OK:
                     // An OK status writes no log at all.
                     return;
                 case System.Net.HttpStatusCode.Unauthorized:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
                 case System.Net.HttpStatusCode.NotFound:
-                    message = MessagesForUsers.MessageDownloadResourceAccessError;
+                    message = MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                     break;
                 case System.Net.HttpStatusCode.MethodNotAllowed:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
                 case System.Net.HttpStatusCode.Conflict:
                     // For Conflict, the service error code picks the message. Codes not listed
@@ -398,39 +398,39 @@ namespace GalmeRen.Controllers.Download
                     switch (ex.XFBSErrorCode)
                     {
                         case XFBSErrorCode.CannotCallDownloadApi:
-                            message = MessagesForUsers.MessageInternalError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.NoLimitInWork:
-                            message = MessagesForUsers.MessageDownloadStorageLicenseOver;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.NotInWork:
-                            message = MessagesForUsers.MessageOwnerOnlyOperationError;
+                            message = MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                             break;
                         case XFBSErrorCode.ObjectNoExist:
-                            message = MessagesForUsers.MessageInternalError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.UserAuthInformationInvalid:
-                            message = MessagesForUsers.MessageInternalError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.UserAuthTokenNoReusable:
-                            message = MessagesForUsers.MessageExceededMaxSessionError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.UserAuthTokenExpired:
-                            message = MessagesForUsers.MessageExceededMaxSessionError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.ExpirationOfSpecifiedGeneration:
-                            message = MessagesForUsers.MessageExpirationGenerationError;
+                            message = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                             break;
                         case XFBSErrorCode.NotSpecifiedGeneration:
-                            message = MessagesForUsers.MessageStorageGenerationDisposeError;
+                            message = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                             break;
                         case XFBSErrorCode.UserSessionLimitExceeded:
-                            message = MessagesForUsers.MessageExceededMaxSessionError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                     }
                     break;
                 case System.Net.HttpStatusCode.ServiceUnavailable:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
             }
             LogSingleton.Instance.Error(message.GenerateMessage());
@@ -600,60 +600,60 @@ namespace GalmeRen.Controllers.Download
         /// <param name="ex">API実行時に発生した例外</param>
         private void OutputCreateDownloadFileListLog(ApiErrorException ex)
         {
-            var message = MessagesForUsers.MessageInternalError;
+            var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.OK:
                     return;
                 case System.Net.HttpStatusCode.BadRequest:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
                 case System.Net.HttpStatusCode.Unauthorized:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
                 case System.Net.HttpStatusCode.NotFound:
-                    message = MessagesForUsers.MessageDownloadResourceAccessError;
+                    message = MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                     break;
                 case System.Net.HttpStatusCode.MethodNotAllowed:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
                 case System.Net.HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case XFBSErrorCode.InvalidParameter:
-                            message = MessagesForUsers.MessageInternalError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.CannotCallDownloadApi:
-                            message = MessagesForUsers.MessageInternalError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.NoLimitInWork:
-                            message = MessagesForUsers.MessageDownloadStorageLicenseOver;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.NotInWork:
-                            message = MessagesForUsers.MessageOwnerOnlyOperationError;
+                            message = MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                             break;
                         case XFBSErrorCode.ObjectNoExist:
-                            message = MessagesForUsers.MessageInternalError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.UserAuthTokenNoReusable:
-                            message = MessagesForUsers.MessageExceededMaxSessionError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.UserAuthTokenExpired:
-                            message = MessagesForUsers.MessageExceededMaxSessionError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.ExpirationOfSpecifiedGeneration:
-                            message = MessagesForUsers.MessageExpirationGenerationError;
+                            message = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                             break;
                         case XFBSErrorCode.NotSpecifiedGeneration:
-                            message = MessagesForUsers.MessageStorageGenerationDisposeError;
+                            message = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                             break;
                         case XFBSErrorCode.UserSessionLimitExceeded:
-                            message = MessagesForUsers.MessageExceededMaxSessionError;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                     }
                     break;
                 case System.Net.HttpStatusCode.ServiceUnavailable:
-                    message = MessagesForUsers.MessageInternalError;
+                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
             }
             LogSingleton.Instance.Error(message.GenerateMessage());

@@ -112,7 +112,7 @@ namespace GalmeRen.Controllers.Upload
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                var messageId = MessagesForUsers.ERR_COMMON;
+                var messageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                 Errors.Add(messageId);
                 LogSingleton.Instance.Error(messageId.Message());
             }
@@ -370,7 +370,7 @@ namespace GalmeRen.Controllers.Upload
                 }
                 else
                 {
-                    messageId = MessagesForUsers.ERR_COMMON;
+                    messageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                 }
             }
             finally
@@ -420,10 +420,10 @@ namespace GalmeRen.Controllers.Upload
                 case System.Net.HttpStatusCode.BadRequest:  // 400
                 case System.Net.HttpStatusCode.Unauthorized:    // 401
                 case System.Net.HttpStatusCode.MethodNotAllowed:    // 405
-                    retMessageId = MessagesForUsers.ERR_COMMON;
+                    retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                     break;
                 case System.Net.HttpStatusCode.NotFound:    // 404
-                    retMessageId = MessagesForUsers.ERR_COMMON_FILE_NOT_FOUND;
+                    retMessageId = MessagesForUsers.E_PROJ0300_110007__アップロード__保存先なし;
                     break;
                 case System.Net.HttpStatusCode.Conflict:  // 409
                     // For 409 the service-specific code picks the message; unknown codes use the
@@ -437,48 +437,48 @@ namespace GalmeRen.Controllers.Upload
                         case XFBSErrorCode.ERR_UPLOAD_RENAME:
                         case XFBSErrorCode.ERR_NEWOBJECT_AUTOREN:
                         case XFBSErrorCode.ERR_NEWOBJECT_AUTOREN_BRACKET:
-                            retMessageId = MessagesForUsers.ERR_COMMON;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                         case XFBSErrorCode.ERR_FILE_EXIST:
-                            retMessageId = MessagesForUsers.ERR_UPLOAD_ALREADY_EXIST;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                         case XFBSErrorCode.ERR_AUTH_EXPIRE:
-                            retMessageId = MessagesForUsers.ERR_COMMON_AUTH_EXPIRE;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110006__アップロード__権限なし;
                             break;
                         case XFBSErrorCode.ERR_FILE_LOCK:
-                            retMessageId = MessagesForUsers.ERR_COMMON_FILE_LOCK_DOWNLOAD;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110025__アップロード__MSO編集中;
                             break;
                         case XFBSErrorCode.ERR_APICP_OPE:
-                            retMessageId = MessagesForUsers.ERR_COMMON_OFFICE_ACTIONERROR;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110025__アップロード__MSO編集中;
                             break;
                         case XFBSErrorCode.ERR_OFFICE_ACTION:
-                            retMessageId = MessagesForUsers.ERR_COMMON_OFFICE_ACTIONERROR_OFFICE;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110025__アップロード__MSO編集中;
                             break;
                         case XFBSErrorCode.ERR_FILE_SOFT_MANDATORY:
                         case XFBSErrorCode.ERR_FILE_HARD_MANDATORY:
                         case XFBSErrorCode.ERR_FILE_ABANDON_MANDATORY:
-                            retMessageId = MessagesForUsers.ERR_COMMON_HOLD_MANDATORY;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110027__アップロード__MSO複数編集中;
                             break;
                         case XFBSErrorCode.ERR_PATTERNFILE:
-                            retMessageId = MessagesForUsers.ERR_COMMON_PATTERNHIT;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                         case XFBSErrorCode.ERR_PATTERNFILE_BRACKET:
-                            retMessageId = MessagesForUsers.ERR_COMMON_PATTERNHIT_BRACKET;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                         case XFBSErrorCode.ERR_OVER_API_THREAD:
-                            retMessageId = MessagesForUsers.ERR_COMMON_API_EXCESS;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;
                             break;
                         case XFBSErrorCode.ERR_HAS_ME_APPS_LOCK:
-                            retMessageId = MessagesForUsers.ERR_COMMON_HOLD_MANDATORY;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110027__アップロード__MSO複数編集中;
                             break;
                         default:
-                            retMessageId = MessagesForUsers.ERR_COMMON;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                     }
                     break;
                 case System.Net.HttpStatusCode.ServiceUnavailable:  // 503
                 default:
-                    retMessageId = MessagesForUsers.ERR_COMMON;
+                    retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                     break;
             }
             return retMessageId;
@@ -539,7 +539,7 @@ namespace GalmeRen.Controllers.Upload
                 }
                 else
                 {
-                    messageId = MessagesForUsers.ERR_COMMON;
+                    messageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                 }
             }
             finally
@@ -597,10 +597,10 @@ namespace GalmeRen.Controllers.Upload
                 case System.Net.HttpStatusCode.BadRequest:
                 case System.Net.HttpStatusCode.Unauthorized:
                 case System.Net.HttpStatusCode.MethodNotAllowed:
-                    retMessageId = MessagesForUsers.ERR_COMMON;
+                    retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                     break;
                 case System.Net.HttpStatusCode.NotFound:
-                    retMessageId = MessagesForUsers.ERR_COMMON_FILE_NOT_FOUND;
+                    retMessageId = MessagesForUsers.E_PROJ0300_110007__アップロード__保存先なし;
                     break;
                 case System.Net.HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
@@ -613,36 +613,36 @@ namespace GalmeRen.Controllers.Upload
                         case XFBSErrorCode.ERR_PINFO_NONE:
                         case XFBSErrorCode.ERR_FILECABINET_LIMIT:
                         case XFBSErrorCode.ERR_SYSTEM:
-                            retMessageId = MessagesForUsers.ERR_COMMON;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                         case XFBSErrorCode.ERR_FOLDER_MAX_OBJECT:
                             retMessageId = MessagesForUsers.ERR_USE_LIMIT_FLD_FILES;
                             break;
                         case XFBSErrorCode.ERR_AUTH_EXPIRE:
-                            retMessageId = MessagesForUsers.ERR_COMMON_AUTH_EXPIRE;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110006__アップロード__権限なし;
                             break;
                         case XFBSErrorCode.ERR_OBJCT_FUNC_UNITLIMIT:
-                            retMessageId = MessagesForUsers.ERR_COMMON_UPLOAD_FOLDER_SIZE_LIMIT;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110001__アップロード__空き容量なし;
                             break;
                         case XFBSErrorCode.ERR_FILE_SOFT_MANDATORY:
                         case XFBSErrorCode.ERR_FILE_HARD_MANDATORY:
                         case XFBSErrorCode.ERR_HAS_ME_APPS_LOCK:
-                            retMessageId = MessagesForUsers.ERR_COMMON_HOLD_MANDATORY;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110027__アップロード__MSO複数編集中;
                             break;
                         case XFBSErrorCode.ERR_PATTERNFILE_BRACKET:
-                            retMessageId = MessagesForUsers.ERR_COMMON_PATTERNHIT_BRACKET;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                         case XFBSErrorCode.ERR_OVER_API_THREAD:
-                            retMessageId = MessagesForUsers.ERR_COMMON_API_EXCESS;
+                            retMessageId = MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;
                             break;
                         default:
-                            retMessageId = MessagesForUsers.ERR_COMMON;
+                            retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
                     }
                     break;
                 case System.Net.HttpStatusCode.ServiceUnavailable:
                 default:
-                    retMessageId = MessagesForUsers.ERR_COMMON;
+                    retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                     break;
             }
             return retMessageId;

@@ -100,7 +100,7 @@ namespace GalmeRen.Controllers.Upload
                     }
                     catch(Exception e)
                     {
-                        var message = MessagesForUsers.アップロードファイル一覧取得失敗しました;
+                        var message = MessagesForUsers.E_PROJ0300_110005__アップロード__一部権限なし;
                         errMessages.Add(message);
                         LogSingleton.Instance.Error(message.Message());
                         LogSingleton.Instance.Error(e);
@@ -148,7 +148,7 @@ namespace GalmeRen.Controllers.Upload
                 }
                 catch
                 {
-                    var message = MessagesForUsers.アップロードファイルが存在しません;
+                    var message = MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                     errMessages.Add(message);
                     LogSingleton.Instance.Error(message.Message());
                 }
@@ -196,23 +196,23 @@ namespace GalmeRen.Controllers.Upload
 
         /// <summary>
         /// Keeps each message once and returns false for a duplicate. A first cancellation is
-        /// stored as is. A second cancellation replaces it with UPLOAD_ERRORあり. After that,
+        /// stored as is. A second cancellation replaces it with E_PROJ0300_110002. After that,
         /// cancellations change nothing and return true.
         /// </summary>
         public bool Add(MessagesForUsers message)
         {
             lock (this)
             {
-                if (message == MessagesForUsers.キャンセルしました)
+                if (message == MessagesForUsers.E_SVC_140002__バックアップ__キャンセルによる中断)
                 {
-                    if (Errors.Contains(MessagesForUsers.UPLOAD_ERRORあり))
+                    if (Errors.Contains(MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗))
                     {
                         return true;
                     }
                     if (Errors.Contains(message))
                     {
                         Errors.Remove(message);
-                        message = MessagesForUsers.UPLOAD_ERRORあり;
+                        message = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                     }
                 }
                 return Errors.Add(message);

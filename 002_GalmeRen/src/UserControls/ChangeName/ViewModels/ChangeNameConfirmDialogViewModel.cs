@@ -233,7 +233,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
                 // ユーザーが入力した変更後の名称に禁則文字が存在しているか確認 
                 if (HasInvalidPathChars(NewName.Value))
                 {
-                    MessagesForUsers messageId = MessagesForUsers.MessageId21;
+                    MessagesForUsers messageId = MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列;
                     messageDialogController.ShowDialogAndWriteLog(this.dataContext.DialogService, messageId);
                     return;
                 }
@@ -241,7 +241,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
                 // ユーザーが入力した変更後の名称にピリオド始まりの名称がないか確認 
                 if (IsStartFromPeriod(NewName.Value))
                 {
-                    MessagesForUsers messageId = MessagesForUsers.MessageId22;
+                    MessagesForUsers messageId = MessagesForUsers.E_PROB0100_090002__バックアップ設定失敗__ファイル指定失敗_先頭ピリオド;
                     messageDialogController.ShowDialogAndWriteLog(this.dataContext.DialogService, messageId);
                     return;
                 }
@@ -249,7 +249,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
                 // ユーザーが入力した変更後の名称に255文字を超えていないか確認 
                 if (IsPathTooLong(NewName.Value))
                 {
-                    MessagesForUsers messageId = MessagesForUsers.MessageId23;
+                    MessagesForUsers messageId = MessagesForUsers.E_PROB0100_090003__バックアップ設定失敗__ファイル指定失敗_ファイル名文字数超過;
                     messageDialogController.ShowDialogAndWriteLog(this.dataContext.DialogService, messageId);
                     return;
                 }
@@ -390,7 +390,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
         private MessagesForUsers? ExceptionProcess(Exception ex)
         {
             LogSingleton.Instance.Error(ex);
-            MessagesForUsers? error = MessagesForUsers.MessageId177;
+            MessagesForUsers? error = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             // Cancellation is treated as a close request rather than an error, so it shows no
             // message and returns null.
             if (ex is OperationCanceledException)
@@ -402,14 +402,14 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
             }
 
             // An API error is mapped by status code; OutOfMemoryException gets its own message,
-            // and every other exception keeps MessageId177.
+            // and every other exception keeps E_COMMON_090012.
             if (ex is ApiErrorException apiErrorException)
             {
                 error = GenerateErrorMessage(apiErrorException);
             }
             else if (ex is OutOfMemoryException)
             {
-                error = MessagesForUsers.MessageId178;
+                error = MessagesForUsers.E_COMMON_090013__システムエラー__メモリ不足が発生;
             }
                 
             return error;
@@ -425,38 +425,38 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
             switch (ex.StatusCode)
             {
                 case HttpStatusCode.BadRequest:
-                    return MessagesForUsers.MessageId177;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case HttpStatusCode.Unauthorized:
-                    return MessagesForUsers.MessageId177;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case HttpStatusCode.NotFound:
-                    return MessagesForUsers.MessageId34;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                 case HttpStatusCode.MethodNotAllowed:
-                    return MessagesForUsers.MessageId177;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case HttpStatusCode.Conflict:
                     // For 409 responses the service error code selects the message; codes not
-                    // listed fall back to MessageId177.
+                    // listed fall back to E_COMMON_090012.
                     return ex.XFBSErrorCode switch
                     {
-                        XFBSErrorCode.ObjectLocked => MessagesForUsers.MessageId177,
-                        XFBSErrorCode.ObjectProcessing => MessagesForUsers.MessageId177,
-                        XFBSErrorCode.ObjectProcessingCancel => MessagesForUsers.MessageId177,
-                        XFBSErrorCode.InvalidSession => MessagesForUsers.MessageId177,
-                        XFBSErrorCode.WorkAreafullBKR => MessagesForUsers.MessageId177,
-                        XFBSErrorCode.ReatributeProcessing => MessagesForUsers.MessageId177,
-                        XFBSErrorCode.NoEntryPoint => MessagesForUsers.MessageId99,
-                        XFBSErrorCode.FileNameError => MessagesForUsers.MessageId1,
-                        XFBSErrorCode.EntryPointInspractical => MessagesForUsers.MessageId100,
-                        XFBSErrorCode.DirectoryNotFound => MessagesForUsers.MessageId98,
-                        XFBSErrorCode.DirectoryExist => MessagesForUsers.MessageId93,
-                        XFBSErrorCode.RevisionAlreadyExist or XFBSErrorCode.RevisionNameAlreadyExist or XFBSErrorCode.RevisionFolderAlreadyExist => MessagesForUsers.MessageId118,
-                        XFBSErrorCode.CannotChangeEntryPoint => MessagesForUsers.MessageId120,
-                        XFBSErrorCode.ReleaseVerAlreadyExist => MessagesForUsers.MessageId121,
-                        _ => MessagesForUsers.MessageId177
+                        XFBSErrorCode.ObjectLocked => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.ObjectProcessing => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.ObjectProcessingCancel => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.InvalidSession => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.WorkAreafullBKR => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.ReatributeProcessing => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.NoEntryPoint => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
+                        XFBSErrorCode.FileNameError => MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列,
+                        XFBSErrorCode.EntryPointInspractical => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.DirectoryNotFound => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
+                        XFBSErrorCode.DirectoryExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,
+                        XFBSErrorCode.RevisionAlreadyExist or XFBSErrorCode.RevisionNameAlreadyExist or XFBSErrorCode.RevisionFolderAlreadyExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,
+                        XFBSErrorCode.CannotChangeEntryPoint => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode.ReleaseVerAlreadyExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,
+                        _ => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生
                     };
                 case HttpStatusCode.ServiceUnavailable:
-                    return MessagesForUsers.MessageId177;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 default:
-                    return MessagesForUsers.MessageId177;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             }
         }
     }

@@ -115,10 +115,10 @@ namespace GalmeRen.UserControls.CopySetting.ViewModels
         private void ExceptionProcess(Exception ex)
         {
             LogSingleton.Instance.Error(ex);
-            MessagesForUsers message = MessagesForUsers.FileUploadingError;
+            MessagesForUsers message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             if (ex is OutOfMemoryException)
             {
-                message = MessagesForUsers.NotEnoughMemory;
+                message = MessagesForUsers.E_COMMON_090013__システムエラー__メモリ不足が発生;
             }
             messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, message);
             // After an error is shown the dialog is still closed with Yes.

@@ -111,19 +111,19 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
                 // one message per click.
                 if (HasInvalidPathChars(NewName.Value))
                 {
-                    MessagesForUsers messagesForUsers = MessagesForUsers.InvalidCharacterInFolderName;
+                    MessagesForUsers messagesForUsers = MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列;
                     this.messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, messagesForUsers);
                     return;
                 }
                 if (IsStartFromPeriod(NewName.Value))
                 {
-                    MessagesForUsers messagesForUsers = MessagesForUsers.StartFromPeriod;
+                    MessagesForUsers messagesForUsers = MessagesForUsers.E_PROB0100_090002__バックアップ設定失敗__ファイル指定失敗_先頭ピリオド;
                     this.messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, messagesForUsers);
                     return;
                 }
                 if (IsPathTooLong(NewName.Value))
                 {
-                    MessagesForUsers messagesForUsers = MessagesForUsers.PathTooLong;
+                    MessagesForUsers messagesForUsers = MessagesForUsers.E_PROB0100_090003__バックアップ設定失敗__ファイル指定失敗_ファイル名文字数超過;
                     this.messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, messagesForUsers);
                     return;
                 }
@@ -236,7 +236,7 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
         private MessagesForUsers? ExceptionProcess(Exception ex)
         {
             LogSingleton.Instance.Error(ex);
-            MessagesForUsers message = MessagesForUsers.FileUploadingError;
+            MessagesForUsers message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             if (ex is OperationCanceledException)
             {
                 RequestClose?.Invoke(new DialogResult(ButtonResult.Yes));
@@ -248,7 +248,7 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
             }
             else if (ex is OutOfMemoryException)
             {
-                message = MessagesForUsers.NotEnoughMemory;
+                message = MessagesForUsers.E_COMMON_090013__システムエラー__メモリ不足が発生;
             }
             return message;
         }
@@ -264,13 +264,13 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.BadRequest:
-                    return MessagesForUsers.FileUploadingError;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case System.Net.HttpStatusCode.Unauthorized:
-                    return MessagesForUsers.FileUploadingError;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 case System.Net.HttpStatusCode.Forbidden:
                     break;
                 case System.Net.HttpStatusCode.NotFound:
-                    return MessagesForUsers.FolderNotFound;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                 case System.Net.HttpStatusCode.MethodNotAllowed:
                     break;
                 case System.Net.HttpStatusCode.Conflict:
@@ -286,28 +286,28 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
                         case XFBSErrorCode.XFBS_ERROR:
                         case XFBSErrorCode.XFBS_ERROR_FPORT_FAIL_CREATE_FUSEFS:
                         case XFBSErrorCode.XFBS_ERROR_FPORT_FAIL_CREATE_FUSEFS_BROKEN:
-                            return MessagesForUsers.FileUploadingError;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case XFBSErrorCode.XFBS_EXIST_PATH:
-                            return MessagesForUsers.Exist;
+                            return MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録;
                         case XFBSErrorCode.XFBS_INVALID_PATH:
-                            return MessagesForUsers.InvalidFolderName;
+                            return MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列;
                         case XFBSErrorCode.XFBS_NOT_PERMITTED:
                             return MessagesForUsers.NewFolderCreateAtRoomRoot;
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_UPDATED:
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_CREATED:
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_DELETED:
-                            return MessagesForUsers.FileWasUpdated;
+                            return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_RENAMED:
-                            return MessagesForUsers.FileWasRenamed;
+                            return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_MOVED:
-                            return MessagesForUsers.FileWasMoved;
+                            return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                         default:
-                            return MessagesForUsers.FileUploadingError;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     }
                 case System.Net.HttpStatusCode.ServiceUnavailable:
-                    return MessagesForUsers.FileUploadingError;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             }
-            return MessagesForUsers.FileUploadingError;
+            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
         }
     }
 }

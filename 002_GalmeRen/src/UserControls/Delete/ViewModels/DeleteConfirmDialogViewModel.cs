@@ -491,7 +491,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
         {
             LogSingleton.Instance.Error(ex);
 
-            MessagesForUsers messagesForUsers = MessagesForUsers.FolderWindow_RequestErrorWithDetail;
+            MessagesForUsers messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             if (ex is OperationCanceledException)
             {
                 // On cancellation all collected errors are discarded. The completion callback then
@@ -506,11 +506,11 @@ namespace GalmeRen.UserControls.Delete.ViewModels
                 }
                 else if (ex is HttpRequestException)
                 {
-                    messagesForUsers = MessagesForUsers.HttpRequestError;
+                    messagesForUsers = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                 }
                 else if (ex is OutOfMemoryException)
                 {
-                    messagesForUsers = MessagesForUsers.MemoryError;
+                    messagesForUsers = MessagesForUsers.E_COMMON_090013__システムエラー__メモリ不足が発生;
                 }
 
                 // Records the top-level name, the message, and whether the failing call was for
@@ -532,32 +532,32 @@ namespace GalmeRen.UserControls.Delete.ViewModels
                 // NotFound is mapped to the invalid access token message. A Conflict is mapped by
                 // XFBSErrorCode, and unlisted codes fall through to the generic message.
                 case HttpStatusCode.NotFound:
-                    return MessagesForUsers.CommonDialog_InvalidAccessToken;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case XFBSErrorCode.ManualBkFlgErr:
-                            return MessagesForUsers.FolderDelateFailed_OtherProcess;
+                            return MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;
                         case XFBSErrorCode.MasterMntErr:
-                            return MessagesForUsers.Common_ManageerAreNotMountedError;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case XFBSErrorCode.MasterLoadErr:
-                            return MessagesForUsers.Common_DetailError2;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case XFBSErrorCode.MasterSaveErr:
-                            return MessagesForUsers.Common_DetailError1;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case XFBSErrorCode.BinaryAlreadyExist:
-                            return MessagesForUsers.UploadObjectExisted;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         case XFBSErrorCode.DisconnectFailure:
                         case XFBSErrorCode.ConnectionIsNotEstablished:
                         case XFBSErrorCode.InterruptSucceedSomeCasesShowErrorDialog:
-                            return MessagesForUsers.CommonConnectionFailureError;
+                            return MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                         case XFBSErrorCode.InvalidAuthenticationInfo:
-                            return MessagesForUsers.PasswordIncorrect;
+                            return MessagesForUsers.E_COMMON_090016__ログイン失敗__ログインIDまたはパスワードが誤っている;
                         case XFBSErrorCode.PasswordAuthAlreadyLocked:
-                            return MessagesForUsers.PasswordLocked;
+                            return MessagesForUsers.E_COMMON_090017__ログイン失敗__ログインIDは現在停止中;
                     }
                     break;
             }
-            return MessagesForUsers.FolderWindow_RequestErrorWithDetail;
+            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
         }
 
         private void Reload(string tmpObjectId, int tmpPage, string tmpSearchedKeyword)
@@ -579,7 +579,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
             {
                 if (1 < errorMessages.Count)
                 {
-                    MultiErrorShowDialogHelper.ShowErrorDialog(MessagesForUsers.Common_MultiDetailError, errorMessages);
+                    MultiErrorShowDialogHelper.ShowErrorDialog(MessagesForUsers.E_PROJ0000_110040__オンライン削除__複数要因, errorMessages);
                 }
                 else
                 {

@@ -169,7 +169,7 @@ namespace GalmeRen.UserControls.Download.ViewModels
                     DispStr = string.Empty,
                     GenerationStr = string.Empty,
                 });
-                // An empty list of download points falls through to ER054 and closes the dialog
+                // An empty list of download points falls through to E_PROJ0600_100001 and closes the dialog
                 // with No.
                 if (model.DownloadPoints.Count() != 0)
                 {
@@ -184,16 +184,16 @@ namespace GalmeRen.UserControls.Download.ViewModels
                     return;
                 }
 
-                ret = MessagesForUsers.ER054;
+                ret = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
             }
             catch (Exception ex)
             {
-                // Any exception that is not an ApiErrorException is reported as ER177.
-                ret = MessagesForUsers.ER177;
+                // Any exception that is not an ApiErrorException is reported as E_COMMON_090000.
+                ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                 if (ex is ApiErrorException)
                 {
                     // ApiErrorException is mapped by status code and error code; pairs not listed
-                    // in the table also end up as ER177.
+                    // in the table also end up as E_COMMON_090000.
                     ret = getDownloadPointsErrLog((ApiErrorException)ex, isOnline);
                 }
             }
@@ -205,9 +205,9 @@ namespace GalmeRen.UserControls.Download.ViewModels
         //ログ出力対応表
         private MessagesForUsers getDownloadPointsErrLog(ApiErrorException ex, bool isOnline)
         {
-            // ER177 is the default, so unlisted status codes and unlisted error codes under a
-            // listed status all give ER177.
-            MessagesForUsers ret = MessagesForUsers.ER177;
+            // E_COMMON_090000 is the default, so unlisted status codes and unlisted error codes under a
+            // listed status all give E_COMMON_090000.
+            MessagesForUsers ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
             switch (ex.StatusCode)
             {
                 case HttpStatusCode.Unauthorized:
@@ -218,7 +218,7 @@ namespace GalmeRen.UserControls.Download.ViewModels
                         case XFBSErrorCode.InvalidToken:
                         case XFBSErrorCode.InvalidPathOrToken:
                         case XFBSErrorCode.TokenValuePairFormatInvalid:
-                            ret = MessagesForUsers.ER177;//接続エラー
+                            ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;//接続エラー
                             break;
                     }
                     break;
@@ -227,27 +227,27 @@ namespace GalmeRen.UserControls.Download.ViewModels
                     // volume is missing from the storage target; otherwise, the index is missing.
                     if (isOnline)
                     {
-                        ret = MessagesForUsers.ER160;//VPNの格納先に対象のボリュームがありません。	
+                        ret = MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;//VPNの格納先に対象のボリュームがありません。	
                     }
                     else
                     {
-                        ret = MessagesForUsers.ER054;//Indexが存在しない
+                        ret = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;//Indexが存在しない
                     }
                     break;
                 case HttpStatusCode.MethodNotAllowed:
-                    ret = MessagesForUsers.ER177;
+                    ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                     break;
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case XFBSErrorCode.FqdnSessionIdInvalid:
-                            ret = MessagesForUsers.ER177;
+                            ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                             break;
                         case XFBSErrorCode.AlreadyCopyProcessExists:
-                            ret = MessagesForUsers.ER171;
+                            ret = MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;
                             break;
                         case XFBSErrorCode.UserGroupNotFound:
-                            ret = MessagesForUsers.ER001;
+                            ret = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.RestoreIPRestrictAllHostsNotReleased:
                         case XFBSErrorCode.RestoreIPRestrictOtherHostsAccessed:     // NOTE: メッセージは「許可されているホスト以外からのアクセスがありました」
@@ -263,14 +263,14 @@ namespace GalmeRen.UserControls.Download.ViewModels
                             ret = MessagesForUsers.ER118;
                             break;
                         case XFBSErrorCode.UserGroupNotEmpty:
-                            ret = MessagesForUsers.ER177;
+                            ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                             break;
                     }
                     break;
                 case HttpStatusCode.ServiceUnavailable:
-                    ret = MessagesForUsers.ER177;//接続エラー
+                    ret = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;//接続エラー
                     break;
-                // 402 and 403 keep the ER177 default.
+                // 402 and 403 keep the E_COMMON_090000 default.
                 case HttpStatusCode.PaymentRequired:
                 case HttpStatusCode.Forbidden:
                     //ログ出力処理無し
@@ -326,7 +326,7 @@ namespace GalmeRen.UserControls.Download.ViewModels
             {
                 // The confirmation is skipped when the user has chosen not to show it again for
                 // this account.
-                var checkboxHelper = new CheckBoxMessageDialogHelper(DontShowNextTime.Download, MessagesForUsers.CM008, this.InjectionModel.AccountId);
+                var checkboxHelper = new CheckBoxMessageDialogHelper(DontShowNextTime.Download, MessagesForUsers.W_PROJ0800_110001__ダウンロード__上書き確認, this.InjectionModel.AccountId);
                 if (!checkboxHelper.DontShowNextTime)
                 {
                     var buttonResult = ButtonResult.None;

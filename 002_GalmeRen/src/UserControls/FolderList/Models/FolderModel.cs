@@ -457,7 +457,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     MessageDialogController dialogController = new MessageDialogController(InjectionModel);
                     Dispatcher.Invoke(() =>
                     {
-                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                     });
                 }
 
@@ -537,7 +537,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             }
             catch (Exception)
             {
-                error = MessagesForUsers.E20178;
+                error = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             }
             finally
             {
@@ -553,20 +553,20 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         private static MessagesForUsers GenerateUploadDestFolderApiErrorMessage(ApiErrorException ex)
         {
             // Maps only 404 and the same-name 409 to specific messages. Every other status or 409
-            // sub-code falls back to E20178.
+            // sub-code falls back to E_COMMON_090012.
             switch (ex.StatusCode)
             {
                 case HttpStatusCode.NotFound:
-                    return MessagesForUsers.I10160;  // 対象のファイル・フォルダが見つからない
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;  // 対象のファイル・フォルダが見つからない
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME:
-                            return MessagesForUsers.I10171;  // すでに同名のフォルダが存在している
+                            return MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録;  // すでに同名のフォルダが存在している
                     }
                     break;
             }
-            return MessagesForUsers.E20178;  // 上記以外
+            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;  // 上記以外
         }
 
         /// <summary>
@@ -581,19 +581,19 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             switch (ex.StatusCode)
             {
                 case HttpStatusCode.NotFound:
-                    return MessagesForUsers.I10160;  // 対象のファイル・フォルダが見つからない
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;  // 対象のファイル・フォルダが見つからない
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
                         case XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME:
-                            return MessagesForUsers.I10171;  // すでに同名のフォルダが存在している
+                            return MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録;  // すでに同名のフォルダが存在している
                         case XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR:
-                            return MessagesForUsers.I10001;  // フォルダ操作の同時実行エラー
+                            return MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;  // フォルダ操作の同時実行エラー
                         default:
-                            return MessagesForUsers.E20178;  // 上記以外
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;  // 上記以外
                     }
             }
-            return MessagesForUsers.E20178;  // 上記以外
+            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;  // 上記以外
         }
 
         /// <summary>
@@ -640,31 +640,31 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     case HttpStatusCode.BadRequest:
                     case HttpStatusCode.Unauthorized:
                         // クライアントエラー（想定外の動作のため、汎用異常メッセージ【HttpStatusCode：400，401】）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                     case HttpStatusCode.NotFound:
                         // 存在しないID
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10034, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定, null);
                         break;
                     case HttpStatusCode.MethodNotAllowed:
                         //API仕様上起こらない（stsubコードにフォルダIDに紐づくフォルダがない場合に返される）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                     case HttpStatusCode.Conflict:
                         switch (ex.XFBSErrorCode)
                         {
                             case (XFBSErrorCode.XFBS_ERROR_INPUT_VALUE_NOT_APPLICABLE):
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_FOLDER_ID_ON_DATABASE):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
                             case (XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10171, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録, null);
                                 break;
                             case (XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10001, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_UNABLE_ACCESS_MIGRATION_FILE):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_ONLINE_SPACE):
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_SECURE_SPACE):
@@ -679,7 +679,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 break;
                             default:
                                 {
-                                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                     break;
                                 }
                         }
@@ -687,7 +687,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     case HttpStatusCode.ServiceUnavailable:
                     default:
 
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                 }
             }
@@ -701,7 +701,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     // dispatcher.
                     Dispatcher.Invoke(() =>
                     {
-                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                     });
                 }
             }
@@ -754,15 +754,15 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     case HttpStatusCode.BadRequest:
                     case HttpStatusCode.Unauthorized:
                         // クライアントエラー（想定外の動作のため、汎用異常メッセージ【HttpStatusCode：400，401】）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                     case HttpStatusCode.NotFound:
                         // 存在しないID
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10034, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定, null);
                         break;
                     case HttpStatusCode.MethodNotAllowed:
                         //API仕様上起こらない（stsubコードにフォルダIDに紐づくフォルダがない場合に返される）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                     case HttpStatusCode.Conflict:
                         switch (ex.XFBSErrorCode)
@@ -770,13 +770,13 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             case (XFBSErrorCode.XFBS_ERROR_INPUT_VALUE_NOT_APPLICABLE):
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_FOLDER_ID_ON_DATABASE):
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_TAG):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
                             case (XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10171, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録, null);
                                 break;
                             case (XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10001, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_OTHER_MODEL):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10120, null);
@@ -786,7 +786,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 break;
                             default:
                                 {
-                                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                     break;
                                 }
                         }
@@ -794,7 +794,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     case HttpStatusCode.ServiceUnavailable:
                     default:
 
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                 }
             }
@@ -806,7 +806,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     MessageDialogController dialogController = new MessageDialogController(InjectionModel);
                     Dispatcher.Invoke(() =>
                     {
-                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                     });
                 }
             }
@@ -847,27 +847,27 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 {
                     case HttpStatusCode.Unauthorized:
                         // 認証エラー（想定外の動作のため、汎用異常メッセージ【HttpStatusCode：400，401】）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                     case HttpStatusCode.NotFound:   // フォルダ選択で404が返却されることはないが念のため
                         // 存在しないID
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10160, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定, null);
                         break;
                     case HttpStatusCode.MethodNotAllowed:   // フォルダ選択で405が返却されることはないが念のため
                         //API仕様上起こらない（stsubコードにフォルダIDに紐づくフォルダがない場合に返される）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                     case HttpStatusCode.Conflict:
                         switch (ex.XFBSErrorCode)
                         {
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_FOLDER_ID_ON_DATABASE):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
                             case (XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10171, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録, null);
                                 break;
                             case (XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR):
-                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10001, null);
+                                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_ONLINE_SPACE):
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_SECURE_SPACE):
@@ -885,7 +885,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     case HttpStatusCode.ServiceUnavailable:
                     default:
                         // 汎用異常（500エラーも含む）
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                         break;
                 }
             }
@@ -897,7 +897,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     MessageDialogController dialogController = new MessageDialogController(InjectionModel);
                     Dispatcher.Invoke(() =>
                     {
-                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20178, null);
+                        dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                     });
                 }
             }
@@ -1149,7 +1149,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         {
                             //メッセージ：「検索結果がありません。」を表示する
                             MessageDialogController controller = new MessageDialogController(InjectionModel);
-                            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10035, null);
+                            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROC0120_100001__簡易検索__検索結果取得結果なし, null);
                         }
 
                         //ページ数算出
@@ -1323,7 +1323,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     {
                         //メッセージ：「検索結果がありません。」を表示する
                         MessageDialogController controller = new MessageDialogController(InjectionModel);
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I10035, null);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROC0120_100001__簡易検索__検索結果取得結果なし, null);
                     }
 
                     // A full page of 100 may or may not have more items behind it. The page after
@@ -2393,7 +2393,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
                 LogSingleton.Instance.Error(ex);
                 MessageDialogController controller = new MessageDialogController(InjectionModel);
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20042, null);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし, null);
             }
             finally
             {
@@ -2436,7 +2436,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             catch (Exception)
             {
                 MessageDialogController controller = new MessageDialogController(InjectionModel);
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E20042, null);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし, null);
                 return false;
             }
             finally

@@ -100,7 +100,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     // A null response shows the failure dialog and leaves the root showing no
                     // items.
                     MessageDialogController controller = new MessageDialogController(folderModel.InjectionModel);
-                    controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.FailedSettingFolderTree);
+                    controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                     return false;
                 }
 
@@ -211,7 +211,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 // Any exception, including a missing id during exclusion checks, ends in the same
                 // dialog and a false result.
                 MessageDialogController controller = new MessageDialogController(folderModel.InjectionModel);
-                controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.FailedSettingFolderTree);
+                controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                 return false;
             }
             finally

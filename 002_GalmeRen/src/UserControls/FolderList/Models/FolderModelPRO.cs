@@ -116,7 +116,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 if (response == null)
                 {
                     var controller = new MessageDialogController(folderModel.InjectionModel);
-                    controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.ERR_NOT_IMPLEMENT);
+                    controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                     return false;
                 }
                 foreach (FetchFolderObjectInfoInnerModel target in response.FolderObjects)
@@ -146,7 +146,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             catch (Exception ex)
             {
                 var controller = new MessageDialogController(folderModel.InjectionModel);
-                controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.ERR_NOT_IMPLEMENT);
+                controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                 return false;
             }
             finally
@@ -212,7 +212,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 if (response == null)
                 {
                     var controller = new MessageDialogController(folderModel.InjectionModel);
-                    controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.ERR_NOT_IMPLEMENT);
+                    controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                     return false;
                 }
                 root.FolderNodeStatus = FolderNodeStatus.ROOT_FOLDER;
@@ -267,7 +267,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             catch (Exception e)
             {
                 var controller = new MessageDialogController(folderModel.InjectionModel);
-                controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.ERR_NOT_IMPLEMENT);
+                controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                 return false;
             }
             finally

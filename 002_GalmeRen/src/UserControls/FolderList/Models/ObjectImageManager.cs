@@ -183,9 +183,9 @@ namespace GalmeRen.UserControls.FolderList.Models
 		/// <param name="ex"></param>
 		private void OutputGetImagedExceptionLog(ApiErrorException ex)
 		{
-			// Msg406 is the default for any status code not listed below. An OK status returns
+			// E_COMMON_090012 is the default for any status code not listed below. An OK status returns
 			// without logging.
-			var messageType = MessagesForUsers.Msg406;
+			var messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 
 			switch (ex.StatusCode)
 			{
@@ -193,52 +193,52 @@ namespace GalmeRen.UserControls.FolderList.Models
 				case System.Net.HttpStatusCode.OK:
 					return;
 				case System.Net.HttpStatusCode.Unauthorized:
-					messageType = MessagesForUsers.Msg406;
+					messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
 				case System.Net.HttpStatusCode.NotFound:
-					messageType = MessagesForUsers.Msg022;
+					messageType = MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 					break;
 				case System.Net.HttpStatusCode.MethodNotAllowed:
-                    messageType = MessagesForUsers.Msg406;
+                    messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     break;
 				case System.Net.HttpStatusCode.Conflict:
-					// A Conflict with an error code that is not listed keeps the Msg406 default.
+					// A Conflict with an error code that is not listed keeps the E_COMMON_090012 default.
 					switch (ex.XFBSErrorCode)
 					{
 						case XFBSErrorCode.ADMIN_ACCOUNT_EXIST:
-							messageType = MessagesForUsers.Msg406;
+							messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 							break;
 						case XFBSErrorCode.ILLEGAL_FILE_NAME:
-							messageType = MessagesForUsers.Msg169;
+							messageType = MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列;
 							break;
 						case XFBSErrorCode.NOT_PERMIT_ACCESS:
-							messageType = MessagesForUsers.Msg001;
+							messageType = MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
 							break;
 						case XFBSErrorCode.ACCESS_PRIVILEGES_ERROR:
-							messageType = MessagesForUsers.Msg406;
+							messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 							break;
 						case XFBSErrorCode.BAD_REQUEST:
-							messageType = MessagesForUsers.Msg406;
+							messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 							break;
 						case XFBSErrorCode.NOT_AD_ACCOUNT:
-							messageType = MessagesForUsers.Msg108;
+							messageType = MessagesForUsers.E_PROM0000_110001__同期フォルダ__作成者都合;
 							break;
 						case XFBSErrorCode.SYNCFOLDER_ERROR:
-							messageType = MessagesForUsers.Msg108;
+							messageType = MessagesForUsers.E_PROM0000_110001__同期フォルダ__作成者都合;
 							break;
 						case XFBSErrorCode.SYNCFOLDER_OVER_USE_ERROR:
-							messageType = MessagesForUsers.Msg109;
+							messageType = MessagesForUsers.E_PROM0000_110002__同期フォルダ__設定容量超過;
 							break;
 						case XFBSErrorCode.REGIST_USER_STANDARD_SYNCFOLDER_ERROR:
-							messageType = MessagesForUsers.Msg110;
+							messageType = MessagesForUsers.E_PROM0000_110004__同期フォルダ__プラン変更無料;
 							break;
 						case XFBSErrorCode.SMARTPHONE_UPLOAD_ERROR:
-							messageType = MessagesForUsers.Msg108;
+							messageType = MessagesForUsers.E_PROM0000_110001__同期フォルダ__作成者都合;
 							break;
 					}
 					break;
 				case System.Net.HttpStatusCode.ServiceUnavailable:
-					messageType = MessagesForUsers.Msg406;
+					messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 					break;
 			}
 

@@ -114,11 +114,11 @@ namespace GalmeRen.UserControls.FolderList.Models
             // opens.
             if (FOLDER_LIST_INVOKE_PREVIEW_COUNT < createNewCount)
             {
-                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.列挙数制限中);
+                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_PROJ0000_100002__プレビュー__プレビュー最大数超過);
             }
             else if (FOLDER_LIST_INVOKE_PREVIEW_COUNT < PreviewWindowList.Count + createNewCount)
             {
-                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.列挙数制限中);
+                _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_PROJ0000_100002__プレビュー__プレビュー最大数超過);
             }
             else
             {
@@ -229,7 +229,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             }
             else if (errorMessages.Count > 1)
             {
-                MultiErrorShowDialogHelper.ShowErrorDialog(MessagesForUsers.ファイル_フォルダーのアップロードに失敗_詳細, errorMessages);
+                MultiErrorShowDialogHelper.ShowErrorDialog(MessagesForUsers.E_PROJ0000_110039__アップロード__複数要因, errorMessages);
             }
             else if (uploadParams.DeleteOnSucceeded) //削除フラグがオンならば完了後ローカルを削除する
             {
@@ -253,7 +253,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     catch (Exception e)
                     {
                         LogSingleton.Instance.Error(e);
-                        _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers._0_は移動済み_削除済みであるか_処理中に移動_削除されました, ptgetFullPath);
+                        _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, MessagesForUsers.E_PROJ0000_110041__アップロード__切り取り削除失敗, ptgetFullPath);
                         // Deletion stops at the first failure, so items after it stay on disk and
                         // only one message is shown.
                         break;
@@ -621,7 +621,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     return;
                 }
             }
-            CheckBoxMessageDialogHelper conform = new CheckBoxMessageDialogHelper(DontShowNextTime.Download, MessagesForUsers.ダウンロードフォルダ作成警告_フォルダ再作成_内部にあるファイルは上書きされる_継続, folderModel.InjectionModel.AccountId);
+            CheckBoxMessageDialogHelper conform = new CheckBoxMessageDialogHelper(DontShowNextTime.Download, MessagesForUsers.W_PROJ0800_110001__ダウンロード__上書き確認, folderModel.InjectionModel.AccountId);
             if (!conform.DontShowNextTime)
             {
                 ButtonResult result = ButtonResult.None;

@@ -143,7 +143,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 				// 貼り付け先の中にある.autodeleteファイルは移動、コピー元とファイル名が重複すると上書きされてしまうため、対象から除外するかどうかの警告を出す
 				if (destinationObject.IsAutoDelete)
 				{
-					MessagesForUsers message = operationType == OperationType.Copy ? MessagesForUsers.OmitAutoDeleteCopy : MessagesForUsers.OmitAutoDeleteMove;
+					MessagesForUsers message = operationType == OperationType.Copy ? MessagesForUsers.W_PROJ0000_110006__コピー先__自動削除設定あり : MessagesForUsers.W_PROJ0000_110005__移動先__自動削除設定あり;
 					var result = messageDialogController.ShowDialogAndWriteLog(folderModel.DialogService, message);
 					// 「対象から除外する」をタップした場合は処理を続け、「キャンセル」「処理を続ける」をタップした場合、処理を終了する
 					var flg = (
@@ -236,7 +236,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						{
 							// Posted asynchronously so the completion dialog and refresh run on
 							// the UI thread after the worker finishes.
-							dispatcher.BeginInvoke(PasteCompleteNotifyTarget, destinationObject, sourceObjects, errList, selectedFolder, tmpPage, MessagesForUsers.CopyingComplete, isSearchResultDisplayed, OperationType.Copy);
+							dispatcher.BeginInvoke(PasteCompleteNotifyTarget, destinationObject, sourceObjects, errList, selectedFolder, tmpPage, MessagesForUsers.E_PROJ0000_110031__コピー__複数要因, isSearchResultDisplayed, OperationType.Copy);
 						},
 						copyModel =>
 						{
@@ -281,7 +281,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						//参照ユーザーのみ
 						if (sourceObject.IsViewOnly)
 						{
-							ErrMessages.Add(MessagesForUsers.WriteBackNotGranted);
+							ErrMessages.Add(MessagesForUsers.E_PROJ0000_110011__コピー移動貼り付け名前変更削除__フレッツ閲覧制限);
 							continue;
 						}
 
@@ -298,14 +298,14 @@ namespace GalmeRen.UserControls.FolderList.Models
 						// objects (folders plus files) stops this item and all remaining ones.
 						if (10000 <= totalList?.totalCount)
 						{
-							ErrMessages.Add(MessagesForUsers.ExceedCopyLimitCount);
+							ErrMessages.Add(MessagesForUsers.E_PROJ0000_110007__コピー__コピー元ファイル数超過);
 							break;
 						}
 						// The limit is 10 × 1024³ = 10737418240 bytes; exactly that size is still
 						// allowed.
 						if (totalList?.totalSize > D_FOLDER_LIST_SCREEN_COPY_FILE_SIZE_LIMIT)
 						{
-							ErrMessages.Add(MessagesForUsers.ExceedCopyLimitSize);
+							ErrMessages.Add(MessagesForUsers.E_PROJ0000_110008__コピー__コピー元サイズ超過);
 							break;
 						}
 
@@ -328,7 +328,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 					catch (Exception ex)
 					{
 						LogSingleton.Instance.Error(ex);
-						var message = MessagesForUsers.FileCopyErrorOccurrence;
+						var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						// Cancellation ends the loop without adding a message; other errors are
 						// recorded and the next item is tried.
 						if (ex is OperationCanceledException)
@@ -346,7 +346,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			catch (Exception ex)
 			{
 				LogSingleton.Instance.Error(ex);
-				ErrMessages.Add(MessagesForUsers.FileCopyErrorOccurrence);
+				ErrMessages.Add(MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
 			}
 			finally
 			{
@@ -598,7 +598,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 				catch (Exception ex)
 				{
 					LogSingleton.Instance.Error(ex);
-					var message = MessagesForUsers.FileCopyErrorOccurrence;
+					var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 					// Cancellation aborts the whole descent. Any other child failure is recorded
 					// and the loop moves on to the next child.
 					if (ex is OperationCanceledException)
@@ -622,7 +622,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 		private void OnMoveFiles(IObjectItemModel destinationObject, List<IObjectItemModel> sourceObjects)
 		{
 			// 確認
-			CheckBoxMessageDialogHelper checkBoxMessageDialogHelper = new CheckBoxMessageDialogHelper(DontShowNextTime.Move, MessagesForUsers.Move, folderModel.InjectionModel.AccountId);
+			CheckBoxMessageDialogHelper checkBoxMessageDialogHelper = new CheckBoxMessageDialogHelper(DontShowNextTime.Move, MessagesForUsers.I_PROJ0000_110001__移動__連番付与確認, folderModel.InjectionModel.AccountId);
 			// The confirmation is skipped when the user has ticked not to show it again for this
 			// account.
 			if (!checkBoxMessageDialogHelper.DontShowNextTime)
@@ -660,7 +660,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						sourceObjects,
 						errList =>
 						{
-							dispatcher.BeginInvoke(PasteCompleteNotifyTarget, destinationObject, sourceObjects, errList, selectedFolder, tmpPage, MessagesForUsers.MoveComplete, isSearchResultDisplayed, OperationType.Move);
+							dispatcher.BeginInvoke(PasteCompleteNotifyTarget, destinationObject, sourceObjects, errList, selectedFolder, tmpPage, MessagesForUsers.E_PROJ0000_110032__移動__複数要因, isSearchResultDisplayed, OperationType.Move);
 						},
 						ct).GetAwaiter().GetResult();
 				}
@@ -691,7 +691,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 					//参照ユーザーのみ
 					if (item.IsViewOnly)
 					{
-						ErrMessages.Add(MessagesForUsers.WriteBackNotGranted);
+						ErrMessages.Add(MessagesForUsers.E_PROJ0000_110011__コピー移動貼り付け名前変更削除__フレッツ閲覧制限);
 						continue;
 					}
 					// 移動に失敗したら終了
@@ -704,7 +704,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			catch (Exception ex)
 			{
 				LogSingleton.Instance.Error(ex);
-				ErrMessages.Add(MessagesForUsers.FileCopyErrorOccurrence);
+				ErrMessages.Add(MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
 			}
 			finally
 			{
@@ -739,7 +739,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			// Reaching 10000 objects blocks the move; there is no size limit for moves.
 			if (D_FOLDER_LIST_SCREEN_MOVE_FILE_COUNT_LIMIT <= totalList?.totalCount)
 			{
-				ErrMessages.Add(MessagesForUsers.ExceedMoveLimitCount);
+				ErrMessages.Add(MessagesForUsers.E_PROJ0000_110028__移動__移動元ファイル数上限超過);
 				return false;
 			}
 
@@ -762,7 +762,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			catch (Exception ex)
 			{
 				LogSingleton.Instance.Error(ex);
-				var message = MessagesForUsers.FileCopyErrorOccurrence;
+				var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 				if (ex is OperationCanceledException)
 				{
 					return false;
@@ -810,7 +810,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			catch (Exception ex)
 			{
 				LogSingleton.Instance.Error(ex);
-				var message = MessagesForUsers.FileCopyErrorOccurrence;
+				var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 				if (ex is OperationCanceledException)
 				{
 					//終了
@@ -887,7 +887,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			catch (Exception ex)
 			{
 				LogSingleton.Instance.Error(ex);
-				var message = MessagesForUsers.FileCopyErrorOccurrence;
+				var message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 				if (ex is OperationCanceledException)
 				{
 					//終了
@@ -912,41 +912,41 @@ namespace GalmeRen.UserControls.FolderList.Models
 			switch (ex.StatusCode)
 			{
 				case HttpStatusCode.NotFound:
-					return MessagesForUsers.ItemNotFound;
+					return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 
 				case HttpStatusCode.Conflict:
 					switch (ex.XFBSErrorCode)
 					{
 						case XFBSErrorCode.InternalComputationErrorOccurred:
-							return MessagesForUsers.CopyInternalComputationError;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						case XFBSErrorCode.SubfolderWasSpecifiedAsTheCopyDestination: // フォルダ配下にコピー先は指定不可
-							return MessagesForUsers.YouCannotCopyYourselfToAnyOfThe;
+							return MessagesForUsers.E_PROJ0000_110029__コピー__禁止動作;
 						case XFBSErrorCode.TheSameName:
-							return MessagesForUsers.NameAlreadyExists;
+							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						case XFBSErrorCode.AlreadyExistsTheSameCommentObject: // OverWrite以外にオーバーライドを指定した場合
-							return MessagesForUsers.UsageCopyAPIErrorOverride;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						case XFBSErrorCode.DestinationDirIdPathUnsatisfyingPath: // コピー先のObjectIdPathが正しくなかったら
-							return MessagesForUsers.PropertyValueOutOfRange;
+							return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 						case XFBSErrorCode.NoWritePermission:
-							return MessagesForUsers.WriteBackNotGranted;
+							return MessagesForUsers.E_PROJ0000_110011__コピー移動貼り付け名前変更削除__フレッツ閲覧制限;
 						case XFBSErrorCode.CompressionNotComplete:
 						case XFBSErrorCode.CompressionCancel:
 						case XFBSErrorCode.CompressionInProgress:
 						case XFBSErrorCode.CompressionFail:
 							return MessagesForUsers.FileIsBeingCompressed;
 						case XFBSErrorCode.ErrorOccurredDuringCompression:
-							return MessagesForUsers.CompressionErrorOccurred;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						case XFBSErrorCode.AnErrorOccurredInLockFile:
-							return MessagesForUsers.FileLockErrorOccurred;
+							return MessagesForUsers.E_PROJ0000_110016__名前変更移動削除__MSO編集中;
 						case XFBSErrorCode.UnableToTryToLockFile:
-							return MessagesForUsers.FileLockFailed;
+							return MessagesForUsers.E_PROJ0000_110016__名前変更移動削除__MSO編集中;
 						default:
-							return MessagesForUsers.FileCopyErrorOccurrence;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 					}
 				case HttpStatusCode.BadGateway:
-					return MessagesForUsers.CheckActFolderRename;
+					return MessagesForUsers.I_PROJ0000_110002__コピー__502エラー発生;
 				default:
-					return MessagesForUsers.FileCopyErrorOccurrence;
+					return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 			}
 		}
 		/// <summary>
@@ -959,7 +959,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			switch (ex.StatusCode)
 			{
 				case HttpStatusCode.NotFound:
-					return MessagesForUsers.ItemNotFound;
+					return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 
 				case HttpStatusCode.Conflict:
 					switch (ex.XFBSErrorCode)
@@ -967,26 +967,26 @@ namespace GalmeRen.UserControls.FolderList.Models
 						case XFBSErrorCode.SubfolderWasSpecifiedAsTheMoveDestination:
 							return MessagesForUsers.YouCannotMoveYourselfToAnyOfThe;
 						case XFBSErrorCode.TheSameName:
-							return MessagesForUsers.NameAlreadyExists;
+							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						case XFBSErrorCode.MoveDestinationIsSameFolder:
 							return MessagesForUsers.CannotMoveToSameFolder;
 						case XFBSErrorCode.CouldNotSatisfyRequestHeaders:
-							return MessagesForUsers.TheFileOrFolderYouAreTryingToChange;
+							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						case XFBSErrorCode.NoWritePermission:
-							return MessagesForUsers.WriteBackNotGranted;
+							return MessagesForUsers.E_PROJ0000_110011__コピー移動貼り付け名前変更削除__フレッツ閲覧制限;
 						case XFBSErrorCode.CompressionNotComplete:
 						case XFBSErrorCode.CompressionCancel:
 						case XFBSErrorCode.CompressionFail:
 							return MessagesForUsers.FileIsBeingCompressed;
 						case XFBSErrorCode.AnErrorOccurredInLockFile:
-							return MessagesForUsers.FileLockErrorOccurred;
+							return MessagesForUsers.E_PROJ0000_110016__名前変更移動削除__MSO編集中;
 						case XFBSErrorCode.UnableToTryToLockFile:
-							return MessagesForUsers.FileLockFailed;
+							return MessagesForUsers.E_PROJ0000_110016__名前変更移動削除__MSO編集中;
 						default:
-							return MessagesForUsers.FileCopyErrorOccurrence;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 					}
 				default:
-					return MessagesForUsers.FileCopyErrorOccurrence;
+					return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 			}
 		}
 		/// <summary>
@@ -999,31 +999,31 @@ namespace GalmeRen.UserControls.FolderList.Models
 			switch (ex.StatusCode)
 			{
 				case HttpStatusCode.NotFound:
-					return MessagesForUsers.FolderNotFoundGetFileInfo;
+					return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 
 				case HttpStatusCode.Conflict:
 					switch (ex.XFBSErrorCode)
 					{
 						// HTTP409 errorCode : 009
 						case XFBSErrorCode.InternalComputationErrorOccurred:
-							return MessagesForUsers.UnmatchedFileHead;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						// HTTP409 errorCode : 031
 						case XFBSErrorCode.TheSameName:
-							return MessagesForUsers.NameAlreadyExists;
+							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						// HTTP409 errorCode : 110
 						case XFBSErrorCode.CompressionNotComplete:
 						case XFBSErrorCode.CompressionCancel:
 						case XFBSErrorCode.CompressionFail:
 							return MessagesForUsers.FileIsBeingCompressed;
 						case XFBSErrorCode.AnErrorOccurredInLockFile:
-							return MessagesForUsers.FileLockErrorOccurred;
+							return MessagesForUsers.E_PROJ0000_110016__名前変更移動削除__MSO編集中;
 						case XFBSErrorCode.UnableToTryToLockFile:
-							return MessagesForUsers.FileLockFailed;
+							return MessagesForUsers.E_PROJ0000_110016__名前変更移動削除__MSO編集中;
 						default:
-							return MessagesForUsers.FileCopyErrorOccurrence;
+							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 					}
 				default:
-					return MessagesForUsers.FileCopyErrorOccurrence;
+					return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 			}
 		}
 

@@ -224,7 +224,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
                 // 失敗
 
                 var msgCtl = new MessageDialogController(InjectionModel);
-                msgCtl.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FlolderNotExistHistory);
+                msgCtl.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定);
             }
         }
 

@@ -476,7 +476,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
                 // On failure, the user sees the window-size update error dialog. The exception is
                 // still rethrown, so the caller's flow is interrupted.
                 MessageDialogController errDialog = new(InjectionModel);
-                errDialog.ShowDialogAndWriteLog(DialogService!, Core.Const.MessagesForUsers.MSG_ERROR_NO159_WINDOW_SIZE_UPDATE_FAILED);
+                errDialog.ShowDialogAndWriteLog(DialogService!, Core.Const.MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                 throw;
             }
         }

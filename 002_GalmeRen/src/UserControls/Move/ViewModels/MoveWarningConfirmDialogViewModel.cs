@@ -244,12 +244,12 @@ namespace GalmeRen.UserControls.Move.ViewModels
             LogSingleton.Instance.Error(ex);
 
             // OutOfMemoryExceptionの場合は、専用メッセージを表示する
-            var dispmsg = MessagesForUsers.Msg000177;
+            var dispmsg = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             // OutOfMemoryException gets its own message; every other exception shows the general
             // one.
             if (ex is OutOfMemoryException)
             {
-                dispmsg = MessagesForUsers.Msg000178;
+                dispmsg = MessagesForUsers.E_COMMON_090013__システムエラー__メモリ不足が発生;
             }
 
             // The error dialog comes from the main window's DialogService because this class keeps

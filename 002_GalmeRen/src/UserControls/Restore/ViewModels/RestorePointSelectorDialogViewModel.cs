@@ -317,7 +317,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                 }
                 else
                 {
-                    messageID = MessagesForUsers.MsgErrRestoreRequired2;
+                    messageID = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                 }
                 this.messageDialogController.ShowDialogAndWriteLog(
                     dataContext.DialogService,
@@ -347,7 +347,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
         {
             // Any status or XFBS code not handled below falls back to the default message, so new
             // codes need no change here to remain displayable.
-            MessagesForUsers messageID = MessagesForUsers.MsgErrDefault;
+            MessagesForUsers messageID = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             switch (ex.StatusCode)
             {
                 case HttpStatusCode.Unauthorized:
@@ -364,7 +364,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                     }
                     break;
                 case HttpStatusCode.NotFound:                   // MSG_RESTORE_ERR2
-                    messageID = MessagesForUsers.MsgErrRestoreRequired2;
+                    messageID = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                     break;
                 case HttpStatusCode.MethodNotAllowed:           // MSG_RESTORE_ERR1
                     break;
@@ -376,12 +376,12 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                         case XFBSErrorCode.VersionBreakdownOccured: // MSG_RESTORE_ERR1
                             // Only VersionBreakdownOccured and UploadUnexecuted change the message
                             // under Conflict; the other Conflict codes keep the default.
-                            messageID = MessagesForUsers.MsgErrRestoreRequired3;
+                            messageID = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case XFBSErrorCode.TransactionFailed:       // MSG_RESTORE_ERR1
                             break;
                         case XFBSErrorCode.UploadUnexecuted:        // MSG_RESTORE_ERR4
-                            messageID = MessagesForUsers.MsgErrRestoreRequired;
+                            messageID = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                             break;
                     }
                     break;
@@ -513,7 +513,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                         // NW接続に失敗した場合は、エラーダイアログを表示する
                         this.messageDialogController.ShowDialogAndWriteLog(
                             dataContext.DialogService,
-                            MessagesForUsers.MsgErrRestoreCheckDiskFailed);
+                            MessagesForUsers.E_COMMON_090050__ネットワークドライブのユーザ名またはパスワードが間違えている場合);
                         this.IsForwardButtonEnabled.Value = true;
                         return;
                     }
@@ -524,7 +524,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                 // 確認ダイアログ表示
                 var replyButton = this.messageDialogController.ShowDialogAndWriteLog(
                     dataContext.DialogService,
-                    MessagesForUsers.MsgAskingForRestoreExecution);
+                    MessagesForUsers.W_PROJ0610_100001__復元__上書き確認);
                 // Any answer other than Yes returns to folder selection with the inputs kept.
                 if (replyButton != ButtonResult.Yes)
                 {
@@ -569,7 +569,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                     LogSingleton.Instance.Error(ex);
                     this.messageDialogController.ShowDialogAndWriteLog(
                         dataContext.DialogService,
-                        MessagesForUsers.MsgErrDefault);
+                        MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                 }
                 finally
                 {
@@ -639,7 +639,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                     this.IsForwardButtonEnabled.Value = false;
                     this.messageDialogController.ShowDialogAndWriteLog(
                        dataContext.DialogService,
-                        MessagesForUsers.MsgErrRestoreNDPhysicalPath);
+                        MessagesForUsers.E_COMMON_130001__復元__ネットワークドライブの割り当て設定なし);
                     return;
                 }
 
@@ -663,7 +663,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                         this.IsForwardButtonEnabled.Value = false;
                         this.messageDialogController.ShowDialogAndWriteLog(
                             dataContext.DialogService,
-                            MessagesForUsers.MsgErrRestoreIncorrectPath);
+                            MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                     }
                     else if (driveType == DriveType.Network)
                     {
@@ -677,7 +677,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                             this.IsForwardButtonEnabled.Value = false;
                             this.messageDialogController.ShowDialogAndWriteLog(
                                 dataContext.DialogService,
-                                MessagesForUsers.MsgErrRestoreNoMountDrive);
+                                MessagesForUsers.E_COMMON_090054__ネットワークドライブ接続__ドライブのUNCパス名が取得できない);
                         }
                         else
                         {
@@ -702,7 +702,7 @@ namespace GalmeRen.UserControls.Restore.ViewModels
                     LogSingleton.Instance.Error(ex);
                     this.messageDialogController.ShowDialogAndWriteLog(
                             dataContext.DialogService,
-                            MessagesForUsers.MsgErrRestoreIncorrectPath);
+                            MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                 }
             }
         }
