@@ -439,10 +439,10 @@ namespace GalmeRen.Controllers.Upload
                         case XFBSErrorCode.ERR_NEWOBJECT_AUTOREN_BRACKET:
                             retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
-                        case XFBSErrorCode.ERR_FILE_EXIST:
+                        case XFBSErrorCode._21_ResourceExist:
                             retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
-                        case XFBSErrorCode.ERR_AUTH_EXPIRE:
+                        case XFBSErrorCode._41_AccountLock:
                             retMessageId = MessagesForUsers.E_PROJ0300_110006__アップロード__権限なし;
                             break;
                         case XFBSErrorCode.ERR_FILE_LOCK:
@@ -615,13 +615,13 @@ namespace GalmeRen.Controllers.Upload
                         case XFBSErrorCode.ERR_SYSTEM:
                             retMessageId = MessagesForUsers.E_PROJ0300_110002__アップロード__バックアップ失敗;
                             break;
-                        case XFBSErrorCode.ERR_FOLDER_MAX_OBJECT:
+                        case XFBSErrorCode._15_TagLimitOver:
                             retMessageId = MessagesForUsers.ERR_USE_LIMIT_FLD_FILES;
                             break;
-                        case XFBSErrorCode.ERR_AUTH_EXPIRE:
+                        case XFBSErrorCode._41_AccountLock:
                             retMessageId = MessagesForUsers.E_PROJ0300_110006__アップロード__権限なし;
                             break;
-                        case XFBSErrorCode.ERR_OBJCT_FUNC_UNITLIMIT:
+                        case XFBSErrorCode._13_QuotalimitOver:
                             retMessageId = MessagesForUsers.E_PROJ0300_110001__アップロード__空き容量なし;
                             break;
                         case XFBSErrorCode.ERR_FILE_SOFT_MANDATORY:

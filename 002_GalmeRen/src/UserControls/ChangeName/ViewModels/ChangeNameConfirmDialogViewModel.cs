@@ -447,7 +447,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
                         XFBSErrorCode.FileNameError => MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列,
                         XFBSErrorCode.EntryPointInspractical => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
                         XFBSErrorCode.DirectoryNotFound => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
-                        XFBSErrorCode.DirectoryExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,
+                        XFBSErrorCode._21_ResourceExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,
                         XFBSErrorCode.RevisionAlreadyExist or XFBSErrorCode.RevisionNameAlreadyExist or XFBSErrorCode.RevisionFolderAlreadyExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,
                         XFBSErrorCode.CannotChangeEntryPoint => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
                         XFBSErrorCode.ReleaseVerAlreadyExist => MessagesForUsers.E_PROJ0000_110017__名前変更__重複登録,

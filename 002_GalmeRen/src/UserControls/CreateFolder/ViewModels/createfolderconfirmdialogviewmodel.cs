@@ -287,11 +287,11 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
                         case XFBSErrorCode.XFBS_ERROR_FPORT_FAIL_CREATE_FUSEFS:
                         case XFBSErrorCode.XFBS_ERROR_FPORT_FAIL_CREATE_FUSEFS_BROKEN:
                             return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
-                        case XFBSErrorCode.XFBS_EXIST_PATH:
+                        case XFBSErrorCode._21_ResourceExist:
                             return MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録;
                         case XFBSErrorCode.XFBS_INVALID_PATH:
                             return MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列;
-                        case XFBSErrorCode.XFBS_NOT_PERMITTED:
+                        case XFBSErrorCode._29_NonAuthority:
                             return MessagesForUsers.NewFolderCreateAtRoomRoot;
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_UPDATED:
                         case XFBSErrorCode.XFBS_INCONSISTENT_STATE_CREATED:

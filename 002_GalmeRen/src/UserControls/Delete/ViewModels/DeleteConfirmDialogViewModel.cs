@@ -550,7 +550,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
                         case XFBSErrorCode.ConnectionIsNotEstablished:
                         case XFBSErrorCode.InterruptSucceedSomeCasesShowErrorDialog:
                             return MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
-                        case XFBSErrorCode.InvalidAuthenticationInfo:
+                        case XFBSErrorCode._68_PasswordWrong:
                             return MessagesForUsers.E_COMMON_090016__ログイン失敗__ログインIDまたはパスワードが誤っている;
                         case XFBSErrorCode.PasswordAuthAlreadyLocked:
                             return MessagesForUsers.E_COMMON_090017__ログイン失敗__ログインIDは現在停止中;

@@ -561,7 +561,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
-                        case XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME:
+                        case XFBSErrorCode._21_ResourceExist:
                             return MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録;  // すでに同名のフォルダが存在している
                     }
                     break;
@@ -585,9 +585,9 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 case HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
-                        case XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME:
+                        case XFBSErrorCode._21_ResourceExist:
                             return MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録;  // すでに同名のフォルダが存在している
-                        case XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR:
+                        case XFBSErrorCode._5_ConflictState:
                             return MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;  // フォルダ操作の同時実行エラー
                         default:
                             return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;  // 上記以外
@@ -657,10 +657,10 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_FOLDER_ID_ON_DATABASE):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
-                            case (XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME):
+                            case (XFBSErrorCode._21_ResourceExist):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録, null);
                                 break;
-                            case (XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR):
+                            case (XFBSErrorCode._5_ConflictState):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_UNABLE_ACCESS_MIGRATION_FILE):
@@ -772,10 +772,10 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_TAG):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
-                            case (XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME):
+                            case (XFBSErrorCode._21_ResourceExist):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録, null);
                                 break;
-                            case (XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR):
+                            case (XFBSErrorCode._5_ConflictState):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_OTHER_MODEL):
@@ -863,10 +863,10 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             case (XFBSErrorCode.XFBS_ERROR_NO_EXIST_FOLDER_ID_ON_DATABASE):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, null);
                                 break;
-                            case (XFBSErrorCode.ALREADY_EXIST_FOLDER_WITH_SAME_NAME):
+                            case (XFBSErrorCode._21_ResourceExist):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110022__フォルダ作成__重複登録, null);
                                 break;
-                            case (XFBSErrorCode.FOLDER_SIMULTANEOUS_OPERATION_ERROR):
+                            case (XFBSErrorCode._5_ConflictState):
                                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中, null);
                                 break;
                             case (XFBSErrorCode.XFBS_ERROR_OBJECT_MIGRATING_TO_ONLINE_SPACE):

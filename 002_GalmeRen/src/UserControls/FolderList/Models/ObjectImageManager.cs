@@ -211,10 +211,10 @@ namespace GalmeRen.UserControls.FolderList.Models
 						case XFBSErrorCode.ILLEGAL_FILE_NAME:
 							messageType = MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列;
 							break;
-						case XFBSErrorCode.NOT_PERMIT_ACCESS:
+						case XFBSErrorCode._10_Inaccessible:
 							messageType = MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
 							break;
-						case XFBSErrorCode.ACCESS_PRIVILEGES_ERROR:
+						case XFBSErrorCode._29_NonAuthority:
 							messageType = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 							break;
 						case XFBSErrorCode.BAD_REQUEST:
@@ -226,7 +226,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						case XFBSErrorCode.SYNCFOLDER_ERROR:
 							messageType = MessagesForUsers.E_PROM0000_110001__同期フォルダ__作成者都合;
 							break;
-						case XFBSErrorCode.SYNCFOLDER_OVER_USE_ERROR:
+						case XFBSErrorCode._121_SyncQuotalimitOver:
 							messageType = MessagesForUsers.E_PROM0000_110002__同期フォルダ__設定容量超過;
 							break;
 						case XFBSErrorCode.REGIST_USER_STANDARD_SYNCFOLDER_ERROR:

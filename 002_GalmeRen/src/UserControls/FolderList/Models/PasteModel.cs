@@ -382,7 +382,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			{
 				if (apiErr.StatusCode == HttpStatusCode.Conflict)
 				{
-					if (apiErr.XFBSErrorCode == XFBSErrorCode.AlreadyExistsTheSameFileOrDirectoryName)
+					if (apiErr.XFBSErrorCode == XFBSErrorCode._21_ResourceExist)
 					{
 						return true;
 					}
@@ -919,15 +919,15 @@ namespace GalmeRen.UserControls.FolderList.Models
 					{
 						case XFBSErrorCode.InternalComputationErrorOccurred:
 							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
-						case XFBSErrorCode.SubfolderWasSpecifiedAsTheCopyDestination: // フォルダ配下にコピー先は指定不可
+						case XFBSErrorCode._71_CopyImpossible: // フォルダ配下にコピー先は指定不可
 							return MessagesForUsers.E_PROJ0000_110029__コピー__禁止動作;
-						case XFBSErrorCode.TheSameName:
+						case XFBSErrorCode._21_ResourceExist:
 							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						case XFBSErrorCode.AlreadyExistsTheSameCommentObject: // OverWrite以外にオーバーライドを指定した場合
 							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						case XFBSErrorCode.DestinationDirIdPathUnsatisfyingPath: // コピー先のObjectIdPathが正しくなかったら
 							return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
-						case XFBSErrorCode.NoWritePermission:
+						case XFBSErrorCode._29_NonAuthority:
 							return MessagesForUsers.E_PROJ0000_110011__コピー移動貼り付け名前変更削除__フレッツ閲覧制限;
 						case XFBSErrorCode.CompressionNotComplete:
 						case XFBSErrorCode.CompressionCancel:
@@ -964,15 +964,15 @@ namespace GalmeRen.UserControls.FolderList.Models
 				case HttpStatusCode.Conflict:
 					switch (ex.XFBSErrorCode)
 					{
-						case XFBSErrorCode.SubfolderWasSpecifiedAsTheMoveDestination:
+						case XFBSErrorCode._8_MovementImpossible:
 							return MessagesForUsers.YouCannotMoveYourselfToAnyOfThe;
-						case XFBSErrorCode.TheSameName:
+						case XFBSErrorCode._21_ResourceExist:
 							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						case XFBSErrorCode.MoveDestinationIsSameFolder:
 							return MessagesForUsers.CannotMoveToSameFolder;
 						case XFBSErrorCode.CouldNotSatisfyRequestHeaders:
 							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
-						case XFBSErrorCode.NoWritePermission:
+						case XFBSErrorCode._29_NonAuthority:
 							return MessagesForUsers.E_PROJ0000_110011__コピー移動貼り付け名前変更削除__フレッツ閲覧制限;
 						case XFBSErrorCode.CompressionNotComplete:
 						case XFBSErrorCode.CompressionCancel:
@@ -1008,7 +1008,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						case XFBSErrorCode.InternalComputationErrorOccurred:
 							return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 						// HTTP409 errorCode : 031
-						case XFBSErrorCode.TheSameName:
+						case XFBSErrorCode._21_ResourceExist:
 							return MessagesForUsers.E_PROJ0000_110013__貼り付け__一部移動不可;
 						// HTTP409 errorCode : 110
 						case XFBSErrorCode.CompressionNotComplete:
