@@ -295,7 +295,7 @@ namespace GalmeRen.ViewModels
             if (selectedFiles.ResultAllCount == 1)
             {
                 // 単体
-                var isFile = selectedFiles.FileDataList[0].ObjectType == EnumObjectType.EnumFile ? true : false;
+                var isFile = selectedFiles.FileDataList[0].ObjectType == EnumObjectType.File ? true : false;
                 FileName = selectedFiles.FileDataList[0].Text.Value;
                 // Keeps the first 16 characters of the save time; this expects a string of at
                 // least that length, otherwise the range throws.
@@ -362,7 +362,7 @@ namespace GalmeRen.ViewModels
                     // Checked once per object, so closing the window stops the loop between
                     // requests.
                     Cts.Token.ThrowIfCancellationRequested();
-                    if (selectedFiles.FileDataList[i].ObjectType == EnumObjectType.EnumFolder)
+                    if (selectedFiles.FileDataList[i].ObjectType == EnumObjectType.Folder)
                     {
                         // Security-space folders are queried through a different repository, but
                         // with the same request.
@@ -456,7 +456,7 @@ namespace GalmeRen.ViewModels
         {
             // In Client mode nothing counts as a security folder. In other modes the folder type,
             // the storage subfolder and then the object path are checked, in that order.
-            if (CoreConstFactory.Const.APP_MODE == AppMode.Client)
+            if (CoreConstFactory.Const.APP_MODE == AppMode.PC)
             {
                 return false;
             }
@@ -465,14 +465,14 @@ namespace GalmeRen.ViewModels
                 // セキュリティフォルダ判定
                 // セキュリティフォルダ判定①　
                 //フォルダタイプがセキュリティフォルダ指定
-                if (fileData.Type == FolderType.EnumEpFolder || fileData.Type == FolderType.EnumEpFolderSlash)
+                if (fileData.Type == FolderType.AutoBackUpFolder || fileData.Type == FolderType.Unknown)
                 {
                     return true;
                 }
 
                 // セキュリティフォルダ判定②　
                 //ストレージサブフォルダがセキュリティフォルダ指定
-                if (fileData.StorageSubFolder == StorageSubFolderType.Security)
+                if (fileData.StorageSubFolder == StorageSubFolderType.SecretFolder)
                 {
                     return true;
                 }

@@ -48,4 +48,17 @@ public enum VirtualFolderType
     /// 手動バックアップ対象ユーザフォルダ
     /// </summary>
     UserFolder,
+    // issue 8: PRO 版のフォルダ一覧（FolderModelPRO）が検索可否を分ける共有フォルダの分類
+    /// <summary>
+    /// 共有クラウドフォルダ
+    /// </summary>
+    SHARE_CLOUD,
+    /// <summary>
+    /// 共有フォルダ
+    /// </summary>
+    SHARE_FOLDER,
+    /// <summary>
+    /// 自分が共有したフォルダ
+    /// </summary>
+    SHARE_BY_ME,
 }

@@ -186,7 +186,7 @@ namespace GalmeRen.Controllers.Download
         {
             // Only this item's own FolderType is tested. The checkFolderType argument does not
             // affect the result.
-            if (this.FolderType != FolderType.CommonFolder)
+            if (this.FolderType != FolderType.NormalFolderOrFile)
             {
                 return false;
             }
@@ -197,7 +197,7 @@ namespace GalmeRen.Controllers.Download
             }
             // CanDownload is consulted only for items stored in Polestar2nd. On other storage it
             // is ignored.
-            if (this.StorageSubFolder == StorageSubFolderType.Polestar2nd && !CanDownload)
+            if (this.StorageSubFolder == StorageSubFolderType.HgitSpeedFolder && !CanDownload)
             {
                 return false;
             }

@@ -223,7 +223,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
             {
                 // A non-null result means another exclusive operation is running, so the rename is
                 // refused before any validation runs.
-                MessagesForUsers? checkResult = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.ChangeObjectName);
+                MessagesForUsers? checkResult = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowChangingName);
                 if (checkResult != null)
                 {
                     dialogController.ShowDialogAndWriteLog(dataContext.DialogService, (MessagesForUsers)checkResult);
@@ -262,7 +262,7 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
                 // TryExecute gets a delegate that blocks on the async ChangeName with GetResult,
                 // so the rename runs synchronously inside the exclusive section.
                 var executionResult = ExclusiveFuncController.Instance.TryExecute(
-                ExecutingServiceState.ChangeObjectName,
+                ExecutingServiceState.NowChangingName,
                 ct => ChangeName(
                         msg =>
                         {

@@ -72,11 +72,11 @@ namespace GalmeRen.UserControls.CopySetting.ViewModels
             DestinationPath.Value = parameters.GetValue<string>("DestinationPath");
             // Both the dialog and the shared paste model start from None, so a closed or cancelled
             // dialog leaves no choice behind.
-            FileSaveType.Value = Core.Const.FileSaveType.None;
-            folderModel.PasteModel.FileSaveType = Core.Const.FileSaveType.None;
+            FileSaveType.Value = Core.Const.FileSaveType.Confirm;
+            folderModel.PasteModel.FileSaveType = Core.Const.FileSaveType.Confirm;
             // The remembered default is asyncBefore unless the user ticks IsVisibleToNext and
             // confirms.
-            folderModel.PasteModel.TmpFileSaveType = Core.Const.FileSaveType.asyncBefore;
+            folderModel.PasteModel.TmpFileSaveType = Core.Const.FileSaveType.Confirm;
             IsOKButtonEnabled.Value = false;
             ConnectSetting = folderModel.ConnectSetting;
         }
@@ -108,7 +108,7 @@ namespace GalmeRen.UserControls.CopySetting.ViewModels
         private void OnClickCancelButton(object obj)
         {
             // Resets the save type to None on cancel so the paste can tell the user backed out.
-            folderModel.PasteModel.FileSaveType = Core.Const.FileSaveType.None;
+            folderModel.PasteModel.FileSaveType = Core.Const.FileSaveType.Confirm;
             //元画面を閉じる
             RequestClose?.Invoke(new DialogResult(ButtonResult.No));
         }

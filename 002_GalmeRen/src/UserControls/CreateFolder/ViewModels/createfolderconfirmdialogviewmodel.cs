@@ -100,8 +100,8 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
             MessageDialogController messageDialogController = new MessageDialogController(dataContext.InjectionModel);
             try
             {
-                // Creation is refused while a download is running; the returned message says why.
-                MessagesForUsers? message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.DownLoad);
+                // Creation is refused while a conflicting operation is running; the returned message says why.
+                MessagesForUsers? message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowCreatingFolder);
                 if (message != null)
                 {
                     messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, (MessagesForUsers)message);
@@ -139,7 +139,7 @@ namespace GalmeRen.UserControls.CreateFolder.ViewModels
                 Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
                 // The async call is blocked on with GetResult inside the exclusive task delegate;
                 // the callback is posted through the dispatcher rather than called directly.
-                ExclusiveTask exclTask = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.CreateFolder, (ct) => CreateFolder(msg => dispatcher.BeginInvoke(CreateFolderCompleteNotifyTarget, msg, reloadParam), ct).GetAwaiter().GetResult());
+                ExclusiveTask exclTask = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.NowCreatingFolder, (ct) => CreateFolder(msg => dispatcher.BeginInvoke(CreateFolderCompleteNotifyTarget, msg, reloadParam), ct).GetAwaiter().GetResult());
                 // A non-null message means the exclusive task was not started, for example because
                 // another exclusive function is running.
                 MessagesForUsers? exclMsg = exclTask.GetMessage();

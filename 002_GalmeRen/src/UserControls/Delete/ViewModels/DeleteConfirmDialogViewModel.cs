@@ -253,12 +253,12 @@ namespace GalmeRen.UserControls.Delete.ViewModels
             RequestClose?.Invoke(new DialogResult(ButtonResult.Yes));
             // Local storage or manual backup folders, when not an auto backup target, are deleted
             // here in-process. Everything else is handed to the background service.
-            if ((TargetStrageType == StrageType.Local || IsManualBackupFolder) && !IsAutoBackupFolder)
+            if ((TargetStrageType == StrageType.Online || IsManualBackupFolder) && !IsAutoBackupFolder)
             {
                 Action<List<MessagesForUsers>, string, int, string> DeleteCompleteNotifyTarget = DeleteCompleteNotify;
                 MessagesForUsers? exclusiveMessage =
                     ExclusiveFuncController.Instance.TryExecute(
-                        ExecutingServiceState.DeleteObject, (ct) =>
+                        ExecutingServiceState.NowOnlineDeleting, (ct) =>
                         {
                             DeleteList(DeleteTargets.Value, (errList) =>
                             {
@@ -334,7 +334,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
                     CurrentExecutingName = targetModel.ObjectName;
                 }
 
-                if (targetModel.ObjectType == EnumObjectType.Folder_Object)
+                if (targetModel.ObjectType == EnumObjectType.Folder)
                 {
                     FetchObjectInfoResponseModelNew GotObject = GetTargetList(targetModel.ObjectId, ct);
                     // A folder is emptied before it is deleted. Files are removed in one batch,
@@ -418,7 +418,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
         {
             FetchObjectInfoResponseModelNew ListData = new FetchObjectInfoResponseModelNew();
 
-            using (var fetchClient = SecurityOnlineFactory.GetFetchObjectInfoClient(FolderModel.ConnectSetting.InternetProtocol, TargetStrageType == StrageType.Local))
+            using (var fetchClient = SecurityOnlineFactory.GetFetchObjectInfoClient(FolderModel.ConnectSetting.InternetProtocol, TargetStrageType == StrageType.Online))
             {
                 try
                 {
@@ -450,7 +450,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
         {
             try
             {
-                using (var deleteClient = SecurityOnlineFactory.GetDeleteObjectClient(FolderModel.ConnectSetting.InternetProtocol, TargetStrageType == StrageType.Local))
+                using (var deleteClient = SecurityOnlineFactory.GetDeleteObjectClient(FolderModel.ConnectSetting.InternetProtocol, TargetStrageType == StrageType.Online))
                 {
                     try { 
                         CommonUtil.ExecuteApiWithRetryAsync(async () =>
@@ -594,7 +594,7 @@ namespace GalmeRen.UserControls.Delete.ViewModels
 
         private (List<DeleteFileFolderRequest> deleteInfo, ReloadParam reloadParam) CreateInfoToDelete(IEnumerable<IObjectItemModel> filedataList)
         {
-            var folderIds = filedataList.Where(item => item.ObjectType == EnumObjectType.Folder_Object).Select(item => item.ObjectId).ToHashSet();
+            var folderIds = filedataList.Where(item => item.ObjectType == EnumObjectType.Folder).Select(item => item.ObjectId).ToHashSet();
             var filesToDelete = filedataList.Select(item => new ObjectToDelete(item));
             // Drops any selected item whose path holds the id of another selected folder, because
             // deleting that folder already removes it. For example, with folder f selected and

@@ -141,7 +141,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
         public IFolderModelAppMode FolderModelAppMode { get; set; }
 
-private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.NONE;
+private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.NotExecuting;
         /// <summary>
         /// Shared by all instances and keyed by object ID. Tree items are looked up here instead of
         /// walking the tree, so every add or remove of a tree node must also update this
@@ -295,7 +295,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             // Any mode not listed here leaves FolderModelAppMode null.
             switch (CoreConstFactory.Const.APP_MODE)
             {
-                case AppMode.STANDARD:
+                case AppMode.PC:
                     FolderModelAppMode = new FolderModelPC(this);
                     break;
                 case AppMode.PRO:
@@ -304,7 +304,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 case AppMode.OEM:
                     FolderModelAppMode = new FolderModelOEM(this);
                     break;
-                case AppMode.RESELLER:
+                case AppMode.VPN:
                     FolderModelAppMode = new FolderModelVPN(this);
                     break;
             }
@@ -392,22 +392,22 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             try
             {
                 // An empty target ID requests the top level of the online storage.
-                var securityResponse = await GetObjectInfo("", 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.ONLINE, kind: Kind.FOLDERS);
+                var securityResponse = await GetObjectInfo("", 1, ThreeStateOrderBy.Ascending, SortByType.Name, StrageType.Online, kind: Kind.Folder);
 
                 if (securityResponse != null)
                 {
-                    var securityFolderId = securityResponse.FolderObjects.Where(v => v.FolderType == CommonAttribute.GetStringValue(FolderType.SECURITY)).FirstOrDefault()?.FolderId;
+                    var securityFolderId = securityResponse.FolderObjects.Where(v => v.FolderType == CommonAttribute.GetStringValue(FolderType.RootFolder)).FirstOrDefault()?.FolderId;
 
                     if (securityFolderId != null)
                     {
-                        var manualBackupResponse = await GetObjectInfo(securityFolderId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, kind: Kind.FOLDERS);
+                        var manualBackupResponse = await GetObjectInfo(securityFolderId, 1, ThreeStateOrderBy.Ascending, SortByType.Name, StrageType.Security, kind: Kind.Folder);
                         if (manualBackupResponse != null)
                         {  
                             var manualBackupFolderId = manualBackupResponse.FolderObjects.Where(v => v.FolderName == ReserveManualBackupFolderName).FirstOrDefault()?.FolderId;
                             if (manualBackupFolderId != null)
                             {
 
-                                var adminUserResponse = await GetObjectInfo(manualBackupFolderId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, kind: Kind.FOLDERS);
+                                var adminUserResponse = await GetObjectInfo(manualBackupFolderId, 1, ThreeStateOrderBy.Ascending, SortByType.Name, StrageType.Security, kind: Kind.Folder);
                                 if (adminUserResponse == null)
                                 {
                                     return;
@@ -424,7 +424,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             // Completion errors are reported through the dispatcher, and a message
                             // from the exclusive controller itself (for example, when the state is
                             // busy) is shown afterwards.
-                            var taskResult = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.CREATE_UPLOAD_DESTINATION, (ct) =>
+                            var taskResult = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.NowCreatingFolder, (ct) =>
                             {
                                 CreateManualBackupFolder(manualBackupFolderId, adminUserFolderName, (msg) =>
                                 {
@@ -497,7 +497,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             folderResponse = await client.GetAsync(InjectionModel, new DefaultUploadDestFolderRequestModel
                             {
                                 DeviceName = ReserveManualBackupFolderName,
-                                Type = ServerUploadTargetRootFolderType.VNDfolder
+                                Type = ServerUploadTargetRootFolderType.Backup
                             });
                         }, cancellationToken: ct);
                         securityFolderId = folderResponse.FolderId;
@@ -602,7 +602,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         /// <param name="targetId">取得対象フォルダID</param>
         /// <param name="page">要求ページ数</param>
         /// <returns></returns>
-        private async Task<FetchObjectInfoResponseModelNew> GetObjectInfo(string targetId, int page, ThreeStateOrderBy orderBy, SortByType sortBy,StrageType strageType, CancellationToken? token = null, Kind kind = Kind.ALL, bool useLimit = false)
+        private async Task<FetchObjectInfoResponseModelNew> GetObjectInfo(string targetId, int page, ThreeStateOrderBy orderBy, SortByType sortBy,StrageType strageType, CancellationToken? token = null, Kind kind = Kind.All, bool useLimit = false)
         {
             try
             {
@@ -610,9 +610,9 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 // and the offset then becomes 0 for any page. Example: page 3 with limit 100 gives
                 // offset 200, while limit 0 gives offset 0.
                 Int32 limit = 100;
-                if(kind == Kind.FOLDERS && useLimit == false) limit = 0;
+                if(kind == Kind.Folder && useLimit == false) limit = 0;
                 ThrowIfCancel(token);
-                using (IFetchObjectsClient client = SecurityOnlineFactory.GetFetchObjectInfoClient(ConnectSetting.InternetProtocol,strageType == StrageType.ONLINE))
+                using (IFetchObjectsClient client = SecurityOnlineFactory.GetFetchObjectInfoClient(ConnectSetting.InternetProtocol,strageType == StrageType.Online))
                 {
                     FetchObjectInfoResponseModelNew repponse = null;
 
@@ -620,7 +620,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     {
                         // NONE sort order is sent as ascending. Any sort other than DATE is sent
                         // as "name".
-                        repponse = await client.GetAsync(InjectionModel, targetId, new FetchObjectInfoRequestModelNew { OrderBy = orderBy == ThreeStateOrderBy.NONE ? SortOrder.ASC : orderBy == ThreeStateOrderBy.ASC ? SortOrder.ASC : SortOrder.DESC, SortBy = sortBy == SortByType.DATE ? "save_time" : "name", Limit = limit, Offset = (limit * (page - 1)), Kind = kind }, token);
+                        repponse = await client.GetAsync(InjectionModel, targetId, new FetchObjectInfoRequestModelNew { OrderBy = orderBy == ThreeStateOrderBy.None ? SortOrder.Ascending : orderBy == ThreeStateOrderBy.Ascending ? SortOrder.Ascending : SortOrder.Descending, SortBy = sortBy == SortByType.SaveTime ? "save_time" : "name", Limit = limit, Offset = (limit * (page - 1)), Kind = kind }, token);
                     }, cancellationToken: token);
 
                     ThrowIfCancel(token);
@@ -735,7 +735,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     {
                         // Kind is always ALL. TargetFolderDisable 1 leaves the selected folder
                         // itself out of the results, and 0 includes it.
-                        repponse = await client.GetAsync(InjectionModel, new SearchObjectInfoRequestModel { OrderBy = orderBy == ThreeStateOrderBy.NONE ? SortOrder.ASC : orderBy == ThreeStateOrderBy.ASC ? SortOrder.ASC : SortOrder.DESC, SortBy = sortBy == SortByType.DATE ? "save_time" : "name", Limit = limit, Offset = offset, Kind = API.Const.Kind.ALL, TargetFolderId = targetId, Keyword = keyword, Tag = null, TargetFolderDisable = targetFolderDisable });
+                        repponse = await client.GetAsync(InjectionModel, new SearchObjectInfoRequestModel { OrderBy = orderBy == ThreeStateOrderBy.None ? SortOrder.Ascending : orderBy == ThreeStateOrderBy.Ascending ? SortOrder.Ascending : SortOrder.Descending, SortBy = sortBy == SortByType.SaveTime ? "save_time" : "name", Limit = limit, Offset = offset, Kind = API.Const.Kind.All, TargetFolderId = targetId, Keyword = keyword, Tag = null, TargetFolderDisable = targetFolderDisable });
                     }, cancellationToken: token);
                     ThrowIfCancel(token);
                     return repponse;
@@ -976,7 +976,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 // Delete completion is raised on every poll that reports it, before the
                 // state-change check below.
                 if(result.IsDeleteItemsComplete) {
-                    OnServiceFunctionComplete?.Invoke(ExecutingServiceState.DELETE_ITEMS);
+                    OnServiceFunctionComplete?.Invoke(ExecutingServiceState.NowDeletingItems);
                 }
                 // The status text is rebuilt only when the service state changes. After an
                 // exception the cached state is kept, so a later poll with the same state will not
@@ -1017,15 +1017,15 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 return;
             }
             var target = ObjectIdTreeItems[objectId];
-            target.FolderNodeStatus = FolderNodeStatus.None;
+            target.FolderNodeStatus = FolderNodeStatus.NoResult;
 
             // These virtual folders, and the admin view of a manual backup folder outside STANDARD
             // mode, are not refetched here.
-            if (target.VirtualFolderType == VirtualFolderType.VPN_BACKUP_FOLDER || target.VirtualFolderType == VirtualFolderType.PROTECTED_RESULT_FOLDER
-                || (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER && CoreConstFactory.Const.APP_MODE != AppMode.STANDARD && InjectionModel.IsAdmin))
+            if (target.VirtualFolderType == VirtualFolderType.AutoBackupRootFolder || target.VirtualFolderType == VirtualFolderType.AutoBackupUserRootFolder
+                || (target.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder && CoreConstFactory.Const.APP_MODE != AppMode.PC && InjectionModel.IsAdmin))
             {
             }
-            else if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER)
+            else if (target.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder)
             {
                 // The manual backup root is rebuilt from the top level of the storage, through the
                 // per-user backup folders.
@@ -1056,14 +1056,14 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             }
             else
             {
-                target.FolderNodeStatus = FolderNodeStatus.None;
+                target.FolderNodeStatus = FolderNodeStatus.NoResult;
                 target.InAcquisition = true;
 
                 var targetObjectId = target.ObjectId;
 
                 // Outside STANDARD mode, a non-admin's manual backup folder is loaded from the
                 // storage top level, so an empty ID is requested.
-                if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER && CoreConstFactory.Const.APP_MODE != AppMode.STANDARD && !InjectionModel.IsAdmin)
+                if (target.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder && CoreConstFactory.Const.APP_MODE != AppMode.PC && !InjectionModel.IsAdmin)
                 {
                     targetObjectId = "";
                 }
@@ -1097,7 +1097,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 continue;
                             }
                             AddViewModel(target, new FolderTreeItemViewModel(InjectionModel, item.FolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, item.LoginId, item.FolderType,
-                                item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.NONE, target.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.Other, target.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                 item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, target), true);
                         }
                         // The node is marked Loaded only when every server result became a child.
@@ -1105,7 +1105,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         // be fetched again.
                         if (response.ResultAllCount == target.Children.Count)
                         {
-                            target.FolderNodeStatus = FolderNodeStatus.Loaded;
+                            target.FolderNodeStatus = FolderNodeStatus.FullResult;
                         }
 
                         ObjectIdTreeItems[target.ObjectId] = target;
@@ -1165,7 +1165,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             var parent = await GetParentFolder(item.FileIdPath, selectedFolder.StrageType);
 
                             ListItems.Add(new FolderListItemViewModel(InjectionModel, item.FolderName, item.FilePath, 0, "", item.SaveTimeStr, item.FileId, item.FileIdPath, InjectionModel.AccountId, InjectionModel.AccountId, item.FileType,
-                            item.ParentFileType, EnumObjectType.FOLDER, VirtualFolderType.NONE, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                            item.ParentFileType, EnumObjectType.Folder, VirtualFolderType.Other, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                             item.IsEnableAutoDelete, item.IsViewOnly, false, IsFolderListIconMode.Value, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, parent));
                         }
                         foreach (var item in response.FileObjects)
@@ -1174,7 +1174,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             var parent = await GetParentFolder(item.FileIdPath, selectedFolder.StrageType);
 
                             ListItems.Add(new FolderListItemViewModel(InjectionModel, item.FileName, item.FilePath, item.FileSize, item.ModifiedTimeStr, item.SaveTimeStr, item.FileId, item.FileIdPath, InjectionModel.AccountId, InjectionModel.AccountId, item.FileType,
-                            item.ParentFileType, EnumObjectType.FILE, VirtualFolderType.NONE, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), item.IsAttachment,
+                            item.ParentFileType, EnumObjectType.File, VirtualFolderType.Other, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), item.IsAttachment,
                             item.IsEnableAutoDelete, item.IsViewOnly, false, IsFolderListIconMode.Value, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, parent));
                         }
                         ThrowIfCancel(token);
@@ -1218,7 +1218,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             // Collects every member folder ID page by page until a page returns
                             // nothing. This is done once per selection and reset when the
                             // selection or the reload flag changes.
-                            FetchObjectInfoResponseModelNew response = await GetObjectInfo(selectedFolder.ObjectId, pageNo, ThreeStateOrderBy.ASC, SortByType.NAME, selectedFolder.StrageType, token, Kind.ALL, false);
+                            FetchObjectInfoResponseModelNew response = await GetObjectInfo(selectedFolder.ObjectId, pageNo, ThreeStateOrderBy.Ascending, SortByType.Name, selectedFolder.StrageType, token, Kind.All, false);
 
                             if (response.ResultCount < 1)
                             {
@@ -1263,7 +1263,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         {
                             // TargetFolderDisable 0 includes the member folder itself in its own
                             // results.
-                            SearchObjectInfoResponseModel response = await SearchObjectInfo(syncOwnerMemberFolderIdList[count], keyword, tmpOffset, ThreeStateOrderBy.ASC, SortByType.NAME, token, 100, 0);
+                            SearchObjectInfoResponseModel response = await SearchObjectInfo(syncOwnerMemberFolderIdList[count], keyword, tmpOffset, ThreeStateOrderBy.Ascending, SortByType.Name, token, 100, 0);
 
                             if (response.ResultCount < 1)
                             {
@@ -1276,7 +1276,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 var parent = await GetParentFolder(item.FileIdPath, selectedFolder.StrageType);
 
                                 ListItems.Add(new FolderListItemViewModel(InjectionModel, item.FolderName, item.FilePath, 0, "", item.SaveTimeStr, item.FileId, item.FileIdPath, InjectionModel.AccountId, InjectionModel.AccountId, item.FileType,
-                                item.ParentFileType, EnumObjectType.FOLDER, VirtualFolderType.NONE, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                item.ParentFileType, EnumObjectType.Folder, VirtualFolderType.Other, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                 item.IsEnableAutoDelete, item.IsViewOnly, syncFolderUpdateBadgeModel.IsUpdate(item.FileId), IsFolderListIconMode.Value, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, parent));
                                 // tmpOffset counts items taken from the current member folder, so
                                 // the next request or page continues from there.
@@ -1297,7 +1297,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 var parent = await GetParentFolder(item.FileIdPath, selectedFolder.StrageType);
 
                                 ListItems.Add(new FolderListItemViewModel(InjectionModel, item.FileName, item.FilePath, item.FileSize, item.ModifiedTimeStr, item.SaveTimeStr, item.FileId, item.FileIdPath, InjectionModel.AccountId, InjectionModel.AccountId, item.FileType,
-                                item.ParentFileType, EnumObjectType.FILE, VirtualFolderType.NONE, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), item.IsAttachment,
+                                item.ParentFileType, EnumObjectType.File, VirtualFolderType.Other, selectedFolder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), item.IsAttachment,
                                 item.IsEnableAutoDelete, item.IsViewOnly, false, IsFolderListIconMode.Value, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, parent));
                                 tmpOffset++;
 
@@ -1337,7 +1337,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         {
                             for (; count < syncOwnerMemberFolderIdList.Count; count++)
                             {
-                                SearchObjectInfoResponseModel response = await SearchObjectInfo(syncOwnerMemberFolderIdList[count], keyword, tmpOffset, ThreeStateOrderBy.ASC, SortByType.NAME, token, 1, 0);
+                                SearchObjectInfoResponseModel response = await SearchObjectInfo(syncOwnerMemberFolderIdList[count], keyword, tmpOffset, ThreeStateOrderBy.Ascending, SortByType.Name, token, 1, 0);
 
                                 ThrowIfCancel(token);
 
@@ -1419,8 +1419,8 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 var syncFolderUpdateBadgeModel = new SyncFolderUpdateBadgeModel(InjectionModel);
                 syncFolderUpdateBadgeModel.Load();
                 var response = await GetFileDetail(parentObjectId, Cts.Token);
-                FolderTreeItemViewModel parentFolder = new FolderTreeItemViewModel(InjectionModel, response.FileName, response.FilePath, response.SaveTime, response.ObjectId, response.FileIdPath, InjectionModel.AccountId, InjectionModel.LoginId, response.FileType, response.ParentFileType, EnumObjectType.FOLDER,
-                    VirtualFolderType.NONE, strageType,response.StorageFolder?.ToString(), response.StorageSubFolder.ToString(), response.ThumbUrl, response.IsShared, response.IsAttachment, response.IsEnableAutoDelete, response.IsViewOnly, syncFolderUpdateBadgeModel.IsUpdate(parentObjectId),
+                FolderTreeItemViewModel parentFolder = new FolderTreeItemViewModel(InjectionModel, response.FileName, response.FilePath, response.SaveTime, response.ObjectId, response.FileIdPath, InjectionModel.AccountId, InjectionModel.LoginId, response.FileType, response.ParentFileType, EnumObjectType.Folder,
+                    VirtualFolderType.Other, strageType,response.StorageFolder?.ToString(), response.StorageSubFolder.ToString(), response.ThumbUrl, response.IsShared, response.IsAttachment, response.IsEnableAutoDelete, response.IsViewOnly, syncFolderUpdateBadgeModel.IsUpdate(parentObjectId),
                     response.IsSyncConfiguration, response.AutoDeleteDate, response.AutoDeleteState, true, null, null, true);
                 return parentFolder;
             }
@@ -1455,7 +1455,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
             // First() throws when no manual backup root is registered, so the null check below
             // never sees a missing root.
-            var ManualRoot = ObjectIdTreeItems.Where(x => x.Value.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER).ToList().First().Value;
+            var ManualRoot = ObjectIdTreeItems.Where(x => x.Value.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder).ToList().First().Value;
             if (ManualRoot == null) return null;
 
             List<FolderTreeItemViewModel> manualRootFolder = new List<FolderTreeItemViewModel>();
@@ -1468,7 +1468,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 ThrowIfCancel(Cts.Token);
 
-                FetchObjectInfoResponseModelNew response = await GetObjectInfo(target.ObjectId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, Cts.Token, Kind.ALL);
+                FetchObjectInfoResponseModelNew response = await GetObjectInfo(target.ObjectId, 1, ThreeStateOrderBy.Ascending, SortByType.Name, StrageType.Security, Cts.Token, Kind.All);
                 if (response != null)
                 {
                     foreach (FetchFolderObjectInfoInnerModel item in response.FolderObjects)
@@ -1476,7 +1476,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         ThrowIfCancel(Cts.Token);
                         // マニュアルバックアップの直下のフォルダ
                         FolderTreeItemViewModel addFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, target.LoginId, item.FolderType,
-                                    item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.MANUAL_BACKSPACE_USER_FOLDER, StrageType.SECURE,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                    item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.UserFolder, StrageType.Security,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                     item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, ManualRoot);
                         manualRootFolder.Add(addFolder);
                     }
@@ -1524,7 +1524,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 {
                     // The cache is bypassed, so every user folder is queried even when its node is
                     // already Loaded.
-                    FetchObjectInfoResponseModelNew response = GetTreeObjectInfo(target.ObjectId, StrageType.SECURE, token: token, useCache: false).GetAwaiter().GetResult();
+                    FetchObjectInfoResponseModelNew response = GetTreeObjectInfo(target.ObjectId, StrageType.Security, token: token, useCache: false).GetAwaiter().GetResult();
                     if (response != null)
                     {
                         // 取得結果にバックアップ保存先が設定されているか
@@ -1542,7 +1542,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 {
                                     // マニュアルバックアップはここで対応
                                     FolderTreeItemViewModel addFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, target.LoginId, item.FolderType,
-                                    item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.MANUAL_BACKSPACE_USER_FOLDER,StrageType.SECURE,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                    item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.UserFolder,StrageType.Security,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                     item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, null);
                                     manualRootFolder.Add(addFolder);
                                 }
@@ -1624,8 +1624,8 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 // When the virtual root is not yet registered, a root is created here but not
                 // added to ObjectIdTreeItems.
-                manualRootFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName, "", "", VirtualManualBackupRootFolderID, VirtualManualBackupRootFolderID, InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.SECURITY), CommonAttribute.GetStringValue(FolderType.ONLINE), EnumObjectType.FOLDER,
-                   VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER, StrageType.SECURE, "", "", "", false, false, false, false, false, false, "", "", false, null);
+                manualRootFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName, "", "", VirtualManualBackupRootFolderID, VirtualManualBackupRootFolderID, InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.RootFolder), CommonAttribute.GetStringValue(FolderType.RootFolder), EnumObjectType.Folder,
+                   VirtualFolderType.ManualBackupRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "", false, null);
             }
 
             if (InjectionModel.IsAdmin == false) // 管理者以外は自身のデータだけしかとれないため、for文で個別に処理する必要がない。
@@ -1638,7 +1638,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 }
                 // A non-admin's root is marked Loaded right away, so it is not fetched again on
                 // expand.
-                manualRootFolder.FolderNodeStatus = FolderNodeStatus.Loaded;
+                manualRootFolder.FolderNodeStatus = FolderNodeStatus.FullResult;
 
                 return manualTreeItemList;
             }
@@ -1674,7 +1674,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
                     try
                     {
-                        FetchObjectInfoResponseModelNew response = GetTreeObjectInfo(target.ObjectId, StrageType.SECURE, token: token).GetAwaiter().GetResult();
+                        FetchObjectInfoResponseModelNew response = GetTreeObjectInfo(target.ObjectId, StrageType.Security, token: token).GetAwaiter().GetResult();
                         if (response == null)
                         {
                             return;
@@ -1690,7 +1690,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             {
                                 addFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName,
                                 item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, target.LoginId, item.FolderType,
-                                item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.MANUAL_BACKSPACE_USER_FOLDER, StrageType.SECURE, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.UserFolder, StrageType.Security, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                 item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, manualRootFolder);
                                 childrenList.Add(addFolder);
                             });
@@ -1740,7 +1740,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         public static void SelectTreeItem(FolderTreeItemViewModel target, bool preventReload = false)
         {
             target.PreventReload = preventReload;
-            if (target.StrageType == StrageType.ONLINE)
+            if (target.StrageType == StrageType.Online)
             {
                 // The static callbacks must be set by the views before this runs, or the call
                 // throws.
@@ -1761,7 +1761,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
         public static void ResetNodeStatus()
         {
-            ObjectIdTreeItems.ToList().ForEach(x => x.Value.FolderNodeStatus = FolderNodeStatus.None);
+            ObjectIdTreeItems.ToList().ForEach(x => x.Value.FolderNodeStatus = FolderNodeStatus.NoResult);
         }
 
         private void ResetSyncOwnerMemberFolderIdList()
@@ -1853,13 +1853,13 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 if (ObjectIdTreeItems.ContainsKey(targetId))
                 {
-                    if (ObjectIdTreeItems[targetId].FolderNodeStatus == FolderNodeStatus.Loaded)
+                    if (ObjectIdTreeItems[targetId].FolderNodeStatus == FolderNodeStatus.FullResult)
                     {
                         return null;
                     }
                 }
             }
-            return await GetObjectInfo(targetId, page, ThreeStateOrderBy.ASC, SortByType.NAME, strageType, token, Kind.FOLDERS, useLimit);
+            return await GetObjectInfo(targetId, page, ThreeStateOrderBy.Ascending, SortByType.Name, strageType, token, Kind.Folder, useLimit);
         }
 
         /// <summary>
@@ -1962,14 +1962,14 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 {
                                     parent.IsExpanded.Value = true;
                                     FolderTreeItemViewModel targetFolder;
-                                    if (parent.FolderNodeStatus == FolderNodeStatus.Loaded && ObjectIdTreeItems.ContainsKey(item.FolderId))
+                                    if (parent.FolderNodeStatus == FolderNodeStatus.FullResult && ObjectIdTreeItems.ContainsKey(item.FolderId))
                                     {
                                         targetFolder = ObjectIdTreeItems[item.FolderId];
                                     }
                                     else
                                     {
                                         targetFolder = new FolderTreeItemViewModel(InjectionModel, item.FolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, InjectionModel.AccountId, item.FolderType,
-                                        item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.NONE, folder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                        item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.Other, folder.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                         item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, parent, null, true);
                                     }
                                     AddViewModel(parent, targetFolder, true);
@@ -2036,7 +2036,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             try
             {
                 // Expanded nodes are marked unloaded so the reload will fetch them again.
-                ObjectIdTreeItems.Where(x => x.Value.IsExpanded.Value == true).ToList().ForEach(x => x.Value.FolderNodeStatus = FolderNodeStatus.None);
+                ObjectIdTreeItems.Where(x => x.Value.IsExpanded.Value == true).ToList().ForEach(x => x.Value.FolderNodeStatus = FolderNodeStatus.NoResult);
                 if (reloadInfo.reloadSyncOwnerMemberFolder)
                 {
                     this.ResetSyncOwnerMemberFolderIdList();
@@ -2180,7 +2180,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         {
                             using (ScopedRefCountBool toggle = new(IsSearchProcessing))
                             {
-                                if (selectedFolder != null && selectedFolder.Type == FolderType.SYNCHRONIZE_FOLDER)
+                                if (selectedFolder != null && selectedFolder.Type == FolderType.SyncFolder)
                                 {
                                     // 同期フォルダ下の直下以外の検索処理
                                     await SearchSyncFolderItemListActionAsync((String)seachKeyword, cts.Token);
@@ -2223,7 +2223,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 IsEnableControlFolderList.Value = false;
                 using (ScopedRefCountBool _ = new ScopedRefCountBool(IsSearchProcessing))
                 {
-                    if (selectedFolder != null && selectedFolder.Type == FolderType.SYNCHRONIZE_FOLDER)
+                    if (selectedFolder != null && selectedFolder.Type == FolderType.SyncFolder)
                     {
                         // 同期フォルダ下の直下以外の検索処理
                         await SearchSyncFolderItemListActionAsync((String)SearchedKeyword, Cts.Token, isDispMessage);
@@ -2308,7 +2308,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 // resultCheckCnt counts down for each skipped folder, so Loaded
                                 // can still be reached when the remaining folders all became
                                 // children.
-                                if (target.Parent.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER && item.FolderName == ReserveManualBackupFolderName)
+                                if (target.Parent.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder && item.FolderName == ReserveManualBackupFolderName)
                                 {
                                     resultCheckCnt--;
                                     continue;
@@ -2319,7 +2319,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                     continue;
                                 }
 
-                                FolderTreeItemViewModel addModel = new FolderTreeItemViewModel(InjectionModel, item.FolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, item.LoginId, item.FolderType, item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.NONE,target.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                FolderTreeItemViewModel addModel = new FolderTreeItemViewModel(InjectionModel, item.FolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, item.LoginId, item.FolderType, item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.Other,target.StrageType, item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                     item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, target);
                                 AddViewModel(target, addModel, true);                            
                             }
@@ -2331,7 +2331,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         // node that was already Loaded and was skipped by the cache.
                         if (resultCheckCnt == target.Children.Count && response != null)
                         {
-                            target.FolderNodeStatus = FolderNodeStatus.Loaded;
+                            target.FolderNodeStatus = FolderNodeStatus.FullResult;
                         }
                         target.InAcquisition = false;
 
@@ -2342,18 +2342,18 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     /*仮想フォルダ*/
                     else
                     {
-                        if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER || target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER)
+                        if (target.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder || target.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder)
                         {
                             ThrowIfCancel(cts.Token);
                             target.cts = cts;
                             // Virtual manual backup nodes are filled once. Only
                             // MANUAL_BACKSPACE_FOLDER is then marked Loaded, so the root is
                             // rebuilt each time it is selected.
-                            if (!(ObjectIdTreeItems.ContainsKey(target.ObjectId) && ObjectIdTreeItems[target.ObjectId].FolderNodeStatus == FolderNodeStatus.Loaded))
+                            if (!(ObjectIdTreeItems.ContainsKey(target.ObjectId) && ObjectIdTreeItems[target.ObjectId].FolderNodeStatus == FolderNodeStatus.FullResult))
                             {
                                 target.InAcquisition = true;
 
-                                List<FolderListItemViewModel> resultList = await GetFolderItemListAsync(target, ThreeStateOrderBy.ASC, SortByType.NAME, 1, Kind.FOLDERS);
+                                List<FolderListItemViewModel> resultList = await GetFolderItemListAsync(target, ThreeStateOrderBy.Ascending, SortByType.Name, 1, Kind.Folder);
 
                                 foreach (var item in resultList)
                                 {
@@ -2361,9 +2361,9 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                     AddViewModel(target, item.ToFolderTreeItemViewModel(false));
                                 }
                                 target.InAcquisition = false;
-                                if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER)
+                                if (target.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder)
                                 {
-                                    target.FolderNodeStatus = FolderNodeStatus.Loaded;
+                                    target.FolderNodeStatus = FolderNodeStatus.FullResult;
                                 }
                             }
                         }
@@ -2382,11 +2382,11 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 // Cancelled or removed mid-load, the node is marked unloaded so the next selection
                 // fetches it again.
-                target.FolderNodeStatus = FolderNodeStatus.None;
+                target.FolderNodeStatus = FolderNodeStatus.NoResult;
             }
             catch (ObjectDisposedException) //変更が発生し、対象が消失した場合のcts.Tokenへのアクセス
             {
-                target.FolderNodeStatus = FolderNodeStatus.None;
+                target.FolderNodeStatus = FolderNodeStatus.NoResult;
             }
             catch (Exception ex)
             {
@@ -2482,7 +2482,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 using (ScopedRefCountBool _ = new ScopedRefCountBool(IsTreeListLoading))
                 {
-                    List<FolderListItemViewModel> result = await GetFolderItemListAsync(target, orderBy, sortBy, CurrentPage.Value, Kind.ALL);
+                    List<FolderListItemViewModel> result = await GetFolderItemListAsync(target, orderBy, sortBy, CurrentPage.Value, Kind.All);
                     ListItemsDispose();
                     ListItems.AddRange(result);
                 }
@@ -2536,20 +2536,20 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 // && binds tighter than ||, so this is the manual root of any storage type, or a
                 // manual backup folder in secure storage. Both are fetched from the storage top
                 // level.
-                if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER || target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER && target.StrageType == StrageType.SECURE)
+                if (target.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder || target.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder && target.StrageType == StrageType.Security)
                 {
                     targetId = "";
                 }
                 FetchObjectInfoResponseModelNew response;
-                if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER)
+                if (target.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder)
                 {
-                    response = await GetObjectInfo(targetId, pageNo, orderBy, sortBy, target.StrageType, Cts.Token, Kind.FOLDERS);
+                    response = await GetObjectInfo(targetId, pageNo, orderBy, sortBy, target.StrageType, Cts.Token, Kind.Folder);
                     if (response != null)
                     {
                         ThrowIfCancel(Cts.Token);
                         // A folders-only request (tree use) asks for every admin folder with page
                         // 0. A list request uses the current page.
-                        var result = await GetManualBackupRootFolderList(response, kind == Kind.FOLDERS ? 0 : pageNo);
+                        var result = await GetManualBackupRootFolderList(response, kind == Kind.Folder ? 0 : pageNo);
                         List<FolderTreeItemViewModel> rootList = result.Item1;
                         // For the manual root, the page count comes from the number of backup
                         // folders found, not from the server's result count.
@@ -2591,8 +2591,8 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             ThrowIfCancel(Cts.Token);
                             // The reserve manual backup folder is hidden from an admin's
                             // all-backup wrapper and from a non-admin's manual backup folder.
-                            if (item.FolderName == ReserveManualBackupFolderName && ((InjectionModel.IsAdmin == true && target.VirtualFolderType == VirtualFolderType.ALL_MANUAL_BACKSPACE_WRAP_FOLDER) 
-                                || (InjectionModel.IsAdmin == false && target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_FOLDER))
+                            if (item.FolderName == ReserveManualBackupFolderName && ((InjectionModel.IsAdmin == true && target.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder) 
+                                || (InjectionModel.IsAdmin == false && target.VirtualFolderType == VirtualFolderType.ManualBackupUserRootFolder))
                                 )
                             {
                                 continue;
@@ -2602,7 +2602,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 continue;
                             }
                             resultList.Add(new ObjectItemModel(InjectionModel, item.FolderName, item.FolderPath, 0, "", item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, item.LoginId, item.FolderType,
-                                item.ParentFolderType, EnumObjectType.FOLDER, VirtualFolderType.NONE, target.StrageType,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.Other, target.StrageType,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
                                 item.IsEnableAutoDelete, item.IsViewOnly, syncFolderUpdateBadgeModel.IsUpdate(item.FolderId), IsFolderListIconMode.Value, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, (FolderTreeItemViewModel)target).ToFolderListItemViewModel(IsFolderListIconMode.Value));
                             ThrowIfCancel(Cts.Token);
                         }
@@ -2611,7 +2611,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         {
                             ThrowIfCancel(Cts.Token);
                             resultList.Add(new ObjectItemModel(InjectionModel, item.FileName, item.FilePath, item.FileSize, item.ModifiedTimeStr, item.SaveTimeStr, item.FileId, item.FileIdPath, item.AccountId, "", item.FileType,
-                                item.ParentFileType, EnumObjectType.FILE, VirtualFolderType.NONE, target.StrageType,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), item.IsAttachment,
+                                item.ParentFileType, EnumObjectType.File, VirtualFolderType.Other, target.StrageType,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), item.IsAttachment,
                                 item.IsEnableAutoDelete, item.IsViewOnly, false, IsFolderListIconMode.Value, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, (FolderTreeItemViewModel)target).ToFolderListItemViewModel(IsFolderListIconMode.Value));
                             ThrowIfCancel(Cts.Token);
                         }

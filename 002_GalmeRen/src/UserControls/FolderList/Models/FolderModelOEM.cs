@@ -65,15 +65,15 @@ namespace GalmeRen.UserControls.FolderList.Models
         {
             // The sync folder is excluded only from the online tree; it is placed separately by
             // the tree builder.
-            if (strageType == StrageType.Online && target.FolderType == CommonAttribute.GetStringValue(FolderType.OnlineStarageSyncFolder))
+            if (strageType == StrageType.Online && target.FolderType == CommonAttribute.GetStringValue(FolderType.SyncFolder))
             {
                 return true;
             }
             if (OEMCompanySingleton.Instance.IsStorageOnlyPlan)
             {
-                if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityScanFolder)
-                || target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityStorageFolder)
-                || target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityGroupFolder))
+                if (target.FolderType == CommonAttribute.GetStringValue(FolderType.DeviceFolder)
+                || target.FolderType == CommonAttribute.GetStringValue(FolderType.RootFolder)
+                || target.FolderType == CommonAttribute.GetStringValue(FolderType.GroupFolder))
                 {
                     //ストレージのみ使用できる場合、空のフォルダーを除外する。
                     var childResponse =  await folderModel.GetTreeObjectInfo(target.FolderId, strageType, null, true);
@@ -94,8 +94,8 @@ namespace GalmeRen.UserControls.FolderList.Models
                 else
                 {
                     //ゴミ箱 アクティビティを無条件に除外
-                    if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityRecycleBin)
-                        || target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityActivityFolder))
+                    if (target.FolderType == CommonAttribute.GetStringValue(FolderType.Unknown)
+                        || target.FolderType == CommonAttribute.GetStringValue(FolderType.Unknown))
                     {
                         // On the storage-only plan the recycle bin and activity folder are hidden
                         // regardless of content.
@@ -107,7 +107,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             else
             {
                 // Outside the storage-only plan, only the scan folder is checked for emptiness.
-                if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityScanFolder))
+                if (target.FolderType == CommonAttribute.GetStringValue(FolderType.DeviceFolder))
                 {
                     var childResponse = await folderModel.GetTreeObjectInfo(target.FolderId, strageType, null, true);
 
@@ -120,7 +120,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                         return true;
                     }
                 }
-                else if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityActivityFolder))
+                else if (target.FolderType == CommonAttribute.GetStringValue(FolderType.Unknown))
                 {
                     // Outside the storage-only plan the activity folder is always hidden.
                     return true;

@@ -83,7 +83,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     folderModel.OnlineTreeItems.Clear();
 
                     //オンラインストレージのルートじゃないと作成時にツリーが漏れるので作成し直し。
-                    root = new FolderTreeItemViewModel(folderModel.InjectionModel, "", "", "", "OnlineRootFolderID", "OnlineRootFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.OnlineStrageRootFolder), CommonAttribute.GetStringValue(FolderType.OnlineStrageRootFolder), EnumObjectType.Folder, VirtualFolderType.OnlineRoot, StrageType.Online, "", "", "", false, false, false, false, false, false, "", "", false, null, null, false);
+                    root = new FolderTreeItemViewModel(folderModel.InjectionModel, "", "", "", "OnlineRootFolderID", "OnlineRootFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.RootFolder), CommonAttribute.GetStringValue(FolderType.RootFolder), EnumObjectType.Folder, VirtualFolderType.OnlineRootFolder, StrageType.Online, "", "", "", false, false, false, false, false, false, "", "", false, null, null, false);
                     // The root must be in the collection before children are added, since
                     // AddViewModel attaches to it.
                     folderModel.OnlineTreeItems.Add(root);
@@ -112,7 +112,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 foreach (var item in response.FolderObjects)
                 {
                     // If several sync folders come back, only the last one is kept.
-                    if (item.FolderType == CommonAttribute.GetStringValue(FolderType.OnlineStarageSyncFolder))
+                    if (item.FolderType == CommonAttribute.GetStringValue(FolderType.SyncFolder))
                     {
                         // Built before the main loop so it can be inserted right after the online
                         // storage folder whatever order the server returns.
@@ -128,7 +128,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                             item.FolderType,
                             item.ParentFolderType,
                             EnumObjectType.Folder,
-                            VirtualFolderType.None,
+                            VirtualFolderType.Other,
                             StrageType.Online,
                             item.StorageFolder.ToString(),
                             item.StorageSubFolder.ToString(),
@@ -170,7 +170,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                         item.FolderType,
                         item.ParentFolderType,
                         EnumObjectType.Folder,
-                        VirtualFolderType.None,
+                        VirtualFolderType.Other,
                         StrageType.Online,
                         item.StorageFolder.ToString(),
                         item.StorageSubFolder.ToString(),
@@ -191,7 +191,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     // folder before each add.
                     folderModel.AddViewModel(root, addFolder, false);
 
-                    if (item.FolderType == CommonAttribute.GetStringValue(FolderType.OnlineStrageFolder) && autoBackupFolder != null)
+                    if (item.FolderType == CommonAttribute.GetStringValue(FolderType.MyFolder) && autoBackupFolder != null)
                     {
                         // Places the sync folder directly beneath the online storage folder, and
                         // once for each such folder found.
@@ -245,20 +245,20 @@ namespace GalmeRen.UserControls.FolderList.Models
 
             // The scan folder is always hidden here, unlike the other edition, which hides it only
             // when empty.
-            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityScanFolder))
+            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.DeviceFolder))
             { 
                 return true;
             }
 
             // Excluded from the normal pass; the online tree builder adds it itself.
-            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.OnlineStarageSyncFolder))
+            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SyncFolder))
             {
                 return true;
             }
 
             // The activity folder is hidden only when it has no children, which costs one server
             // fetch.
-            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityActivityFolder))
+            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.Unknown))
             {
 
 
@@ -281,7 +281,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             // folders are hidden.
             if (folderModel.InjectionModel.Plan == "0")
             {
-                if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SecurityReportFolder) )
+                if (target.FolderType == CommonAttribute.GetStringValue(FolderType.Unknown) )
 
                 {
                     return true;

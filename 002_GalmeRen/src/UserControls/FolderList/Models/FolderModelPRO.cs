@@ -34,9 +34,9 @@ namespace GalmeRen.UserControls.FolderList.Models
             switch (vm.VirtualFolderType)
             {
                 // Backup folders (auto and manual) never allow search.
-                case VirtualFolderType.AUTO:
-                case VirtualFolderType.MANUAL:
-                case VirtualFolderType.BACKUP_MANUAL:
+                case VirtualFolderType.AutoBackupRootFolder:
+                case VirtualFolderType.ManualBackupUserRootFolder:
+                case VirtualFolderType.ManualBackupRootFolder:
                     return false;
                 // Shared folders allow search only when the item belongs to the signed-in account.
                 case VirtualFolderType.SHARE_CLOUD:
@@ -96,13 +96,13 @@ namespace GalmeRen.UserControls.FolderList.Models
                 {
                     // Drops only normal-storage entries from the shared ID map so the security
                     // tree's nodes survive this rebuild.
-                    FolderModel.ObjectIdTreeItems = FolderModel.ObjectIdTreeItems.Where(v => v.Value.StrageType != StrageType.NORMAL_STRAGE).ToDictionary(x => x.Key, y => y.Value);
+                    FolderModel.ObjectIdTreeItems = FolderModel.ObjectIdTreeItems.Where(v => v.Value.StrageType != StrageType.Online).ToDictionary(x => x.Key, y => y.Value);
                     folderModel.OnlineTreeItems.Clear();
 
                     // 通常クラウドのroot
                     root = new FolderTreeItemViewModel(folderModel.InjectionModel, "", "", "", "OnlineRootFolderID", "OnlineRootFolderID", folderModel.InjectionModel.AccountId,
-                        "", CommonAttribute.GetStringValue(FolderType.ROOT), CommonAttribute.GetStringValue(FolderType.ROOT), EnumObjectType.NONE,
-                        VirtualFolderType.ONLINE_ROOT, StrageType.NORMAL_STRAGE, "", "", "", false, false, false, false, false, false, "", "");
+                        "", CommonAttribute.GetStringValue(FolderType.RootFolder), CommonAttribute.GetStringValue(FolderType.RootFolder), EnumObjectType.Folder,
+                        VirtualFolderType.OnlineRootFolder, StrageType.Online, "", "", "", false, false, false, false, false, false, "", "");
                     folderModel.OnlineTreeItems.Add(root);
                 }
 
@@ -110,7 +110,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 root.InAcquisition = true;
 
                 // Empty folder ID asks for the top level of normal storage.
-                var response = await folderModel.GetTreeObjectInfo("", StrageType.NORMAL_STRAGE, isUseCache: true);
+                var response = await folderModel.GetTreeObjectInfo("", StrageType.Online, isUseCache: true);
 
                 // A null response is treated as a failure, not as an empty folder.
                 if (response == null)
@@ -122,7 +122,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 foreach (FetchFolderObjectInfoInnerModel target in response.FolderObjects)
                 {
                     // Backup folders and empty shared folders are left out of the online tree.
-                    if (await IsExcludeFolder(target, StrageType.NORMAL_STRAGE))
+                    if (await IsExcludeFolder(target, StrageType.Online))
                     {
                         continue;
                     }
@@ -130,8 +130,8 @@ namespace GalmeRen.UserControls.FolderList.Models
                     FolderTreeItemViewModel addFolder = new FolderTreeItemViewModel(
                         folderModel.InjectionModel,
                         target.FolderName, target.FolderPath, target.SaveTimeStr, target.FolderId, target.FolderIdPath,
-                        target.AccountId, target.LoginId, target.FolderType, target.ParentFolderType, EnumObjectType.NONE,
-                        VirtualFolderType.NOT_VIRTUAL_FOLDER, StrageType.NORMAL_STRAGE, target.StorageFolder.ToString(), target.StorageSubFolder.ToString(), target.ThumbUrl,
+                        target.AccountId, target.LoginId, target.FolderType, target.ParentFolderType, EnumObjectType.Folder,
+                        VirtualFolderType.Other, StrageType.Online, target.StorageFolder.ToString(), target.StorageSubFolder.ToString(), target.ThumbUrl,
                         target.ShareStatus == (int)ShareStatus.NOT_SHARE ? false : true, false, target.IsEnableAutoDelete, target.IsViewOnly,
                         false, target.IsSyncFolderCreator, target.AutoDeleteDate, target.AutoDeleteState, target.CanDownload, root);
                     folderModel.AddViewModel(root, addFolder);
@@ -182,24 +182,24 @@ namespace GalmeRen.UserControls.FolderList.Models
                     if (folderModel.InjectionModel.IsAdmin)
                         manualBackupFolder = FolderModel.ObjectIdTreeItems["VirtualManualBackupFolderID"];
                     else
-                        manualBackupFolder = FolderModel.ObjectIdTreeItems.Where(x => x.Value.VirtualFolderType == VirtualFolderType.BACKUP_MANUAL).ToList().First().Value;
+                        manualBackupFolder = FolderModel.ObjectIdTreeItems.Where(x => x.Value.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder).ToList().First().Value;
                 }
                 else
                 {
                     // Drops only security-storage entries from the shared ID map so the online
                     // tree's nodes survive this rebuild.
-                    FolderModel.ObjectIdTreeItems = FolderModel.ObjectIdTreeItems.Where(v => v.Value.StrageType != StrageType.SECURITY_STRAGE).ToDictionary(x => x.Key, y => y.Value);
+                    FolderModel.ObjectIdTreeItems = FolderModel.ObjectIdTreeItems.Where(v => v.Value.StrageType != StrageType.Security).ToDictionary(x => x.Key, y => y.Value);
                     folderModel.SecurityTreeItems.Clear();
                     // セキュリティ階層のroot
                     root = new FolderTreeItemViewModel(folderModel.InjectionModel, "", "", "", "SecurityRootFolderID", "SecurityRootFolderID",
-                        folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.ROOT), CommonAttribute.GetStringValue(FolderType.ROOT),
-                        EnumObjectType.NONE, VirtualFolderType.SECURITY_ROOT, StrageType.SECURITY_STRAGE, "", "", "", false, false, false, false, false, false, "", "");
+                        folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.RootFolder), CommonAttribute.GetStringValue(FolderType.RootFolder),
+                        EnumObjectType.Folder, VirtualFolderType.SecurityRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "");
                     folderModel.SecurityTreeItems.Add(root);
 
                     // 自動バックアップ
                     autoBackupFolder = new FolderTreeItemViewModel(folderModel.InjectionModel, "自動バックアップ", "", "", "VirtualAutoBackupFolderID",
-                        "VirtualAutoBackupFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.BACKUP_CLOUD), CommonAttribute.GetStringValue(FolderType.ROOT),
-                        EnumObjectType.NONE, VirtualFolderType.AUTO, StrageType.SECURITY_STRAGE, "", "", "", false, false, false, false, false, false, "", "", false, root);
+                        "VirtualAutoBackupFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.AutoBackUpFolder), CommonAttribute.GetStringValue(FolderType.RootFolder),
+                        EnumObjectType.Folder, VirtualFolderType.AutoBackupRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "", false, root);
                 }
  
 
@@ -207,7 +207,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 root.InAcquisition = true;
 
                 // Empty folder ID asks for the top level of backup storage.
-                var response = await folderModel.GetTreeObjectInfo("", StrageType.SECURITY_STRAGE, isUseCache: true);
+                var response = await folderModel.GetTreeObjectInfo("", StrageType.Security, isUseCache: true);
 
                 if (response == null)
                 {
@@ -215,7 +215,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     controller.ShowDialogAndWriteLog(folderModel.DialogService, MessagesForUsers.E_PROC0020_100001__フォルダツリー取得__フォルダ取得結果なし);
                     return false;
                 }
-                root.FolderNodeStatus = FolderNodeStatus.ROOT_FOLDER;
+                root.FolderNodeStatus = FolderNodeStatus.FullResult;
                 // 読み込み中解除
                 root.InAcquisition = false;
                 root.IsExpanded.Value = true;
@@ -228,8 +228,8 @@ namespace GalmeRen.UserControls.FolderList.Models
                     {
                         // 手動バックアップ
                         manualBackupFolder = new FolderTreeItemViewModel(folderModel.InjectionModel, "手動バックアップ", target.FolderPath, target.SaveTimeStr, target.FolderId,
-                            target.FolderIdPath, target.AccountId, target.LoginId, target.FolderType, target.ParentFolderType, EnumObjectType.NONE, VirtualFolderType.BACKUP_MANUAL,
-                            StrageType.SECURITY_STRAGE, target.StorageFolder.ToString(), target.StorageSubFolder.ToString(), target.ThumbUrl,
+                            target.FolderIdPath, target.AccountId, target.LoginId, target.FolderType, target.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.ManualBackupRootFolder,
+                            StrageType.Security, target.StorageFolder.ToString(), target.StorageSubFolder.ToString(), target.ThumbUrl,
                             target.ShareStatus == (int)ShareStatus.NOT_SHARE ? false : true, false, target.IsEnableAutoDelete, target.IsViewOnly,
                             false, target.IsSyncFolderCreator, target.AutoDeleteDate, target.AutoDeleteState, target.CanDownload, root);           
                         break;
@@ -242,14 +242,14 @@ namespace GalmeRen.UserControls.FolderList.Models
                 if (manualBackupFolder == null)
                 {
                     manualBackupFolder = new FolderTreeItemViewModel(folderModel.InjectionModel, "手動バックアップ", "", "", "VirtualManualBackupFolderID",
-                        "VirtualManualBackupFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.BACKUP_CLOUD), CommonAttribute.GetStringValue(FolderType.ROOT),
-                        EnumObjectType.NONE, VirtualFolderType.BACKUP_MANUAL, StrageType.SECURITY_STRAGE, "", "", "", false, false, false, false, false, false, "", "");
+                        "VirtualManualBackupFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.AutoBackUpFolder), CommonAttribute.GetStringValue(FolderType.RootFolder),
+                        EnumObjectType.Folder, VirtualFolderType.ManualBackupRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "");
                 }
 
 
                 if (manualBackupFolder != null)
                 {
-                    manualBackupFolder.FolderNodeStatus = FolderNodeStatus.COMMON_FOLDER;
+                    manualBackupFolder.FolderNodeStatus = FolderNodeStatus.FullResult;
                     manualBackupFolder.Parent = root;
                     // The manual node is added before the auto node, which sets their order under
                     // the root.
@@ -257,7 +257,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 }
                 if (autoBackupFolder != null)
                 {
-                    autoBackupFolder.FolderNodeStatus = FolderNodeStatus.COMMON_FOLDER;
+                    autoBackupFolder.FolderNodeStatus = FolderNodeStatus.FullResult;
                     autoBackupFolder.Parent = root;
                     folderModel.AddViewModel(root, autoBackupFolder);
                 }
@@ -286,15 +286,15 @@ namespace GalmeRen.UserControls.FolderList.Models
         public virtual async Task<bool> IsExcludeFolder(FetchFolderObjectInfoInnerModel target, StrageType strageType)
         {
             // Backup folders are hidden in the online tree but kept in the security tree.
-            if (strageType == StrageType.NORMAL_STRAGE && target.FolderType == CommonAttribute.GetStringValue(FolderType.BACKUP_CLOUD))
+            if (strageType == StrageType.Online && target.FolderType == CommonAttribute.GetStringValue(FolderType.AutoBackUpFolder))
             {
                 return true;
             }
 
             // Shared folders appear only if they have something under them. This costs one extra
             // fetch per shared folder.
-            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.SHARE_FOLDER) ||
-                target.FolderType == CommonAttribute.GetStringValue(FolderType.SHARE_CLOUD))
+            if (target.FolderType == CommonAttribute.GetStringValue(FolderType.GroupFolder) ||
+                target.FolderType == CommonAttribute.GetStringValue(FolderType.GroupFolder))
             {
                 // 共有フォルダ or 共有クラウドは、配下にファイルorフォルダがあれば表示
                 var childResponse = await folderModel.GetTreeObjectInfo(target.FolderId, strageType, isUseCache: true);

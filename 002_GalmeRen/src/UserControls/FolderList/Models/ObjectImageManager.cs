@@ -115,7 +115,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 					}
 
 					var downloadFileParameter = SecurityOnlineFactory.GetDownloadFileParameter(isOnline);
-					downloadFileParameter.ImageSize = ImageSize.Thumbnail;
+					downloadFileParameter.ImageSize = ImageSize.Thumb;
 					thumbnailClient.CancelToken = token;
 
 					try
@@ -269,22 +269,22 @@ namespace GalmeRen.UserControls.FolderList.Models
 				// フォルダ処理
 				switch (model.VirtualFolderType)
 				{
-					case VirtualFolderType.OnlineStorage:
+					case VirtualFolderType.OnlineRootFolder:
 						filename = "icnOnlineStorage" + suffixSize + ".png";
 						break;
-					case VirtualFolderType.SecurityArea:
+					case VirtualFolderType.SecurityRootFolder:
 						filename = "icnSecurityArea" + suffixSize + ".png";
 						break;
-					case VirtualFolderType.AutoBackup:
+					case VirtualFolderType.AutoBackupRootFolder:
 						filename = "icnAutoBackupFolder" + suffixSize + ".png";
 						break;
-					case VirtualFolderType.AutoSync:
+					case VirtualFolderType.AutoBackupUserRootFolder:
 						filename = "icnAutoUserFolder" + suffixSize + ".png";
 						break;
-					case VirtualFolderType.ManualBackup:
+					case VirtualFolderType.ManualBackupRootFolder:
 						filename = "icnManualBackupFolder" + suffixSize + ".png";
 						break;
-					case VirtualFolderType.ManualSync:
+					case VirtualFolderType.ManualBackupUserRootFolder:
 						filename = "icnManualUserFolder" + suffixSize + ".png";
 						break;
 					default:
@@ -296,32 +296,32 @@ namespace GalmeRen.UserControls.FolderList.Models
 							case FolderType.GroupFolder:
 								filename = "icnGroupFolder" + suffixSize + ".png";
 								break;
-							case FolderType.BackupSync:
+							case FolderType.AutoBackUpFolder:
 								filename = "icnAutoBackupFolder" + suffixSize + ".png";
 								break;
-							case FolderType.SmartPhone:
+							case FolderType.SmartPhoneFolder:
 								filename = "icnSmartPhoneFolder" + suffixSize + ".png";
 								break;
-							case FolderType.MailReceive:
+							case FolderType.MailUploadFolder:
 								filename = "icnMailUploadFolder" + suffixSize + ".png";
 								break;
-							case FolderType.DeviceRoot:
+							case FolderType.DeviceFolder:
 								filename = "icnDeviceFolder" + suffixSize + ".png";
 								break;
-							case FolderType.SyncFolderRoot:
+							case FolderType.SyncFolder:
 								filename = "icnSyncFolderRoot" + suffixSize + ".png";
 								break;
-							case FolderType.InfoFolder:
+							case FolderType.AzukeruInfo:
 								filename = "icnNoticeFolder" + suffixSize + ".png";
 								break;
-							case FolderType.FtpUploadFolder:
+							case FolderType.FTPFolder:
 								filename = "icnFtpUploadFolder" + suffixSize + ".png";
 								break;
 							default:
 								// A plain folder directly under a SyncFolderRoot gets the sync
 								// icon for creator or participant. Any other folder gets the
 								// generic folder icon.
-								if (model.Parent != null && model.Parent.Type == FolderType.SyncFolderRoot)
+								if (model.Parent != null && model.Parent.Type == FolderType.SyncFolder)
 								{
 									if (model.IsSyncFolderCreator) // ユーザフォルダ作成者
 									{
@@ -354,13 +354,13 @@ namespace GalmeRen.UserControls.FolderList.Models
 						case EnumFileType.Movie:
 							filename = "icnMovie" + suffixSize + ".png";
 							break;
-						case EnumFileType.Music:
+						case EnumFileType.Sound:
 							filename = "icnSound" + suffixSize + ".png";
 							break;
 						case EnumFileType.Word:
 							filename = "icnWord" + suffixSize + ".png";
 							break;
-						case EnumFileType.Powerpoint:
+						case EnumFileType.PowerPoint:
 							filename = "icnPowerpoint" + suffixSize + ".png";
 							break;
 						case EnumFileType.Excel:

@@ -78,7 +78,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             get
             {
                 // Volumes have no meaningful size, so no size text is shown for them.
-                if (ObjectType == EnumObjectType.ボリューム) return null;
+                if (ObjectType == EnumObjectType.Folder) return null;
                 return SizeUnitUtil.GetSizeTextWithUnit(Size);
 
             }
@@ -103,7 +103,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             {
                 // The local update time is hidden for this folder type and shown as an empty
                 // string.
-                if (Type == FolderType.PTOsFolder) return "";
+                if (Type == FolderType.Unknown) return "";
                 return SaveTime;
             }
         }
@@ -428,34 +428,34 @@ namespace GalmeRen.UserControls.FolderList.Models
             // The sync and auto-backup flags come only from the storage folder value. They are set
             // before the folder-kind branches, because the sync-root lookups below read
             // IsSyncFolder.
-            this.IsSyncFolder = StorageFolder == StorageFolderType.同期;
-            this.IsAutoBackupFolder = StorageFolder == StorageFolderType.自動バックアップ;
-            if (this.ObjectType == EnumObjectType.ボリューム)
+            this.IsSyncFolder = StorageFolder == StorageFolderType.SyncFolder;
+            this.IsAutoBackupFolder = StorageFolder == StorageFolderType.AutoBackupFolder;
+            if (this.ObjectType == EnumObjectType.Folder)
             {
-                if (this.Type == FolderType.PTOsStorage)
+                if (this.Type == FolderType.RootFolder)
                 {
-                    if (this.StrageType == StrageType.HTTPS)
+                    if (this.StrageType == StrageType.Online)
                     {
-                        virtualType = VirtualFolderType.ストレージ;
+                        virtualType = VirtualFolderType.OnlineRootFolder;
                         folderText = "オンラインストレージ";
                     }
                     else
                     {
-                        virtualType = VirtualFolderType.セキュリティ領域;
+                        virtualType = VirtualFolderType.SecurityRootFolder;
                         folderText = "セキュリティ領域(フォルダ)";
                     }
                 }
-                else if (this.Type == FolderType.HTTPSFolderList && virtualType != VirtualFolderType.手動バックフォルダ && virtualType != VirtualFolderType.手動バック管理者フォルダ)
+                else if (this.Type == FolderType.Unknown && virtualType != VirtualFolderType.ManualBackupRootFolder && virtualType != VirtualFolderType.ManualBackupUserRootFolder)
                 {
-                    virtualType = VirtualFolderType.仮想;
+                    virtualType = VirtualFolderType.Other;
                 }
-                else if (this.Type == FolderType.PTOsFolder && strageType == StrageType.HTTPS)
+                else if (this.Type == FolderType.Unknown && strageType == StrageType.Online)
                 {
-                    virtualType = VirtualFolderType.セキュリティフォルダ;
+                    virtualType = VirtualFolderType.AutoBackupRootFolder;
                 }
-                else if (parent != null && parent.VirtualFolderType == VirtualFolderType.セキュリティフォルダ && folderText == "セキュリティフォルダ")
+                else if (parent != null && parent.VirtualFolderType == VirtualFolderType.AutoBackupRootFolder && folderText == "セキュリティフォルダ")
                 {
-                    virtualType = VirtualFolderType.管理者フォルダ;
+                    virtualType = VirtualFolderType.AutoBackupUserRootFolder;
                     if (this.InjectionModel.IsAdmin)
                     {
                         if (this.InjectionModel.AccountId == accountId)
@@ -470,12 +470,12 @@ namespace GalmeRen.UserControls.FolderList.Models
                         }
                     }
                 }
-                else if (parent != null && parent.VirtualFolderType == VirtualFolderType.手動バックフォルダ)
+                else if (parent != null && parent.VirtualFolderType == VirtualFolderType.ManualBackupRootFolder)
                 {
                     // Children of the manual-backup folder are always marked as manual backup. A
                     // non-admin only ever sees their own login ID in the label.
                     isManualBackupFolder = true;
-                    virtualType = VirtualFolderType.手動バック管理者フォルダ;
+                    virtualType = VirtualFolderType.ManualBackupUserRootFolder;
                     if (this.InjectionModel.IsAdmin)
                     {
                         if (this.InjectionModel.AccountId == accountId)
@@ -500,16 +500,16 @@ namespace GalmeRen.UserControls.FolderList.Models
                     // becomes RootSyncFolderId.
                     RootSyncFolderId = objectId;
                 }
-                else if (virtualType == VirtualFolderType.手動バックフォルダ)
+                else if (virtualType == VirtualFolderType.ManualBackupRootFolder)
                 {
                     this.IsManualBackupFolder = true;
                 }
                 else
                 {
                     // A plain user folder with no virtual kind is shown as a manual-backup kind.
-                    if (this.Type == FolderType.UserFolder && virtualType == VirtualFolderType.なし)
+                    if (this.Type == FolderType.NormalFolderOrFile && virtualType == VirtualFolderType.Other)
                     {
-                        virtualType = VirtualFolderType.手動バック;
+                        virtualType = VirtualFolderType.UserFolder;
                     }
                 }
 
@@ -552,7 +552,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             {
                 // Non-volume objects never carry a virtual folder kind, whatever value was passed
                 // in.
-                virtualType = VirtualFolderType.なし;
+                virtualType = VirtualFolderType.Other;
             }
 
             this.Text = new ReactivePropertySlim<string>(folderText).AddTo(Disposables);
@@ -587,7 +587,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             this.ObjectPath = objectPath;
             this.IsSystemFolder = false;
             // Any type other than a user folder counts as a system folder.
-            if (Type != FolderType.UserFolder) this.IsSystemFolder = true;
+            if (Type != FolderType.NormalFolderOrFile) this.IsSystemFolder = true;
             // The manual-backup flag wins over auto-backup, so an item never ends up with both
             // set.
             if (this.IsManualBackupFolder)
@@ -601,7 +601,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             // A parent type of NoLoad is not kept. The parent's raw type string is copied in its
             // place, so an item built this way must be given a parent, or construction fails with
             // the folder name in the message.
-            if (this.ParentType == FolderType.NoLoad)
+            if (this.ParentType == FolderType.Unknown)
             {
                 if (this.Parent == null) throw new Exception($"親フォルダタイプが不明です。{folderText}");
                 this._parentType = Parent._Type;

@@ -165,13 +165,13 @@ namespace GalmeRen.UserControls.FolderList.Models
 
             //システムリソースチェック
             ExecutingServiceState status;
-            if (targetStrageType == StrageType.Local)
+            if (targetStrageType == StrageType.Online)
             {
-                status = ExecutingServiceState.LocalStrageDeleteStarted;
+                status = ExecutingServiceState.NowOnlineDeleting;
             }
             else
             {
-                status = ExecutingServiceState.CloudStrageDeleteStarted;
+                status = ExecutingServiceState.NowDeletingItems;
             }
 
             var message = ExclusiveFuncController.Instance.CanExecute(status);
@@ -196,7 +196,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             MainWindowViewModel dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             AutoBackupCommander.AutoBackupCommanderClient client = GrpcClientSingleton.Instance.Client;
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.LocalStrageRestoreStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowRestoringItems);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -293,7 +293,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             //非同期機能実行イニシャライズ
             var scheduler = ParallelActionDispatcherSingleton.GetInst(DispatchType.ForHeavyWeightTask);
             //非同期で実行開始
-            ExclusiveTask taskInfo = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.CloudStrageUploading,
+            ExclusiveTask taskInfo = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.NowUploading,
                 scheduler.CancelTokenSource.Token,
                 (CancellationToken ct) =>
             {
@@ -329,7 +329,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             MainWindowViewModel dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.CloudStrageNameChangeStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowChangingName);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -417,7 +417,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.SyncFolderOperationStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowContractorSyncSetting);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -446,7 +446,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.SyncFolderOperationStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowContractorSyncSetting);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -485,7 +485,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.SyncFolderOperationStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowContractorSyncSetting);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -515,7 +515,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.SyncFolderOperationStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowContractorSyncSetting);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -570,7 +570,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.CloudStrageCreateNewFolderStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowCreatingFolder);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -602,7 +602,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.DownloadStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowDownloading);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -642,7 +642,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             ObservableCollection<IObjectItemModel> targets = Targets.FileDataList;
             var   downloadInfo = new DownloadParams
             {
-                IsOnline = targets.First().StrageType == StrageType.Cloud,
+                IsOnline = targets.First().StrageType == StrageType.Online,
                 IsAdmin = dataContext.InjectionModel.IsAdmin,
                 Generation = string.Empty,
                 DownloadItems = targets.Select((IObjectItemModel item) => new DownloadItem(item, targetDirPath)).ToArray()
@@ -657,7 +657,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
             DownloadController downloader = new DownloadController(scheduler, dataContext.InjectionModel, folderModel.ConnectSetting);
             //非同期で実行開始
-            ExclusiveTask taskInfo = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.DownloadStarted,
+            ExclusiveTask taskInfo = ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.NowDownloading,
                 scheduler.CancelTokenSource.Token,
                 (CancellationToken ct) =>
             {
@@ -695,7 +695,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             var dataContext = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
             //リソース確認
-            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.DownloadStarted);
+            var message = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowDownloading);
             if (message != null)
             {
                 _ = dialogController.ShowDialogAndWriteLog(dataContext.DialogService, message.Value);
@@ -712,7 +712,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             // DownloadParams used for the download.
             dlgParams.Add("DownloadItem", new DownloadItem(selectedItem, ""));
             dlgParams.Add("DownloadSourcePath", selectedItem.ObjectPath);
-            dlgParams.Add("DownloadSourceIsOnline", selectedItem.StrageType == StrageType.Cloud);
+            dlgParams.Add("DownloadSourceIsOnline", selectedItem.StrageType == StrageType.Online);
             // Prism's ShowDialog is modal, so this callback has already set downloadInfo by the
             // time the null check below runs.
             folderModel.DialogService.ShowDialog("DownloadGenerationSelectorDialogView", dlgParams, ret => { 

@@ -47,7 +47,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             #region バックアップのルートフォルダーは親フォルダーとして扱わない
             // Backup and auto-backup root folders are treated as having no parent. CheckState then
             // returns the menu with every item hidden.
-            if (parentFolder != null && (parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.BackupRootFolder ||
+            if (parentFolder != null && (parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.ManualBackupRootFolder ||
                 parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.AutoBackupRootFolder))
             {
                 parentFolder = null;
@@ -181,7 +181,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             try
             {
                 // This check dereferences parentFolder without a null test, unlike the tree menu.
-                if (parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.BackupRootFolder || parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.AutoBackupRootFolder)
+                if (parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.ManualBackupRootFolder || parentFolder.VirtualFolderType == Core.Const.VirtualFolderType.AutoBackupRootFolder)
                 {
                     parentFolder = null;
                 }
@@ -220,10 +220,10 @@ namespace GalmeRen.UserControls.FolderList.Models
                 case Core.Const.FolderType.MyFolder:
                     menuState = this.CheckStateMyFolder(menuState, flgs);
                     break;
-                case Core.Const.FolderType.GroupRootFolder:
+                case Core.Const.FolderType.GroupFolder:
                     menuState = this.CheckStateGroupRootFolder(menuState, flgs);
                     break;
-                case Core.Const.FolderType.FTPRootFolder:
+                case Core.Const.FolderType.FTPFolder:
                     menuState = this.CheckStateFTPRootFolder(menuState, flgs);
                     break;
                 case Core.Const.FolderType.SmartPhoneFolder:
@@ -235,12 +235,12 @@ namespace GalmeRen.UserControls.FolderList.Models
                 case Core.Const.FolderType.SyncFolder:
                     menuState = this.CheckStateSyncFolder(menuState, flgs);
                     break;
-                case Core.Const.FolderType.AzukeruInfoRootFolder:
+                case Core.Const.FolderType.AzukeruInfo:
                     menuState = this.CheckStateAzukeruInfoRootFolder(menuState, flgs);
                     break;
-                case Core.Const.FolderType.ManualBackupRootFolder:
-                case Core.Const.FolderType.AutoBackupFolder:
-                case Core.Const.FolderType.DeviceRootFolder:
+                case Core.Const.FolderType.RootFolder:
+                case Core.Const.FolderType.AutoBackUpFolder:
+                case Core.Const.FolderType.DeviceFolder:
                     // The order of these flag checks matters. A folder is matched by the first
                     // virtual folder type that applies, and only the remaining ones fall through
                     // to the storage subfolder rules.
@@ -265,13 +265,13 @@ namespace GalmeRen.UserControls.FolderList.Models
                         // Here the decision uses the parent's StorageSubFolder, because the
                         // virtual type gave no match. Any unlisted subfolder kind falls back to
                         // the MyFolder rules.
-                        if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.ManualBuckup)
+                        if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.DeviceFolder)
                         {
                             if (parentFolder.IsManualBackupFolder)
                             {
                                 menuState = CheckStateManualBackupUserFolder(menuState, flgs);
                             }
-                            else if (parentFolder.Type == Core.Const.FolderType.DeviceRootFolder)
+                            else if (parentFolder.Type == Core.Const.FolderType.DeviceFolder)
                             {
                                 menuState = CheckStateDeviceRootFolder(menuState, flgs);
                             }
@@ -280,15 +280,15 @@ namespace GalmeRen.UserControls.FolderList.Models
                                 menuState = CheckStateDeviceUserFolder(menuState, flgs);
                             }
                         }
-                        else if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.Customer)
+                        else if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.AzukeruInfo)
                         {
                             menuState = this.CheckStateAzukeruInfoFolder(menuState, flgs);
                         }
-                        else if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.GetU)
+                        else if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.FTPFolder)
                         {
                             // The root of an FTP save area is told apart from its subfolders by
                             // the parent's ParentType.
-                            if (parentFolder.ParentType == Core.Const.FolderType.FTPRootFolder)
+                            if (parentFolder.ParentType == Core.Const.FolderType.FTPFolder)
                             {
                                 menuState = this.CheckStateFTPSaveRootFolder(menuState, flgs);
                             }
@@ -350,10 +350,10 @@ namespace GalmeRen.UserControls.FolderList.Models
 
             // アップロードフォルダには貼り付け不可
             //アップロードフォルダは下位フォルダを作ることを想定していないので、下位フォルダが存在することも考慮して
-            //StorageSubFolderType.UserをもつフォルダのみPasteできるように制御する必要があった（追加機能）。
+            //StorageSubFolderType.OtherFolderをもつフォルダのみPasteできるように制御する必要があった（追加機能）。
             if (flgs.IsOperationUpload)
             {
-                if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.Normal || parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.User)
+                if (parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.NotSetFolder || parentFolder.StorageSubFolder == Core.Const.StorageSubFolderType.OtherFolder)
                     menuState.Paste.IsEnabled.Value = false;
             }
 
@@ -2661,7 +2661,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
             flgs.IsAdminFolder = dropTarget.IsAdminFolder;
 
-            flgs.IsUnderGroupFolder = dropTarget.StorageFolder == Core.Const.StorageFolderType.Group;
+            flgs.IsUnderGroupFolder = dropTarget.StorageFolder == Core.Const.StorageFolderType.GroupFolder;
 
             // In list mode with nothing selected, the selection-shape flags (file only, folder
             // only, system folder and so on) stay false. The Tree and Dragging modes always fill
@@ -2681,8 +2681,8 @@ namespace GalmeRen.UserControls.FolderList.Models
                     && dropTargets.Any(x => x.ObjectType == EnumObjectType.File);
                 // This is true only when every selected folder is a DeviceRootFolder. Files in the
                 // selection do not affect it.
-                flgs.IsDeviceFolderOnly = dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && x.Type == Core.Const.FolderType.DeviceRootFolder)
-                    && !dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && x.Type != Core.Const.FolderType.DeviceRootFolder);
+                flgs.IsDeviceFolderOnly = dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && x.Type == Core.Const.FolderType.DeviceFolder)
+                    && !dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && x.Type != Core.Const.FolderType.DeviceFolder);
                 flgs.IsFullControlFolderOnly = dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && !x.IsViewOnly)
                         && !dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && x.IsViewOnly); //x.IsViewOnly：false==フルコントロール権限=TRUE
                 flgs.IsViewOnlyFolderOnly = dropTargets.Any(x => x.ObjectType == EnumObjectType.Folder && x.IsViewOnly)

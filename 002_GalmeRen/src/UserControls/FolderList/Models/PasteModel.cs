@@ -88,12 +88,12 @@ namespace GalmeRen.UserControls.FolderList.Models
 		/// <summary>
 		/// 上書きできない場合の設定
 		/// </summary>
-		public FileSaveType FileSaveType = FileSaveType.None;
+		public FileSaveType FileSaveType = FileSaveType.Confirm;
 
 		/// <summary>
 		/// 上書き間違えた場合の設定を保持
 		/// </summary>
-		public FileSaveType TmpFileSaveType = FileSaveType.None;
+		public FileSaveType TmpFileSaveType = FileSaveType.Confirm;
 		public PasteModel(FolderModel folderModel, IEventAggregator eventAggregator)
 		{
 			this.folderModel = folderModel;
@@ -132,7 +132,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			{
 				MessagesForUsers? ret = ExclusiveFuncController.Instance.CanExecute(
 					operationType == OperationType.Copy ?
-						ExecutingServiceState.CopyFolderAndFile : ExecutingServiceState.MoveFolderAndFile
+						ExecutingServiceState.NowCoping : ExecutingServiceState.NowMoving
 					);
 				if (ret != null)
 				{
@@ -147,7 +147,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 					var result = messageDialogController.ShowDialogAndWriteLog(folderModel.DialogService, message);
 					// 「対象から除外する」をタップした場合は処理を続け、「キャンセル」「処理を続ける」をタップした場合、処理を終了する
 					var flg = (
-						message.ButtonType() == DialogButtonType.DontKeepCancel && result == ButtonResult.Yes
+						message.ButtonType() == DialogButtonType.YesNo && result == ButtonResult.Yes
 					);
 					if (!flg) { return; }
 				}
@@ -156,7 +156,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 				switch (folderModel.SortBy)
 				{
 					case SortByType.Name:
-						if (folderModel.OrderBy == ThreeStateOrderBy.Asc)
+						if (folderModel.OrderBy == ThreeStateOrderBy.Ascending)
 						{
 							sourceObjects = sourceObjects
 								.OrderBy(c => c.ObjectType)
@@ -164,7 +164,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 								.ThenBy(c => c.SaveTime)
 								.ToList();
 						}
-						else if (folderModel.OrderBy == ThreeStateOrderBy.Desc)
+						else if (folderModel.OrderBy == ThreeStateOrderBy.Descending)
 						{
 							sourceObjects = sourceObjects
 								.OrderBy(c => c.ObjectType)
@@ -173,8 +173,8 @@ namespace GalmeRen.UserControls.FolderList.Models
 								.ToList();
 						}
 						break;
-					case SortByType.Time:
-						if (folderModel.OrderBy == ThreeStateOrderBy.Asc)
+					case SortByType.SaveTime:
+						if (folderModel.OrderBy == ThreeStateOrderBy.Ascending)
 						{
 							sourceObjects = sourceObjects
 								.OrderBy(c => c.ObjectType)
@@ -182,7 +182,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 								.ThenBy(c => c.Text.Value)
 								.ToList();
 						}
-						else if (folderModel.OrderBy == ThreeStateOrderBy.Desc)
+						else if (folderModel.OrderBy == ThreeStateOrderBy.Descending)
 						{
 							sourceObjects = sourceObjects
 								.OrderBy(c => c.ObjectType)
@@ -195,7 +195,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
 
 				// 貼り付け処理
-				if (operationType == OperationType.Move)
+				if (operationType == OperationType.Cut)
 				{
 					OnMoveFiles(destinationObject, sourceObjects);
 				}
@@ -224,7 +224,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
 			// 排他処理付きで実行
 			ExclusiveTask exTasks = ExclusiveFuncController.Instance.TryExecute(
-				ExecutingServiceState.CopyFolderAndFile,
+				ExecutingServiceState.NowCoping,
 				ct =>
 				{
 					// Blocks the exclusive-task delegate until the whole copy finishes, so the
@@ -370,7 +370,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			try
 			{
 				// 上書きオプションを上書き不可にする
-				FileSaveType = FileSaveType.NotOverwrite;
+				FileSaveType = FileSaveType.NoCopy;
 				// Trial copy with overwrite disabled: returns false when it succeeds outright, so
 				// the caller has nothing more to do. Only a 409 with the same-name error code
 				// yields true, meaning a clash the user must decide on. Any other failure
@@ -492,14 +492,14 @@ namespace GalmeRen.UserControls.FolderList.Models
                     case FileSaveType.OverWrite:
                         await CopyAsync(copyModel, ct, Recursive.Run);
                         break;
-                    case FileSaveType.DontSave:
+                    case FileSaveType.ReNameCopy:
                         // 同名でないコピー元フォルダ・ファイルが存在するか
                         if (!await CopyTargetListAsync(copyModel, ct))
                         {
                             return false;
                         }
                         break;
-                    case FileSaveType.AllCancel: //「OK」「共通設定で処理する」「すべて中止」でフラグが変わることはないけど、、、、
+                    case FileSaveType.Cancel: //「OK」「共通設定で処理する」「すべて中止」でフラグが変わることはないけど、、、、
                         return false;
                 }
             }
@@ -508,10 +508,10 @@ namespace GalmeRen.UserControls.FolderList.Models
                 switch (this.FileSaveType)
                 {
                     case FileSaveType.OverWrite:
-                    case FileSaveType.DontSave:
+                    case FileSaveType.ReNameCopy:
                         await CopyAsync(copyModel, ct, Recursive.None);
                         break;
-                    case FileSaveType.AllCancel: //「OK」「共通設定で処理する」「すべて中止」でフラグが変わることはないけど、、、、
+                    case FileSaveType.Cancel: //「OK」「共通設定で処理する」「すべて中止」でフラグが変わることはないけど、、、、
                         return false;
                 }
             }
@@ -652,7 +652,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
 			// 排他処理付きで実行
 			ExclusiveTask exTasks = ExclusiveFuncController.Instance.TryExecute(
-				ExecutingServiceState.MoveFolderAndFile,
+				ExecutingServiceState.NowMoving,
 				ct =>
 				{
 					Move(
@@ -660,7 +660,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						sourceObjects,
 						errList =>
 						{
-							dispatcher.BeginInvoke(PasteCompleteNotifyTarget, destinationObject, sourceObjects, errList, selectedFolder, tmpPage, MessagesForUsers.E_PROJ0000_110032__移動__複数要因, isSearchResultDisplayed, OperationType.Move);
+							dispatcher.BeginInvoke(PasteCompleteNotifyTarget, destinationObject, sourceObjects, errList, selectedFolder, tmpPage, MessagesForUsers.E_PROJ0000_110032__移動__複数要因, isSearchResultDisplayed, OperationType.Cut);
 						},
 						ct).GetAwaiter().GetResult();
 				}
@@ -1070,7 +1070,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
 				// コピーした場合は、親フォルダ更新
 				// 移動した場合は、親フォルダ更新
-				if (operationType == OperationType.Move)
+				if (operationType == OperationType.Cut)
 				{
 					// 移動先の親フォルダを取得
 					var nextFolder = sourceObjects

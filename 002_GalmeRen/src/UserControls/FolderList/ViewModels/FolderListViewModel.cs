@@ -123,9 +123,9 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
     {
         var dataGridSortingEventArgs = (DataGridSortingEventArgs)args;
         // The recycle bin always sorts by name ascending regardless of which header was clicked.
-        if (folderModel.SelectedFolder.Type == FolderType.RecycleBin)
+        if (folderModel.SelectedFolder.Type == FolderType.Unknown)
         {
-            SortBy = SortByType.FileName;
+            SortBy = SortByType.Name;
             OrderBy = ThreeStateOrderBy.Ascending;
         }
         else
@@ -136,7 +136,7 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
             }
             else
             {
-                SortBy = SortByType.FileName;
+                SortBy = SortByType.Name;
             }
             // Each header click flips the direction, even when the click switches the sort column,
             // so switching from name descending to save time gives save time ascending.
@@ -171,7 +171,7 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
             folderModel.IsSearchingSyncFolder.Value = false;
             //未取得だったら取得する
             if (!FolderModel.ObjectIdTreeItems.ContainsKey(target.ObjectId) ||
-                FolderModel.ObjectIdTreeItems[target.ObjectId].FolderNodeStatus != FolderNodeStatus.TakenAll
+                FolderModel.ObjectIdTreeItems[target.ObjectId].FolderNodeStatus != FolderNodeStatus.FullResult
                 )
             {
                 await folderModel.AddTreeFolder(target);
@@ -272,7 +272,7 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
         KickScroll = Scroll.ToTop;
         //ソートをリセット
         OrderBy = ThreeStateOrderBy.Ascending;
-        SortBy = SortByType.FileName;
+        SortBy = SortByType.Name;
         // With no folder open there is nothing to reload, but the mode and sort reset above still
         // apply.
         if (folderModel.SelectedFolder == null) return;
@@ -474,7 +474,7 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
 
     private string MakeTextTilte()
     {
-        if (SortBy == SortByType.FileName)
+        if (SortBy == SortByType.Name)
         {
             // The triangle shows the direction only on the active sort column; △ for ascending, ▽
             // for descending.

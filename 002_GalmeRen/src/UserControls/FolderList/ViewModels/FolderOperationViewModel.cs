@@ -543,11 +543,11 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
             // Up is disabled on data, index and search-result folders and on the record and user
             // virtual folders, which act as the top of their area. Every other folder has a parent
             // that Up can move to.
-            if (vm.Type != FolderType.DATA &&
-                vm.Type != FolderType.INDEX &&
-                vm.Type != FolderType.SEARCH_RESULT &&
-                vm.VirtualFolderType != VirtualFolderType.RECORD &&
-                vm.VirtualFolderType != VirtualFolderType.USER)
+            if (vm.Type != FolderType.RootFolder &&
+                vm.Type != FolderType.Unknown &&
+                vm.Type != FolderType.Unknown &&
+                vm.VirtualFolderType != VirtualFolderType.OnlineRootFolder &&
+                vm.VirtualFolderType != VirtualFolderType.SecurityRootFolder)
             {
                 // ルート階層以外では 上部フォルダボタンは使用可
                 IsUpperButtonEnabled.Value = true;

@@ -64,7 +64,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
         /// <summary>
         /// 未取得・取得中・取得済を表すStatus
         /// </summary>
-        public FolderNodeStatus FolderNodeStatus { get; set; } = FolderNodeStatus.NONE;
+        public FolderNodeStatus FolderNodeStatus { get; set; } = FolderNodeStatus.NoResult;
 
         /// <summary>
         /// IsExpandedをtrueからfalseにしたときにリロードが走らないようにするために使用するフラグ

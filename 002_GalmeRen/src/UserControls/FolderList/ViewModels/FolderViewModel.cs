@@ -568,12 +568,12 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
 
         protected override StrageType GetStorageType()
         {
-            return StrageType.NASStorage;
+            return StrageType.Online;
         }
 
         protected override VirtualFolderType GetRootVirtualFolderType()
         {
-            return VirtualFolderType.NASRootFolder;
+            return VirtualFolderType.OnlineRootFolder;
         }
 
         protected override string GetRootFolderId()
@@ -619,7 +619,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
 
         protected override StrageType GetStorageType()
         {
-            return StrageType.SecurityStorage;
+            return StrageType.Security;
         }
 
         protected override VirtualFolderType GetRootVirtualFolderType()
@@ -676,7 +676,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
 
             // An empty ObjectId is accepted only for the home folder. Any other folder without an
             // ObjectId cannot be navigated to.
-            if (string.IsNullOrEmpty(FolderTreeItemViewModel.ObjectId) && FolderTreeItemViewModel.VirtualFolderType != VirtualFolderType.HomeFolder)
+            if (string.IsNullOrEmpty(FolderTreeItemViewModel.ObjectId) && FolderTreeItemViewModel.VirtualFolderType != VirtualFolderType.OnlineRootFolder)
             {
                 // ObjectIdがない場合は移動できないので終了
                 return;
