@@ -34,7 +34,7 @@ public sealed class StorageServerFixture : IDisposable
         }
         catch (SocketException e)
         {
-            throw new InvalidOperationException("127.0.0.1:80 is taken by another process (a StorageServer started by hand?); stop it and run the tests again.", e);
+            throw new InvalidOperationException($"cannot listen on 127.0.0.1:80 ({e.SocketErrorCode}): another process holds it (a StorageServer started by hand?) or this user may not use port 80; stop it and run the tests again.", e);
         }
         // テストの出力 bin/<構成>/net10.0-windows と同じ構成でビルドされたサーバーを使う
         var testBin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
