@@ -31,4 +31,14 @@ public enum InternetProtocolType
 	/// (IPv6)
 	/// </summary>
 	WestLine,
+
+	/// <summary>
+	/// フルhttps化対象
+	/// </summary>
+	FULL_HTTPS,
+
+	/// <summary>
+	/// フィルタのみhttps化対象 待機系
+	/// </summary>
+	FILER_ONLY_HTTPS_STAND_BY,
 }

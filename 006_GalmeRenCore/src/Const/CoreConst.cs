@@ -87,53 +87,6 @@ namespace GalmeRen.Core.Const
         }
     }
 
-    /// <summary>
-    /// Members have implicit numbers, so inserting one shifts every later value. Null is 0, the
-    /// default.
-    /// </summary>
-    public enum BackupDetailStatus
-    { 
-        Null,
-        /// <summary>
-        /// バックアップ対象リストのフォルダパス取得中
-        /// </summary>
-        Wait,
-        /// <summary>
-        /// 不要ファイルの削除処理中
-        /// </summary>
-        Delete_Progress,
-        JudgeNewFile_Progress,
-        JudgeUpdatedFile_Progress,
-        JudgeDeletedFile_Progress,
-        NotBackedUp,
-        /// <summary> ファイルのアップロード中(フォルダフィルの場合: ファイル単位のアップロード中) </summary>
-        Uploading,
-        /// <summary> (フォルダファイルの場合) ファイル単位のアップロード完了</summary>
-        CompleteFile,
-        /// <summary> アップロード完了 </summary>
-        Complete,
-        Error_CreateFolder,
-        Error_Upload,
-        Error_UploadSizeLimit,
-        Error_STORED_DATA_SIZE_OVER,
-        Error_PATH_TOO_LONG,
-        Error_FILE_NOT_FOUND,
-        CancelledByUser,
-        TerminatedByEndOFDay,
-        /// <summary> バックアップ対象が増えたなどで、大容量ファイルをアップロードするだけの実行をしようとしたが完了していた </summary> 
-        NoDifference,
-        /// <summary> クリーン状態での実行 </summary>
-        CleanRunning,
-        /// <summary> クリーン状態でのアップロード中(フォルダフィルの場合: ファイル単位のアップロード中) </summary>
-        CleanUploading,
-        /// <summary> クリーン状態で、(フォルダファイルの場合) ファイル単位のアップロード完了</summary>
-        CleanCompleteFile,
-        /// <summary> クリーン状態でのアップロード完了 </summary>
-        CleanComplete,
-        /// <summary> クリーン状態で差分なしアップロード完了 </summary>
-        NoCleanNeeded,
-    }
-
     public static  class BackupDetailStatusExtension
     {
         /// <summary>
@@ -342,7 +295,7 @@ namespace GalmeRen.Core.Const
 
         public string LOG_ARCHIVE_FILE_NAME => "FletsAzukeruPRO_Tool";
 
-        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.V4;
+        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.IPv4;
     }
 
     public class CoreConstPC : ICoreConst
@@ -359,7 +312,7 @@ namespace GalmeRen.Core.Const
 
         public string LOG_ARCHIVE_FILE_NAME => "FletsAzukeruPC_Tool";
 
-        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.V6;
+        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.IPv6;
     }
 
     public class CoreConstVPN : ICoreConst
@@ -376,7 +329,7 @@ namespace GalmeRen.Core.Const
 
         public string LOG_ARCHIVE_FILE_NAME => "FletsAzukeruVPN_Tool";
 
-        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.V4;
+        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.IPv4;
     }
 
     /// <summary>
@@ -398,6 +351,6 @@ namespace GalmeRen.Core.Const
 
         public string LOG_ARCHIVE_FILE_NAME => "BackupStorageServiceLv";
 
-        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.V6;
+        public InternetProtocolType DEFAULT_INTERNET_PROTOCOL => InternetProtocolType.IPv6;
     }
 }

@@ -48,8 +48,17 @@ namespace GalmeRen.Core.Const
         /// </summary>
         public AppMode[] AppModes { get; set; }
 
-        public MessageDescriptionAttribute(string messageId, string message, bool shouldWriteToLog, bool shouldDisplay, bool shouldShowDoNotRedisplayCheckBox, DialogButtonType buttonType, AppMode[] appModes = null)
+        /// <summary>
+        /// メッセージをコピーするボタンを表示するか
+        /// </summary>
+        public bool HasClipButton { get; set; }
+
+        /// <summary>
+        /// 引数を省いたメッセージはログ出力あり・画面表示あり・再表示しないチェックなし・OKボタンのみ
+        /// </summary>
+        public MessageDescriptionAttribute(string messageId, string message, bool shouldWriteToLog = true, bool shouldDisplay = true, bool shouldShowDoNotRedisplayCheckBox = false, DialogButtonType buttonType = DialogButtonType.OnlyOK, AppMode[] applyAppModes = null, bool hasClipButton = true)
         {
+            HasClipButton = hasClipButton;
             MessageId = messageId;
             Message = message;
             ShouldWriteToLog = shouldWriteToLog;
@@ -58,13 +67,13 @@ namespace GalmeRen.Core.Const
             ButtonType = buttonType;
             // Null means the message applies to all four editions. A new AppMode must be added to
             // this list to be covered by default.
-            if(appModes == null)
+            if(applyAppModes == null)
             {
                 AppModes = new AppMode[] { AppMode.PRO, AppMode.PC, AppMode.OEM ,AppMode.VPN};
             }
             else
             {
-                AppModes = appModes;
+                AppModes = applyAppModes;
             }
         }
     }

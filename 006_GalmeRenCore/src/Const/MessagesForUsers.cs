@@ -1,5 +1,3 @@
-using GalmeRen.Core.Attribute.Message;
-using GalmeRen.Core.Enum;
 
 namespace GalmeRen.Core.Const;
 

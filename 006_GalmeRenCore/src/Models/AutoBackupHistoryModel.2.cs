@@ -108,14 +108,14 @@ public record AutoBackupHistoryModel : ICopyable, ICopyable<AutoBackupHistoryMod
     }
 
     /// <summary>
-    /// When the items disagree, a Cancelled item makes the whole run Cancelled, otherwise MixError.
+    /// When the items disagree, a Cancelled item makes the whole run Cancelled, otherwise MoreThan2Error.
     /// When all agree, that shared value is used. With no items, FirstOrDefault gives the enum's
     /// default value.
     /// </summary>
     [IgnoreMember()]
     public BackupHistoryErrorStatus ErrorStatus =>
         this.Models.Select(x => x.ErrorStatus).Distinct().Count() > 1
-        ? (this.Models.Any(x => x.ErrorStatus == BackupHistoryErrorStatus.Cancelled) ? BackupHistoryErrorStatus.Cancelled : BackupHistoryErrorStatus.MixError)
+        ? (this.Models.Any(x => x.ErrorStatus == BackupHistoryErrorStatus.Cancelled) ? BackupHistoryErrorStatus.Cancelled : BackupHistoryErrorStatus.MoreThan2Error)
         : this.Models.Select(x => x.ErrorStatus).Distinct().FirstOrDefault();
 
     #endregion

@@ -14,7 +14,7 @@ namespace GalmeRen.Core.Models;
 /// バックアップ対象ファイル詳細情報モデル
 /// </summary>
 [Table("BackupSources")]
-[MessagePackObject(AllowPrivate = true)]
+[MessagePackObject]
 public record BackupFileSystemObjectModel:IFileSystemObject,ICopyable<BackupFileSystemObjectModel>
 {
     /// <summary>
@@ -147,13 +147,13 @@ public record BackupFileSystemObjectModel:IFileSystemObject,ICopyable<BackupFile
     [Key(nameof(Status))]
     public BackupDetailStatus Status
     {
-        // Any error status reports Error, except while the stored status is Retry or
+        // Any error status reports Incomplete, except while the stored status is Retry or
         // NotApplicable. This getter reads ErrorStatus, but ErrorStatus reads only the fields, so
         // the two do not call each other in a loop.
         get => ErrorStatus == BackupDetailErrorStatus.None || _status == BackupDetailStatus.Retry ||
                _status == BackupDetailStatus.NotApplicable
             ? _status
-            : BackupDetailStatus.Error;
+            : BackupDetailStatus.Incomplete;
         // Only the raw field is stored here. What the getter returns can still differ, because it
         // depends on ErrorStatus.
         set => _status = value;

@@ -11,7 +11,7 @@ namespace GalmeRen.Core.Models
     {
         #region DB項目
         [Column(Order = 0)]
-        [Key]
+        [System.ComponentModel.DataAnnotations.Key]
         [DatabaseGenerated(DatabaseGeneratedOption.None)]
         [IgnoreMember]
         public Guid RecordId { get; set; }

@@ -412,7 +412,7 @@ public class OldToolBackupSettingsConverter : IDatConvert<BackupSettingModel>
                     // All converted fields go out as a single debug line.
                     string wstr = String.Join(", ", logList.ToArray());
 
-                    LogSingleton.Instance.Debug(wstr, false);
+                    LogSingleton.Instance.Debug(wstr, isForcedOutputLog: false);
                 }
             }
 
@@ -422,8 +422,8 @@ public class OldToolBackupSettingsConverter : IDatConvert<BackupSettingModel>
             // Only access denial is caught; the returned model holds whatever was set before the
             // failure. Other exceptions, such as a missing file or a malformed time, reach the
             // caller.
-            LogSingleton.Instance.Error(ex, false);
-            LogSingleton.Instance.Debug("ファイルにアクセス権がないため、変換できません。", false);
+            LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
+            LogSingleton.Instance.Debug("ファイルにアクセス権がないため、変換できません。", isForcedOutputLog: false);
         }
         return result;
     }

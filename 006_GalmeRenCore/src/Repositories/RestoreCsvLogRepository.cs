@@ -1,4 +1,3 @@
-using GalmeRen.Backup.Common.Const;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;

@@ -1,5 +1,4 @@
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Const.CoreConstFactory;
 using GalmeRen.Core.Contexts;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
@@ -253,7 +252,7 @@ namespace GalmeRen.Core.Repositories
                     return connection;
                 }))
                 {
-                    using (RestoreDbContext _restoreDbContext = new RestoreDbContext(_connection.Value, contextOwnsConnection: false))
+                    using (RestoreDbContext _restoreDbContext = new RestoreDbContext(_connection.Value, contextOwnConnection: false))
                     {
                         return func(_restoreDbContext);
                     }

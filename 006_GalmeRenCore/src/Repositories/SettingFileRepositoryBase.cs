@@ -1,4 +1,4 @@
-using GalmeRen.Core.Const.CoreConstFactory;
+using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using MessagePack;
 using System.IO;

@@ -1,6 +1,5 @@
 using GalmeRen.API.Models.Authentication;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.IO;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils.LogAdapters;

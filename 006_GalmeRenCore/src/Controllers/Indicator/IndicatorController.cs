@@ -1,10 +1,7 @@
-using GalmeRen.API.Exceptions;
 using GalmeRen.API.Models;
 using GalmeRen.API.Models.Indicator;
-using GalmeRen.API.Repositories.FletsOfficeApi;
 using GalmeRen.API.Repositories.Indicator;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Controllers.Version;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;

@@ -194,7 +194,7 @@ namespace GalmeRen.Core.Controllers.Notify
                         {
                             // For a not-run backup this condition is true for every folder: the
                             // first part covers errors and the second covers no errors.
-                            if (individualHistory.ErrorStatus != ErrorStatus.None || (autoBackupHistory.Status == BackupHistoryStatus.NotExecute && individualHistory.ErrorStatus == ErrorStatus.None))
+                            if (individualHistory.ErrorStatus != BackupHistoryErrorStatus.None || (autoBackupHistory.Status == BackupHistoryStatus.NotExecute && individualHistory.ErrorStatus == BackupHistoryErrorStatus.None))
                             {
                                 bodyList.Add(_GenerateEachBackupMailBody(templateStringBuilder.ToString(), individualHistory));
                             }

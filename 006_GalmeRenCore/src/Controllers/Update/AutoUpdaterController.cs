@@ -64,9 +64,9 @@ namespace GalmeRen.Core.Controllers.Update
             {
                 InternetProtocolType.IPv4 => response.DownloadUrl,
                 InternetProtocolType.IPv6 => response.DownloadUrlIpv6,
-                InternetProtocolType.Internet => response.DownloadUrlInternet,
-                InternetProtocolType.All => response.DownloadUrlAio,
-                InternetProtocolType.IPv6West => response.DownloadUrlIpv6West,
+                InternetProtocolType.AiO_Internet => response.DownloadUrlInternet,
+                InternetProtocolType.AiO_Network => response.DownloadUrlAio,
+                InternetProtocolType.WestLine => response.DownloadUrlIpv6West,
             };
 
             // インストーラの最新版ダウンロード
