@@ -89,16 +89,10 @@ namespace GalmeRen.Core.Const
 
     public static  class BackupDetailStatusExtension
     {
-        /// <summary>
-        /// The Clean* counterparts, such as CleanUploading, are not included.
-        /// </summary>
         public static bool IsWaitOrUploading(this BackupDetailStatus status)
         {
             return status == BackupDetailStatus.Uploading || status == BackupDetailStatus.Wait;
         }
-        /// <summary>
-        /// CleanComplete and NoCleanNeeded do not count here.
-        /// </summary>
         public static bool IsSucceededOrNoDifference(this BackupDetailStatus status)
         {
             return status == BackupDetailStatus.Complete || status == BackupDetailStatus.NoDifference;
