@@ -22,6 +22,7 @@ namespace GalmeRen.ViewModels
     using GalmeRen.Exceptions;
     using GalmeRen.UserControls.FolderList.InterFace;
     using GalmeRen.UserControls.FolderList.Models;
+    using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
     using GalmeRen.UserControls.FolderList.ViewModels;
 
     /// <summary>
@@ -460,7 +461,7 @@ namespace GalmeRen.ViewModels
                 {
                     // Only the settings file is rewritten here. The generic error dialog still
                     // follows and the window still closes.
-                    _ = connectSettingRepository.SaveDefault(this.connectSetting);
+                    connectSettingRepository.SaveDefault(this.connectSetting);
                 }
                 else if (ex is ApiErrorException apiErr)
                 {

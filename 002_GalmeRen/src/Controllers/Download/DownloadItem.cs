@@ -69,7 +69,7 @@ namespace GalmeRen.Controllers.Download
         /// <param name="folder">フォルダ情報</param>
         public DownloadItem(FetchFolderObjectInfoInnerModel folder, string parentPath) : this(
             IntToStorageSubFolder(folder.StorageSubFolder), folder.FolderId, folder.FolderName, EnumObjectType.Folder,
-            folder.FolderType.TryParseFolderType(), folder.IsViewOnly,
+            EnumerableExtension.TryParseFolderType(folder.FolderType), folder.IsViewOnly,
             folder.CanDownload, parentPath)
         {
         }
@@ -80,7 +80,7 @@ namespace GalmeRen.Controllers.Download
         /// <param name="file">ファイル情報</param>
         public DownloadItem(FetchFileObjectInfoInnerModel file, string parentPath) : this(
             IntToStorageSubFolder(file.StorageSubFolder), file.FileId, file.FileName, EnumObjectType.File,
-            file.FileType.TryParseFolderType(), file.IsViewOnly,
+            EnumerableExtension.TryParseFolderType(file.FileType), file.IsViewOnly,
             file.CanDownload, parentPath)
         {
         }
@@ -123,7 +123,7 @@ namespace GalmeRen.Controllers.Download
         /// </summary>
         /// <param name="i">対象のシステムフォルダタイプ</param>
         /// <returns>ストレージ</returns>
-        private static StorageSubFolderType IntToStorageSubFolder(int i) => i.ToString().TryParse<StorageSubFolderType>();
+        private static StorageSubFolderType IntToStorageSubFolder(int i) => EnumerableExtension.TryParse(i.ToString(), out StorageSubFolderType type) ? type : default;
 
         /// <summary>
         /// 保存先が親フォルダ直下に収まるかどうかをチェック

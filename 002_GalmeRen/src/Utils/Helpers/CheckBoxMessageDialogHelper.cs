@@ -3,6 +3,7 @@ using GalmeRen.Core.Const;
 using GalmeRen.Core.Utils;
 using MessagePack;
 using Prism.Services.Dialogs;
+using System.IO;
 
 namespace GalmeRen.Utils.Helpers;
 

@@ -1,9 +1,7 @@
 using GalmeRen.API.Const;
-using GalmeRen.API.Enums;
 using GalmeRen.API.Models;
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.API.Repositories.FileSystemObject;
-using GalmeRen.Commanders;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Commanders;
@@ -11,7 +9,6 @@ using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
-using GalmeRen.UserControls.FileList.Models;
 using GalmeRen.UserControls.FolderList.Models;
 using GalmeRen.ViewModels;
 using Prism.Commands;
@@ -25,15 +22,14 @@ using System.Net;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Resources;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows;
 using System.Windows.Threading;
 using Unity;
-using GalmeRen.UserControls.CheckOut.ViewModels;
-using GalmeRen.UserControls.FileList.ViewModels;
+using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
+using Reactive.Bindings.Extensions;
 
 namespace GalmeRen.UserControls.ChangeName.ViewModels
 {

@@ -9,12 +9,9 @@ using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
-using GalmeRen.UserControls.CommonDialogContents.ViewModels;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.Models;
 using GalmeRen.UserControls.MessageDialog.Models;
-using GalmeRen.UserControls.ObjectList.ViewModels;
-using GalmeRen.UserControls.UserControlDialog.Events;
 using GalmeRen.UserControls.FolderList.ViewModels;
 using GalmeRen.Utils.Helpers;
 using GalmeRen.ViewModels;
@@ -34,9 +31,9 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using GalmeRen.UserControls.FolderList.InterFace;
 using Prism.Mvvm;
-using GalmeRen.UserControls.ObjectMove.Models;
 using System.Threading;
 using Unity;
+using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
 
 namespace GalmeRen.UserControls.Delete.ViewModels
 {

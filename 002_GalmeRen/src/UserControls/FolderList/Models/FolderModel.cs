@@ -16,7 +16,6 @@ using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
-using GalmeRen.Resources.Resource;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.ViewModels;
@@ -499,7 +498,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 DeviceName = ReserveManualBackupFolderName,
                                 Type = ServerUploadTargetRootFolderType.Backup
                             });
-                        }, cancellationToken: ct);
+                        }, token: ct);
                         securityFolderId = folderResponse.FolderId;
                     }
                 }
@@ -522,7 +521,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                     FolderName = HttpUtility.UrlEncode(adminUserFolderName),
                                     ExistsFlg = 1
                                 });
-                            }, cancellationToken: ct);
+                            }, token: ct);
                         }
                     }
                 }
@@ -621,7 +620,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         // NONE sort order is sent as ascending. Any sort other than DATE is sent
                         // as "name".
                         repponse = await client.GetAsync(InjectionModel, targetId, new FetchObjectInfoRequestModelNew { OrderBy = orderBy == ThreeStateOrderBy.None ? SortOrder.Ascending : orderBy == ThreeStateOrderBy.Ascending ? SortOrder.Ascending : SortOrder.Descending, SortBy = sortBy == SortByType.SaveTime ? "save_time" : "name", Limit = limit, Offset = (limit * (page - 1)), Kind = kind }, token);
-                    }, cancellationToken: token);
+                    }, token: token);
 
                     ThrowIfCancel(token);
                     return repponse;
@@ -736,7 +735,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         // Kind is always ALL. TargetFolderDisable 1 leaves the selected folder
                         // itself out of the results, and 0 includes it.
                         repponse = await client.GetAsync(InjectionModel, new SearchObjectInfoRequestModel { OrderBy = orderBy == ThreeStateOrderBy.None ? SortOrder.Ascending : orderBy == ThreeStateOrderBy.Ascending ? SortOrder.Ascending : SortOrder.Descending, SortBy = sortBy == SortByType.SaveTime ? "save_time" : "name", Limit = limit, Offset = offset, Kind = API.Const.Kind.All, TargetFolderId = targetId, Keyword = keyword, Tag = null, TargetFolderDisable = targetFolderDisable });
-                    }, cancellationToken: token);
+                    }, token: token);
                     ThrowIfCancel(token);
                     return repponse;
                 }
@@ -831,7 +830,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 await CommonUtil.ExecuteApiWithRetryAsync(async () =>
                 {
                     response = await client.GetObjectDetail(InjectionModel, targetId, token);
-                }, cancellationToken: token);
+                }, token: token);
                 ThrowIfCancel(token);
                 return response;
             }
@@ -2484,7 +2483,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 {
                     List<FolderListItemViewModel> result = await GetFolderItemListAsync(target, orderBy, sortBy, CurrentPage.Value, Kind.All);
                     ListItemsDispose();
-                    ListItems.AddRange(result);
+                    foreach (var item in result) ListItems.Add(item);
                 }
             }
             catch (OperationCanceledException)

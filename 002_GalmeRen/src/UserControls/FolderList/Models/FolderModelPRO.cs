@@ -6,8 +6,6 @@ using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Attributes;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Logger;
-using GalmeRen.CoreGRPC.Commanders;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.ViewModels;
 
@@ -102,7 +100,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     // 通常クラウドのroot
                     root = new FolderTreeItemViewModel(folderModel.InjectionModel, "", "", "", "OnlineRootFolderID", "OnlineRootFolderID", folderModel.InjectionModel.AccountId,
                         "", CommonAttribute.GetStringValue(FolderType.RootFolder), CommonAttribute.GetStringValue(FolderType.RootFolder), EnumObjectType.Folder,
-                        VirtualFolderType.OnlineRootFolder, StrageType.Online, "", "", "", false, false, false, false, false, false, "", "");
+                        VirtualFolderType.OnlineRootFolder, StrageType.Online, "", "", "", false, false, false, false, false, false, "", "", false);
                     folderModel.OnlineTreeItems.Add(root);
                 }
 
@@ -110,7 +108,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 root.InAcquisition = true;
 
                 // Empty folder ID asks for the top level of normal storage.
-                var response = await folderModel.GetTreeObjectInfo("", StrageType.Online, isUseCache: true);
+                var response = await folderModel.GetTreeObjectInfo("", StrageType.Online, useCache: true);
 
                 // A null response is treated as a failure, not as an empty folder.
                 if (response == null)
@@ -132,7 +130,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                         target.FolderName, target.FolderPath, target.SaveTimeStr, target.FolderId, target.FolderIdPath,
                         target.AccountId, target.LoginId, target.FolderType, target.ParentFolderType, EnumObjectType.Folder,
                         VirtualFolderType.Other, StrageType.Online, target.StorageFolder.ToString(), target.StorageSubFolder.ToString(), target.ThumbUrl,
-                        target.ShareStatus == (int)ShareStatus.NOT_SHARE ? false : true, false, target.IsEnableAutoDelete, target.IsViewOnly,
+                        target.ShareStatus == 0 ? false : true, false, target.IsEnableAutoDelete, target.IsViewOnly,
                         false, target.IsSyncFolderCreator, target.AutoDeleteDate, target.AutoDeleteState, target.CanDownload, root);
                     folderModel.AddViewModel(root, addFolder);
                 }
@@ -193,7 +191,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                     // セキュリティ階層のroot
                     root = new FolderTreeItemViewModel(folderModel.InjectionModel, "", "", "", "SecurityRootFolderID", "SecurityRootFolderID",
                         folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.RootFolder), CommonAttribute.GetStringValue(FolderType.RootFolder),
-                        EnumObjectType.Folder, VirtualFolderType.SecurityRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "");
+                        EnumObjectType.Folder, VirtualFolderType.SecurityRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "", false);
                     folderModel.SecurityTreeItems.Add(root);
 
                     // 自動バックアップ
@@ -207,7 +205,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 root.InAcquisition = true;
 
                 // Empty folder ID asks for the top level of backup storage.
-                var response = await folderModel.GetTreeObjectInfo("", StrageType.Security, isUseCache: true);
+                var response = await folderModel.GetTreeObjectInfo("", StrageType.Security, useCache: true);
 
                 if (response == null)
                 {
@@ -230,7 +228,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                         manualBackupFolder = new FolderTreeItemViewModel(folderModel.InjectionModel, "手動バックアップ", target.FolderPath, target.SaveTimeStr, target.FolderId,
                             target.FolderIdPath, target.AccountId, target.LoginId, target.FolderType, target.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.ManualBackupRootFolder,
                             StrageType.Security, target.StorageFolder.ToString(), target.StorageSubFolder.ToString(), target.ThumbUrl,
-                            target.ShareStatus == (int)ShareStatus.NOT_SHARE ? false : true, false, target.IsEnableAutoDelete, target.IsViewOnly,
+                            target.ShareStatus == 0 ? false : true, false, target.IsEnableAutoDelete, target.IsViewOnly,
                             false, target.IsSyncFolderCreator, target.AutoDeleteDate, target.AutoDeleteState, target.CanDownload, root);           
                         break;
                     }
@@ -243,7 +241,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 {
                     manualBackupFolder = new FolderTreeItemViewModel(folderModel.InjectionModel, "手動バックアップ", "", "", "VirtualManualBackupFolderID",
                         "VirtualManualBackupFolderID", folderModel.InjectionModel.AccountId, "", CommonAttribute.GetStringValue(FolderType.AutoBackUpFolder), CommonAttribute.GetStringValue(FolderType.RootFolder),
-                        EnumObjectType.Folder, VirtualFolderType.ManualBackupRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "");
+                        EnumObjectType.Folder, VirtualFolderType.ManualBackupRootFolder, StrageType.Security, "", "", "", false, false, false, false, false, false, "", "", false);
                 }
 
 
@@ -297,7 +295,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 target.FolderType == CommonAttribute.GetStringValue(FolderType.GroupFolder))
             {
                 // 共有フォルダ or 共有クラウドは、配下にファイルorフォルダがあれば表示
-                var childResponse = await folderModel.GetTreeObjectInfo(target.FolderId, strageType, isUseCache: true);
+                var childResponse = await folderModel.GetTreeObjectInfo(target.FolderId, strageType, useCache: true);
                 // On a fetch failure, the children already loaded decide. The indexer throws if
                 // the folder ID is not registered.
                 if (childResponse == null)

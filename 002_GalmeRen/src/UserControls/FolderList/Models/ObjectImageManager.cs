@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Windows.Threading;
-using GalmeRen.Components.Controls;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Core;
 using GalmeRen.Core.Const;
@@ -86,7 +85,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 		/// <param name="isFolderListIconMode">アイコンモードか</param>
 		public void SetThumbnail(Dispatcher uiThread, InternetProtocolType InternetProtocol, CommonInjectionModel InjectionModel, ObjectItemModel item, bool isFolderListIconMode, CancellationToken token1)
 		{
-			bool isOnline = item.StrageType == Commanders.StrageType.Online;
+			bool isOnline = item.StrageType == Core.Commanders.StrageType.Online;
 			// The linked token cancels the work when either the caller's token or the executer's
 			// dispatcher token is cancelled.
 			var token = CancellationTokenSource.CreateLinkedTokenSource(token1, lightWeightExecuter.GetDispatcherCancellationToken()).Token;
@@ -126,7 +125,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 						CommonUtil.ExecuteApiWithRetryAsync(async () =>
 						{
 							await thumbnailClient.DownloadAsync(InjectionModel, item.ObjectId, "", downloadFileParameter);
-						}, cancellationToken: token).GetAwaiter().GetResult();
+						}, token: token).GetAwaiter().GetResult();
 
 						BitmapImage bmp = null;
 						// memoryStream stays null when nothing was downloaded. In that case a null

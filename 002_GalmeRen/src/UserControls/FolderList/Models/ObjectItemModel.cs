@@ -200,7 +200,7 @@ namespace GalmeRen.UserControls.FolderList.Models
             get
             {
                 // The type is parsed from the stored string on every read, not cached.
-                return _Type.TryParseFolderType();
+                return EnumerableExtension.TryParseFolderType(_Type);
             }
         }
 
@@ -213,7 +213,7 @@ namespace GalmeRen.UserControls.FolderList.Models
         {
             get
             {
-                return _parentType.TryParseFolderType();
+                return EnumerableExtension.TryParseFolderType(_parentType);
             }
         }
 
@@ -239,7 +239,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 // Parsing starts from the enum's default value, which is returned if the stored
                 // string does not parse.
                 StorageFolderType result = new StorageFolderType();
-                _StorageFolder.TryParse(ref result);
+                if (!EnumerableExtension.TryParse(_StorageFolder, out result)) result = new StorageFolderType();
                 return result;
             }
         }
@@ -256,7 +256,7 @@ namespace GalmeRen.UserControls.FolderList.Models
                 // Same pattern as StorageFolder: the default value comes back when the string does
                 // not parse.
                 StorageSubFolderType result = new StorageSubFolderType();
-                _StorageSubFolder.TryParse(ref result);
+                if (!EnumerableExtension.TryParse(_StorageSubFolder, out result)) result = new StorageSubFolderType();
                 return result;
             }
         }

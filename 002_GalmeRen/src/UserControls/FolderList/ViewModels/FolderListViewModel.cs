@@ -16,7 +16,6 @@ using GalmeRen.Core.Utils;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.Models;
-using GalmeRen.UserControls.FolderList.Styles;
 using GalmeRen.UserControls.FolderList.Views;
 using GalmeRen.Utils.Behaviors;
 using GalmeRen.Utils.Helpers;
@@ -49,8 +48,8 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
     private Dispatcher dispatcher;
     private IEventAggregator eventAggregator;
 
-    public const string FolderListDetailViewName = nameof(FolderListDetailView);
-    public const string FolderListIconViewName = nameof(FolderListIconView);
+    public const string FolderListDetailViewName = nameof(FolderListView.FolderListDetailView);
+    public const string FolderListIconViewName = nameof(FolderListView.FolderListIconView);
 
     public FolderListContextMenuViewModel ContextMenuViewModel { get; set; }
     private SortByType sortBy;

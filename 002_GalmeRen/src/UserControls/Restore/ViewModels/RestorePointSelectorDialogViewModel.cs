@@ -9,7 +9,6 @@ using System.Reactive.Disposables;
 using System.Collections.ObjectModel;
 using GalmeRen.API.Models;
 using Unity;
-using GalmeRen.Controllers.Files;
 using GalmeRen.UserControls.MessageDialog.Models;
 using GalmeRen.UserControls.Restore.Models;
 using GalmeRen.Core.Utils;
@@ -27,6 +26,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Documents;
 using System.IO;
 using GalmeRen.Core.Commanders;
+using Reactive.Bindings.Extensions;
 
 namespace GalmeRen.UserControls.Restore.ViewModels
 {
@@ -285,10 +285,10 @@ namespace GalmeRen.UserControls.Restore.ViewModels
 
             ApiErrorException? apiEx = await this.model.Setup(
                 this.InjectionModel,
-                objectId: parameters.GetValue<string>("RestoreSourceObjectId"),
-                restoreSourcePath: parameters.GetValue<string>("RestoreSourcePath"),
-                restoreSourceObjectName: parameters.GetValue<string>("RestoreSourceObjectName"),
-                cancellationToken: cts.Token);
+                RestoreSourceObjectId: parameters.GetValue<string>("RestoreSourceObjectId"),
+                RestoreSourcePath: parameters.GetValue<string>("RestoreSourcePath"),
+                RestoreSourceObjectName: parameters.GetValue<string>("RestoreSourceObjectName"),
+                cancelToken: cts.Token);
             // A back press during loading sets Cancelled and cancels cts; the awaited setup then
             // returns here so no error dialog or close request follows the one already raised.
             if (this._currentState == DialogDisplayState.Cancelled) return;
