@@ -35,6 +35,7 @@ public class ApiErrorException : GalmeRenAppException
         callerLineNumber
      )
     {
+        _url = url;
         StatusCode = statusCode;
         XFBSErrorCode = xFBSErrorCode;
         XFBSErrorCodeRawCode = xFBSErrorCodeRawCode;
@@ -55,4 +56,11 @@ public class ApiErrorException : GalmeRenAppException
     public HttpRequestHeaders RequestHeaders { get; private set; }
     public HttpResponseHeaders ResponseHeaders { get; private set; }
     public string ResponseBody { get; private set; }
+
+    private readonly string _url;
+
+    /// <summary>
+    /// Returns the URL of the failed call.
+    /// </summary>
+    public string GetFetchPath() => _url;
 }

@@ -79,7 +79,7 @@ public partial class Worker : BackgroundService
 
         // The session is refreshed before the backup so that the controller receives the new
         // SessionId through _injectionModel.
-        LoginSessionCheckClient loginSessionCheckClient = new LoginSessionCheckClient();
+        LoginSessionCheckClient loginSessionCheckClient = new LoginSessionCheckRepository().GetClient(connectSetting.InternetProtocol);
         await Task.Run(async () =>
         {
             var response = await loginSessionCheckClient.GetAsync(_injectionModel);
@@ -158,14 +158,14 @@ public partial class Worker : BackgroundService
                     // Only NotSending and FaildNotRetrySendStatus are written into IsEnableSend;
                     // any other status leaves the loaded value as it is. Only NotSending
                     // increments _mailErrCount.
-                    if (_autoBackupController.MailSendError == SendStatus.NotSending)
+                    if (_autoBackupController.MailSendError == SendStatus.Failed)
                     {
                         ++_mailErrCount;
-                        notifySetting2.IsEnableSend = SendStatus.NotSending;
+                        notifySetting2.IsEnableSend = SendStatus.Failed;
                     }
-                    else if (_autoBackupController.MailSendError == SendStatus.FaildNotRetrySendStatus)
+                    else if (_autoBackupController.MailSendError == SendStatus.Success)
                     {
-                        notifySetting2.IsEnableSend = SendStatus.FaildNotRetrySendStatus;
+                        notifySetting2.IsEnableSend = SendStatus.Success;
                     }
 
                     // The file is saved even when neither branch applied, so a file that was

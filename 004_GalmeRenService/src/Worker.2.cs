@@ -82,10 +82,10 @@ public partial class Worker : BackgroundService
 
             if (_autoBackupController.IsRunngingAutoBackup)
             {
-                LogSingleton.Instance.Debug("自動バックアップ実行中の為、個別の手動実行はできません", needsCut: !_IsLogin());
+                LogSingleton.Instance.Debug("自動バックアップ実行中の為、個別の手動実行はできません", isForcedOutputLog: !_IsLogin());
 
                 result.IsAccepted = false;
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorRunning;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.AlreadyRunngingAutoBackup;
                 return result;
             }
 
@@ -121,7 +121,7 @@ public partial class Worker : BackgroundService
             catch (FileNotExistException ex)
             {
                 LogSingleton.Instance.Error(ex);
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorNoConnectSetting;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.SettingFileFraud;
                 result.IsAccepted = false;
                 return result;
             }
@@ -131,7 +131,7 @@ public partial class Worker : BackgroundService
                 throw;
             }
 
-            if (_IsLogin() && _injectionModel.AuthType == AuthenticationType.AccountAuth)
+            if (_IsLogin() && _injectionModel.AuthType == AuthenticationType.TerminalAuth)
             {
                 _accountConnectSetting = connectSetting.FindByAccountId(_injectionModel.AccountId);
                 _injectionModel.TerminalAuthId = _accountConnectSetting.UncipheredTerminalAuthId;
@@ -154,15 +154,15 @@ public partial class Worker : BackgroundService
             }
 
             BackupSourceModel backupSource = backupSetting.BackupSourceList
-                .Where(x => x.Id == request.ClientAutoBackupId)
+                .Where(x => x.ClientAutoBackupId == request.ClientAutoBackupId)
                 .FirstOrDefault();
 
             if (backupSetting == null)
             {
-                LogSingleton.Instance.Debug("バックアップ元フォルダがありません", needsCut: !_IsLogin());
+                LogSingleton.Instance.Debug("バックアップ元フォルダがありません", isForcedOutputLog: !_IsLogin());
 
                 result.IsAccepted = false;
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorBackup;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
                 return result;
             }
 
@@ -177,7 +177,7 @@ public partial class Worker : BackgroundService
             {
                 LogSingleton.Instance.Error(ex);
                 result.IsAccepted = false;
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorBackup;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
                 return result;
             }
 
@@ -204,7 +204,7 @@ public partial class Worker : BackgroundService
                 throw;
             }
 
-            var stateToExec = ExecutingServiceState.ExecutingBackup;
+            var stateToExec = ExecutingServiceState.NowRunngingBackup;
 
             var exclusive = ExecutingServiceFunction.Instance.TryChangeState(stateToExec);
             if (exclusive != null)
@@ -219,7 +219,7 @@ public partial class Worker : BackgroundService
             _cancellationTokenSource = new CancellationTokenSource();
             _ = Task.Run(async () =>
             {
-                var executor = new BackupRequestExecutor(this.GetMultiplicity());
+                var executor = new BackupRequestExecutor(this, this.GetMultiplicity());
                 await executor.Execute(request, connectSetting, backupSetting, toolSettingModel, notifySetting, stateToExec);
             });
             result.IsAccepted = true;
@@ -234,16 +234,16 @@ public partial class Worker : BackgroundService
 
             if (!_autoBackupController.IsRunngingAutoBackup)
             {
-                LogSingleton.Instance.Debug("自動バックアップされていない", needsCut: !_IsLogin());
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorAlreadyStopped;
+                LogSingleton.Instance.Debug("自動バックアップされていない", isForcedOutputLog: !_IsLogin());
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.IsNotRunngingAutoBackup;
                 return result;
             }
             else if (x.ClientAutoBackupId != _autoBackupController.CurrentClientAutoBackupId)
             {
                 LogSingleton.Instance.Debug(
                     $"リクエストIDが異なる,x.ClientAutoBackupId:{x.ClientAutoBackupId}," +
-                    $"_autoBackupController.CurrentClientAutoBackupId:{_autoBackupController.CurrentClientAutoBackupId}", needsCut: !_IsLogin());
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorBackup;
+                    $"_autoBackupController.CurrentClientAutoBackupId:{_autoBackupController.CurrentClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
                 return result;
             }
 
@@ -259,18 +259,18 @@ public partial class Worker : BackgroundService
         _resumeAutoBackupManuallyAction = (x) =>
         {
             var result = new AutoBackupCommanderResult { ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.None, IsAccepted = false };
-            if (_autoBackupController.AutoBackupTargetStatuses[x.ClientAutoBackupId] != AutoBackupExecStatus.ExecPause)
+            if (_autoBackupController.AutoBackupTargetStatuses[x.ClientAutoBackupId] != AutoBackupExecStatus.Paused)
             {
-                LogSingleton.Instance.Debug($"一時停止中ではない,x.ClientAutoBackupId:{x.ClientAutoBackupId}", needsCut: !_IsLogin());
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorAlreadyResumed;
+                LogSingleton.Instance.Debug($"一時停止中ではない,x.ClientAutoBackupId:{x.ClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.IsNotPausedAutoBackup;
                 return result;
             }
             else if (x.ClientAutoBackupId != _autoBackupController.CurrentClientAutoBackupId)
             {
                 LogSingleton.Instance.Debug(
                     $"リクエストIDが異なる,x.ClientAutoBackupId:{x.ClientAutoBackupId}," +
-                    $"_autoBackupController.CurrentClientAutoBackupId:{_autoBackupController.CurrentClientAutoBackupId}", needsCut: !_IsLogin());
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorBackup;
+                    $"_autoBackupController.CurrentClientAutoBackupId:{_autoBackupController.CurrentClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
                 return result;
             }
 
@@ -286,7 +286,7 @@ public partial class Worker : BackgroundService
             {
                 return new EachAutoBackupStatusResult
                 {
-                    Status = EachAutoBackupStatusCode.Nonstatus,
+                    Status = EachAutoBackupStatusCode.None,
                     CurrentFileCount = 0,
                     MaxFileCount = 0,
                 };
@@ -300,18 +300,18 @@ public partial class Worker : BackgroundService
 
                     switch (isSucceed)
                     {
-                        case AutoBackupExecStatus.ExecNotStarted:
+                        case AutoBackupExecStatus.None:
                             return new EachAutoBackupStatusResult
                             {
-                                Status = EachAutoBackupStatusCode.Nonstatus,
+                                Status = EachAutoBackupStatusCode.None,
                                 CurrentFileCount = 0,
                                 MaxFileCount = 0,
                             };
 
-                        case AutoBackupExecStatus.ExecSuspended:
+                        case AutoBackupExecStatus.Completed:
                             return new EachAutoBackupStatusResult
                             {
-                                Status = EachAutoBackupStatusCode.Suspended,
+                                Status = EachAutoBackupStatusCode.None,
                                 CurrentFileCount = 0,
                                 MaxFileCount = 0,
                             };
@@ -324,7 +324,7 @@ public partial class Worker : BackgroundService
                 {
                     return new EachAutoBackupStatusResult
                     {
-                        Status = EachAutoBackupStatusCode.Nonstatus,
+                        Status = EachAutoBackupStatusCode.None,
                         CurrentFileCount = 0,
                         MaxFileCount = 0,
                     };
@@ -334,7 +334,7 @@ public partial class Worker : BackgroundService
                     LogSingleton.Instance.Error(ex);
                     return new EachAutoBackupStatusResult
                     {
-                        Status = EachAutoBackupStatusCode.Nonstatus,
+                        Status = EachAutoBackupStatusCode.None,
                         CurrentFileCount = 0,
                         MaxFileCount = 0,
                     };
@@ -345,35 +345,35 @@ public partial class Worker : BackgroundService
 
             switch (_autoBackupController.ExecStatus)
             {
-                case AutoBackupExecStatus.ExecNotStarted:
-                    result.Status = EachAutoBackupStatusCode.Nonstatus;
+                case AutoBackupExecStatus.None:
+                    result.Status = EachAutoBackupStatusCode.None;
                     result.CurrentFileCount = 0;
                     result.RetryFileCount = 0;
                     result.MaxFileCount = 0;
                     break;
 
-                case AutoBackupExecStatus.ExecPreparing:
+                case AutoBackupExecStatus.Preparing:
                     result.Status = EachAutoBackupStatusCode.Preparing;
                     result.CurrentFileCount = 0;
                     result.RetryFileCount = 0;
                     result.MaxFileCount = 0;
                     break;
 
-                case AutoBackupExecStatus.ExecRunning:
+                case AutoBackupExecStatus.Running:
                     result.Status = EachAutoBackupStatusCode.Running;
                     result.CurrentFileCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
                     result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
                     result.MaxFileCount = _autoBackupController.MaxExecutingAutoBackupObjectCount;
                     break;
 
-                case AutoBackupExecStatus.ExecCompleted:
-                    result.Status = EachAutoBackupStatusCode.Completed;
+                case AutoBackupExecStatus.Completed:
+                    result.Status = EachAutoBackupStatusCode.None;
                     result.CurrentFileCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
                     result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
                     result.MaxFileCount = _autoBackupController.MaxExecutingAutoBackupObjectCount;
                     break;
 
-                case AutoBackupExecStatus.ExecPause:
+                case AutoBackupExecStatus.Paused:
                     result.Status = EachAutoBackupStatusCode.Paused;
                     result.CurrentFileCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
                     result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
@@ -390,7 +390,7 @@ public partial class Worker : BackgroundService
         {
             var result = new CurrentAutoBackupDetailResult
             {
-                Status = EachAutoBackupStatusCode.Nonstatus,
+                Status = EachAutoBackupStatusCode.None,
                 CurrentExecutingClientAutoBackupId = string.Empty,
                 CurrentExecutingName = string.Empty,
                 CurrentObjectCount = 0,
@@ -401,8 +401,8 @@ public partial class Worker : BackgroundService
 
             switch (_autoBackupController.ExecStatus)
             {
-                case AutoBackupExecStatus.ExecNotStarted:
-                    result.Status = EachAutoBackupStatusCode.Nonstatus;
+                case AutoBackupExecStatus.None:
+                    result.Status = EachAutoBackupStatusCode.None;
                     result.CurrentObjectCount = 0;
                     result.MaxObjectCount = 0;
                     result.CurrentExecutedBackupTargetCount = 0;
@@ -410,7 +410,7 @@ public partial class Worker : BackgroundService
                     result.MaxBackupTargetCount = 0;
                     break;
 
-                case AutoBackupExecStatus.ExecPreparing:
+                case AutoBackupExecStatus.Preparing:
                     result.Status = EachAutoBackupStatusCode.Preparing;
                     result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                     result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
@@ -421,7 +421,7 @@ public partial class Worker : BackgroundService
                     result.MaxBackupTargetCount = _autoBackupController.MaxBackupedTargetCount;
                     break;
 
-                case AutoBackupExecStatus.ExecRunning:
+                case AutoBackupExecStatus.Running:
                     result.Status = EachAutoBackupStatusCode.Running;
                     result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                     result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
@@ -432,8 +432,8 @@ public partial class Worker : BackgroundService
                     result.MaxBackupTargetCount = _autoBackupController.MaxBackupedTargetCount;
                     break;
 
-                case AutoBackupExecStatus.ExecCompleted:
-                    result.Status = EachAutoBackupStatusCode.Completed;
+                case AutoBackupExecStatus.Completed:
+                    result.Status = EachAutoBackupStatusCode.None;
                     result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                     result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
                     result.CurrentObjectCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
@@ -443,7 +443,7 @@ public partial class Worker : BackgroundService
                     result.MaxBackupTargetCount = _autoBackupController.MaxBackupedTargetCount;
                     break;
 
-                case AutoBackupExecStatus.ExecPause:
+                case AutoBackupExecStatus.Paused:
                     result.Status = EachAutoBackupStatusCode.Paused;
                     result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                     result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
@@ -568,7 +568,7 @@ public partial class Worker : BackgroundService
             catch (FileNotExistException ex)
             {
                 LogSingleton.Instance.Error(ex);
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorNoConnectSetting;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.SettingFileFraud;
                 result.IsAccepted = false;
                 return result;
             }
@@ -602,10 +602,10 @@ public partial class Worker : BackgroundService
 
             if (backupSetting == null)
             {
-                LogSingleton.Instance.Debug("バックアップ元フォルダがありません", needsCut: !_IsLogin());
+                LogSingleton.Instance.Debug("バックアップ元フォルダがありません", isForcedOutputLog: !_IsLogin());
 
                 result.IsAccepted = false;
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.ErrorBackup;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
                 return result;
             }
 
@@ -743,7 +743,7 @@ public partial class Worker : BackgroundService
         _stopDeletingFileFolderAction = async () => await Task.Run(() =>
         {
             _execDeleteFileFolderListController.Cancel();
-            ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.ExecutingDelete);
+            ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.NowDeletingItems);
             return new Empty();
         });
 
@@ -757,7 +757,7 @@ public partial class Worker : BackgroundService
         {
             try
             {
-                LogSingleton.Instance.Debug("開始", needsCut: !_IsLogin());
+                LogSingleton.Instance.Debug("開始", isForcedOutputLog: !_IsLogin());
 
                 await Task.Delay(TimeSpan.FromSeconds(1));
 
@@ -767,7 +767,7 @@ public partial class Worker : BackgroundService
             {
                 _hasNotExecutedDuringSleep = false;
 
-                LogSingleton.Instance.Debug("終了", needsCut: !_IsLogin());
+                LogSingleton.Instance.Debug("終了", isForcedOutputLog: !_IsLogin());
             }
         };
 
@@ -845,7 +845,7 @@ public partial class Worker : BackgroundService
         _stopRestoringFileAction = async () => await Task.Run(() =>
         {
             _restoreController.Cancel();
-            ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.ExecutingRestore);
+            ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.NowRestoringItems);
             return new Empty();
         });
 
@@ -932,7 +932,7 @@ public partial class Worker : BackgroundService
                     Ports = { new ServerPort(consts.GRPC_SERVER_IP, nowBeginPort, ServerCredentials.Insecure) },
                 };
                 _grpcServer.Start();
-                LogSingleton.Instance.Debug($"GRPCサーバ起動,ポート={nowBeginPort}", needsCut: !_IsLogin());
+                LogSingleton.Instance.Debug($"GRPCサーバ起動,ポート={nowBeginPort}", isForcedOutputLog: !_IsLogin());
 
                 var grpcSettingRepository = SettingFileRepositoryFactory.CreateGrpcSettingModelRepository();
                 grpcSettingRepository.SaveDefault(new GrpcSettingModel { Port = nowBeginPort });
@@ -967,7 +967,7 @@ public partial class Worker : BackgroundService
             LogSingleton.Instance.Error(ex);
         }
 
-        LogSingleton.Instance.Debug("アップデータ コピー開始", needsCut: !_IsLogin());
+        LogSingleton.Instance.Debug("アップデータ コピー開始", isForcedOutputLog: !_IsLogin());
         try
         {
             var destinationFilePath = Path.Combine(consts.LOCAL_FILE_BASE_DIR_PATH, "Updater.exe");
@@ -982,11 +982,11 @@ public partial class Worker : BackgroundService
         }
         catch (Exception ex)
         {
-            LogSingleton.Instance.Debug("アップデータ コピー失敗", needsCut: !_IsLogin());
+            LogSingleton.Instance.Debug("アップデータ コピー失敗", isForcedOutputLog: !_IsLogin());
             LogSingleton.Instance.Error(ex);
             throw;
         }
-        LogSingleton.Instance.Debug("アップデータ コピー成功", needsCut: !_IsLogin());
+        LogSingleton.Instance.Debug("アップデータ コピー成功", isForcedOutputLog: !_IsLogin());
 
         var thread = new Thread(() =>
         {

@@ -1,13 +1,8 @@
 using GalmeRen.API.Repositories;
-using GalmeRen.Core.Cipher;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Controllers.ExceptionHandling;
 using GalmeRen.Core.Controllers.ExternalInformation;
-using GalmeRen.Core.Extension.Primitive;
-using GalmeRen.Core.IO;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
-using GalmeRen.Core.Safety;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using System;
@@ -26,11 +21,7 @@ using System.Net.Sockets;
 using System.Net.Http;
 using Microsoft.Extensions.Hosting;
 using GalmeRen.API.Models;
-using GalmeRen.Core.Models.History;
 using GalmeRen.API.Const;
-using GalmeRen.API.Models.API;
-using GalmeRen.API.Models.Chunk;
-using GalmeRen.Core.Controllers.API;
 
 namespace GalmeRen.Service
 {
@@ -106,12 +97,12 @@ namespace GalmeRen.Service
             // ログイン済み(TerminalAuthIdが取得済み)は取得しなおさない
             if (!string.IsNullOrEmpty(this._injectionModel.AccountId) && this._injectionModel.LoginId == this._loginSetting.UncipheredLoginId)
             {
-                LogSingleton.Instance.Debug("ログイン済,ログインID=" + this._injectionModel.LoginId, isOutputConsoleOnly: !this._IsLogin());
+                LogSingleton.Instance.Debug("ログイン済,ログインID=" + this._injectionModel.LoginId, isForcedOutputLog: !this._IsLogin());
                 this._accountConnectSetting = connectSetting.FindByAccountId(this._injectionModel.AccountId);
                 this._injectionModel.TerminalAuthId = this._accountConnectSetting.UncipheredTerminalAuthId;
                 // IPv6 maps to JWT and every other protocol to FSJWT. The same mapping is repeated
                 // for a new login and must stay in step with it.
-                this._injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv6 ? AuthenticationType.JWT : AuthenticationType.FSJWT;
+                this._injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv6 ? AuthenticationType.LineAuth : AuthenticationType.TerminalAuth;
                 this._injectionModel.InternetProtocol = connectSetting.InternetProtocol;
                 return true;
             }
@@ -143,7 +134,7 @@ namespace GalmeRen.Service
                     this._injectionModel.AccountId = loginResponse.AccountId;
                     this._injectionModel.SessionId = loginResponse.SessionId;
                     this._injectionModel.TerminalAuthId = this._accountConnectSetting.UncipheredTerminalAuthId;
-                    this._injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv6 ? AuthenticationType.JWT : AuthenticationType.FSJWT;
+                    this._injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv6 ? AuthenticationType.LineAuth : AuthenticationType.TerminalAuth;
                     this._injectionModel.InternetProtocol = connectSetting.InternetProtocol;
 
                     // Set before the remaining steps. An exception thrown after this point still
@@ -171,17 +162,17 @@ namespace GalmeRen.Service
                         // saved login file.
                         MessagesForUsers messageId = coreConst.APP_MODE switch
                         {
-                            _ when coreConst.APP_MODE >= 0 && coreConst.APP_MODE < AppMode.OEM_FACTORY => MessagesForUsers.MessageForUsers171,
-                            AppMode.OEM_FACTORY => MessagesForUsers.MessageForUsers172,
+                            _ when coreConst.APP_MODE >= 0 && coreConst.APP_MODE != AppMode.OEM => MessagesForUsers.E_COMMON_090027__端末認証エラー__ログイン後に端末認証によるセキュリティフォルダアクセスが拒否に設定,
+                            AppMode.OEM => MessagesForUsers.E_COMMON_090028__端末認証エラー__ログイン後に端末認証によるセキュリティフォルダアクセスが拒否に設定,
                             _ => throw new GalmeRenAppException("存在しないアプリモード")
                         };
 
                         // The missing folder right is only logged. It does not fail the login.
-                        LogSingleton.Instance.Error(messageId.Message(), isOutputConsoleOnly: !this._IsLogin());
+                        LogSingleton.Instance.Error(messageId.Message(), isForcedOutputLog: !this._IsLogin());
                     }
 
                     // OEM対応サービスの場合のOEM企業コードを保存
-                    if (CoreConstFactory.Const.APP_MODE == AppMode.OEM_FACTORY && !string.IsNullOrWhiteSpace(loginResponse.OemEnterpriseCode))
+                    if (CoreConstFactory.Const.APP_MODE == AppMode.OEM && !string.IsNullOrWhiteSpace(loginResponse.OemEnterpriseCode))
                     {
                         OEMCompanyModel companyModel = new OEMCompanyModel
                         {

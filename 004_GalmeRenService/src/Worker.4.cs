@@ -184,14 +184,14 @@ namespace GalmeRen.Service
                                 {
                                     // Mail goes out only for histories whose status is Ended.
                                     // Other states are left without a notice.
-                                    if (individualHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Ended)
+                                    if (individualHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Completed)
                                     {
                                         mailSendOccured = true;
                                         try
                                         {
                                             if (await System.Threading.Tasks.Task.Run(() => mailNotifyController.SendEachBackupMail(notifySetting, connectSetting, _injectionModel.AccountId, individualHistory)) == true)
                                             {
-                                                LogSingleton.Instance.Info(GalmeRen.Core.Const.MessagesForUsers.MailNotifyQueued.Message());
+                                                LogSingleton.Instance.Info(GalmeRen.Core.Const.MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了.Message());
                                             }
                                         }
                                         catch (System.Net.Http.HttpRequestException ex)
@@ -202,19 +202,19 @@ namespace GalmeRen.Service
                                             // Both branches still count as a send failure.
                                             if (ex.InnerException is not null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                                             {
-                                                LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.MailNotifyNoLinkHint.Message());
+                                                LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断.Message());
                                                 mailSendErroOccured = true;
                                             }
                                             else
                                             {
-                                                LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.MailNotifyFailed.Message());
+                                                LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                                 mailSendErroOccured = true;
                                             }
                                         }
                                         catch (System.Exception ex)
                                         {
                                             LogSingleton.Instance.Debug(ex);
-                                            LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.MailNotifyFailed.Message());
+                                            LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                             mailSendErroOccured = true;
                                         }
                                     }
@@ -227,7 +227,7 @@ namespace GalmeRen.Service
                                 _mailErrCount++;
                             }
                         }
-                        else if (notifySetting.IsEnableMailNotify == true && GalmeRen.Core.Models.MailNotifyType.BulkBackup == notifySetting.MailNotifyType)
+                        else if (notifySetting.IsEnableMailNotify == true && GalmeRen.Core.Models.MailNotifyType.AllBackupFinished == notifySetting.MailNotifyType)
                         {
                             // In bulk mode only the first corrected entry is read. Its Guid
                             // identifies the single group history, so one bulk mail covers the
@@ -242,14 +242,14 @@ namespace GalmeRen.Service
 
                             GalmeRen.Core.Controllers.Notify.MailNotifyController mailNotifyController = new GalmeRen.Core.Controllers.Notify.MailNotifyController();
                             GalmeRen.Core.Models.AutoBackupHistoryModel groupHistory = autoBackupHistoryRepository.LoadAutoBackupHistory(_injectionModel.AccountId, guid);
-                            if (groupHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Ended)
+                            if (groupHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Completed)
                             {
                                 mailSendOccured = true;
                                 try
                                 {
                                     if (await System.Threading.Tasks.Task.Run(() => mailNotifyController.SendBulkBackupMail(notifySetting, connectSetting, _injectionModel.AccountId, groupHistory)) == true)
                                     {
-                                        LogSingleton.Instance.Info(GalmeRen.Core.Const.MessagesForUsers.MailNotifyQueued.Message());
+                                        LogSingleton.Instance.Info(GalmeRen.Core.Const.MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了.Message());
                                     }
                                 }
                                 catch (System.Net.Http.HttpRequestException ex)
@@ -257,19 +257,19 @@ namespace GalmeRen.Service
                                     LogSingleton.Instance.Debug(ex);
                                     if (ex.InnerException is not null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                                     {
-                                        LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.MailNotifyNoLinkHint.Message());
+                                        LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断.Message());
                                         _mailErrCount++;
                                     }
                                     else
                                     {
-                                        LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.MailNotifyFailed.Message());
+                                        LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                         _mailErrCount++;
                                     }
                                 }
                                 catch (System.Exception ex)
                                 {
                                     LogSingleton.Instance.Debug(ex);
-                                    LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.MailNotifyFailed.Message());
+                                    LogSingleton.Instance.Error(GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                     _mailErrCount++;
                                 }
                             }

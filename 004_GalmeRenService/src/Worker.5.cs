@@ -1,9 +1,7 @@
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Controllers.Api;
 using GalmeRen.Core.Controllers.Notify;
 using GalmeRen.Core.Controllers.Update;
-using GalmeRen.Core.Exceptions;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
@@ -32,7 +30,7 @@ public partial class Worker : BackgroundService
                     // succeeds.
                     if (!await _ExecLoginAsync(null, null)) //サービス実行時はイベントハンドラに設定を渡せないので
                     {
-                        LogSingleton.Instance.Debug($"Worker running at: {DateTimeOffset.Now}", isSuppress: !_IsLogin());
+                        LogSingleton.Instance.Debug($"Worker running at: {DateTimeOffset.Now}", isForcedOutputLog: !_IsLogin());
                         await Task.Delay(DELAY_INTERVAL, stoppingToken);
                         continue;
                     }
@@ -172,8 +170,8 @@ public partial class Worker : BackgroundService
                         // IsEnableBackupTimingOnWeekList is indexed by DayOfWeek, so index 0 is
                         // Sunday and index 6 is Saturday; the list must have at least seven
                         // entries.
-                        if (backupSetting.AutoBackupTiming == AutoBackupTiming.Everyday ||
-                            (backupSetting.AutoBackupTiming == AutoBackupTiming.SelectDate &&
+                        if (backupSetting.AutoBackupTiming == AutoBackupTiming.Daily ||
+                            (backupSetting.AutoBackupTiming == AutoBackupTiming.SpecifyTheDayOfWeek &&
                              backupSetting.IsEnableBackupTimingOnWeekList[(int)now.DayOfWeek]))
                         {
                             //自動バックアップ中
@@ -208,7 +206,7 @@ public partial class Worker : BackgroundService
                             }
 
                             //最後に実行(トレイアプリの自動バックアップ実行処理 が終了したあとにサービスの処理が割り込まないように)
-                            var stateToExec = ExecutingServiceState.ExecServiceAutoBackup; //自動バックアップ実行
+                            var stateToExec = ExecutingServiceState.NowRunngingBackup; //自動バックアップ実行
                             // TryChangeState returns null when this service may take the
                             // auto-backup state; a non-null value is the state already held by
                             // another job, and that value drives the notice and the throw below.
@@ -223,33 +221,32 @@ public partial class Worker : BackgroundService
                             string err_msg = $"{dt}の自動バックアップが行えませんでした。\n詳細についてバックアップ履歴画面をご確認ください。";
                             switch (result)
                             {
-                                case ExecutingServiceState.ExecAutoBackup: //自動バックアップ実行中
+                                case ExecutingServiceState.NowRestoringItems: //復元実行中
                                     msg = new()
                                     {
-                                        EnumMessageId = (long)MessagesForUsers.MSG226, //実行中
+                                        EnumMessageId = (long)MessagesForUsers.E_SVC_100012__自動バックアップスキップ__復元中, //実行中
                                         DateTime = dt,
                                     };
-                                    err_msg = MessagesForUsers.MSG226.Message() + err_msg;
+                                    err_msg = MessagesForUsers.E_SVC_100012__自動バックアップスキップ__復元中.Message() + err_msg;
                                     break;
-                                case ExecutingServiceState.ExecBackupFile: //手動バックアップ実行中
+                                case ExecutingServiceState.NowDeletingItems: //削除実行中
                                     msg = new()
                                     {
-                                        EnumMessageId = (long)MessagesForUsers.MSG227, //実行中
+                                        EnumMessageId = (long)MessagesForUsers.E_SVC_100013__自動バックアップスキップ__削除中, //実行中
                                         DateTime = dt,
                                     };
-                                    err_msg = MessagesForUsers.MSG227.Message() + err_msg;
+                                    err_msg = MessagesForUsers.E_SVC_100013__自動バックアップスキップ__削除中.Message() + err_msg;
                                     break;
                             }
 
                             // Any non-null result ends this pass with an exception, so the backup
-                            // is never started; only the auto-backup and manual-backup cases also
-                            // log, record a notice, write the not-executed histories and send
-                            // mail.
+                            // is never started; only the restore and delete cases also log,
+                            // record a notice, write the not-executed histories and send mail.
                             if (result != null)
                             {
                                 //通常バックアップ or 世代バックアップ実行中(メッセージはエラー) or メール送信中
-                                if (result == ExecutingServiceState.ExecAutoBackup || //自動バックアップ実行中
-                                    result == ExecutingServiceState.ExecBackupFile) //バックアップ実行中)
+                                if (result == ExecutingServiceState.NowRestoringItems || //復元実行中
+                                    result == ExecutingServiceState.NowDeletingItems) //削除実行中
                                 {
                                     LogSingleton.Instance.Error(err_msg);
                                     AddNotifyResultMessage(msg);
@@ -265,7 +262,7 @@ public partial class Worker : BackgroundService
                                         {
                                             if (await controller.SendServiceMail(notifySetting, connectSetting))
                                             {
-                                                LogSingleton.Instance.Info(MessagesForUsers.MSG182.Message());
+                                                LogSingleton.Instance.Info(MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了.Message());
                                             }
                                         }
                                         // メールサーバーに繋がらない等の通信エラー
@@ -278,17 +275,17 @@ public partial class Worker : BackgroundService
                                             // send-error message.
                                             if (e.InnerException != null && e.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                                             {
-                                                LogSingleton.Instance.Error(MessagesForUsers.MSG181.Message());
+                                                LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断.Message());
                                             }
                                             else
                                             {
-                                                LogSingleton.Instance.Error(MessagesForUsers.MSG180.Message());
+                                                LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                             }
                                         }
                                         catch (Exception e)
                                         {
                                             LogSingleton.Instance.Debug(e);
-                                            LogSingleton.Instance.Error(MessagesForUsers.MSG180.Message());
+                                            LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                         }
                                     }
                                 }
@@ -329,14 +326,14 @@ public partial class Worker : BackgroundService
                                     // The send status from the controller is copied as is: Sent
                                     // also increments _mailErrCount, NotSent leaves it unchanged,
                                     // and any other value leaves IsEnableSend as loaded.
-                                    if (_autoBackupController.MailSendError == SendStatus.Sent) //送信エラーの場合
+                                    if (_autoBackupController.MailSendError == SendStatus.Failed) //送信エラーの場合
                                     {
-                                        notifySetting.IsEnableSend = SendStatus.Sent;
+                                        notifySetting.IsEnableSend = SendStatus.Failed;
                                         _mailErrCount++;
                                     }
-                                    else if (_autoBackupController.MailSendError == SendStatus.NotSent) //送信成功の場合
+                                    else if (_autoBackupController.MailSendError == SendStatus.Success) //送信成功の場合
                                     {
-                                        notifySetting.IsEnableSend = SendStatus.NotSent; //再送信する必要なし
+                                        notifySetting.IsEnableSend = SendStatus.Success; //再送信する必要なし
                                     }
                                     // A failure anywhere in reloading or saving is swallowed so
                                     // that RemoveExecutingState below always runs; otherwise the
@@ -362,7 +359,7 @@ public partial class Worker : BackgroundService
                 LogSingleton.Instance.Error(e);
             }
 
-            LogSingleton.Instance.Debug($"Worker running at: {DateTimeOffset.Now}", isSuppress: !_IsLogin());
+            LogSingleton.Instance.Debug($"Worker running at: {DateTimeOffset.Now}", isForcedOutputLog: !_IsLogin());
             // Cancelling stoppingToken makes this delay throw outside the try block, which ends
             // ExecuteAsync.
             await Task.Delay(DELAY_INTERVAL, stoppingToken);
@@ -441,7 +438,7 @@ public partial class Worker : BackgroundService
                     // 業務用端末はGUIアプリの種類が異なります、19.2.4 #878
                     // GalmeRen.CoreからBackupStorageService.Coreを呼ぶことはできないため
                     // プロセス名をハードコードしています
-                    var GUIName = CoreConstFactory.Const.APP_MODE == AppMode.BackupOnly
+                    var GUIName = CoreConstFactory.Const.APP_MODE == AppMode.OEM
                         ? "BackupStorageServiceLargeVolumesBkTool"
                         : "QuaroZa";
 
@@ -483,7 +480,7 @@ public partial class Worker : BackgroundService
                         return;
                     }
 
-                    var stateToExec = ExecutingServiceState.ExecAutoUpdate; //自動アップデート
+                    var stateToExec = ExecutingServiceState.NowUpdating; //自動アップデート
                     // The update takes the shared state just as the backup does, so it will not
                     // run while a backup holds it, and a backup started during the update gets a
                     // non-null result.

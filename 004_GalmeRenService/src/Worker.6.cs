@@ -11,18 +11,12 @@ using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
 using System.Threading.Tasks;
-using GalmeRen.API.LocalApiCall;
-using GalmeRen.API.Models.RestApi;
 using System.Net.Http;
-using GalmeRen.API.Models.LocalApi;
 using GalmeRen.Core.Models;
-using GalmeRen.Core.Api;
-using GalmeRen.Core.Environment;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http.Headers;
 using MessagePack;
-using GalmeRen.Core.Utils.Extensions;
 using GalmeRen.Exceptions;
 namespace GalmeRen.Service
 {
@@ -38,7 +32,7 @@ namespace GalmeRen.Service
             {
                 return false;
             }
-            else if (CoreConstFactory.Const.APP_MODE != AppMode.Normal && _injectionModel.AuthType == AuthenticationType.TerminalAuthId && string.IsNullOrWhiteSpace(_injectionModel?.TerminalAuthId))
+            else if (CoreConstFactory.Const.APP_MODE != AppMode.PRO && _injectionModel.AuthType == AuthenticationType.TerminalAuth && string.IsNullOrWhiteSpace(_injectionModel?.TerminalAuthId))
             {
                 return false;
             }
@@ -194,7 +188,7 @@ namespace GalmeRen.Service
         /// </summary>
         private async void _OnSessionEnding(object sender, SessionEndingEventArgs e)
         {
-            LogSingleton.Instance.Info("開始", withoutLoginSkip: !_IsLogin());
+            LogSingleton.Instance.Info("開始", isForcedOutputLog: !_IsLogin());
             await _OnStateChanged(ServiceControllerStatus.Stopped);
         }
         private async Task _CreateNotExecutedHistoriesAsync(IEnumerable<DateTime> dates, BackupSettingModel backupSetting)
@@ -253,10 +247,10 @@ namespace GalmeRen.Service
             {
                 // One history group is added per missed date, and every source in BackupSourceList
                 // gets an individual entry under that group.
-                var groupId = autoBackHisRepository.AddAutoBackupHistory(backupSetting.BackupSourceList, _injectionModel.AccountId, AutoBackupExecMode.Background, BackupHistoryStatus.NotExecuted);
+                var groupId = autoBackHisRepository.AddAutoBackupHistory(backupSetting.BackupSourceList, _injectionModel.AccountId, AutoBackupExecMode.Timer, BackupHistoryStatus.NotExecute);
                 foreach (var (backupSource, index) in backupSetting.BackupSourceList.Select((backupSource, index) => (backupSource, index)))
                 {
-                    LogSingleton.Instance.Debug($"未実行履歴の作成,バックアップ元:{backupSource.BackupSourceFolderFullPath},自動バックアップID:{backupSource.ClientAutoBackupId}", withoutLoginSkip: !_IsLogin());
+                    LogSingleton.Instance.Debug($"未実行履歴の作成,バックアップ元:{backupSource.BackupSourceFolderFullPath},自動バックアップID:{backupSource.ClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
                     var history = autoBackHisRepository.LoadAutoBackupIndividualHistory(_injectionModel.AccountId, groupId, backupSource.ClientAutoBackupId);
                     // Each source in one group gets its own timestamp, offset by its list index in
                     // milliseconds. With three sources on a missed date at 10:00:00.000, the times
@@ -272,7 +266,7 @@ namespace GalmeRen.Service
                         throw;
                     }
                 }
-                if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.IndividualResult)
+                if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.EachBackup)
                 {
                     bool mailSendErroOccured = false;
                     foreach (var (backupSource, index) in backupSetting.BackupSourceList.Select((backupSource, index) => (backupSource, index)))
@@ -281,14 +275,14 @@ namespace GalmeRen.Service
                         var individualHistory = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(_injectionModel.AccountId, groupId, backupSource.ClientAutoBackupId);
                         // A mail is sent only for entries still marked NotExecuted when they are
                         // reloaded from the repository.
-                        if (individualHistory.Status == BackupHistoryStatus.NotExecuted)
+                        if (individualHistory.Status == BackupHistoryStatus.NotExecute)
                         {
                             mailSendOccured = true;
                             try
                             {
                                 if (await Task.Run(() => mailNotifyController.SendEachBackupMail(notifySetting, connectSetting, _injectionModel.AccountId, individualHistory)))
                                 {
-                                    LogSingleton.Instance.Info(MessagesForUsers.NotifyAddListEach.Message());
+                                    LogSingleton.Instance.Info(MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了.Message());
                                 }
                             }
                             catch (HttpRequestException ex)
@@ -299,19 +293,19 @@ namespace GalmeRen.Service
                                 // message.
                                 if (ex.InnerException != null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                                 {
-                                    LogSingleton.Instance.Error(MessagesForUsers.NofityToMailFailConextualEach.Message());
+                                    LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断.Message());
                                     mailSendErroOccured = true;
                                 }
                                 else
                                 {
-                                    LogSingleton.Instance.Error(MessagesForUsers.NofityToMailFailEach.Message());
+                                    LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                     mailSendErroOccured = true;
                                 }
                             }
                             catch (Exception ex)
                             {
                                 LogSingleton.Instance.Debug(ex);
-                                LogSingleton.Instance.Error(MessagesForUsers.NofityToMailFailEach.Message());
+                                LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                 mailSendErroOccured = true;
                             }
                         }
@@ -324,18 +318,18 @@ namespace GalmeRen.Service
                         _mailErrCount++;
                     }
                 }
-                else if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.BulkResult)
+                else if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.AllBackupFinished)
                 {
                     MailNotifyController mailNotifyController = new MailNotifyController();
                     var groupHistory = autoBackupHistoryRepository.LoadAutoBackupHistory(_injectionModel.AccountId, groupId);
-                    if (groupHistory.Status == BackupHistoryStatus.NotExecuted)
+                    if (groupHistory.Status == BackupHistoryStatus.NotExecute)
                     {
                         mailSendOccured = true;
                         try
                         {
                             if (await Task.Run(() => mailNotifyController.SendBulkBackupMail(notifySetting, connectSetting, _injectionModel.AccountId, groupHistory)))
                             {
-                                LogSingleton.Instance.Info(MessagesForUsers.NotifyAddListEach.Message());
+                                LogSingleton.Instance.Info(MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了.Message());
                             }
                         }
                         catch (HttpRequestException ex)
@@ -343,19 +337,19 @@ namespace GalmeRen.Service
                             LogSingleton.Instance.Debug(ex);
                             if (ex.InnerException != null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                             {
-                                LogSingleton.Instance.Error(MessagesForUsers.NofityToMailFailConextualEach.Message());
+                                LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断.Message());
                                 _mailErrCount++;
                             }
                             else
                             {
-                                LogSingleton.Instance.Error(MessagesForUsers.NofityToMailFailEach.Message());
+                                LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                                 _mailErrCount++;
                             }
                         }
                         catch (Exception ex)
                         {
                             LogSingleton.Instance.Debug(ex);
-                            LogSingleton.Instance.Error(MessagesForUsers.NofityToMailFailEach.Message());
+                            LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知.Message());
                             _mailErrCount++;
                         }
                     }
@@ -385,7 +379,7 @@ namespace GalmeRen.Service
                 {
                    // A single failed send since the counter was last reset marks the status
                    // HashDiff, even when later sends succeeded.
-                   notifySetting.IsEnableSend = SendStatus.HashDiff;
+                   notifySetting.IsEnableSend = SendStatus.Failed;
                 }
                 else
                 {
@@ -393,7 +387,7 @@ namespace GalmeRen.Service
                    // sent, the stored status is left as loaded.
                    if (mailSendOccured)
                    {
-                      notifySetting.IsEnableSend = SendStatus.Executed;
+                      notifySetting.IsEnableSend = SendStatus.Success;
                   }
                 }
                 notifyRepository.SaveDefault(notifySetting, _injectionModel.AccountId);

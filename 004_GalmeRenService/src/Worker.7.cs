@@ -1,12 +1,10 @@
 #nullable disable
-using GalmeRen.API.Clients;
 using GalmeRen.API.Const;
 using GalmeRen.API.Models;
 using GalmeRen.API.Models.Authentication;
 using GalmeRen.API.Repositories;
 using GalmeRen.API.Repositories.Authentication;
 using GalmeRen.API.Repositories.ExternalInformation;
-using GalmeRen.API.Repositories.MyFolderOptimization;
 using GalmeRen.API.Utils;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
@@ -84,7 +82,7 @@ public partial class Worker : BackgroundService
                 _injectionModel.TerminalAuthId = _accountConnectSetting.UncipheredTerminalAuthId;
                 // IPv4 always uses VPN authentication and any other protocol uses CBAue.
                 _injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv4 ?
-                                            AuthenticationType.VPN : AuthenticationType.CBAue; //接続方式に対して認証方式決め打ち
+                                            AuthenticationType.TerminalAuth : AuthenticationType.LineAuth; //接続方式に対して認証方式決め打ち
                 _injectionModel.InternetProtocol = connectSetting.InternetProtocol;
 
                 //取得したアカウントIDをログクラスに設定
@@ -99,11 +97,11 @@ public partial class Worker : BackgroundService
                     //SecurityFolderへのアクセス権限なし
                     var messageId = coreConst.APP_MODE switch
                     {
-                        AppMode.CustomerCareService => MessagesForUsers.MscNoSecurityFolderAccessWarning,
-                        < AppMode.CustomerCareService => MessagesForUsers.NoSecurityFolderAccessWarning,
+                        AppMode.OEM => MessagesForUsers.E_COMMON_090028__端末認証エラー__ログイン後に端末認証によるセキュリティフォルダアクセスが拒否に設定,
+                        _ when coreConst.APP_MODE != AppMode.OEM => MessagesForUsers.E_COMMON_090027__端末認証エラー__ログイン後に端末認証によるセキュリティフォルダアクセスが拒否に設定,
                         _ => throw new GalmeRenAppException("存在しないアプリモード"),
                     };
-                    LogSingleton.Instance.Error(messageId.Message(), isBeforeLogin: !_IsLogin());
+                    LogSingleton.Instance.Error(messageId.Message(), isForcedOutputLog: !_IsLogin());
                 }
             }
         }
@@ -129,13 +127,13 @@ public partial class Worker : BackgroundService
         var clientAutoBackupHistoryId = repo.AddAutoBackupHistory(
             backupSetting.BackupSourceList,
             _injectionModel.AccountId,
-            AutoBackupExecMode.Server,
-            BackupHistoryStatus.NotExecuted
+            AutoBackupExecMode.Timer,
+            BackupHistoryStatus.NotExecute
         );
         foreach (var (backupSource, index) in
                     backupSetting.BackupSourceList.Select((backupSource, index) => (backupSource, index)))
         {
-            LogSingleton.Instance.Debug("未実行履歴の作成,バックアップ元:" + backupSource.BackupSourceFolderFullPath + ",自動バックアップID:" + backupSource.ClientAutoBackupId, isBeforeLogin: !_IsLogin());
+            LogSingleton.Instance.Debug("未実行履歴の作成,バックアップ元:" + backupSource.BackupSourceFolderFullPath + ",自動バックアップID:" + backupSource.ClientAutoBackupId, isForcedOutputLog: !_IsLogin());
             var autoBackupIndividualHistoryModel =
                 repo.LoadAutoBackupIndividualHistory(_injectionModel.AccountId, clientAutoBackupHistoryId, backupSource.ClientAutoBackupId);
             // Begin and end are both set to the missed time, so the entry takes no time.
@@ -176,8 +174,8 @@ public partial class Worker : BackgroundService
         // Sunday. Flags [F,T,F,F,F,F,F] give only Monday.
         var weeklyDays = backupSetting.AutoBackupTiming switch
         {
-            AutoBackupTiming.Everyday => Enum.GetValues<DayOfWeek>(),
-            AutoBackupTiming.DesignatedDays =>
+            AutoBackupTiming.Daily => Enum.GetValues<DayOfWeek>(),
+            AutoBackupTiming.SpecifyTheDayOfWeek =>
                 backupSetting.IsEnableBackupTimingOnWeekList
                     .Select((flag, i) => (
                         flag,
@@ -527,7 +525,7 @@ public partial class Worker : BackgroundService
     {
         // カスタマーケアサービス以外はHOSTS設定は不要
         // IPv6接続以外はHOSTS設定は不要
-        if (CoreConstFactory.Const.APP_MODE != AppMode.CustomerCareService ||
+        if (CoreConstFactory.Const.APP_MODE != AppMode.OEM ||
             internetProtocolType != InternetProtocolType.IPv6)
         {
             return true;

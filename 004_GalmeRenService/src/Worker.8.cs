@@ -8,19 +8,9 @@ using Microsoft.Extensions.Hosting;
 using GalmeRen.API.Const;
 using GalmeRen.API.Models;
 using GalmeRen.API.Repositories.Authentication;
-using GalmeRen.API.Repositories.BackupList;
-using GalmeRen.API.Utilities;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Controllers.BackupTargetChecker;
-using GalmeRen.Core.Controllers.CorrectionTarget;
-using GalmeRen.Core.Controllers.DeleteFileFolder;
 using GalmeRen.Core.Controllers.Notify;
-using GalmeRen.Core.Controllers.UsingStorageCheck.BackupStorage;
-using GalmeRen.Core.Controllers.UsingStorageCheck.MergeController;
-using GalmeRen.Core.Enums;
-using GalmeRen.Core.Enums.DeleteFileFolder;
-using GalmeRen.Core.Enums.Notify;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
@@ -86,10 +76,10 @@ public partial class Worker : BackgroundService
         if (_autoBackupController.IsRunngingAutoBackup)
         {
             LogSingleton.Instance
-                .Debug($"自動バックアップ実行中の為、個別の手動実行はできません", logonFlag: !_IsLogin());
+                .Debug($"自動バックアップ実行中の為、個別の手動実行はできません", isForcedOutputLog: !_IsLogin());
 
             result.IsAccepted = false;
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.AnotherExecutedAutoBackup;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.AlreadyRunngingAutoBackup;
             return result;
         }
 
@@ -130,7 +120,7 @@ public partial class Worker : BackgroundService
         catch (FileNotExistException ex)
         {
             LogSingleton.Instance.Error(ex);
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.InvalidConnectionSetting;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.SettingFileFraud;
             result.IsAccepted = false;
             return result;
         }
@@ -142,7 +132,7 @@ public partial class Worker : BackgroundService
 
 
         // ログイン時点でAuthenticationResultModel.TerminalAuthIdを取る。
-        if (_IsLogin() && this._injectionModel.AuthType == AuthenticationType.Terminal)
+        if (_IsLogin() && this._injectionModel.AuthType == AuthenticationType.TerminalAuth)
         {
             _accountConnectSetting = connectSetting.FindByAccountId(_injectionModel.AccountId);
             _injectionModel.TerminalAuthId = _accountConnectSetting.UncipheredTerminalAuthId;
@@ -155,26 +145,20 @@ public partial class Worker : BackgroundService
         {
             await CommonUtil.ExecuteApiWithRetryAsync(async () =>
             {
-                await NotificationApiHander.ReceiveAndDisplay(
-                    client: loginSessionCheckClient,
-                    cancellationTokenSource: null,
-                    automaticLoginSessionCheckEnum: 0,
-                    accountId: _injectionModel.AccountId,
-                    authType: _injectionModel.AuthType,
-                    terminalAuthId: _injectionModel.TerminalAuthId);
+                var response = await loginSessionCheckClient.GetAsync(_injectionModel);
+                _injectionModel.SessionId = response.SessionId;
             });
         }
 
-        // ターゲットファイル・フォルダ単位の自動バックアップは存在しないので
-        // ライセンスアカウント単位で行う事になる
-        BackupSourceModel? backupSource = backupSetting.BackupSourceList.FirstOrDefault(bs => bs.LicenseKey == new CommonInjectionModelUtility().GetLicenseKey(this._injectionModel));
+        // リクエストされた端末内の自動バックアップIDのバックアップ元
+        BackupSourceModel? backupSource = backupSetting.BackupSourceList.FirstOrDefault(bs => bs.ClientAutoBackupId == request.ClientAutoBackupId);
         if (backupSetting == null)
         {
             LogSingleton.Instance
-                .Debug($"バックアップ元フォルダがありません", logonFlag: !_IsLogin());
+                .Debug($"バックアップ元フォルダがありません", isForcedOutputLog: !_IsLogin());
 
             result.IsAccepted = false;
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.InvalidBackupSetting;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
             return result;
         }
 
@@ -191,7 +175,7 @@ public partial class Worker : BackgroundService
         {
             LogSingleton.Instance.Error(ex);
             result.IsAccepted = false;
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.InvalidBackupSetting;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
             return result;
         }
 
@@ -221,7 +205,7 @@ public partial class Worker : BackgroundService
         }
 
         // 動作している事になっていたら斬る
-        ExecutingServiceState stateToExec = ExecutingServiceState.ExecutingManualAutoBackup;
+        ExecutingServiceState stateToExec = ExecutingServiceState.NowRunngingBackup;
         // TryChangeState returns null when the service may move into the manual run state.
         // Otherwise it returns the state already in force, which picks both the log text and the
         // error code sent back.
@@ -244,11 +228,8 @@ public partial class Worker : BackgroundService
         // 別スレッド稼働させたいので、ここでのAWAITは意図的にやってない
         _ = Task.Run(async () =>
         {
-            this.MessageToken = request.ProcessId;
-
-            await _ExecAutoBackupProcess(backupSetting, toolSettingModel, notifySetting);
-
-            this.MessageToken = null;
+            var executor = new BackupRequestExecutor(this, this.GetMultiplicity());
+            await executor.Execute(request, connectSetting, backupSetting, toolSettingModel, notifySetting, stateToExec);
         });
 
         result.IsAccepted = true;
@@ -275,8 +256,8 @@ public partial class Worker : BackgroundService
         if (!_autoBackupController.IsRunngingAutoBackup)
         {
             LogSingleton.Instance
-                .Debug($"自動バックアップされていない", logonFlag: !_IsLogin());
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotBackupedYet;
+                .Debug($"自動バックアップされていない", isForcedOutputLog: !_IsLogin());
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.IsNotRunngingAutoBackup;
             return result;
         }
 
@@ -286,9 +267,9 @@ public partial class Worker : BackgroundService
         if (x.ClientAutoBackupId != this._autoBackupController.CurrentClientAutoBackupId)
         {
             LogSingleton.Instance
-                .Debug($"リクエストIDが異なる,x.ClientAutoBackupId:{x.ClientAutoBackupId},_autoBackupController.CurrentClientAutoBackupId:{this._autoBackupController.CurrentClientAutoBackupId}", logonFlag: !_IsLogin());
+                .Debug($"リクエストIDが異なる,x.ClientAutoBackupId:{x.ClientAutoBackupId},_autoBackupController.CurrentClientAutoBackupId:{this._autoBackupController.CurrentClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
 
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.InvalidBackupSetting;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
             return result;
         }
 
@@ -321,19 +302,19 @@ public partial class Worker : BackgroundService
             AutoBackupExecStatus.Waiting)
         {
             LogSingleton.Instance
-                .Debug($"一時停止中ではない,x.ClientAutoBackupId:{x.ClientAutoBackupId}", logonFlag: !_IsLogin());
+                .Debug($"一時停止中ではない,x.ClientAutoBackupId:{x.ClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
 
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotWaiting;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.IsNotPausedAutoBackup;
             return result;
         }
 
         if (x.ClientAutoBackupId != this._autoBackupController.CurrentClientAutoBackupId)
         {
             LogSingleton.Instance
-                .Debug($"リクエストIDが異なる,x.ClientAutoBackupId:{x.ClientAutoBackupId},_autoBackupController.CurrentClientAutoBackupId:{this._autoBackupController.CurrentClientAutoBackupId}", logonFlag: !_IsLogin());
+                .Debug($"リクエストIDが異なる,x.ClientAutoBackupId:{x.ClientAutoBackupId},_autoBackupController.CurrentClientAutoBackupId:{this._autoBackupController.CurrentClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
 
 
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.InvalidBackupSetting;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
             return result;
         }
 
@@ -358,7 +339,7 @@ public partial class Worker : BackgroundService
         {
             return new EachAutoBackupStatusResult
             {
-                Status = EachAutoBackupStatusCode.Stoping,
+                Status = EachAutoBackupStatusCode.None,
                 CurrentFileCount = 0,
                 MaxFileCount = 0,
             };
@@ -375,18 +356,18 @@ public partial class Worker : BackgroundService
                 var eachExecResutl = this._autoBackupController.AutoBackupTargetStatuses[x.ClientAutoBackupId];
                 switch (eachExecResutl)
                 {
-                    case AutoBackupExecStatus.Stoping:
+                    case AutoBackupExecStatus.None:
                         return new EachAutoBackupStatusResult
                         {
-                            Status = EachAutoBackupStatusCode.Stoping,
+                            Status = EachAutoBackupStatusCode.None,
                             CurrentFileCount = 0,
                             MaxFileCount = 0
                         };
 
-                    case AutoBackupExecStatus.Done:
+                    case AutoBackupExecStatus.Completed:
                         return new EachAutoBackupStatusResult
                         {
-                            Status = EachAutoBackupStatusCode.Done,
+                            Status = EachAutoBackupStatusCode.None,
                             CurrentFileCount = 0,
                             MaxFileCount = 0
                         };
@@ -402,7 +383,7 @@ public partial class Worker : BackgroundService
                 // たま～に再開のタイミングと被って数え間違いって「System.Collections.Generic.KeyNotFoundException」
                 return new EachAutoBackupStatusResult
                 {
-                    Status = EachAutoBackupStatusCode.Stoping,
+                    Status = EachAutoBackupStatusCode.None,
                     CurrentFileCount = 0,
                     MaxFileCount = 0,
                 };
@@ -412,7 +393,7 @@ public partial class Worker : BackgroundService
                 LogSingleton.Instance.Error(ex);
                 return new EachAutoBackupStatusResult
                 {
-                    Status = EachAutoBackupStatusCode.Stoping,
+                    Status = EachAutoBackupStatusCode.None,
                     CurrentFileCount = 0,
                     MaxFileCount = 0,
                 };
@@ -426,26 +407,26 @@ public partial class Worker : BackgroundService
         // zeros. A status outside these cases leaves the result at its protobuf defaults.
         switch (this._autoBackupController.ExecStatus)
         {
-            case AutoBackupExecStatus.Stoping:
-                result.Status = EachAutoBackupStatusCode.Stoping;
+            case AutoBackupExecStatus.None:
+                result.Status = EachAutoBackupStatusCode.None;
                 result.CurrentFileCount = 0;
                 result.RetryFileCount = 0;
                 result.MaxFileCount = 0;
                 break;
-            case AutoBackupExecStatus.Probing:
-                result.Status = EachAutoBackupStatusCode.Probing;
+            case AutoBackupExecStatus.Preparing:
+                result.Status = EachAutoBackupStatusCode.Preparing;
                 result.CurrentFileCount = 0;
                 result.RetryFileCount = 0;
                 result.MaxFileCount = 0;
                 break;
-            case AutoBackupExecStatus.Backuping:
-                result.Status = EachAutoBackupStatusCode.Backuping;
+            case AutoBackupExecStatus.Running:
+                result.Status = EachAutoBackupStatusCode.Running;
                 result.CurrentFileCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
                 result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
                 result.MaxFileCount = _autoBackupController.MaxExecutingAutoBackupObjectCount;
                 break;
-            case AutoBackupExecStatus.Finished:
-                result.Status = EachAutoBackupStatusCode.Finished;
+            case AutoBackupExecStatus.Completed:
+                result.Status = EachAutoBackupStatusCode.None;
                 result.CurrentFileCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
                 result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
                 result.MaxFileCount = _autoBackupController.MaxExecutingAutoBackupObjectCount;
@@ -470,7 +451,7 @@ public partial class Worker : BackgroundService
         // 連想配列の値そのもの
         CurrentAutoBackupDetailResult result = new CurrentAutoBackupDetailResult()
         {
-            Status = EachAutoBackupStatusCode.Stoping,
+            Status = EachAutoBackupStatusCode.None,
             CurrentExecutingClientAutoBackupId = string.Empty,
             CurrentExecutingName = string.Empty,
             CurrentObjectCount = 0,
@@ -483,16 +464,16 @@ public partial class Worker : BackgroundService
         // name stay empty. Probing reports how far along the targets are but zero object counts.
         switch (this._autoBackupController.ExecStatus)
         {
-            case AutoBackupExecStatus.Stoping:
-                result.Status = EachAutoBackupStatusCode.Stoping;
+            case AutoBackupExecStatus.None:
+                result.Status = EachAutoBackupStatusCode.None;
                 result.CurrentObjectCount = 0;
                 result.MaxObjectCount = 0;
                 result.CurrentExecutedBackupTargetCount = 0;
                 result.RetryObjectCount = 0;
                 result.MaxBackupTargetCount = 0;
                 break;
-            case AutoBackupExecStatus.Probing:
-                result.Status = EachAutoBackupStatusCode.Probing;
+            case AutoBackupExecStatus.Preparing:
+                result.Status = EachAutoBackupStatusCode.Preparing;
                 result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                 result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
                 result.CurrentObjectCount = 0;
@@ -501,8 +482,8 @@ public partial class Worker : BackgroundService
                 result.CurrentExecutedBackupTargetCount = _autoBackupController.CurrentBackupedTargetCount;
                 result.MaxBackupTargetCount = _autoBackupController.MaxBackupedTargetCount;
                 break;
-            case AutoBackupExecStatus.Backuping:
-                result.Status = EachAutoBackupStatusCode.Backuping;
+            case AutoBackupExecStatus.Running:
+                result.Status = EachAutoBackupStatusCode.Running;
                 result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                 result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
                 result.CurrentObjectCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
@@ -511,8 +492,8 @@ public partial class Worker : BackgroundService
                 result.CurrentExecutedBackupTargetCount = _autoBackupController.CurrentBackupedTargetCount;
                 result.MaxBackupTargetCount = _autoBackupController.MaxBackupedTargetCount;
                 break;
-            case AutoBackupExecStatus.Finished:
-                result.Status = EachAutoBackupStatusCode.Finished;
+            case AutoBackupExecStatus.Completed:
+                result.Status = EachAutoBackupStatusCode.None;
                 result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                 result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
                 result.CurrentObjectCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
@@ -613,10 +594,10 @@ public partial class Worker : BackgroundService
         // any other status leaves the None defaults set above.
         switch (this._execDeleteFileFolderListController.ExecStatus)
         {
-            case CurrentDeleteResult.Types.EnumDeleteStatusCode.Stopping:
+            case CurrentDeleteResult.Types.EnumDeleteStatusCode.Preparing:
                 result.Status = this._execDeleteFileFolderListController.ExecStatus;
                 break;
-            case CurrentDeleteResult.Types.EnumDeleteStatusCode.Executing:
+            case CurrentDeleteResult.Types.EnumDeleteStatusCode.Running:
                 result.Status = this._execDeleteFileFolderListController.ExecStatus;
                 result.CurrentExecutingName = _execDeleteFileFolderListController.CurrentExecutingName ?? string.Empty;
                 result.CurrentDeletedFailureCount = _execDeleteFileFolderListController.CurrentDeletedFailureCount;

@@ -5,7 +5,6 @@ using GalmeRen.API.Repositories.Authentication;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
-using GalmeRen.Core.Models.FileList;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
@@ -24,7 +23,6 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using static GalmeRen.Core.Const.CommonConstants;
 using static GalmeRen.Core.Utils.LogSingleton;
 
 
@@ -102,7 +100,7 @@ namespace GalmeRen.Service
                 LogSingleton.Instance.Error(ex);
 
                 // ファイルがない場合は手動バックアップ不可
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NoRecord;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.SettingFileFraud;
                 result.IsAccepted = false;
                 return result;
             }
@@ -141,7 +139,7 @@ namespace GalmeRen.Service
                 LogSingleton.Instance.Debug("バックアップ元フォルダがありません", ".\\GalmeRen.Service\\Worker.cs", ".ctor", 1000, !_IsLogin());
 
                 result.IsAccepted = false;
-                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NoSetting;
+                result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NotExistRequestClientAutoBackupId;
                 return result;
             }
 
@@ -154,7 +152,7 @@ namespace GalmeRen.Service
             });
 
             result.IsAccepted = true;
-            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.NoError;
+            result.ErrorCode = AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.None;
             return result;
         }
 
@@ -336,7 +334,7 @@ namespace GalmeRen.Service
                 // Cancel is requested first, then the executing flag is cleared, so a new delete
                 // can start while the previous one is still finishing.
                 _execDeleteFileFolderListController.Cancel();
-                ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.DeleteFileFolderList);
+                ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.NowDeletingItems);
                 return new Empty();
             });
         }
@@ -442,7 +440,7 @@ namespace GalmeRen.Service
         {
             // Always writes the IPv6 hosts entries and reports success; any failure propagates as
             // an exception.
-            await _UpdateHostsSetting(InternetProtocolType.Ipv6);
+            await _UpdateHostsSetting(InternetProtocolType.IPv6);
 
             var result = new IsSuccessResult
             {
@@ -486,7 +484,7 @@ namespace GalmeRen.Service
                 // Same order as delete cancel: cancel is requested, then the executing state is
                 // removed.
                 _restoreController.Cancel();
-                ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.Restore);
+                ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.NowRestoringItems);
                 return new Empty();
             });
         }

@@ -236,7 +236,7 @@ namespace GalmeRen.Service.Controllers
 
             if (backupIndividualHistoryModel.PathLengthTooLongStatusCount > 0)
             {
-                _WriteLog(MessagesForUsers.IF4002002_W);
+                _WriteLog(MessagesForUsers.E_SVC_090023__自動バックアップ失敗__ファイルパス長が260文字を超過);
             }
         }
 
@@ -264,13 +264,13 @@ namespace GalmeRen.Service.Controllers
             LogSingleton.Instance.Info("自動バックアップ(全体) 開始");
 
             IsRunningAutoBackupAll = true;
-            MailSendError = SendStatus.CreateSuccess;
+            MailSendError = SendStatus.None;
             _notifyList = notifyList;
             _backupErrorList = backupErrorList;
 
             _UpdateActiveTime();
 
-            BackupHistoryErrorStatus hasBackupError = BackupHistoryErrorStatus.Success;
+            BackupHistoryErrorStatus hasBackupError = BackupHistoryErrorStatus.None;
             {
                 // The session is checked first, and the refreshed SessionId is stored in
                 // injectionModel so that every later call uses it.
@@ -303,7 +303,7 @@ namespace GalmeRen.Service.Controllers
             var autoBackupHistoryRepository = SettingFileRepositoryFactory.CreateAutoBackupHistoryListModelRepository();
             // One history group per run holds one entry for every source, all starting as
             // Requesting.
-            Guid groupId = autoBackupHistoryRepository.AddAutoBackupHistory(backupSetting.BackupSourceList, injectionModel.AccountId, AutoBackupExecMode.CyclicBackup, BackupHistoryStatus.Requesting);
+            Guid groupId = autoBackupHistoryRepository.AddAutoBackupHistory(backupSetting.BackupSourceList, injectionModel.AccountId, AutoBackupExecMode.Timer, BackupHistoryStatus.Waiting);
             _isResumed = false;
 
             foreach (var backupSource in backupSetting.BackupSourceList)
@@ -394,12 +394,12 @@ namespace GalmeRen.Service.Controllers
                                         {
                                             hasBackupError = BackupHistoryErrorStatus.NoAuthority;
                                             LogSingleton.Instance.Debug("セキュリティフォルダへのアクセス権限がない");
-                                            MessagesForUsers messageId = CoreConstFactory.Const.APP_MODE == AppMode.AzukeRU_Next ? MessagesForUsers.IF4005011_W : MessagesForUsers.IF4005009_W;
+                                            MessagesForUsers messageId = CoreConstFactory.Const.APP_MODE == AppMode.OEM ? MessagesForUsers.E_SVC_090013__バックアップ中断__セキュリティフォルダへのアクセス制限 : MessagesForUsers.E_SVC_090012__バックアップ中断__セキュリティフォルダへのアクセス制限;
                                             _WriteLog(messageId);
                                         }
                                         else
                                         {
-                                            hasBackupError = BackupHistoryErrorStatus.Success;
+                                            hasBackupError = BackupHistoryErrorStatus.None;
                                         }
                                     }
                                     catch (ApiErrorException)
@@ -408,7 +408,7 @@ namespace GalmeRen.Service.Controllers
                                     }
                                     catch (Exception)
                                     {
-                                        hasBackupError = BackupHistoryErrorStatus.AutoBackupFolderNoAuthority;
+                                        hasBackupError = BackupHistoryErrorStatus.NoAuthority;
                                     }
 
                                     // 送信先バックアップオブジェクトパスの変更の判定
@@ -429,8 +429,8 @@ namespace GalmeRen.Service.Controllers
                                     //日次サーバ情報取得
                                     if (backupSetting.IsEnableDiffCompareUpload ||
                                         (backupSetting.IsEnableDiffCompareDelete &&
-                                            (backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.EveryLaunch ||
-                                             (backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.MonthlyFirst && DiffCompareDeleteController.IsNotThisMonthLastDiffCompareDeleteDate(backupSource))
+                                            (backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.AutoBackup ||
+                                             (backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.Monthly && DiffCompareDeleteController.IsNotThisMonthLastDiffCompareDeleteDate(backupSource))
                                             )
                                         )
                                     )
@@ -445,7 +445,7 @@ namespace GalmeRen.Service.Controllers
                                                 // When the authority check already failed, the
                                                 // server is not listed, and the earlier error status
                                                 // is passed on as it is.
-                                                if (hasErrorForBackupSource == BackupHistoryErrorStatus.Success)
+                                                if (hasErrorForBackupSource == BackupHistoryErrorStatus.None)
                                                 {
                                                     LogSingleton.Instance.Debug("差分比較用リスト構築の実施");
                                                     RamPerformanceMonitorSingleton.Instance.RecordPerformance("差分比較用リスト構築の実施");
@@ -458,7 +458,7 @@ namespace GalmeRen.Service.Controllers
                                             }
                                             catch (Exception)
                                             {
-                                                hasErrorForBackupSource = BackupHistoryErrorStatus.AutoBackupFolderNoAuthority;
+                                                hasErrorForBackupSource = BackupHistoryErrorStatus.NoAuthority;
                                             }
                                         }
 
@@ -508,7 +508,7 @@ namespace GalmeRen.Service.Controllers
                                     // A cancel while still preparing leaves the current store
                                     // partly filled. The store is emptied, and the history records
                                     // one cancelled failure with every other count set to zero.
-                                    if (backupIndividualHistoryModel.Status == BackupHistoryStatus.Perparing)
+                                    if (backupIndividualHistoryModel.Status == BackupHistoryStatus.Preparationing)
                                     {
                                         LogSingleton.Instance.Info("準備中処理が中断されました。");
                                         currentStatusesRepository.ClearAll();
@@ -546,17 +546,17 @@ namespace GalmeRen.Service.Controllers
                                     var canceledAt = group.Models.Max(x => x.EndTime);
                                     foreach (var m in group.Models)
                                     {
-                                        if (m.Status != BackupHistoryStatus.Success && m.Status != BackupHistoryStatus.Failure)
+                                        if (m.Status != BackupHistoryStatus.Completed && m.Status != BackupHistoryStatus.Incompleted)
                                         {
-                                            if (m.Status == BackupHistoryStatus.Requesting)
+                                            if (m.Status == BackupHistoryStatus.Waiting)
                                             {
                                                 m.BeginTime = m.EndTime = canceledAt;
-                                                m.Status = BackupHistoryStatus.Skip;
+                                                m.Status = BackupHistoryStatus.NotExecute;
                                             }
                                             else
                                             {
-                                                m.Status = BackupHistoryStatus.Failure;
-                                                if (m.Status != BackupHistoryStatus.Requesting)
+                                                m.Status = BackupHistoryStatus.Incompleted;
+                                                if (m.Status != BackupHistoryStatus.Waiting)
                                                 {
                                                     m.CancelledStatusCount++;
                                                 }
@@ -603,7 +603,7 @@ namespace GalmeRen.Service.Controllers
                 finally
                 {
                     // プロセスごとに終了設定時はここでメール送信
-                    if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.PerProcess)
+                    if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.EachBackup)
                     {
                         var mailNotifyController = new MailNotifyController();
 
@@ -611,14 +611,14 @@ namespace GalmeRen.Service.Controllers
                         // Mail is sent only when this source ended with an error. Mail failures
                         // are logged and recorded in MailSendError but never propagate, so the
                         // counting below always runs.
-                        if (individualHistory.ErrorStatus != BackupHistoryErrorStatus.Success)
+                        if (individualHistory.ErrorStatus != BackupHistoryErrorStatus.None)
                         {
                             try
                             {
                                 if (await mailNotifyController.SendEachBackupMail(notifySetting, connectSetting, injectionModel.AccountId, individualHistory))
                                 {
-                                    _WriteLog(MessagesForUsers.IF4006003_W);
-                                    MailSendError = SendStatus.CreateSucess;
+                                    _WriteLog(MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了);
+                                    MailSendError = SendStatus.Success;
                                 }
                             }
                             catch (HttpRequestException ex)
@@ -629,20 +629,20 @@ namespace GalmeRen.Service.Controllers
                                 // generic one.
                                 if (ex.InnerException != null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                                 {
-                                    _WriteLog(MessagesForUsers.IF4006002_W);
-                                    MailSendError = SendStatus.CreateFailure;
+                                    _WriteLog(MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断);
+                                    MailSendError = SendStatus.Failed;
                                 }
                                 else
                                 {
-                                    _WriteLog(MessagesForUsers.IF4006001_W);
-                                    MailSendError = SendStatus.CreateFailure;
+                                    _WriteLog(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
+                                    MailSendError = SendStatus.Failed;
                                 }
                             }
                             catch (Exception ex)
                             {
                                 LogSingleton.Instance.Error(ex);
-                                _WriteLog(MessagesForUsers.IF4006001_W);
-                                MailSendError = SendStatus.CreateFailure;
+                                _WriteLog(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
+                                MailSendError = SendStatus.Failed;
                             }
                         }
                     }
@@ -656,19 +656,19 @@ namespace GalmeRen.Service.Controllers
             }
 
             // 全体終了時にここでメール送信
-            if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.AllBackup)
+            if (notifySetting.IsEnableMailNotify && notifySetting.MailNotifyType == MailNotifyType.AllBackupFinished)
             {
                 var mailNotifyController = new MailNotifyController();
 
                 var groupHistory = autoBackupHistoryRepository.LoadAutoBackupHistory(injectionModel.AccountId, groupId);
-                if (groupHistory.ErrorStatus != BackupHistoryErrorStatus.Success)
+                if (groupHistory.ErrorStatus != BackupHistoryErrorStatus.None)
                 {
                     try
                     {
                         if (await mailNotifyController.SendBulkBackupMail(notifySetting, connectSetting, injectionModel.AccountId, groupHistory))
                         {
-                            _WriteLog(MessagesForUsers.IF4006003_W);
-                            MailSendError = SendStatus.CreateSucess;
+                            _WriteLog(MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了);
+                            MailSendError = SendStatus.Success;
                         }
                     }
                     catch (HttpRequestException ex)
@@ -676,20 +676,20 @@ namespace GalmeRen.Service.Controllers
                         LogSingleton.Instance.Error(ex);
                         if (ex.InnerException != null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                         {
-                            _WriteLog(MessagesForUsers.IF4006002_W);
-                            MailSendError = SendStatus.CreateFailure;
+                            _WriteLog(MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断);
+                            MailSendError = SendStatus.Failed;
                         }
                         else
                         {
-                            _WriteLog(MessagesForUsers.IF4006001_W);
-                            MailSendError = SendStatus.CreateFailure;
+                            _WriteLog(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
+                            MailSendError = SendStatus.Failed;
                         }
                     }
                     catch (Exception ex)
                     {
                         LogSingleton.Instance.Error(ex);
-                        _WriteLog(MessagesForUsers.IF4006001_W);
-                        MailSendError = SendStatus.CreateFailure;
+                        _WriteLog(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
+                        MailSendError = SendStatus.Failed;
                     }
                 }
             }
@@ -731,7 +731,7 @@ namespace GalmeRen.Service.Controllers
             )
         {
             LogSingleton.Instance.Info("自動バックアップ(手動) 開始");
-            MailSendError = SendStatus.CreateSuccess;
+            MailSendError = SendStatus.None;
 
             _notifyList = notifyList;
             _backupErrorList = backupErrorList;
@@ -755,7 +755,7 @@ namespace GalmeRen.Service.Controllers
             }
 
             var autoBackupHistoryRepository = SettingFileRepositoryFactory.CreateAutoBackupHistoryListModelRepository();
-            Guid groupId = autoBackupHistoryRepository.AddAutoBackupHistory(backupSources, injectionModel.AccountId, AutoBackupExecMode.ManualBackup, BackupHistoryStatus.Requesting);
+            Guid groupId = autoBackupHistoryRepository.AddAutoBackupHistory(backupSources, injectionModel.AccountId, AutoBackupExecMode.Manual, BackupHistoryStatus.Waiting);
             _isResumed = false;
             CurrentClientAutoBackupId = backupSource.ClientAutoBackupId;
             SetBackupStatusPreparing(backupSource, injectionModel.AccountId, groupId);
@@ -810,7 +810,7 @@ namespace GalmeRen.Service.Controllers
                         {
                             RamPerformanceMonitorSingleton.Instance.BeginRecord(injectionModel.AccountId, backupSource.ClientAutoBackupId);
 
-                            var hasBackupError = BackupHistoryErrorStatus.Success;
+                            var hasBackupError = BackupHistoryErrorStatus.None;
                             try
                             {
                                 var userinfo = await new UserInformationRepository().GetClient(connectSetting.InternetProtocol).GetAsync(injectionModel);
@@ -819,7 +819,7 @@ namespace GalmeRen.Service.Controllers
                                 {
                                     hasBackupError = BackupHistoryErrorStatus.NoAuthority;
                                     LogSingleton.Instance.Debug("セキュリティフォルダへのアクセス権限がない");
-                                    MessagesForUsers messageId = CoreConstFactory.Const.APP_MODE == AppMode.AzukeRU_Next ? MessagesForUsers.IF4005011_W : MessagesForUsers.IF4005009_W;
+                                    MessagesForUsers messageId = CoreConstFactory.Const.APP_MODE == AppMode.OEM ? MessagesForUsers.E_SVC_090013__バックアップ中断__セキュリティフォルダへのアクセス制限 : MessagesForUsers.E_SVC_090012__バックアップ中断__セキュリティフォルダへのアクセス制限;
                                     _WriteLog(messageId);
                                 }
                             }
@@ -829,7 +829,7 @@ namespace GalmeRen.Service.Controllers
                             }
                             catch (Exception)
                             {
-                                hasBackupError = BackupHistoryErrorStatus.AutoBackupFolderNoAuthority;
+                                hasBackupError = BackupHistoryErrorStatus.NoAuthority;
                             }
 
                             // 送信先バックアップオブジェクトパスの変更の判定
@@ -855,7 +855,7 @@ namespace GalmeRen.Service.Controllers
                                 {
                                     try
                                     {
-                                        if (hasBackupError == BackupHistoryErrorStatus.Success)
+                                        if (hasBackupError == BackupHistoryErrorStatus.None)
                                         {
                                             LogSingleton.Instance.Debug("差分比較用リスト構築の実施");
                                             RamPerformanceMonitorSingleton.Instance.RecordPerformance("差分比較用リスト構築の実施");
@@ -868,7 +868,7 @@ namespace GalmeRen.Service.Controllers
                                     }
                                     catch (Exception)
                                     {
-                                        hasBackupError = BackupHistoryErrorStatus.AutoBackupFolderNoAuthority;
+                                        hasBackupError = BackupHistoryErrorStatus.NoAuthority;
                                     }
 
                                     if (cancellationToken.IsCancellationRequested) // 一時停止中にキャンセルされた場合はここでキャンセル
@@ -907,7 +907,7 @@ namespace GalmeRen.Service.Controllers
                             RamPerformanceMonitorSingleton.Instance.RecordPerformance("処理中断");
 
                             var backupIndividualHistoryModel = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(injectionModel.AccountId, groupId, backupSource.ClientAutoBackupId);
-                            if (backupIndividualHistoryModel.Status == BackupHistoryStatus.Perparing)
+                            if (backupIndividualHistoryModel.Status == BackupHistoryStatus.Preparationing)
                             {
                                 LogSingleton.Instance.Info("準備中処理が中断されました。");
                                 currentStatusesRepository.ClearAll();
@@ -938,10 +938,10 @@ namespace GalmeRen.Service.Controllers
                             // source.
                             foreach (var m in group.Models)
                             {
-                                if (m.Status != BackupHistoryStatus.Success && m.Status != BackupHistoryStatus.Failure)
+                                if (m.Status != BackupHistoryStatus.Completed && m.Status != BackupHistoryStatus.Incompleted)
                                 {
-                                    m.Status = BackupHistoryStatus.Failure;
-                                    if (m.Status != BackupHistoryStatus.Requesting)
+                                    m.Status = BackupHistoryStatus.Incompleted;
+                                    if (m.Status != BackupHistoryStatus.Waiting)
                                     {
                                         m.CancelledStatusCount++;
                                     }
@@ -973,14 +973,14 @@ namespace GalmeRen.Service.Controllers
                                 var mailNotifyController = new MailNotifyController();
 
                                 var individualHistory = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(injectionModel.AccountId, groupId, backupSource.ClientAutoBackupId);
-                                if (individualHistory.ErrorStatus != BackupHistoryErrorStatus.Success)
+                                if (individualHistory.ErrorStatus != BackupHistoryErrorStatus.None)
                                 {
                                     try
                                     {
                                         if (await mailNotifyController.SendEachBackupMail(notifySetting, connectSetting, injectionModel.AccountId, individualHistory))
                                         {
-                                            _WriteLog(MessagesForUsers.IF4006003_W);
-                                            MailSendError = SendStatus.CreateSucess;
+                                            _WriteLog(MessagesForUsers.I_SVC_090003__メール送信完了__正常にメール送信が完了);
+                                            MailSendError = SendStatus.Success;
                                         }
                                     }
                                     catch (HttpRequestException ex)
@@ -988,20 +988,20 @@ namespace GalmeRen.Service.Controllers
                                         LogSingleton.Instance.Error(ex);
                                         if (ex.InnerException != null && ex.InnerException.GetType() == typeof(System.Net.Sockets.SocketException))
                                         {
-                                            _WriteLog(MessagesForUsers.IF4006002_W);
-                                            MailSendError = SendStatus.CreateFailure;
+                                            _WriteLog(MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断);
+                                            MailSendError = SendStatus.Failed;
                                         }
                                         else
                                         {
-                                            _WriteLog(MessagesForUsers.IF4006001_W);
-                                            MailSendError = SendStatus.CreateFailure;
+                                            _WriteLog(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
+                                            MailSendError = SendStatus.Failed;
                                         }
                                     }
                                     catch (Exception ex)
                                     {
                                         LogSingleton.Instance.Error(ex);
-                                        _WriteLog(MessagesForUsers.IF4006001_W);
-                                        MailSendError = SendStatus.CreateFailure;
+                                        _WriteLog(MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
+                                        MailSendError = SendStatus.Failed;
                                     }
                                 }
                             }
@@ -1028,7 +1028,7 @@ namespace GalmeRen.Service.Controllers
         {
             // Resuming works only for the source that is running now and only while it is paused,
             // which shows as Retry.
-            if (CurrentClientAutoBackupId == clientAutoBackupId && AutoBackupTargetStatuses[clientAutoBackupId] == AutoBackupExecStatus.Retry)
+            if (CurrentClientAutoBackupId == clientAutoBackupId && AutoBackupTargetStatuses[clientAutoBackupId] == AutoBackupExecStatus.Paused)
             {
                 LogSingleton.Instance.Info("自動バックアップ処理 再開");
                 // Wakes the timed wait in _PauseWithTimer early. _isResumed then blocks any
@@ -1135,8 +1135,8 @@ namespace GalmeRen.Service.Controllers
                     }
                     catch (Exception ex)
                     {
-                        LogSingleton.Instance.Debug("差分比較 エラー,backupSource.BackupSourceFolderFullPath:" + backupSource.BackupSourceFolderFullPath, true);
-                        LogSingleton.Instance.Debug(ex, true);
+                        LogSingleton.Instance.Debug("差分比較 エラー,backupSource.BackupSourceFolderFullPath:" + backupSource.BackupSourceFolderFullPath, isForcedOutputLog: true);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: true);
                         throw;
                     }
                 }
@@ -1185,12 +1185,12 @@ namespace GalmeRen.Service.Controllers
                 lock (pauseLocker)
                 {
                     _pauseTargetItemCount = Interlocked.Increment(ref _pauseTargetItemCount);
-                    ExecStatus = AutoBackupExecStatus.Retry;
-                    AutoBackupTargetStatuses[clientAutoBackupId] = AutoBackupExecStatus.Retry;
+                    ExecStatus = AutoBackupExecStatus.Paused;
+                    AutoBackupTargetStatuses[clientAutoBackupId] = AutoBackupExecStatus.Paused;
                     try
                     {
                         var individualHistory = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(accountId, groupId, clientAutoBackupId);
-                        individualHistory.Status = BackupHistoryStatus.Pause;
+                        individualHistory.Status = BackupHistoryStatus.Paused;
                         autoBackupHistoryRepository.SaveAutobackupIndividualHistory(individualHistory, accountId, groupId, clientAutoBackupId);
                     }
                     catch (Exception ex)
@@ -1206,15 +1206,15 @@ namespace GalmeRen.Service.Controllers
                 _eachBackupAutoResetEvent.WaitOne((int)(pauseTimingEnd - nowTimeSpan).TotalMilliseconds);
                 LogSingleton.Instance.Debug("一時停止終了");
 
-                ExecStatus = AutoBackupExecStatus.Executing;
-                AutoBackupTargetStatuses[clientAutoBackupId] = AutoBackupExecStatus.Executing;
+                ExecStatus = AutoBackupExecStatus.Running;
+                AutoBackupTargetStatuses[clientAutoBackupId] = AutoBackupExecStatus.Running;
 
                 lock (pauseLocker)
                 {
                     try
                     {
                         var individualHistory = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(accountId, groupId, clientAutoBackupId);
-                        individualHistory.Status = BackupHistoryStatus.Executing;
+                        individualHistory.Status = BackupHistoryStatus.Running;
                         autoBackupHistoryRepository.SaveAutobackupIndividualHistory(individualHistory, accountId, groupId, clientAutoBackupId);
                     }
                     catch (Exception ex)
@@ -1293,38 +1293,38 @@ namespace GalmeRen.Service.Controllers
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.BadRequest:
-                    return MessagesForUsers.IF4005017_W;
+                    return MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                 case System.Net.HttpStatusCode.Unauthorized:
                     return ex.XFBSErrorCode switch
                     {
-                        XFBSErrorCode.PartnerTokenHeaderMissing => MessagesForUsers.IF4005017_W,
-                        XFBSErrorCode.PartnerTokenInvalid => MessagesForUsers.IF4005017_W,
-                        XFBSErrorCode.TokenAccessKeyError => MessagesForUsers.IF4005017_W,
-                        XFBSErrorCode.AccessTokenNullError => MessagesForUsers.IF4005017_W,
-                        XFBSErrorCode.InvalidRequest => CoreConstFactory.Const.APP_MODE == AppMode.AzukeRU_Next ? MessagesForUsers.IF4005011_W : MessagesForUsers.IF4005009_W,
-                        XFBSErrorCode.ResourceNotFound => MessagesForUsers.IF4005017_W,
-                        _ => MessagesForUsers.IF4005017_W,
+                        XFBSErrorCode._27_Uninputted => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        XFBSErrorCode._3_InvalidUserACL => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        XFBSErrorCode._66_WrongTerminalKey => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        XFBSErrorCode._42_NonTerminalKey => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        XFBSErrorCode._10_Inaccessible => CoreConstFactory.Const.APP_MODE == AppMode.OEM ? MessagesForUsers.E_SVC_090013__バックアップ中断__セキュリティフォルダへのアクセス制限 : MessagesForUsers.E_SVC_090012__バックアップ中断__セキュリティフォルダへのアクセス制限,
+                        XFBSErrorCode._7_NotRegistration => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        _ => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
                     };
                 case System.Net.HttpStatusCode.NotFound:
-                    return MessagesForUsers.IF4003017_W;
+                    return MessagesForUsers.E_SVC_090008__自動バックアップ失敗__バックアップ先のフォルダの指定が不正または削除済;
                 case System.Net.HttpStatusCode.MethodNotAllowed:
-                    return MessagesForUsers.IF4005017_W;
+                    return MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                 case System.Net.HttpStatusCode.Conflict:
                     return ex.XFBSErrorCode switch
                     {
-                        XFBSErrorCode.AlreadyRegistered => MessagesForUsers.IF4005017_W,
-                        XFBSErrorCode.MultiFileChange => CoreConstFactory.Const.APP_MODE == AppMode.AzukeRU_Next ? MessagesForUsers.IF4005007_W : MessagesForUsers.IF4005005_W,
-                        XFBSErrorCode.UndefinedFileSystemObject => MessagesForUsers.IF4003011_W,
-                        XFBSErrorCode.MissingFileFolder => MessagesForUsers.IF0000001_I,
-                        XFBSErrorCode.InProcessing => CoreConstFactory.Const.APP_MODE == AppMode.AzukeRU_Next ? MessagesForUsers.IF4003003_W : MessagesForUsers.IF4003001_W,
-                        _ => MessagesForUsers.IF4005017_W,
+                        XFBSErrorCode._21_ResourceExist => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
+                        XFBSErrorCode._5_ConflictState => CoreConstFactory.Const.APP_MODE == AppMode.OEM ? MessagesForUsers.E_PROJ0000_110027__アップロード__MSO複数編集中 : MessagesForUsers.E_PROJ0000_110027__アップロード__MSO複数編集中,
+                        XFBSErrorCode._19_ExistenceIsimpossible => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
+                        XFBSErrorCode._72_Absence => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
+                        XFBSErrorCode._18_ChangeIsimpossible => CoreConstFactory.Const.APP_MODE == AppMode.OEM ? MessagesForUsers.E_PROJ0000_110025__アップロード__MSO編集中 : MessagesForUsers.E_PROJ0000_110025__アップロード__MSO編集中,
+                        _ => MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生,
                     };
                 case System.Net.HttpStatusCode.ServiceUnavailable:
-                    return MessagesForUsers.IF4005021_W;
+                    return MessagesForUsers.E_COMMON_090015__システムエラー__メンテナンス中;
                 case System.Net.HttpStatusCode.PaymentRequired:
                 case System.Net.HttpStatusCode.Forbidden:
                 default:
-                    return MessagesForUsers.IF4005017_W;
+                    return MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
             }
         }
 
@@ -1345,8 +1345,8 @@ namespace GalmeRen.Service.Controllers
         {
             // The object is marked Executing before the call. If the API fails, it stays that way
             // and the exception propagates after logging.
-            fileSystemObject.Status = BackupDetailStatus.Executing;
-            fileSystemObject.ErrorStatus = BackupDetailErrorStatus.Success;
+            fileSystemObject.Status = BackupDetailStatus.Uploading;
+            fileSystemObject.ErrorStatus = BackupDetailErrorStatus.None;
 
             try
             {
@@ -1372,8 +1372,8 @@ namespace GalmeRen.Service.Controllers
                         }, 3, 5, null);
 
                     fileSystemObject.ObjectId = result.FolderId;
-                    fileSystemObject.Status = BackupDetailStatus.Success;
-                    fileSystemObject.ErrorStatus = BackupDetailErrorStatus.Success;
+                    fileSystemObject.Status = BackupDetailStatus.Complete;
+                    fileSystemObject.ErrorStatus = BackupDetailErrorStatus.None;
                 }
             }
             catch (ApiErrorException ex)
@@ -1411,8 +1411,8 @@ namespace GalmeRen.Service.Controllers
             , AutoBackupBufferSize bufferSize)
         {
             // The status is reset at the start, so a retried object does not carry an old error.
-            fileSystemObject.Status = BackupDetailStatus.Executing;
-            fileSystemObject.ErrorStatus = BackupDetailErrorStatus.Success;
+            fileSystemObject.Status = BackupDetailStatus.Uploading;
+            fileSystemObject.ErrorStatus = BackupDetailErrorStatus.None;
 
             var fileInfo = new FileInfo(fileSystemObject.ObjectFullPath);
 
@@ -1490,14 +1490,14 @@ namespace GalmeRen.Service.Controllers
                 {
                     // On the last attempt, an empty file id ends the object as an unexpected
                     // error, and the method returns at once.
-                    fileSystemObject.Status = BackupDetailStatus.Error;
-                    fileSystemObject.ErrorStatus = BackupDetailErrorStatus.UnexpectedError;
+                    fileSystemObject.Status = BackupDetailStatus.Incomplete;
+                    fileSystemObject.ErrorStatus = BackupDetailErrorStatus.ETC;
                     return fileSystemObject;
                 }
             }
             fileSystemObject.ObjectId = responceModel.FileId ?? string.Empty;
-            fileSystemObject.Status = BackupDetailStatus.Success;
-            fileSystemObject.ErrorStatus = BackupDetailErrorStatus.Success;
+            fileSystemObject.Status = BackupDetailStatus.Complete;
+            fileSystemObject.ErrorStatus = BackupDetailErrorStatus.None;
             return fileSystemObject;
         }
 
@@ -1509,21 +1509,21 @@ namespace GalmeRen.Service.Controllers
         {
             switch (ex.XFBSErrorCode)
             {
-                case XFBSErrorCode.InvalidRequest: //エラーコードに合わせた対応
-                case XFBSErrorCode.MissingFileFolder:
-                case XFBSErrorCode.ResourceNotFound:
-                case XFBSErrorCode.InvalidPath:
-                    uploadSource.ErrorStatus = BackupDetailErrorStatus.InvalidRecordId;
+                case XFBSErrorCode._10_Inaccessible: //エラーコードに合わせた対応
+                case XFBSErrorCode._72_Absence:
+                case XFBSErrorCode._7_NotRegistration:
+                case XFBSErrorCode._6_Mistakenterm:
+                    uploadSource.ErrorStatus = BackupDetailErrorStatus.ETC;
                     break;
-                case XFBSErrorCode.ExceedSizeLimit:
-                    uploadSource.ErrorStatus = BackupDetailErrorStatus.StrageExhaustion;
+                case XFBSErrorCode._13_QuotalimitOver:
+                    uploadSource.ErrorStatus = BackupDetailErrorStatus.CapacityShortage;
                     isCapacityShortage = true;
                     break;
-                case XFBSErrorCode.UndefinedFileSystemObject:
-                    uploadSource.ErrorStatus = BackupDetailErrorStatus.PreferencesTamper;
+                case XFBSErrorCode._19_ExistenceIsimpossible:
+                    uploadSource.ErrorStatus = BackupDetailErrorStatus.ETC;
                     break;
                 default:
-                    uploadSource.ErrorStatus = BackupDetailErrorStatus.UnexpectedError;
+                    uploadSource.ErrorStatus = BackupDetailErrorStatus.ETC;
                     break;
             }
         }
@@ -1537,21 +1537,21 @@ namespace GalmeRen.Service.Controllers
             BackupDetailErrorStatus errorStatus;
             switch (ex.XFBSErrorCode)
             {
-                case XFBSErrorCode.InvalidRequest:
-                case XFBSErrorCode.MissingFileFolder:
-                case XFBSErrorCode.ResourceNotFound:
-                case XFBSErrorCode.InvalidPath:
-                    errorStatus = BackupDetailErrorStatus.InvalidRecordId;
+                case XFBSErrorCode._10_Inaccessible:
+                case XFBSErrorCode._72_Absence:
+                case XFBSErrorCode._7_NotRegistration:
+                case XFBSErrorCode._6_Mistakenterm:
+                    errorStatus = BackupDetailErrorStatus.ETC;
                     break;
-                case XFBSErrorCode.ExceedSizeLimit:
-                    errorStatus = BackupDetailErrorStatus.StrageExhaustion;
+                case XFBSErrorCode._13_QuotalimitOver:
+                    errorStatus = BackupDetailErrorStatus.CapacityShortage;
                     isCapacityShortage = true;
                     break;
-                case XFBSErrorCode.UndefinedFileSystemObject:
-                    errorStatus = BackupDetailErrorStatus.PreferencesTamper;
+                case XFBSErrorCode._19_ExistenceIsimpossible:
+                    errorStatus = BackupDetailErrorStatus.ETC;
                     break;
                 default:
-                    errorStatus = BackupDetailErrorStatus.UnexpectedError;
+                    errorStatus = BackupDetailErrorStatus.ETC;
                     break;
             }
             return errorStatus;
@@ -1616,7 +1616,7 @@ namespace GalmeRen.Service.Controllers
             }
             catch (ApiErrorException ex)
             {
-                LogSingleton.Instance.Error(ex, isForcedOutputLogFlag);
+                LogSingleton.Instance.Error(ex, isForcedOutputLog: isForcedOutputLogFlag);
 
                 // A root folder that no longer exists on the server is not an error. The table is
                 // simply left empty.
@@ -1628,7 +1628,7 @@ namespace GalmeRen.Service.Controllers
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Error(ex, isForcedOutputLogFlag);
+                LogSingleton.Instance.Error(ex, isForcedOutputLog: isForcedOutputLogFlag);
                 throw;
             }
 
@@ -1648,7 +1648,7 @@ namespace GalmeRen.Service.Controllers
             {
                 // One app mode lists folders through the general object API; the others use the
                 // security folder API. Both page and map paths the same way.
-                if (CoreConstFactory.Const.APP_MODE == AppMode.AzukeRU)
+                if (CoreConstFactory.Const.APP_MODE == AppMode.PC)
                 {
                     await _FetchServerUploadedFolderInfo(
                         cancellationToken,
@@ -1674,7 +1674,7 @@ namespace GalmeRen.Service.Controllers
             }
             catch (ApiErrorException ex)
             {
-                LogSingleton.Instance.Error(ex, isForcedOutputLogFlag);
+                LogSingleton.Instance.Error(ex, isForcedOutputLog: isForcedOutputLogFlag);
                 MessagesForUsers messageId = _GenerateErrorMessage(ex);
                 _WriteLog(messageId);
                 repository.RaiseFindEnd();
@@ -1682,7 +1682,7 @@ namespace GalmeRen.Service.Controllers
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Error(ex, false);
+                LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
                 repository.RaiseFindEnd();
                 throw;
             }
@@ -1731,7 +1731,7 @@ namespace GalmeRen.Service.Controllers
                                     {
                                         Limit = 300,
                                         Offset = 300 * loopCount,
-                                        Kind = Kind.Both
+                                        Kind = Kind.All
                                     });
                             }, 3, 5, null);
 
@@ -1750,7 +1750,8 @@ namespace GalmeRen.Service.Controllers
                                 RecordId = Guid.NewGuid(),
                                 RelativePath = folder.FilePath.Substring(rootPathIndex).Replace("/", "\\").TrimStart('\\'),
                                 ObjectId = folder.FileId,
-                                FileSize = 0
+                                FileSize = 0,
+                                IsFolder = true
                             });
 
                             // Each subfolder is walked in full, depth first, before this page's
@@ -1837,7 +1838,7 @@ namespace GalmeRen.Service.Controllers
                                     {
                                         Limit = 300,
                                         Offset = 300 * loopCount,
-                                        Kind = Kind.Both
+                                        Kind = Kind.All
                                     });
                             }, 3, 5, null);
 
@@ -1854,7 +1855,8 @@ namespace GalmeRen.Service.Controllers
                                 RecordId = Guid.NewGuid(),
                                 RelativePath = folder.FilePath.Substring(rootPathIndex).Replace("/", "\\").TrimStart('\\'),
                                 ObjectId = folder.FileId,
-                                FileSize = 0
+                                FileSize = 0,
+                                IsFolder = true
                             });
 
                             await _FetchServerUploadedFolderInfo(cancellationToken, repository, connectSetting, injectionModel, rootPathIndex, folder.FileId);
@@ -2034,7 +2036,7 @@ namespace GalmeRen.Service.Controllers
                     // so no confirmation is asked for.
                     if (driveInfo.DriveType == DriveType.Network)
                     {
-                        LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 開始：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLogFlag);
+                        LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 開始：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                         // net use コマンドでネットワークドライブ切断
                         using (var process = new Process())
                         {
@@ -2053,7 +2055,7 @@ namespace GalmeRen.Service.Controllers
                             process.Kill();
                         }
 
-                        LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 完了：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLogFlag);
+                        LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 完了：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                     }
 
                     // DriveType is read again at this point, so a letter released just above goes
@@ -2062,7 +2064,7 @@ namespace GalmeRen.Service.Controllers
                     {
                         string uncPath = backupSource.NetworkDrivePhysicalPath.TrimEnd('\\');
 
-                        LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 開始：{0}:{1}", backupSource.NetworkDriveDriveLetter, uncPath), isForcedOutputLogFlag);
+                        LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 開始：{0}:{1}", backupSource.NetworkDriveDriveLetter, uncPath), isForcedOutputLog: isForcedOutputLogFlag);
 
                         // net use コマンドでネットワークドライブ接続
                         using (var process = new Process())
@@ -2091,7 +2093,7 @@ namespace GalmeRen.Service.Controllers
                                 process.StartInfo.ArgumentList.Add(password);
                                 strDebugCommandLine.AppendFormat(" \"{0}\"", new string('*', password.Length));
                             }
-                            LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 コマンド ：{0}", strDebugCommandLine.ToString()), isForcedOutputLogFlag); // パスワードは出力しない
+                            LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 コマンド ：{0}", strDebugCommandLine.ToString()), isForcedOutputLog: isForcedOutputLogFlag); // パスワードは出力しない
 
                             process.StartInfo.FileName = "net.exe";
                             process.StartInfo.CreateNoWindow = true;
@@ -2105,16 +2107,16 @@ namespace GalmeRen.Service.Controllers
                             if (!process.HasExited || process.ExitCode != 0)
                             {
                                 // 接続エラーの場合は、処理を終了
-                                MessagesForUsers messageId = MessagesForUsers.NW0003001_W;
+                                MessagesForUsers messageId = MessagesForUsers.E_COMMON_090055__ネットワークドライブ接続__UNC名は取得できたが再接続に失敗;
                                 _WriteLog(messageId);
                                 try
                                 {
-                                    LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 失敗：{0}:{1}", backupSource.NetworkDriveDriveLetter, uncPath), isForcedOutputLogFlag);
+                                    LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 失敗：{0}:{1}", backupSource.NetworkDriveDriveLetter, uncPath), isForcedOutputLog: isForcedOutputLogFlag);
 
                                     if (process.ExitCode != -1) // -1 は入力待ちの時にもなるのでログを出さない
                                     {
-                                        LogSingleton.Instance.Debug(string.Format("Standard Output {0}", process.StandardOutput.ReadToEnd()), isForcedOutputLogFlag);
-                                        LogSingleton.Instance.Debug(string.Format("Standard Error {0}", process.StandardError.ReadToEnd()), isForcedOutputLogFlag);
+                                        LogSingleton.Instance.Debug(string.Format("Standard Output {0}", process.StandardOutput.ReadToEnd()), isForcedOutputLog: isForcedOutputLogFlag);
+                                        LogSingleton.Instance.Debug(string.Format("Standard Error {0}", process.StandardError.ReadToEnd()), isForcedOutputLog: isForcedOutputLogFlag);
                                     }
                                 }
                                 catch (Exception ex)
@@ -2126,7 +2128,7 @@ namespace GalmeRen.Service.Controllers
                             else
                             {
                                 isSucceed = true;
-                                LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 成功：{0}:{1}", backupSource.NetworkDriveDriveLetter, uncPath), isForcedOutputLogFlag);
+                                LogSingleton.Instance.Debug(String.Format("ネットワークドライブ接続 成功：{0}:{1}", backupSource.NetworkDriveDriveLetter, uncPath), isForcedOutputLog: isForcedOutputLogFlag);
                             }
 
                             process.Kill();
@@ -2155,7 +2157,7 @@ namespace GalmeRen.Service.Controllers
                 // are left alone.
                 if (driveInfo.DriveType == DriveType.Network)
                 {
-                    LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 開始：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLogFlag);
+                    LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 開始：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                     // net use コマンドでネットワークドライブ切断
                     using (var process = new Process())
                     {
@@ -2172,7 +2174,7 @@ namespace GalmeRen.Service.Controllers
                         process.Kill();
                     }
 
-                    LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 完了：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLogFlag);
+                    LogSingleton.Instance.Debug(String.Format("ネットワークドライブ切断 完了：{0}", backupSource.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                 }
             }
         }
@@ -2212,7 +2214,7 @@ namespace GalmeRen.Service.Controllers
             // Only groups that ended in Success or Failure are taken, newest BeginTime first. The
             // first group that holds this source decides the result. If none holds it, the result
             // is true.
-            foreach (var backupHistory in autoBackupHistoryList.Models.Where(x => x.Status == BackupHistoryStatus.Success || x.Status == BackupHistoryStatus.Failure).OrderByDescending(x => x.BeginTime))
+            foreach (var backupHistory in autoBackupHistoryList.Models.Where(x => x.Status == BackupHistoryStatus.Completed || x.Status == BackupHistoryStatus.Incompleted).OrderByDescending(x => x.BeginTime))
             {
                 var backupIndividualHistory = backupHistory.Models.Where(x => x.ClientAutoBackupId == clientAutoBackupId).OrderByDescending(x => x.BeginTime).FirstOrDefault();
                 if (backupIndividualHistory != null)
@@ -2245,7 +2247,7 @@ namespace GalmeRen.Service.Controllers
             ExecStatus = AutoBackupExecStatus.Preparing;
             AutoBackupTargetStatuses[backupSource.ClientAutoBackupId] = AutoBackupExecStatus.Preparing;
             autoBackupIndividualHistoryModel.BeginTime = DateTime.Now;
-            autoBackupIndividualHistoryModel.Status = BackupHistoryStatus.Perparing;
+            autoBackupIndividualHistoryModel.Status = BackupHistoryStatus.Preparationing;
             autoBackupHistoryRepository.SaveAutobackupIndividualHistory(autoBackupIndividualHistoryModel, accountId, groupId, backupSource.ClientAutoBackupId);
         }
 
@@ -2260,7 +2262,7 @@ namespace GalmeRen.Service.Controllers
             var autoBackupIndividualHistoryModel = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(accountId, groupId, backupSource.ClientAutoBackupId);
             // A cancel during preparation is stored as a failure with one cancelled item and every
             // other count set to zero.
-            autoBackupIndividualHistoryModel.Status = BackupHistoryStatus.Failure;
+            autoBackupIndividualHistoryModel.Status = BackupHistoryStatus.Incompleted;
             autoBackupIndividualHistoryModel.EndTime = DateTime.Now;
             autoBackupIndividualHistoryModel.TotalObjectCount = 0;
             autoBackupIndividualHistoryModel.TotalFileSize = 0;
@@ -2293,7 +2295,7 @@ namespace GalmeRen.Service.Controllers
         {
             var autoBackupHistoryRepository = SettingFileRepositoryFactory.CreateAutoBackupHistoryListModelRepository();
             var individualHistory = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(accountId, groupId, backupSource.ClientAutoBackupId);
-            individualHistory.Status = BackupHistoryStatus.Failure;
+            individualHistory.Status = BackupHistoryStatus.Incompleted;
             // An existing begin time is kept. Only an entry that never started gets now as its
             // begin time.
             if (individualHistory.BeginTime == DateTime.MinValue) individualHistory.BeginTime = DateTime.Now;

@@ -73,34 +73,32 @@ public class AutoBackupHistoryCorrectionController
                     // the returned list.
                     switch (individualHistory.Status)
                     {
-                        case BackupHistoryStatus.NotSetted:
-                        case BackupHistoryStatus.Incomplete:
-                        case BackupHistoryStatus.CompletedWithError:
-                        case BackupHistoryStatus.CompletedNoDifference:
-                        case BackupHistoryStatus.CompletedNormally:
+                        case BackupHistoryStatus.Waiting:
+                        case BackupHistoryStatus.Incompleted:
+                        case BackupHistoryStatus.Completed:
                             // An Incomplete entry with nothing left unexecuted is left untouched
                             // and is not reported for notification.
-                            if (individualHistory.Status == BackupHistoryStatus.Incomplete &&
+                            if (individualHistory.Status == BackupHistoryStatus.Incompleted &&
                                 individualHistory.NotExecutedCount == 0)
                             {
                                 // 正常に実行終了してるとみなす
                                 break;
                             }
 
-                            AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.BeforeExecuting;
+                            AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.Current;
 
                             // Incomplete entries are read with AfterExecuting, so the Previous
                             // data is not touched and UpdatePrevious is not run for them.
-                            if (individualHistory.Status == BackupHistoryStatus.Incomplete)
+                            if (individualHistory.Status == BackupHistoryStatus.Incompleted)
                             {
                                 // 状態が不完全(不正な終了の可能性あり)であれば、Previousのテーブルから削除する必要はないので処理方式変更
-                                repositoryType = AutoBackupStatusesRepositoryType.AfterExecuting;
+                                repositoryType = AutoBackupStatusesRepositoryType.Previous;
                             }
 
                             // The status is set to Incomplete before aggregation. If Aggregate
                             // then finds no objects, this keeps the entry from being turned into
                             // CancelledOrSkipped.
-                            individualHistory.Status = BackupHistoryStatus.Incomplete;
+                            individualHistory.Status = BackupHistoryStatus.Incompleted;
                             var backupSource = backupSetting.BackupSourceList.Where(x => x.ClientAutoBackupId == individualHistory.ClientAutoBackupId).FirstOrDefault();
                             // With no matching backup source, the entry stays Incomplete with its
                             // old counts but is still reported.
@@ -130,9 +128,9 @@ public class AutoBackupHistoryCorrectionController
                             };
                             dataItems.Add(dataCorrectList);
                             break;
-                        case BackupHistoryStatus.AbnormallyTerminated:
+                        case BackupHistoryStatus.Running:
                             LogSingleton.Instance.Debug("未実行履歴あり");
-                            individualHistory.Status = BackupHistoryStatus.Incomplete;
+                            individualHistory.Status = BackupHistoryStatus.Incompleted;
                             // An abnormally terminated run is counted as one interruption, without
                             // opening its status database.
                             individualHistory.PowerOffInterruptionStatusCount = 1;
@@ -209,11 +207,11 @@ public class AutoBackupHistoryCorrectionController
             var untreatedCount = repository.UpdateUntreatedToIncomplete();
 
             // 実行中、実行前処理を予定してたケースでまだ処理が始まっていなければ 強制終了(異常)とみなす
-            if (repositoryType == AutoBackupStatusesRepositoryType.BeforeExecuting && untreatedCount == 0)
+            if (repositoryType == AutoBackupStatusesRepositoryType.Current && untreatedCount == 0)
             {
                 // 強制終了(異常)
                 LogSingleton.Instance.Debug("異常終了履歴あり");
-                individualHistory.Status = BackupHistoryStatus.Incomplete;
+                individualHistory.Status = BackupHistoryStatus.Incompleted;
                 individualHistory.PowerOffInterruptionStatusCount = 1;
                 individualHistory.EndTime = new DateTime(1, 1, 1).ToLocalTime(); // プロパティのデフォルト値
             }
@@ -223,7 +221,7 @@ public class AutoBackupHistoryCorrectionController
                 // files were left unexecuted.
                 Aggregate(repository, individualHistory);
 
-                if (repositoryType == AutoBackupStatusesRepositoryType.BeforeExecuting && untreatedCount > 0)
+                if (repositoryType == AutoBackupStatusesRepositoryType.Current && untreatedCount > 0)
                 {
                     // 未実行ファイルあり => 終了日付を変更
                     LogSingleton.Instance.Debug("未実行ファイルあり");
@@ -240,7 +238,7 @@ public class AutoBackupHistoryCorrectionController
 
                 // UpdatePrevious must run after the counts and the CSV are taken, because it
                 // changes the data they read.
-                if (repositoryType == AutoBackupStatusesRepositoryType.BeforeExecuting)
+                if (repositoryType == AutoBackupStatusesRepositoryType.Current)
                 {
                     // Previous削除処理は件数を使用した後に実行する(前回比較も件数取得後)
                     repository.UpdatePrevious();
@@ -249,12 +247,12 @@ public class AutoBackupHistoryCorrectionController
         }
 
         // IAutoBackupStatusRepositoryをusing外にして、外出しにすればしっかり取得できる(フラグ制御処理の関係で外出ししてます)
-        if ((backupSettingModel.IsEnableDiffCompareDelete && backupSettingModel.DiffDeleteTiming == DiffDeleteTimingMode.OutBackupProcess) ||
+        if ((backupSettingModel.IsEnableDiffCompareDelete && backupSettingModel.DiffDeleteTiming == DiffDeleteTimingMode.AutoBackup) ||
             (backupSettingModel.IsEnableDiffCompareDelete
-            && backupSettingModel.DiffDeleteTiming == DiffDeleteTimingMode.BackupProcess
+            && backupSettingModel.DiffDeleteTiming == DiffDeleteTimingMode.Monthly
             && DiffCompareDeleteController.IsNotThisMonthLastDiffCompareDeleteDate(backupSource)))
         {
-            using (DiffCompareRepository diffRepo = DiffCompareRepository.Create(builder.ConnectionString, false))
+            using (DiffCompareRepository diffRepo = DiffCompareRepository.Create(builder.ConnectionString, false, false))
             {
                 var (count, size) = diffRepo.GetProcessedFilesCountAndSize();
                 individualHistory.DeletedFileCount = count;
@@ -289,17 +287,17 @@ public class AutoBackupHistoryCorrectionController
             // 差分なし件数
             individualHistory.NoDifferenceStatusCount = repository.GetNoDifferenceCount();
             // 途中キャンセル件数
-            individualHistory.CancelledStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.Cancelled);
+            individualHistory.CancelledStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.Cancel);
             // キャパオーバー件数
             individualHistory.CapacityShortageStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.CapacityShortage);
             // 使用禁止文字列エラー件数
-            individualHistory.ProhibitedCharacterStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.ProhibitedCharacter);
+            individualHistory.ProhibitedCharacterStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.ProhibitedCharacters);
             // 権限なしエラー件数
             individualHistory.NoAuthorityStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.NoAuthority);
             // 通信エラー件数
             individualHistory.CommunicationErrorStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.CommunicationError);
             // 容量2GB超過エラー件数
-            individualHistory.MemoryShortageStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.MemoryShortage);
+            individualHistory.MemoryShortageStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.OutOfMemory);
             // パス長エラー件数
             individualHistory.PathLengthTooLongStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.PathLengthTooLong);
             // 電停件数
@@ -307,9 +305,9 @@ public class AutoBackupHistoryCorrectionController
             // ファイルサイズオーバー件数
             individualHistory.FileSizeOverStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.FileSizeOver);
             // 端末認証アクセス制限件数
-            individualHistory.TerminalAuthAccessRestrictStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.TerminalAuthCountOver);
+            individualHistory.TerminalAuthAccessRestrictStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.TerminalAuthAccessRestrict);
             // 予期せぬその他エラー
-            individualHistory.UnexpectedErrorStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.UnexpectedError);
+            individualHistory.UnexpectedErrorStatusCount = repository.GetErrorCount(BackupDetailErrorStatus.ETC);
             // 未実行件数
             individualHistory.NotExecutedCount = repository.GetNotExecutedCount();
             // フォルダ作成エラー
@@ -319,9 +317,9 @@ public class AutoBackupHistoryCorrectionController
         {
             LogSingleton.Instance.Debug("バックアップ対象ファイル無し");
             // バックアップ対象ファイルが一つも無いとき(異常終了ではない場合のみ)はスキップにする
-            if (individualHistory.Status != BackupHistoryStatus.Incomplete)
+            if (individualHistory.Status != BackupHistoryStatus.Incompleted)
             {
-                individualHistory.Status = BackupHistoryStatus.CancelledOrSkipped;
+                individualHistory.Status = BackupHistoryStatus.NotExecute;
             }
         }
 

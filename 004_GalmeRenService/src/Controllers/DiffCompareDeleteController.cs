@@ -67,14 +67,14 @@ namespace GalmeRen.Service.Controllers
                             if (deleteSource.IsFolder)
                             {
                                 // フォルダ削除
-                                var deleteFolderClient = new DeleteSecurityFolderObjectClient(connectSetting.ServerUrl);
-                                await deleteFolderClient.ExecDeleteSecurityFolderApiAsync(injectionModel, deleteSource.Path, cancellationToken);
+                                var deleteFolderClient = new DeleteSecurityFolderObjectClient(connectSetting.InternetProtocol);
+                                await deleteFolderClient.PostAsync(injectionModel, deleteSource.ObjectId);
                             }
                             else
                             {
                                 // ファイル削除
-                                var deleteClient = new DeleteObjectClient(connectSetting.ServerUrl);
-                                await deleteClient.ExecDeleteObjectApiAsync(injectionModel, deleteSource.Path, cancellationToken);
+                                var deleteClient = new DeleteObjectClient(connectSetting.InternetProtocol);
+                                await deleteClient.PostAsync(injectionModel, deleteSource.ObjectId);
                             }
 
                             deleteSource.DeleteStatus = DiffCompareDeleteStatus.Deleted;
@@ -84,20 +84,20 @@ namespace GalmeRen.Service.Controllers
                         }
                         catch (ApiErrorException exception) when (exception.StatusCode == HttpStatusCode.NotImplemented)
                         {
-                            LogSingleton.Instance.Debug($"status501指定削除エラー,tryCount{tryCount},deleteSource.Path:{deleteSource.Path},exception.Message:{exception.Message},exception.StackTrace:{exception.StackTrace}");
+                            LogSingleton.Instance.Debug($"status501指定削除エラー,tryCount{tryCount},deleteSource.RelativePath:{deleteSource.RelativePath},exception.Message:{exception.Message},exception.StackTrace:{exception.StackTrace}");
 
                             if (tryCount > MAX_TRY_COUNT)
                             {
-                                LogSingleton.Instance.Debug($"リトライ回数上限に到達,削除スキップ,tryCount{tryCount},deleteSource.Path:{deleteSource.Path}");
+                                LogSingleton.Instance.Debug($"リトライ回数上限に到達,削除スキップ,tryCount{tryCount},deleteSource.RelativePath:{deleteSource.RelativePath}");
                                 LogSingleton.Instance.Info($"リトライ上限削除スキップ,tryCount{tryCount},FetchPath:{exception.GetFetchPath()}");
                                 // リトライ回数が3回を超えた場合はスキップ
-                                deleteSource.DeleteStatus = DiffCompareDeleteStatus.Skipped;
+                                deleteSource.DeleteStatus = DiffCompareDeleteStatus.Failed;
                                 diffCompareRepository.Upsert(deleteSource);
                                 return;
                             }
 
                             // リトライする場合は、ステータスを再度Undoにする
-                            deleteSource.DeleteStatus = DiffCompareDeleteStatus.Undo;
+                            deleteSource.DeleteStatus = DiffCompareDeleteStatus.None;
                             diffCompareRepository.Upsert(deleteSource);
                         }
                         catch (Exception exception)
@@ -105,8 +105,8 @@ namespace GalmeRen.Service.Controllers
                             LogSingleton.Instance.Error(exception);
                             LogSingleton.Instance.Debug("予期せぬ例外エラー");
                             // 500エラーもスキップ
-                            deleteSource.DeleteStatus = DiffCompareDeleteStatus.Skipped;
-                            deleteSource.ErrorCode = DiffCompareDeleteErrorStatus.UnexpectedError;
+                            deleteSource.DeleteStatus = DiffCompareDeleteStatus.Failed;
+                            deleteSource.ErrorStatus = DiffCompareDeleteErrorStatus.ETC;
                             diffCompareRepository.Upsert(deleteSource);
                             return;
                         }
@@ -123,7 +123,7 @@ namespace GalmeRen.Service.Controllers
                 var currentDeletingObjectList = diffCompareRepository.GetCurrentDeletingObjects();
                 foreach (var obj in currentDeletingObjectList)
                 {
-                    obj.DeleteStatus = DiffCompareDeleteStatus.Cancelled;
+                    obj.DeleteStatus = DiffCompareDeleteStatus.Failed;
                     diffCompareRepository.Upsert(obj);
                 }
                 individualHistoryModel.DiffCompareDeleteIsCancelled = true;
@@ -153,9 +153,9 @@ namespace GalmeRen.Service.Controllers
         {
             // With BackupProcess timing, the date is saved only once per calendar month; with
             // OutBackupProcess timing, it is saved every time.
-            if ((backupSetting.IsEnableDiffCompareDelete && backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.OutBackupProcess) ||
+            if ((backupSetting.IsEnableDiffCompareDelete && backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.AutoBackup) ||
                             (backupSetting.IsEnableDiffCompareDelete
-                            && backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.BackupProcess
+                            && backupSetting.DiffDeleteTiming == DiffDeleteTimingMode.Monthly
                             && DiffCompareDeleteController.IsNotThisMonthLastDiffCompareDeleteDate(backupSource)))
             {
                 // 「バックアップ終了の一か月に一回削除」の場合に、LastDiffCompareDeleteDateの更新及び書き込みを行う。

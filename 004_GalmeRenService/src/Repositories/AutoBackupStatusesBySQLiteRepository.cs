@@ -1,12 +1,10 @@
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Contexts;
 using GalmeRen.Core.Models;
-using GalmeRen.Service.Const;
 using GalmeRen.Service.Container;
 using System.CodeDom;
 using System.Text;
 using System.Collections.Concurrent;
-using static GalmeRen.Service.Utils.ArchiveBackupTaskProgressManager;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,9 +14,7 @@ using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Threading;
-using static GalmeRen.Service.Models.CodeDomModel.AutoBackupDBModels;
 using GalmeRen.Core.Utils;
-using GalmeRen.Service.OEM.Const;
 
 namespace GalmeRen.Service.Repositories
 {
@@ -100,7 +96,7 @@ namespace GalmeRen.Service.Repositories
                 // objects.
                 return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType
                                    && x.FullPath != BackupSourceFolderFullPath
-                                   && x.Status != BackupDetailStatus.DeletedOrMoved).Count();
+                                   && x.Status != BackupDetailStatus.NotApplicable).Count();
             });
         }
 
@@ -111,7 +107,7 @@ namespace GalmeRen.Service.Repositories
                 // DefaultIfEmpty(0) makes an empty set sum to 0. Without it the SQL SUM returns
                 // NULL, which cannot be materialised as long.
                 return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType
-                                   && x.Status != BackupDetailStatus.DeletedOrMoved).Select(x => x.FileSize).DefaultIfEmpty(0).Sum();
+                                   && x.Status != BackupDetailStatus.NotApplicable).Select(x => x.FileSize).DefaultIfEmpty(0).Sum();
             });
         }
 
@@ -119,7 +115,7 @@ namespace GalmeRen.Service.Repositories
         {
             return _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) =>
             {
-                return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType && x.Status == BackupDetailStatus.ArchivingDone)
+                return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType && x.Status == BackupDetailStatus.Complete)
                                                  .Select(x => x.FileSize).DefaultIfEmpty(0).Sum();
             });
         }
@@ -134,7 +130,7 @@ namespace GalmeRen.Service.Repositories
         {
             var statuses = _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
                 return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType 
-                     && x.Status != BackupDetailStatus.DeletedOrMoved).Select(x => x.Status).Distinct().OrderBy(x => x).ToList();
+                     && x.Status != BackupDetailStatus.NotApplicable).Select(x => x.Status).Distinct().OrderBy(x => x).ToList();
             });
 
             // 複数の状態が混在する場合は「未完了」状態の判定が優先
@@ -144,17 +140,17 @@ namespace GalmeRen.Service.Repositories
                 {
                     return BackupDetailStatus.Incomplete;
                 }
-                if (statuses.Any(x => x == BackupDetailStatus.DataReceiveInProgress))
+                if (statuses.Any(x => x == BackupDetailStatus.Uploading))
                 {
                     return BackupDetailStatus.Incomplete;
                 }
-                if (statuses.Any(x => x == BackupDetailStatus.AcceptingSendingMode))
+                if (statuses.Any(x => x == BackupDetailStatus.Uploading))
                 {
                     return BackupDetailStatus.Incomplete;
                 }
-                if (statuses.Any(x => x == BackupDetailStatus.ArchivingNotNecessarySkip))
+                if (statuses.Any(x => x == BackupDetailStatus.NoDifference))
                 {
-                    return BackupDetailStatus.ArchivingNotNecessarySkip;
+                    return BackupDetailStatus.NoDifference;
                 }
             }
             // The lowest-valued status, or the enum's default when the set has no rows.
@@ -172,17 +168,17 @@ namespace GalmeRen.Service.Repositories
             {
                 return context.AutoBackupStatuses.Where(x => 
                                       x.RepositoryType == this._RepositoryType
-                                   && x.ErrorStatus != BackupDetailErrorStatus.NoError
-                                   && x.Status != BackupDetailStatus.DeletedOrMoved)
+                                   && x.ErrorStatus != BackupDetailErrorStatus.None
+                                   && x.Status != BackupDetailStatus.NotApplicable)
                                    .Select(x => x.ErrorStatus).Distinct().OrderBy(x => x);
             });
-            if(statuses.Any(x => x == BackupDetailErrorStatus.AllConfirmed) == true)
+            if(statuses.Any(x => x == BackupDetailErrorStatus.Cancel) == true)
             {
-                return BackupDetailErrorStatus.AllConfirmed;
+                return BackupDetailErrorStatus.Cancel;
             }
             if(statuses.Count() > 1)
             {
-                return BackupDetailErrorStatus.OthersError;
+                return BackupDetailErrorStatus.ETC;
             }
             return statuses.FirstOrDefault();
         }
@@ -194,7 +190,7 @@ namespace GalmeRen.Service.Repositories
                       return context.AutoBackupStatuses.Where(
                           x => x.RepositoryType == this._RepositoryType
                             && x.FullPath != BackupSourceFolderFullPath
-                            && x.Status == BackupDetailStatus.ArchivingDone)
+                            && x.Status == BackupDetailStatus.Complete)
                       .Count();
             });
         }
@@ -206,7 +202,7 @@ namespace GalmeRen.Service.Repositories
                 return context.AutoBackupStatuses.Where(
                           x => x.RepositoryType == this._RepositoryType
                             && x.FullPath != BackupSourceFolderFullPath
-                            && x.Status == BackupDetailStatus.ArchivingNotNecessarySkip).Count();
+                            && x.Status == BackupDetailStatus.NoDifference).Count();
             });
         }
 
@@ -217,7 +213,7 @@ namespace GalmeRen.Service.Repositories
                 return context.AutoBackupStatuses.Where(
                           x => x.RepositoryType == this._RepositoryType
                             && x.FullPath != BackupSourceFolderFullPath
-                            && x.ErrorStatus != BackupDetailErrorStatus.NoError).Count();
+                            && x.ErrorStatus != BackupDetailErrorStatus.None).Count();
             });
         }
 
@@ -238,9 +234,9 @@ namespace GalmeRen.Service.Repositories
                       return context.AutoBackupStatuses.Where(
                           x => x.RepositoryType == this._RepositoryType
                             && x.FullPath != BackupSourceFolderFullPath
-                            && x.Status != BackupDetailStatus.ArchivingDone
-                            && x.Status != BackupDetailStatus.ArchivingNotNecessarySkip
-                            && x.Status != BackupDetailStatus.DeletedOrMoved).Count();
+                            && x.Status != BackupDetailStatus.Complete
+                            && x.Status != BackupDetailStatus.NoDifference
+                            && x.Status != BackupDetailStatus.NotApplicable).Count();
             });
             
             // Rows neither done, skipped nor deleted, minus every error row in the set. Example:
@@ -283,7 +279,7 @@ namespace GalmeRen.Service.Repositories
             {
                 // チェックするデータの数をunit件ずつに分けて処理する
                 int currentCount = _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
-                    return context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New).Count();
+                    return context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current).Count();
                 });
 
                 if(currentCount == 0)
@@ -322,7 +318,7 @@ namespace GalmeRen.Service.Repositories
                                 // paging is stable here because only Previous rows are added while
                                 // the filter reads New rows.
                                 var currentPartialModels = context.AutoBackupStatuses.
-                                   Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New).OrderBy(x => (x.FullPath.Length - x.FullPath.Replace("\\", "").Length)).
+                                   Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current).OrderBy(x => (x.FullPath.Length - x.FullPath.Replace("\\", "").Length)).
                                    Skip(i * _sqliteProcessingDivisionUnit).
                                    Take(_sqliteProcessingDivisionUnit).
                                    ToList();
@@ -376,12 +372,12 @@ namespace GalmeRen.Service.Repositories
                 //New（current）初期化
                 _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) =>
                     context.AutoBackupStatuses.RemoveRange(
-                             context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New)
+                             context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current)
                     )
                 );
                 var currentCount = _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
-                    return context.AutoBackupStatuses.Where(x => (x.Status == BackupDetailStatus.ArchivingDone
-                                                                || x.Status == BackupDetailStatus.ArchivingNotNecessarySkip)
+                    return context.AutoBackupStatuses.Where(x => (x.Status == BackupDetailStatus.Complete
+                                                                || x.Status == BackupDetailStatus.NoDifference)
                                                               && x.RepositoryType == AutoBackupStatusesRepositoryType.Previous)
                                                      .Count();
                 });
@@ -419,8 +415,8 @@ namespace GalmeRen.Service.Repositories
                             {
                                 var upsertTargetModels = context.AutoBackupStatuses.Where(
                                         x => (
-                                                x.Status == BackupDetailStatus.ArchivingDone 
-                                             || x.Status == BackupDetailStatus.ArchivingNotNecessarySkip
+                                                x.Status == BackupDetailStatus.Complete 
+                                             || x.Status == BackupDetailStatus.NoDifference
                                              )
                                           && x.RepositoryType == AutoBackupStatusesRepositoryType.Previous
                                     ).OrderBy(x => x.FullPath.Length - x.FullPath.Replace("\\", "").Length)
@@ -431,27 +427,27 @@ namespace GalmeRen.Service.Repositories
                                 {
                                     AutoBackupStatusModel upsertModel = new AutoBackupStatusModel();
                                     upsertModel.Copy(previous); 
-                                    upsertModel.RepositoryType = AutoBackupStatusesRepositoryType.New;
+                                    upsertModel.RepositoryType = AutoBackupStatusesRepositoryType.Current;
 
                                     try
                                     {
-                                        var dbModel = context.AutoBackupStatuses.FirstOrDefault(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New
+                                        var dbModel = context.AutoBackupStatuses.FirstOrDefault(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current
                                                                                    && x.FullPath == upsertModel.FullPath
                                         );
                                         if (dbModel == null)
                                         {
-                                            upsertModel.RepositoryType = AutoBackupStatusesRepositoryType.New;
+                                            upsertModel.RepositoryType = AutoBackupStatusesRepositoryType.Current;
                                             upsertModel.GenerateRecordId();
                                             // Carried-over rows count as unchanged until the
                                             // current run updates them through Upsert.
-                                            upsertModel.Status = BackupDetailStatus.ArchivingNotNecessarySkip;
+                                            upsertModel.Status = BackupDetailStatus.NoDifference;
                                             context.AutoBackupStatuses.Add(upsertModel);
                                         }
                                         else
                                         {
                                             dbModel.Copy(upsertModel);
-                                            dbModel.Status = BackupDetailStatus.ArchivingNotNecessarySkip;
-                                            dbModel.RepositoryType = AutoBackupStatusesRepositoryType.New;
+                                            dbModel.Status = BackupDetailStatus.NoDifference;
+                                            dbModel.RepositoryType = AutoBackupStatusesRepositoryType.Current;
                                         }
                                     }
                                     catch (Exception ex)
@@ -514,7 +510,7 @@ namespace GalmeRen.Service.Repositories
         /// RepositoryType is set and a RecordId generated. Errors are logged and swallowed, so the
         /// caller gets no signal. This method does not take the shared lock.
         /// </summary>
-        public void Upsert(AutoBackupStatusModel model, AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.New)
+        public void Upsert(AutoBackupStatusModel model, AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.Current)
         {
             _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
                 try
@@ -576,7 +572,7 @@ namespace GalmeRen.Service.Repositories
                 }
 
                 while (_InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
-                    return context.AutoBackupStatuses.Any(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New);
+                    return context.AutoBackupStatuses.Any(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current);
                 }))
                 {
                     using (var sqliteConnectionOuter = DisposableThreadLocal.Create(
@@ -591,7 +587,7 @@ namespace GalmeRen.Service.Repositories
                         using (var context = new AutoBackupDbContext(sqliteConnectionOuter.Value, false))
                         {
                             //New to Previous
-                            var transferTargets = context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New)
+                            var transferTargets = context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current)
                                                          .Take(_sqliteProcessingDivisionUnit);
 
                             foreach (var transferTarget in transferTargets)
@@ -606,12 +602,12 @@ namespace GalmeRen.Service.Repositories
                 }
 
                 while (_InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
-                    return context.AutoBackupStatuses.Any(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New);
+                    return context.AutoBackupStatuses.Any(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current);
                 }))
                 {
                     _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) =>
                     {
-                        var deleteTargets = context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.New)
+                        var deleteTargets = context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current)
                             .Take(_sqliteProcessingDivisionUnit).ToList();
 
                         context.AutoBackupStatuses.RemoveRange(deleteTargets);
@@ -631,9 +627,9 @@ namespace GalmeRen.Service.Repositories
             if (!_InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
                 return context.AutoBackupStatuses.Any(x => x.RepositoryType == this._RepositoryType
                                     && (
-                                           x.Status != BackupDetailStatus.ArchivingNotNecessarySkip
-                                        && x.Status != BackupDetailStatus.ArchivingDone
-                                        && x.Status != BackupDetailStatus.DeletedOrMoved)
+                                           x.Status != BackupDetailStatus.NoDifference
+                                        && x.Status != BackupDetailStatus.Complete
+                                        && x.Status != BackupDetailStatus.NotApplicable)
                                     && x.FullPath != BackupSourceFolderFullPath );
             }))
             {
@@ -684,7 +680,7 @@ namespace GalmeRen.Service.Repositories
 
                     var models = _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) => {
                         return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType
-                                                       && x.ErrorStatus != BackupDetailErrorStatus.NoError
+                                                       && x.ErrorStatus != BackupDetailErrorStatus.None
                                                        && x.FullPath != BackupSourceFolderFullPath)
                                                          .OrderBy(x => x.ErrorStatus)
                                                          .Skip(readCount * oneLoopLimit)
@@ -723,10 +719,10 @@ namespace GalmeRen.Service.Repositories
                     return context.AutoBackupStatuses
                                 .Where(x => x.RepositoryType == this._RepositoryType && 
                                               (
-                                                 x.Status == BackupDetailStatus.UntreatedStatus
-                                              || x.Status == BackupDetailStatus.InvalidStatus
-                                              || x.Status == BackupDetailStatus.AcceptingDeviceChange
-                                              || x.Status == BackupDetailStatus.AcceptingSendingMode)
+                                                 x.Status == BackupDetailStatus.Wait
+                                              || x.Status == BackupDetailStatus.None
+                                              || x.Status == BackupDetailStatus.Wait
+                                              || x.Status == BackupDetailStatus.Uploading)
                                         ).Count();
                 });
 
@@ -758,10 +754,10 @@ namespace GalmeRen.Service.Repositories
                             var transferTargets = context.AutoBackupStatuses
                                 .Where(x => x.RepositoryType == this._RepositoryType && 
                                               (
-                                                 x.Status == BackupDetailStatus.UntreatedStatus
-                                              || x.Status == BackupDetailStatus.InvalidStatus
-                                              || x.Status == BackupDetailStatus.AcceptingDeviceChange
-                                              || x.Status == BackupDetailStatus.AcceptingSendingMode)
+                                                 x.Status == BackupDetailStatus.Wait
+                                              || x.Status == BackupDetailStatus.None
+                                              || x.Status == BackupDetailStatus.Wait
+                                              || x.Status == BackupDetailStatus.Uploading)
                                         )
                                 .OrderBy(x => x.RecordId)
                                 .Take(_sqliteProcessingDivisionUnit)
@@ -772,7 +768,7 @@ namespace GalmeRen.Service.Repositories
                                 try
                                 {
                                     transferTarget.Status = BackupDetailStatus.Incomplete;
-                                    transferTarget.ErrorStatus = BackupDetailErrorStatus.IncompleteDueToAppShutdown;
+                                    transferTarget.ErrorStatus = BackupDetailErrorStatus.PowerOffInterruption;
                                     count++;
                                 }
                                 catch (Exception ex)
@@ -799,7 +795,7 @@ namespace GalmeRen.Service.Repositories
         public void UpdateUntreatedToDesignatedStatus(
             BackupDetailStatus status, 
             BackupDetailErrorStatus errorStatus,
-            AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.New
+            AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.Current
         )
         {
             int count = 0;
@@ -810,10 +806,10 @@ namespace GalmeRen.Service.Repositories
                     return context.AutoBackupStatuses
                                 .Where(x => x.RepositoryType == repositoryType &&
                                               ( 
-                                                     x.Status == BackupDetailStatus.UntreatedStatus
-                                                  || x.Status == BackupDetailStatus.InvalidStatus
-                                                  || x.Status == BackupDetailStatus.AcceptingDeviceChange
-                                                  || x.Status == BackupDetailStatus.AcceptingSendingMode
+                                                     x.Status == BackupDetailStatus.Wait
+                                                  || x.Status == BackupDetailStatus.None
+                                                  || x.Status == BackupDetailStatus.Wait
+                                                  || x.Status == BackupDetailStatus.Uploading
                                                )
                                         ).Count();
                 });
@@ -844,10 +840,10 @@ namespace GalmeRen.Service.Repositories
                             var transferTargets = context.AutoBackupStatuses
                                 .Where(x => x.RepositoryType == repositoryType &&
                                               (
-                                                    x.Status == BackupDetailStatus.UntreatedStatus
-                                                 || x.Status == BackupDetailStatus.InvalidStatus
-                                                 || x.Status == BackupDetailStatus.AcceptingDeviceChange
-                                                 || x.Status == BackupDetailStatus.AcceptingSendingMode
+                                                    x.Status == BackupDetailStatus.Wait
+                                                 || x.Status == BackupDetailStatus.None
+                                                 || x.Status == BackupDetailStatus.Wait
+                                                 || x.Status == BackupDetailStatus.Uploading
                                               )
                                         )
                                 .Take(_sqliteProcessingDivisionUnit)

@@ -19,6 +19,22 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
     private SemaphoreSlim _semaphore;
 
     /// <summary>
+    /// 探索済みのファイル数
+    /// </summary>
+    public int cursorFileCount
+    {
+        get => _InvokeDbOperation(_ConnectionString, context => context.BackupFileSystemObjects.Count(x => !x.IsFolder));
+    }
+
+    /// <summary>
+    /// 探索済みのフォルダ数
+    /// </summary>
+    public int cursorFolderCount
+    {
+        get => _InvokeDbOperation(_ConnectionString, context => context.BackupFileSystemObjects.Count(x => x.IsFolder));
+    }
+
+    /// <summary>
     /// バックアップオブジェクト数
     /// </summary>
     public long ObjectCount
@@ -50,7 +66,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
     /// </summary>
     public bool HasCanceledStatus
     {
-        get => _InvokeDbOperation(_ConnectionString, context => context.BackupFileSystemObjects.Any(x => x.ErrorStatus == BackupDetailErrorStatus.Canceled));
+        get => _InvokeDbOperation(_ConnectionString, context => context.BackupFileSystemObjects.Any(x => x.ErrorStatus == BackupDetailErrorStatus.Cancel));
     }
 
     /// <summary>
@@ -151,7 +167,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
             if (lastTimeStatus != null)
             {
                 // スペック上は0バイトの場合もバックアップステータスを引き継ぐ仕様だったが、場合によっては存在しないファイルを取りに行ってしまってPROきぼうが存在していないエラーに落ちてしまうことがある
-                if (model.Status != BackupDetailStatus.NotTheSameFileNameAndSize)
+                if (model.Status != BackupDetailStatus.NotApplicable)
                 {
                     // A previous result is carried over as Skip only when it succeeded or had no
                     // difference and both size and last update time match. The previous ObjectId
@@ -163,7 +179,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
                     ) //前回処理した結果、ステータスが成功して、ファイルのサイズと最終更新時刻が一緒だったらスキップ
                     {
                         model.ObjectId = lastTimeStatus.ObjectId;
-                        model.Status = BackupDetailStatus.Skip;
+                        model.Status = BackupDetailStatus.NoDifference;
                         model.ErrorStatus = BackupDetailErrorStatus.None;
                     }
                 }
@@ -173,7 +189,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
             if (DiffCompareRepository != null)
             {
                 // スキップ対象（＝ 同サイズで、更新日時が同じ）の場合は、サーバー上の存在有無を判断しない
-                if (model.Status != BackupDetailStatus.NotTheSameFileNameAndSize)
+                if (model.Status != BackupDetailStatus.NotApplicable)
                 {
                     // アップロード差分
                     if (DiffCompareRepository.IsEnableDiffCompareUpload)
@@ -183,7 +199,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
                         // ファイルがサーバー上に存在しなければ転送対象とする
                         if (!DiffCompareRepository.IsExistOnServer(relativePath))
                         {
-                            model.Status = BackupDetailStatus.Waiting;
+                            model.Status = BackupDetailStatus.Wait;
                             model.ErrorStatus = BackupDetailErrorStatus.None;
                         }
                     }
@@ -207,8 +223,8 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
             // パスが長すぎる時ははじく
             if (model.ObjectFullPath.Length > CoreConstFactory.Const.MAX_PATH_LENGTH)
             {
-                model.Status = BackupDetailStatus.FileMismatch;
-                model.ErrorStatus = BackupDetailErrorStatus.PathTooLooong;
+                model.Status = BackupDetailStatus.Incomplete;
+                model.ErrorStatus = BackupDetailErrorStatus.PathLengthTooLong;
                 LogSingleton.Instance.Error("最大パス長超過：" + model.ObjectFullPath);
             }
         }
@@ -592,7 +608,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
             int resultObjectCount = _InvokeDbOperation(
                 _ConnectionString,
                 context =>
-                    context.BackupFileSystemObjects.Count(x => x.Status == BackupDetailStatus.Waiting || x.Status == BackupDetailStatus.Prepared || x.Status == BackupDetailStatus.InProgress || x.Status == BackupDetailStatus.Processing)
+                    context.BackupFileSystemObjects.Count(x => x.Status == BackupDetailStatus.Wait || x.Status == BackupDetailStatus.Wait || x.Status == BackupDetailStatus.Uploading || x.Status == BackupDetailStatus.Uploading)
             );
 
             if (resultObjectCount == 0)
@@ -621,7 +637,7 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
                     using (var contextForThisBk = new AutoBackupDbContext(connectionHavingForThisBk.Value, false))
                     {
                         var objects = contextForThisBk.BackupFileSystemObjects
-                            .Where(x => x.Status == BackupDetailStatus.Waiting || x.Status == BackupDetailStatus.Prepared || x.Status == BackupDetailStatus.InProgress || x.Status == BackupDetailStatus.Processing)
+                            .Where(x => x.Status == BackupDetailStatus.Wait || x.Status == BackupDetailStatus.Wait || x.Status == BackupDetailStatus.Uploading || x.Status == BackupDetailStatus.Uploading)
                             .Take(splitBkUnitCount)
                             .ToList();
 

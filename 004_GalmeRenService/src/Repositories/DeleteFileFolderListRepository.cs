@@ -1,4 +1,4 @@
-using GalmeRen.Core.Algorithm;
+using GalmeRen.Core.Const;
 using GalmeRen.Core.Contexts;
 using GalmeRen.Core.Models;
 using log4net;
@@ -36,7 +36,7 @@ namespace GalmeRen.Service.Repositories
                 this
                     ._InvokeDbOperation(
                         this._ConnectionString,
-                        (context) => context.ServerUploadedObjects.Any(x => !x.IsExistsOnLocal && x.DeleteStatus == DeleteStatus.Waiting)))
+                        (context) => context.ServerUploadedObjects.Any(x => !x.IsExistsOnLocal && x.DeleteStatus == DiffCompareDeleteStatus.None)))
             {
                 // Deepest paths come first, so a folder's contents are handed out before the
                 // folder itself. Batches hold at most 100 entries, and each batch is loaded into a
@@ -48,7 +48,7 @@ namespace GalmeRen.Service.Repositories
                             (context) =>
                                 context
                                     .ServerUploadedObjects
-                                    .Where(x => !x.IsExistsOnLocal && x.DeleteStatus == DeleteStatus.Waiting)
+                                    .Where(x => !x.IsExistsOnLocal && x.DeleteStatus == DiffCompareDeleteStatus.None)
                                     .OrderByDescending(x => x.PathDelimiterCount)
                                     .Take(100)
                                     .ToList()
@@ -100,7 +100,7 @@ namespace GalmeRen.Service.Repositories
                         (context) =>
                                 context
                                     .ServerUploadedObjects
-                                    .Where(x => !x.IsExistsOnLocal && x.DeleteStatus == DeleteStatus.InProgress)
+                                    .Where(x => !x.IsExistsOnLocal && x.DeleteStatus == DiffCompareDeleteStatus.Deleting)
                                     .ToList()
                     );
         }

@@ -1,6 +1,5 @@
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Contexts;
-using GalmeRen.Core.Contexts.Extentions;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using System;
@@ -200,14 +199,14 @@ namespace GalmeRen.Service.Repositories
         {
             while (_InvokeDbOperation(
                 this._ConnectionString,
-                context => context.ServerUploadedObjects.Any(x => x.IsExistsOnLocal == false && x.DeleteStatus == DiffCompareDeleteStatus.Await)))
+                context => context.ServerUploadedObjects.Any(x => x.IsExistsOnLocal == false && x.DeleteStatus == DiffCompareDeleteStatus.None)))
             {
                 // 削除対象が無くなるまでループ
                 // 一定個数だけ抽出するのはメモリ節約のため
                 var shouldDeleteObjects = _InvokeDbOperation(
                     this._ConnectionString,
                     context => context.ServerUploadedObjects
-                                      .Where(x => x.IsExistsOnLocal == false && x.DeleteStatus == DiffCompareDeleteStatus.Await)
+                                      .Where(x => x.IsExistsOnLocal == false && x.DeleteStatus == DiffCompareDeleteStatus.None)
                                       .OrderByDescending(x => x.PathDelimiterCount) // 階層が深いものから先に削除
                                       .Take(100)
                                       .ToList());
@@ -248,7 +247,7 @@ namespace GalmeRen.Service.Repositories
                 context =>
                 {
                     var objects = context.ServerUploadedObjects
-                                         .Where(x => x.IsExistsOnLocal == false && x.DeleteStatus != DiffCompareDeleteStatus.Await && x.DeleteStatus != DiffCompareDeleteStatus.Deleting)
+                                         .Where(x => x.IsExistsOnLocal == false && x.DeleteStatus != DiffCompareDeleteStatus.None && x.DeleteStatus != DiffCompareDeleteStatus.Deleting)
                                          .ToArray();
                     return (objects.Length, objects.Sum(x => x.FileSize));
                 });
@@ -292,13 +291,13 @@ namespace GalmeRen.Service.Repositories
             this._InvokeDbOperationWithSave(this._ConnectionString, context => context.AutoBackupStatuses.Add(new AutoBackupStatusModel
             {
                 RecordId = Guid.NewGuid(),
-                RepositoryType = AutoBackupStatusesRepositoryType.AUTO,
+                RepositoryType = AutoBackupStatusesRepositoryType.Previous,
                 FullPath = fullPath,
                 ObjectId = objectId,
                 FileSize = fileSize,
                 LastUpdatedUnixTime = new DateTimeOffset(lastUpdated).ToUnixTimeSeconds(),
-                Status = BackupDetailStatus.SKIP,
-                ErrorStatus = BackupDetailErrorStatus.NONE,
+                Status = BackupDetailStatus.NoDifference,
+                ErrorStatus = BackupDetailErrorStatus.None,
             }));
         }
 
@@ -318,7 +317,7 @@ namespace GalmeRen.Service.Repositories
 
             var outputDir = Path.Combine(
                 CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, OEMCompanySingleton.Instance.LoadCompanyCode(), CoreConstFactory.Const.DIFF_COMPARE_DELETE_LIST_CSV_FOLDERNAME_SUFFIX, accountId);
-            var outputFilePath = FileNameUtil.CombineCsvFileName(outputDir, CoreConstFactory.Const.DIFF_COMPARE_DELETE_LIST_CSV_FILENAME_SUFFIX, BackupSourceFolderName, outputDateTime.ConvertToJST());
+            var outputFilePath = FileNameUtil.CombineCsvFileName(outputDir, CoreConstFactory.Const.DIFF_COMPARE_DELETE_LIST_CSV_FILENAME_SUFFIX, BackupSourceFolderName, CommonUtil.ConvertToJST(outputDateTime));
 
             // ディレクトリがなければ作成
             if (!Directory.Exists(Path.GetDirectoryName(outputFilePath)))
@@ -354,7 +353,7 @@ namespace GalmeRen.Service.Repositories
                     {
                         // アプリ修正前の配布されたファイルに対応する
                         if (item.DeleteStatus == DiffCompareDeleteStatus.Deleting)
-                            item.DeleteStatus = DiffCompareDeleteStatus.Await;
+                            item.DeleteStatus = DiffCompareDeleteStatus.None;
 
                         sw.WriteLine(item.GenerateCSVValueString());
                     }

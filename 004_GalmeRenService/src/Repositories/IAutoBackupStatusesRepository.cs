@@ -53,7 +53,7 @@ namespace GalmeRen.Service.Repositories
         /// <summary>
         /// Writes to the new store unless another repository type is given.
         /// </summary>
-        public void Upsert(AutoBackupStatusModel model, AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.New);
+        public void Upsert(AutoBackupStatusModel model, AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.Current);
         /// <summary>
         /// Upserts into the new store and saves it in one call.
         /// </summary>
@@ -64,7 +64,7 @@ namespace GalmeRen.Service.Repositories
         /// Returns the number of entries changed.
         /// </summary>
         public int UpdateUntreatedToIncomplete();
-        public void UpdateUntreatedToDesignatedStatus(BackupDetailStatus status, BackupDetailErrorStatus errorStatus, AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.New);
+        public void UpdateUntreatedToDesignatedStatus(BackupDetailStatus status, BackupDetailErrorStatus errorStatus, AutoBackupStatusesRepositoryType repositoryType = AutoBackupStatusesRepositoryType.Current);
         #endregion メソッド
     }
 }

@@ -71,13 +71,13 @@ public class FileSystemObjectFinder
     {
         DirectoryInfo? dirInfo = null;
         bool isDirErrorfound = false;
-        BackupDetailStatus status = BackupDetailStatus.Target;
+        BackupDetailStatus status = BackupDetailStatus.Wait;
         BackupDetailErrorStatus errorStatus = BackupDetailErrorStatus.None;
         // Inherit the parent's inaccessible state so the whole subtree is reported as an error.
-        if (parentDirErrorStatus == BackupDetailErrorStatus.DirectoryNotAccessible)
+        if (parentDirErrorStatus == BackupDetailErrorStatus.NoAuthority)
         {
-            status = BackupDetailStatus.Error;
-            errorStatus = BackupDetailErrorStatus.DirectoryNotAccessible;
+            status = BackupDetailStatus.Incomplete;
+            errorStatus = BackupDetailErrorStatus.NoAuthority;
         }
 
         bool isNoAuthority = false;
@@ -105,10 +105,10 @@ public class FileSystemObjectFinder
             // 隠しフォルダ
             if (System.IO.Path.GetFileName(basePath).StartsWith(".")) // UNIX形式の隠しフォルダ
             {
-                status = BackupDetailStatus.Error;
-                errorStatus = BackupDetailErrorStatus.DirectoryNotAccessible;
+                status = BackupDetailStatus.Incomplete;
+                errorStatus = BackupDetailErrorStatus.NoAuthority;
 
-                LogSingleton.Instance.Error(MessagesForUsers.HiddenDirectoryNotAccessible.GenerateMessage() +
+                LogSingleton.Instance.Error(MessagesForUsers.E_PROB0100_090005__バックアップ元設定__フォルダ名不正.GenerateMessage() +
                                             $"　filepath:[{dirInfo.FullName}]");
             }
 
@@ -166,7 +166,7 @@ public class FileSystemObjectFinder
         }
         catch (Exception e)
         {
-            LogSingleton.Instance.Error(MessagesForUsers.DirectoryNotAccessible.GenerateMessage() +
+            LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない.GenerateMessage() +
                                         $" path:[{basePath}]");
             LogSingleton.Instance.Error(e);
             return;
@@ -175,9 +175,9 @@ public class FileSystemObjectFinder
         // Without access neither subfolders nor files are listed, only logged.
         if (isNoAuthority) // 親フォルダがアクセス不許可ならば、それ以上探索しない
         {
-            LogSingleton.Instance.Error(MessagesForUsers.DirectoryNotAccessible.GenerateMessage() +
+            LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない.GenerateMessage() +
                                         $"　path:[{dirInfo!.FullName}]");
-            string errorMessage = $"{MessagesForUsers.ErrorFoundInTarget.Message()} filepath:{basePath}";
+            string errorMessage = $"{MessagesForUsers.E_SVC_090006__自動バックアップ失敗__権限が無いフォルダおよびファイルが存在.Message()} filepath:{basePath}";
             LogSingleton.Instance.Error(errorMessage);
         }
         else
@@ -272,10 +272,10 @@ public class FileSystemObjectFinder
                         IsHidden = false,
                         IsNoAuthority = true,
                         IsTarget = true,
-                        Status = BackupDetailStatus.Error,
-                        ErrorStatus = BackupDetailErrorStatus.DirectoryNoAuthority
+                        Status = BackupDetailStatus.Incomplete,
+                        ErrorStatus = BackupDetailErrorStatus.NoAuthority
                     }); // 親フォルダを追加
-                    LogSingleton.Instance.Error(MessagesForUsers.ErrorFoundInTarget.GenerateMessage() +
+                    LogSingleton.Instance.Error(MessagesForUsers.E_SVC_090006__自動バックアップ失敗__権限が無いフォルダおよびファイルが存在.GenerateMessage() +
                                                 $"　path:[{dirInfo!.FullName}]");
                     return;
                 }
@@ -294,10 +294,10 @@ public class FileSystemObjectFinder
                         IsHidden = false,
                         IsNoAuthority = true,
                         IsTarget = true,
-                        Status = BackupDetailStatus.Error,
-                        ErrorStatus = BackupDetailErrorStatus.DirectoryNoAuthority
+                        Status = BackupDetailStatus.Incomplete,
+                        ErrorStatus = BackupDetailErrorStatus.NoAuthority
                     }); // 親フォルダを追加
-                    LogSingleton.Instance.Error(MessagesForUsers.ErrorFoundInTarget.GenerateMessage() +
+                    LogSingleton.Instance.Error(MessagesForUsers.E_SVC_090006__自動バックアップ失敗__権限が無いフォルダおよびファイルが存在.GenerateMessage() +
                                                 $" path:[{dirInfo!.FullName}]");
                     return;
                 }
@@ -321,12 +321,12 @@ public class FileSystemObjectFinder
                     long fileSize = 0;
                     bool isFileHidden = false;
                     isNoAuthority = false;
-                    BackupDetailStatus fileStatus = BackupDetailStatus.Target;
+                    BackupDetailStatus fileStatus = BackupDetailStatus.Wait;
                     BackupDetailErrorStatus fileErrorStatus = BackupDetailErrorStatus.None;
-                    if (errorStatus == BackupDetailErrorStatus.DirectoryNotAccessible)
+                    if (errorStatus == BackupDetailErrorStatus.NoAuthority)
                     {
-                        fileStatus = BackupDetailStatus.Error;
-                        fileErrorStatus = BackupDetailErrorStatus.DirectoryNotAccessible;
+                        fileStatus = BackupDetailStatus.Incomplete;
+                        fileErrorStatus = BackupDetailErrorStatus.NoAuthority;
                     }
 
                     try
@@ -342,7 +342,7 @@ public class FileSystemObjectFinder
                         // ExempFromBackup.
                         if (_excludeExtList.Any(x => fileInfo.Extension.ToLower().TrimStart('.') == x))
                         {
-                            fileStatus = BackupDetailStatus.ExempFromBackup;
+                            fileStatus = BackupDetailStatus.NotApplicable;
                         }
 
                         // Hidden files are recorded only when hidden items are enabled.
@@ -393,7 +393,7 @@ public class FileSystemObjectFinder
                     }
                     catch (Exception e)
                     {
-                        LogSingleton.Instance.Error(MessagesForUsers.DirectoryNotAccessible.GenerateMessage() +
+                        LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない.GenerateMessage() +
                                                     $" path:[{Path.GetFullPath(file)}]");
                         LogSingleton.Instance.Error(e);
                         continue;
@@ -401,10 +401,10 @@ public class FileSystemObjectFinder
 
                     if (isNoAuthority) // ファイルアクセス不許可ならば、探索しない
                     {
-                        LogSingleton.Instance.Error(MessagesForUsers.DirectoryNotAccessible.GenerateMessage() +
+                        LogSingleton.Instance.Error(MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない.GenerateMessage() +
                                                     $"　path:[{Path.GetFullPath(file)}]");
                         string errorMessage =
-                            $"{MessagesForUsers.ErrorFoundInTarget.Message()} filepath:{Path.GetFullPath(file)}";
+                            $"{MessagesForUsers.E_SVC_090006__自動バックアップ失敗__権限が無いフォルダおよびファイルが存在.Message()} filepath:{Path.GetFullPath(file)}";
                         LogSingleton.Instance.Error(errorMessage);
                         isDirErrorfound = true;
                         continue;
@@ -421,7 +421,7 @@ public class FileSystemObjectFinder
         // Logged once per folder no matter how many children failed.
         if (isDirErrorfound)
         {
-            string errorMessage = MessagesForUsers.ErrorFoundInSearch.Message();
+            string errorMessage = MessagesForUsers.E_SVC_090006__自動バックアップ失敗__権限が無いフォルダおよびファイルが存在.Message();
             LogSingleton.Instance.Error(errorMessage);
         }
     }

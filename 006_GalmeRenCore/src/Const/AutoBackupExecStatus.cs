@@ -25,5 +25,8 @@ public enum AutoBackupExecStatus
     Pausing,
 
     [Description("一時停止中")]
-    Paused
+    Paused,
+
+    [Description("完了")]
+    Completed
 }

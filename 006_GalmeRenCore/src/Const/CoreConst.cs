@@ -129,6 +129,11 @@ namespace GalmeRen.Core.Const
         /// VPN版
         /// </summary>
         VPN = 3,
+
+        /// <summary>
+        /// 復元専用
+        /// </summary>
+        Restore = 4,
     }
 
     /// <summary>

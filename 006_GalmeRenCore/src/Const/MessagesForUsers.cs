@@ -1070,6 +1070,9 @@ public enum MessagesForUsers
 		[MessageDescription("E_SVC_100013", "現在、削除を実行中のため", true, false, false, DialogButtonType.OnlyOK)]
 		E_SVC_100013__自動バックアップスキップ__削除中,
 
+		[MessageDescription("E_SVC_100014", "月間の通信量の上限を超えているため、復元できませんでした。\n大変申し訳ございませんが、時間をおいて再度お試しください。", true, false, false, DialogButtonType.OnlyOK)]
+		E_SVC_100014__復元__通信量上限超過,
+
 		[MessageDescription("W_COMMON_100003", "現在復元処理中です。\nログアウトした場合、復元処理は中断されますがログアウトしてもよろしいですか？", false, true, false, DialogButtonType.YesNo)]
 		W_COMMON_100003__復元中__復元中にログアウト,
 

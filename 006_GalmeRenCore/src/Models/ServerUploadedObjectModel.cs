@@ -79,6 +79,12 @@ namespace GalmeRen.Core.Models
         [CSVHeader(2, "ErrorStatus")]
         [Column(Order = 7)]
         public DiffCompareDeleteErrorStatus ErrorStatus { get; set; } = DiffCompareDeleteErrorStatus.None;
+
+        /// <summary>
+        /// フォルダかどうか
+        /// </summary>
+        [Column(Order = 8)]
+        public bool IsFolder { get; set; }
         #endregion
 
         public void Copy(object from)
@@ -98,6 +104,7 @@ namespace GalmeRen.Core.Models
             this.IsExistsOnLocal = from.IsExistsOnLocal;
             this.DeleteStatus = from.DeleteStatus;
             this.ErrorStatus = from.ErrorStatus;
+            this.IsFolder = from.IsFolder;
         }
 
         /// <summary>

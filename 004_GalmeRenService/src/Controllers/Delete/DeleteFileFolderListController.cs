@@ -53,7 +53,7 @@ namespace GalmeRen.Service.Controllers.Delete
         /// selected object itself (true) or to its contents (false).
         /// </summary>
         private List<(string, DeleteResultStatus, bool)> errStateList = new List<(string, DeleteResultStatus, bool)>();
-        public CurrentDeleteResult.Types.EnumDeleteStatusCode ExecStatus { get; set; } = CurrentDeleteResult.Types.EnumDeleteStatusCode.Idle;
+        public CurrentDeleteResult.Types.EnumDeleteStatusCode ExecStatus { get; set; } = CurrentDeleteResult.Types.EnumDeleteStatusCode.None;
         private bool isSelectObject = false;
         /// <summary>
         /// When true, all file ids of one folder page are deleted in a single call instead of one
@@ -100,7 +100,7 @@ namespace GalmeRen.Service.Controllers.Delete
             // Errors from the previous run are discarded before the new run starts.
             this.errStateList = new List<(string, DeleteResultStatus, bool)>();
 
-            ExecutingServiceState stateToExec = ExecutingServiceState.Deleting;
+            ExecutingServiceState stateToExec = ExecutingServiceState.NowDeletingItems;
             // A non-null result means another conflicting service state is active, so the request
             // is rejected without starting a task.
             ExecutingServiceState? exceptionState = ExecutingServiceFunction.Instance.TryChangeState(stateToExec);
@@ -114,7 +114,7 @@ namespace GalmeRen.Service.Controllers.Delete
             }
 
             // 実行ステータスを実行中へ
-            ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.Ready;
+            ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.Preparing;
             LogSingleton.Instance.Debug("削除処理開始");
 
             // 並列処理で実行
@@ -147,38 +147,38 @@ namespace GalmeRen.Service.Controllers.Delete
                     switch (ex)
                     {
                         case HttpRequestException:
-                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.Connectionfailed, isSelectObject));
+                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.CommunicationErr, isSelectObject));
                             break;
                         case OutOfMemoryException:
-                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.MemorySholtage, isSelectObject));
+                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.OutOfMemory, isSelectObject));
                             break;
                         case OperationCanceledException:
-                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.Cancel, isSelectObject));
+                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.Canceled, isSelectObject));
                             break;
                         // API errors were already recorded by GenerateErrorMessage where they
                         // happened, so nothing is added here.
                         case ApiErrorException:
                             break;
                         default:
-                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.UnknownError, isSelectObject));
+                            this.errStateList.Add((CurrentExecutingName, DeleteResultStatus.OtherErr, isSelectObject));
                             break;
                     }
                 }
                 finally
                 {
                     // 実行ステータスを実行中から
-                    ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.Idle;
+                    ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.None;
                     ExecutingServiceFunction.Instance.RemoveExecutingState(stateToExec);
 
                     // If any cancellation was recorded, no error messages are shown, even for
                     // errors that happened earlier.
-                    if (!errStateList.Any(e => e.Item2 == DeleteResultStatus.Cancel))
+                    if (!errStateList.Any(e => e.Item2 == DeleteResultStatus.Canceled))
                     {
                         // キャンセル以外の場合、発生したエラーを通知する（エラー種別はDistinctにしている）
                         var errStatus = errStateList.Select(e => e.Item2).Distinct().ToList();
                         foreach (var status in errStatus)
                         {
-                            if (DeleteResultStatus.NoError == status)
+                            if (DeleteResultStatus.NoErrors == status)
                             {
                                 continue;
                             }
@@ -186,23 +186,23 @@ namespace GalmeRen.Service.Controllers.Delete
                             NotifyResult notify = new NotifyResult();
                             switch (status)
                             {
-                                case DeleteResultStatus.TargetNotFound:
-                                    tmp = MessagesForUsers.DeleteTaskErrorObjectIdNotFound;
+                                case DeleteResultStatus.InvalidSettings:
+                                    tmp = MessagesForUsers.E_SVC_100003__削除__削除フォルダファイル不正;
                                     break;
-                                case DeleteResultStatus.MemorySholtage:
-                                    tmp = MessagesForUsers.DeleteTaskErrorObjectIdNotPermission;
+                                case DeleteResultStatus.OutOfMemory:
+                                    tmp = MessagesForUsers.E_SVC_100004__削除__メモリ不足;
                                     break;
-                                case DeleteResultStatus.Connectionfailed:
-                                    tmp = MessagesForUsers.DeleteTaskErrorConnectionfailed;
+                                case DeleteResultStatus.CommunicationErr:
+                                    tmp = MessagesForUsers.E_SVC_100005__削除__通信エラー;
                                     break;
-                                case DeleteResultStatus.SubscriptionExpired:
-                                    tmp = MessagesForUsers.DeleteTaskErrorSubscriptionExpired;
+                                case DeleteResultStatus.Failed:
+                                    tmp = MessagesForUsers.E_COMMON_110002__共通__OEM契約なし;
                                     break;
-                                case DeleteResultStatus.TargetDoNotHaveDeletePermission:
-                                    tmp = MessagesForUsers.DeleteTaskErrorAccountInactive;
+                                case DeleteResultStatus.AccessDenied:
+                                    tmp = MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                                     break;
                                 default:
-                                    tmp = MessagesForUsers.DeleteTaskError;
+                                    tmp = MessagesForUsers.E_SVC_100006__削除__システムエラー;
                                     break;
                             }
                             if (tmp != null)
@@ -247,7 +247,7 @@ namespace GalmeRen.Service.Controllers.Delete
                 //   削除数を設定
                 //   プログレスバー設定
                 //   実行中名称を設定する
-                ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.Executing;
+                ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.Running;
                 // Counts only the selected objects, not the contents of folders.
                 _maxDeletedTargetCount = objectModels.Count;
             }
@@ -375,7 +375,7 @@ namespace GalmeRen.Service.Controllers.Delete
             try
             {
                 // 取得処理
-                using (IFetchObjectsClient fetchClient = SecurityOnlineFactory.GetFetchObjectInfoClient(this.connectSetting!.InternetProtocol, isLongPolling: false))
+                using (IFetchObjectsClient fetchClient = SecurityOnlineFactory.GetFetchObjectInfoClient(this.connectSetting!.InternetProtocol, onlineArea: false))
                 {
                     var asyncCall = CommonUtil.ExecuteApiWithRetryAsync(async () =>
                     {
@@ -383,8 +383,8 @@ namespace GalmeRen.Service.Controllers.Delete
                         var response = await fetchClient!.GetAsync(injectionModel, deletedId, new FetchObjectInfoRequestModelNew { Limit = 100 });
                         ListData = response;
                     },
-                    retry: 3,
-                    waitSeconds: 5,
+                    maxRetryCount: 3,
+                    waitSec: 5,
                     cts!.Token);
 
                     // The first inner exception is rethrown, so callers catch the API exception
@@ -417,7 +417,7 @@ namespace GalmeRen.Service.Controllers.Delete
             try
             {
                 //削除先
-                using (IDeleteObjectClient deleteClient = SecurityOnlineFactory.GetDeleteObjectClient(this.connectSetting!.InternetProtocol, isLongPolling: false))
+                using (IDeleteObjectClient deleteClient = SecurityOnlineFactory.GetDeleteObjectClient(this.connectSetting!.InternetProtocol, onlineArea: false))
                 {
                     var asyncCall = CommonUtil.ExecuteApiWithRetryAsync(async () =>
                     {
@@ -431,8 +431,8 @@ namespace GalmeRen.Service.Controllers.Delete
                             await deleteClient!.PostAsync(injectionModel, (string)objectId);
                         }
                     },
-                    retry: 3,
-                    waitSeconds: 5,
+                    maxRetryCount: 3,
+                    waitSec: 5,
                     cts!.Token);
 
                     try { asyncCall.Wait(); } catch (AggregateException caughtEx) { throw caughtEx.InnerExceptions[0]; }
@@ -472,32 +472,32 @@ namespace GalmeRen.Service.Controllers.Delete
             {
                 case System.Net.HttpStatusCode.NotFound:
                     // 対象が見つからない
-                    this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.TargetNotFound, this.isSelectObject));
-                    return MessagesForUsers.DeleteTaskErrorObjectIdNotFound;
+                    this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.InvalidSettings, this.isSelectObject));
+                    return MessagesForUsers.E_SVC_100003__削除__削除フォルダファイル不正;
                 case System.Net.HttpStatusCode.Conflict:
                     switch (ex.XFBSErrorCode)
                     {
-                        case XFBSErrorCode.UserIsInactive:
+                        case XFBSErrorCode._143_InvalidUserStatus:
                             // The same inactive-user error is shown as an expired subscription in
                             // restore mode and as an inactive account otherwise.
                             if (CoreConstFactory.Const.APP_MODE == AppMode.Restore)
                             {
-                                this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.SubscriptionExpired, this.isSelectObject));
-                                return MessagesForUsers.DeleteTaskErrorSubscriptionExpired;
+                                this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.Failed, this.isSelectObject));
+                                return MessagesForUsers.E_COMMON_110002__共通__OEM契約なし;
                             }
                             else
                             {
-                                this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.TargetDoNotHaveDeletePermission, this.isSelectObject));
-                                return MessagesForUsers.DeleteTaskErrorAccountInactive;
+                                this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.AccessDenied, this.isSelectObject));
+                                return MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                             }
-                        case XFBSErrorCode.LackAttribute:
-                            return MessagesForUsers.DeleteTaskErrSuccess;
+                        case XFBSErrorCode._30_DeleteAuthority:
+                            return MessagesForUsers.E_SVC_100003__削除__削除フォルダファイル不正;
                         default:
-                            return MessagesForUsers.DeleteTaskError;
+                            return MessagesForUsers.E_SVC_100006__削除__システムエラー;
                     }
             }
-            this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.UnknownError, this.isSelectObject));
-            return MessagesForUsers.DeleteTaskError;
+            this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.OtherErr, this.isSelectObject));
+            return MessagesForUsers.E_SVC_100006__削除__システムエラー;
         }
     }
 }

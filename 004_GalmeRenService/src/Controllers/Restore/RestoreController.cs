@@ -14,8 +14,6 @@ using GalmeRen.API.Models;
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.API.Utils;
 using GalmeRen.API.Repositories.FileSystemObject;
-using GalmeRen.API.Models.Authorization;
-using GalmeRen.API.Repositories.Authorization;
 using GalmeRen.Core.Commanders;
 using GalmeRen.API.Const;
 using System.Diagnostics;
@@ -88,7 +86,7 @@ namespace GalmeRen.Service.Controllers.Restore
                 {
                     // The Cancelled flag is set before the token fires. This way the final status
                     // is Cancelled even if the run was between API calls.
-                    errState |= RestoreIndivisualStatus.Cancelled;
+                    errState |= RestoreIndivisualStatus.Canceled;
                     dupCts = cts;
                     dupTask = task;
                 }
@@ -128,9 +126,9 @@ namespace GalmeRen.Service.Controllers.Restore
             {
                 // A history marked Interrupted is reported as such. Every other status of an
                 // unfinished run is reported as Doing.
-                res.Status = (curr.ResultStatus == RestoreResultStatus.Interrupted)
-                    ? Commanders.CurrentRestoreResult.Types.EnumRestoreStatusCode.Interrupted
-                    : Commanders.CurrentRestoreResult.Types.EnumRestoreStatusCode.Doing;
+                res.Status = (curr.ResultStatus == RestoreResultStatus.Canceled)
+                    ? Commanders.CurrentRestoreResult.Types.EnumRestoreStatusCode.None
+                    : Commanders.CurrentRestoreResult.Types.EnumRestoreStatusCode.Running;
                 res.CurrentDstFolderName = curr.DstFolder;
                 res.TotalRestoreFileCount = curr.TotalFileCount;
                 res.CurrentRestoredFailureCount = curr.FailedFileCount;
@@ -154,7 +152,7 @@ namespace GalmeRen.Service.Controllers.Restore
             string targetDate = restoreInfo.TargetDate;
             string targetDir = restoreInfo.DestFolderPath;
             string srcDir = restoreInfo.SourceFolderPath; 
-            var stateToExec = Commanders.ExecutingServiceState.RestoreFile;
+            var stateToExec = Commanders.ExecutingServiceState.NowRestoringItems;
             // A non-null result means another service function is running. The request is refused
             // without changing any state, and the executing state is left alone.
             var executingCheck = Commanders.ExecutingServiceFunction.Instance.TryChangeState(stateToExec);
@@ -171,7 +169,7 @@ namespace GalmeRen.Service.Controllers.Restore
             RestoreLogReader logReader = null;
             lock (this)
             {
-                this.errState = RestoreIndivisualStatus.NONE;
+                this.errState = RestoreIndivisualStatus.None;
                 // The source is linked to the dispatcher's token, so a global shutdown also
                 // cancels this restore. A new source is created on each run because the previous
                 // one is disposed in finally.
@@ -265,7 +263,7 @@ namespace GalmeRen.Service.Controllers.Restore
                     }
                     // A fully successful run leaves no error list behind. Any other run gets its
                     // header rewritten with the final status and whether files remain undone.
-                    if (RestoreResultStatus.Succeeded == status)
+                    if (RestoreResultStatus.NoErrors == status)
                     {
                         File.Delete(restoreLogFileName);
                     }
@@ -278,11 +276,11 @@ namespace GalmeRen.Service.Controllers.Restore
                     this.historyManager.Save(DateTime.Now);
                     // Every result other than Succeeded, including Cancelled, sends the user a
                     // failure notification that carries the RestoreId.
-                    if (RestoreResultStatus.Succeeded != status)
+                    if (RestoreResultStatus.NoErrors != status)
                     {
                         var restoreId = this.historyManager.GetCurrentHistoryInfo().RestoreId.ToString();
 
-                        var failedMessage = MessagesForUsers.RestoreResultFailure;
+                        var failedMessage = MessagesForUsers.E_SVC_100001__復元__フォルダファイル復元失敗;
                         var notifyResult = new NotifyResult
                         {
                             EnumMessageId = (long)failedMessage,
@@ -321,18 +319,18 @@ namespace GalmeRen.Service.Controllers.Restore
         /// <summary>復元対象ファイルの情報を取得します。</summary>
         private void GetRestoreObjInfo()
         {
-            RestoreIndivisualStatus err = RestoreIndivisualStatus.NONE; // エラー有無
+            RestoreIndivisualStatus err = RestoreIndivisualStatus.None; // エラー有無
             Exception except = null;
             MessagesForUsers? apiErrLog = null; // API送信失敗の場合のみユーザ向けメッセージ
             // The drive check and the target-folder check only set err. The object-detail call
             // still runs, and its failure can overwrite err.
             if (!isNetworkDriveInaccessible)
             {
-                err = RestoreIndivisualStatus.FailedToGetNetworkDrivePath;
+                err = RestoreIndivisualStatus.DeviceMountFailed;
             }
             else if(!Directory.Exists(targetDir))
             {
-                err = RestoreIndivisualStatus.TargetDirAbsent;
+                err = RestoreIndivisualStatus.InvalidSettings;
             }
 
             try
@@ -363,24 +361,24 @@ namespace GalmeRen.Service.Controllers.Restore
                     case Exceptions.ApiErrorException apiEx:
                         // An API error on the object lookup is reported as TargetDirAbsent and not
                         // as an API failure.
-                        err = RestoreIndivisualStatus.TargetDirAbsent;
+                        err = RestoreIndivisualStatus.InvalidSettings;
                         apiErrLog = getObjectDetailApiErrLog(apiEx);
                         break;
                     case HttpRequestException _:
-                        err = RestoreIndivisualStatus.ServiceDisabled;
+                        err = RestoreIndivisualStatus.CommunicationErr;
                         break;
                     case OperationCanceledException _:
-                        err = RestoreIndivisualStatus.Cancelled;
+                        err = RestoreIndivisualStatus.Canceled;
                         break;
                     default:
-                        err = RestoreIndivisualStatus.FailedToGetTargetDirInfo;
+                        err = RestoreIndivisualStatus.OtherErr;
                         break;
                 }
             }
 
             // ヘッダ行共通部分を書き込む
             logWriter.WriteHeader_1_2_3_4(beginDateTime, beginDateTime, srcDir, targetDir, baseFileID, targetDate);
-            if (err != RestoreIndivisualStatus.NONE)
+            if (err != RestoreIndivisualStatus.None)
             {
                 ThrowRestoreException(targetDir, targetDir, err, apiErrLog, except);
             }
@@ -388,7 +386,7 @@ namespace GalmeRen.Service.Controllers.Restore
             {
                 // 成功の場合、新規復元対象ファイル一覧取得のActionを登録する
                 scheduler.AddAction(createFileList.FirstAction);
-                this.historyManager.UpdateResultStatus(RestoreResultStatus.Doing);
+                this.historyManager.UpdateResultStatus(RestoreResultStatus.Running);
             }
         }
 
@@ -396,7 +394,7 @@ namespace GalmeRen.Service.Controllers.Restore
         {
             // Any status or error code not matched below keeps the generic unexpected-error
             // message.
-            var apiErrLog = MessagesForUsers.ERR_COMMON_UNEXPECTED;
+            var apiErrLog = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 
             switch (ex.StatusCode)
             {
@@ -404,16 +402,16 @@ namespace GalmeRen.Service.Controllers.Restore
                     {
                         switch (ex.XFBSErrorCode)
                         {
-                            case XFBSErrorCode.SfsAccessDenied:
-                            case XFBSErrorCode.ApiAccessDeniedNoKey:
-                            case XFBSErrorCode.ApiAccessDeniedInvalidKey:
+                            case XFBSErrorCode._10_Inaccessible:
+                            case XFBSErrorCode._42_NonTerminalKey:
+                            case XFBSErrorCode._66_WrongTerminalKey:
                                 break;
                         }
                         break;
                     }
                 case HttpStatusCode.NotFound:
                     {
-                        apiErrLog = MessagesForUsers.ERR_COMMON_FAIL_TO_GET_BACKUP;
+                        apiErrLog = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                         break;
                     }
                 case HttpStatusCode.MethodNotAllowed:
@@ -422,19 +420,19 @@ namespace GalmeRen.Service.Controllers.Restore
                     {
                         switch (ex.XFBSErrorCode)
                         {
-                            case XFBSErrorCode.GetFileListErrNotLoggedIn:
-                            case XFBSErrorCode.GetFileListErrNoOrganization:
+                            case XFBSErrorCode._141_InvalidUserFBS:
+                            case XFBSErrorCode._1_InvalidCompanyCode:
                                 {
                                     break;
                                 }
-                            case XFBSErrorCode.GetFileListErrExceedsLimitMonthlyTraffic:
+                            case XFBSErrorCode._28_LimitOver:
                                 {
-                                    apiErrLog = MessagesForUsers.ERR_COMMON_TRAFFIC_LIMIT_EXCEEDED;
+                                    apiErrLog = MessagesForUsers.E_SVC_100014__復元__通信量上限超過;
                                     break;
                                 }
-                            case XFBSErrorCode.GetFileListErrNoFolderId:
+                            case XFBSErrorCode._72_Absence:
                                 {
-                                    apiErrLog = MessagesForUsers.ERR_MO3_CREATE_LIST_RESTORE_FAILED;
+                                    apiErrLog = MessagesForUsers.E_SVC_100002__復元__復元元復元先フォルダ不正;
                                     break;
                                 }
                         }
@@ -455,7 +453,7 @@ namespace GalmeRen.Service.Controllers.Restore
         {
             // The error starts as FailedToGetTargetDirInfo, so any exception not matched below
             // keeps that value. The header written on success also shows this status.
-            RestoreIndivisualStatus err = RestoreIndivisualStatus.FailedToGetTargetDirInfo;
+            RestoreIndivisualStatus err = RestoreIndivisualStatus.OtherErr;
             string totalFileCountForLog = string.Empty;
             MessagesForUsers? apiErrLog = null; // API送信失敗の場合のみユーザ向けメッセージ
             FetchRestoreListResponseModel response = null;
@@ -529,13 +527,13 @@ namespace GalmeRen.Service.Controllers.Restore
                         {
                             HttpStatusCode.BadRequest
                             or HttpStatusCode.NotFound
-                            or HttpStatusCode.Conflict => RestoreIndivisualStatus.BackupFileGetFailed,
-                            _ => RestoreIndivisualStatus.ApiSendFailed,
+                            or HttpStatusCode.Conflict => RestoreIndivisualStatus.ServerAccessDenied,
+                            _ => RestoreIndivisualStatus.OtherHttpErrStatus,
                         };
                         apiErrLog = getFetchRestoreListApiErrLog(apiEx);
                         break;
                     case OperationCanceledException _:
-                        err = RestoreIndivisualStatus.Cancelled;
+                        err = RestoreIndivisualStatus.Canceled;
                         break;
                 }
                 // On a first fetch that fails, the header lines 5 to 7 are still written with the
@@ -551,7 +549,7 @@ namespace GalmeRen.Service.Controllers.Restore
 
         private static MessagesForUsers getFetchRestoreListApiErrLog(Exceptions.ApiErrorException ex)
         {
-            var apiErrLog = MessagesForUsers.ERR_COMMON_UNEXPECTED;
+            var apiErrLog = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 
             switch (ex.StatusCode)
             {
@@ -560,24 +558,24 @@ namespace GalmeRen.Service.Controllers.Restore
                     {
                         switch (ex.XFBSErrorCode)
                         {
-                            case XFBSErrorCode.SfsAccessDenied:
-                            case XFBSErrorCode.ApiAccessDeniedNoKey:
-                            case XFBSErrorCode.ApiAccessDeniedInvalidKey:
+                            case XFBSErrorCode._10_Inaccessible:
+                            case XFBSErrorCode._42_NonTerminalKey:
+                            case XFBSErrorCode._66_WrongTerminalKey:
                                 break;
                         }
                         break;
                     }
-                case HttpStatusCode.NotFound: { apiErrLog = MessagesForUsers.ERR_COMMON_FAIL_TO_GET_BACKUP; break; }
+                case HttpStatusCode.NotFound: { apiErrLog = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし; break; }
                 case HttpStatusCode.MethodNotAllowed: break;
                 case HttpStatusCode.Conflict:
                     {
                         switch (ex.XFBSErrorCode)
                         {
-                            case XFBSErrorCode.GetFileListErrNotLoggedIn: break;
-                            case XFBSErrorCode.GetFileListErrExceedsLimitMonthlyTraffic: { apiErrLog = MessagesForUsers.ERR_COMMON_TRAFFIC_LIMIT_EXCEEDED; break; }
-                            case XFBSErrorCode.GetFileListErrNoSharedObject:
-                            case XFBSErrorCode.GetFileListErrNoOrganization: break;
-                            case XFBSErrorCode.GetFileListErrNoFolderId: { apiErrLog = MessagesForUsers.ERR_MO3_CREATE_LIST_RESTORE_FAILED; break; }
+                            case XFBSErrorCode._141_InvalidUserFBS: break;
+                            case XFBSErrorCode._28_LimitOver: { apiErrLog = MessagesForUsers.E_SVC_100014__復元__通信量上限超過; break; }
+                            case XFBSErrorCode._7_NotRegistration:
+                            case XFBSErrorCode._1_InvalidCompanyCode: break;
+                            case XFBSErrorCode._72_Absence: { apiErrLog = MessagesForUsers.E_SVC_100002__復元__復元元復元先フォルダ不正; break; }
                         }
                         break;
                     }
@@ -595,7 +593,7 @@ namespace GalmeRen.Service.Controllers.Restore
             // The first call carries the recorded total. Later calls pass -1 and only read the
             // next batch.
             bool firstTime = totalFileCntForRetry != -1;
-            RestoreIndivisualStatus err = RestoreIndivisualStatus.FailedToGetTargetDirInfo;
+            RestoreIndivisualStatus err = RestoreIndivisualStatus.OtherErr;
             string totalFileCountForLog = totalFileCntForRetry.ToString();
             try
             {
@@ -625,7 +623,7 @@ namespace GalmeRen.Service.Controllers.Restore
             }
             catch (Exception ex)
             {
-                ThrowRestoreException(targetDir, targetDir, err, MessagesForUsers.ERR_COMMON_UNEXPECTED, ex);
+                ThrowRestoreException(targetDir, targetDir, err, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生, ex);
             }
         } 
         #endregion
@@ -644,13 +642,13 @@ namespace GalmeRen.Service.Controllers.Restore
             // 復元先フォルダの外を指すパスは復元しない
             if (!IsUnderDirectory(targetDir, downloadFilePath))
             {
-                ThrowRestoreException(relativePath, downloadFilePath, RestoreIndivisualStatus.FileOperationFailed, restoreFileInfo: file);
+                ThrowRestoreException(relativePath, downloadFilePath, RestoreIndivisualStatus.LocalAccessDenied, restoreFileInfo: file);
             }
 
             // パス長（Windowsの場合、260文字制限） ネットワークドライブを考慮して、余裕を持った260文字を長さの上限とした。
             if (FileNameUtil.IsPathTooLong(downloadFilePath))
             {
-                ThrowRestoreException(relativePath, downloadFilePath, RestoreIndivisualStatus.PathTooLong, restoreFileInfo: file);
+                ThrowRestoreException(relativePath, downloadFilePath, RestoreIndivisualStatus.TooLongPath, restoreFileInfo: file);
             }
 
             try
@@ -715,32 +713,32 @@ namespace GalmeRen.Service.Controllers.Restore
                 }
 
                 // RestoreExceptionではないときだけ、ThrowRestoreExceptionする
-			    RestoreIndivisualStatus err = RestoreIndivisualStatus.FailedToGetTargetDirInfo;
+			    RestoreIndivisualStatus err = RestoreIndivisualStatus.OtherErr;
                 MessagesForUsers? apiErrLog = null; // API送信失敗の場合のみユーザ向けメッセージ
                 switch (ex)
                 {
                     case Exceptions.ApiErrorException apiEx:
                         err = (apiEx.StatusCode) switch
                         {
-                            HttpStatusCode.BadRequest or HttpStatusCode.NotFound or HttpStatusCode.Conflict => RestoreIndivisualStatus.BackupFileGetFailed,
-                            _ => RestoreIndivisualStatus.ApiSendFailed,
+                            HttpStatusCode.BadRequest or HttpStatusCode.NotFound or HttpStatusCode.Conflict => RestoreIndivisualStatus.ServerAccessDenied,
+                            _ => RestoreIndivisualStatus.OtherHttpErrStatus,
                         };
                         apiErrLog = getRestoreDownloadApiErrLog(apiEx);
 						break;
                     case HttpRequestException _:
-                        err = RestoreIndivisualStatus.ServiceDisabled;
+                        err = RestoreIndivisualStatus.CommunicationErr;
                         break;
                     case OutOfMemoryException _:
                         err = RestoreIndivisualStatus.OutOfMemory;
 						break;
                     case OperationCanceledException _:
-                        err = RestoreIndivisualStatus.Cancelled;
+                        err = RestoreIndivisualStatus.Canceled;
                         break;
                     case IOException _:
-                        err = RestoreIndivisualStatus.FileOperationFailed;
+                        err = RestoreIndivisualStatus.LocalAccessDenied;
                         break;
                     default:
-                        err = RestoreIndivisualStatus.FailedToGetTargetDirInfo;
+                        err = RestoreIndivisualStatus.OtherErr;
                         break;
                 }
                 //Log／Statusに反映
@@ -805,7 +803,7 @@ namespace GalmeRen.Service.Controllers.Restore
 
         private static MessagesForUsers getRestoreDownloadApiErrLog(Exceptions.ApiErrorException ex)
         {
-            var apiErrLog = MessagesForUsers.ERR_COMMON_UNEXPECTED;
+            var apiErrLog = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 
             switch (ex.StatusCode)
             {
@@ -813,16 +811,16 @@ namespace GalmeRen.Service.Controllers.Restore
                     {
                         switch (ex.XFBSErrorCode)
                         {
-                            case XFBSErrorCode.SfsAccessDenied:
-                            case XFBSErrorCode.ApiAccessDeniedNoKey:
-                            case XFBSErrorCode.ApiAccessDeniedInvalidKey:
+                            case XFBSErrorCode._10_Inaccessible:
+                            case XFBSErrorCode._42_NonTerminalKey:
+                            case XFBSErrorCode._66_WrongTerminalKey:
                                 break;
                         }
                         break;
                     }
                 case HttpStatusCode.NotFound:
                     {
-                        apiErrLog = MessagesForUsers.ERR_COMMON_FAIL_TO_GET_BACKUP;
+                        apiErrLog = MessagesForUsers.E_PROJ0600_100001__復元__復元世代なし;
                         break;
                     }
                 case HttpStatusCode.MethodNotAllowed:
@@ -831,19 +829,19 @@ namespace GalmeRen.Service.Controllers.Restore
                     {
                         switch (ex.XFBSErrorCode)
                         {
-                            case XFBSErrorCode.GetFileListErrNotLoggedIn:
+                            case XFBSErrorCode._141_InvalidUserFBS:
                                 break;
-                            case XFBSErrorCode.GetFileListErrExceedsLimitMonthlyTraffic:
+                            case XFBSErrorCode._28_LimitOver:
                                 {
-                                    apiErrLog = MessagesForUsers.ERR_COMMON_TRAFFIC_LIMIT_EXCEEDED;
+                                    apiErrLog = MessagesForUsers.E_SVC_100014__復元__通信量上限超過;
                                     break;
                                 }
-                            case XFBSErrorCode.GetFileListErrNoFolderId:
+                            case XFBSErrorCode._72_Absence:
                                 {
-                                    apiErrLog = MessagesForUsers.ERR_MO3_CREATE_LIST_RESTORE_FAILED;
+                                    apiErrLog = MessagesForUsers.E_SVC_100002__復元__復元元復元先フォルダ不正;
                                     break;
                                 }
-                            case XFBSErrorCode.GetFileListErrNoOrganization:
+                            case XFBSErrorCode._1_InvalidCompanyCode:
                                 break;
                         }
                         break;
@@ -893,33 +891,33 @@ namespace GalmeRen.Service.Controllers.Restore
             // and exactly BackupFileGetFailed or exactly FileOperationFailed alone gives Others.
             Func<RestoreIndivisualStatus, bool> check = (RestoreIndivisualStatus enumValue) => (err & enumValue) != 0;
 
-            if (err == RestoreIndivisualStatus.NONE)
+            if (err == RestoreIndivisualStatus.None)
             {
-                return RestoreResultStatus.Succeeded;
+                return RestoreResultStatus.NoErrors;
             }
-            if (check(RestoreIndivisualStatus.Cancelled))
+            if (check(RestoreIndivisualStatus.Canceled))
             {
-                return RestoreResultStatus.Cancelled;
+                return RestoreResultStatus.Canceled;
             }
-            if (err == RestoreIndivisualStatus.BackupFileGetFailed || err == RestoreIndivisualStatus.FileOperationFailed)
+            if (err == RestoreIndivisualStatus.ServerAccessDenied || err == RestoreIndivisualStatus.LocalAccessDenied)
             {
-                return RestoreResultStatus.Others;
+                return RestoreResultStatus.OtherErr;
             }
             // One of those two flags mixed with any other flag gives ApiError.
-            if (check(RestoreIndivisualStatus.BackupFileGetFailed) || check(RestoreIndivisualStatus.FileOperationFailed))
+            if (check(RestoreIndivisualStatus.ServerAccessDenied) || check(RestoreIndivisualStatus.LocalAccessDenied))
             {
-                return RestoreResultStatus.ApiError;
+                return RestoreResultStatus.AccessDenied;
             }
             // Only a value that is exactly one flag maps to its own result. Any other combination
             // falls through to ApiError. For example, TargetDirAbsent|PathTooLong gives ApiError.
             return err switch
             {
-                RestoreIndivisualStatus.TargetDirAbsent => RestoreResultStatus.TargetDirAbsent,
-                RestoreIndivisualStatus.PathTooLong => RestoreResultStatus.PathTooLong,
-                RestoreIndivisualStatus.ServiceDisabled => RestoreResultStatus.ServiceDisabled,
+                RestoreIndivisualStatus.InvalidSettings => RestoreResultStatus.InvalidSettings,
+                RestoreIndivisualStatus.TooLongPath => RestoreResultStatus.TooLongPath,
+                RestoreIndivisualStatus.CommunicationErr => RestoreResultStatus.CommunicationErr,
                 RestoreIndivisualStatus.OutOfMemory => RestoreResultStatus.OutOfMemory,
-                RestoreIndivisualStatus.FailedToGetNetworkDrivePath => RestoreResultStatus.FailedToGetNetworkDrivePath,
-                _ => RestoreResultStatus.ApiError,
+                RestoreIndivisualStatus.DeviceMountFailed => RestoreResultStatus.DeviceMountFailed,
+                _ => RestoreResultStatus.AccessDenied,
             };
         }
 
@@ -949,7 +947,7 @@ namespace GalmeRen.Service.Controllers.Restore
                     // becomes free for the mapping below.
                     if (driveInfo.DriveType == DriveType.Network)
                     {
-                        LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 開始：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                        LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 開始：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                         using (var process = new Process())
                         {
                             var sb = new StringBuilder();
@@ -966,7 +964,7 @@ namespace GalmeRen.Service.Controllers.Restore
                             process.WaitForExit(3000);
                             process.Kill();
                         }
-                        LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 完了：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                        LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 完了：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                     }
 
                     // ネットワークドライブ接続
@@ -975,7 +973,7 @@ namespace GalmeRen.Service.Controllers.Restore
                         // A trailing backslash is removed from the share path before it is passed
                         // to net use.
                         var destFolderPath = restoreInfo.DestNetworkFolderPath.TrimEnd('\\');
-                        LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 開始：{0}:{1}", restoreInfo.NetworkDriveDriveLetter, destFolderPath), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                        LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 開始：{0}:{1}", restoreInfo.NetworkDriveDriveLetter, destFolderPath), isForcedOutputLog: isForcedOutputLogFlag);
                         using (var process = new Process())
                         {
                             var sb = new StringBuilder();
@@ -997,7 +995,7 @@ namespace GalmeRen.Service.Controllers.Restore
                                 sb.AppendFormat(" \"{0}\"", folderPassword);
                                 sbLog.AppendFormat(" \"{0}\"", new string('*', folderPassword.Length));
                             }
-                            LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 コマンド ：{0}", sbLog.ToString()), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                            LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 コマンド ：{0}", sbLog.ToString()), isForcedOutputLog: isForcedOutputLogFlag);
                             process.StartInfo.FileName = "net.exe";
                             process.StartInfo.Arguments = sb.ToString();
                             process.StartInfo.CreateNoWindow = true;        // コンソール・ウィンドウを開かない
@@ -1008,18 +1006,18 @@ namespace GalmeRen.Service.Controllers.Restore
                             process.WaitForExit(3000);
                             if (!process.HasExited || process.ExitCode != 0)
                             {
-                                var logMessage = MessagesForUsers.ERR_COMMON_CANNOT_CONNECT_SHARED_NETWORK;
+                                var logMessage = MessagesForUsers.E_SVC_090021__UNC変換失敗__共有フォルダのネットワーク認証時に失敗;
                                 LogSingleton.Instance.Debug(logMessage.GenerateMessage());
                                 try
                                 {
-                                    LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 失敗：{0}:{1}", restoreInfo.NetworkDriveDriveLetter, destFolderPath), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                                    LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 失敗：{0}:{1}", restoreInfo.NetworkDriveDriveLetter, destFolderPath), isForcedOutputLog: isForcedOutputLogFlag);
                                     // The exit code is checked before the output is read. Reading
                                     // it from a process that is still running throws, and the
                                     // catch logs that case as stopped waiting for input.
                                     if (process.ExitCode != -1)
                                     {
-                                        LogSingleton.Instance.Debug(string.Format("Standard Output {0}", process.StandardOutput.ReadToEnd()), isForcedOutputLogFlag: isForcedOutputLogFlag);
-                                        LogSingleton.Instance.Debug(string.Format("Standard Error {0}", process.StandardError.ReadToEnd()), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                                        LogSingleton.Instance.Debug(string.Format("Standard Output {0}", process.StandardOutput.ReadToEnd()), isForcedOutputLog: isForcedOutputLogFlag);
+                                        LogSingleton.Instance.Debug(string.Format("Standard Error {0}", process.StandardError.ReadToEnd()), isForcedOutputLog: isForcedOutputLogFlag);
                                     }
                                 }
                                 catch (Exception ex)
@@ -1032,7 +1030,7 @@ namespace GalmeRen.Service.Controllers.Restore
                             {
                                 // 成功
                                 result = true;
-                                LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 成功：{0}:{1}", restoreInfo.NetworkDriveDriveLetter, destFolderPath), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                                LogSingleton.Instance.Debug(string.Format("ネットワークドライブ接続 成功：{0}:{1}", restoreInfo.NetworkDriveDriveLetter, destFolderPath), isForcedOutputLog: isForcedOutputLogFlag);
                             }
                             process.Kill();
                         }
@@ -1064,7 +1062,7 @@ namespace GalmeRen.Service.Controllers.Restore
                 var driveInfo = new DriveInfo(restoreInfo.NetworkDriveDriveLetter.ToLower());
                 if (driveInfo.DriveType == DriveType.Network)
                 {
-                    LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 開始：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                    LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 開始：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                     using (var process = new Process())
                     {
                         var sb = new StringBuilder();
@@ -1078,7 +1076,7 @@ namespace GalmeRen.Service.Controllers.Restore
                         process.WaitForExit(3000);
                         process.Kill();
                     }
-                    LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 完了：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLogFlag: isForcedOutputLogFlag);
+                    LogSingleton.Instance.Debug(string.Format("ネットワークドライブ切断 完了：{0}", restoreInfo.NetworkDriveDriveLetter), isForcedOutputLog: isForcedOutputLogFlag);
                 }
             }
         }
