@@ -166,7 +166,15 @@ public partial class AutoBackupController
                 }
                 else if (canDiffCompareDelete)
                 {
-                    history.DeleteCSVPath = await new DiffCompareDeleteController().ExecDeleteAsync(injectionModel, diffCompareRepository, history, clientAutoBackupId, backupSetting, backupSource, connectSetting, cancellationToken);
+                    // 差分比較削除に失敗してもバックアップの結果は残す
+                    try
+                    {
+                        history.DeleteCSVPath = await new DiffCompareDeleteController().ExecDeleteAsync(injectionModel, diffCompareRepository, history, clientAutoBackupId, backupSetting, backupSource, connectSetting, cancellationToken);
+                    }
+                    catch (Exception ex) when (ex is not OperationCanceledException)
+                    {
+                        LogSingleton.Instance.Error(ex);
+                    }
                 }
             }
             else

@@ -69,9 +69,9 @@ public record BackupFileSystemObjectModel:IFileSystemObject,ICopyable<BackupFile
     [IgnoreMember]
     public int PathDelimiterCount
     {
-        // Counts backslashes in the full path, e.g. "C:\a\b.txt" gives 2. It is indexed together
-        // with the path so that rows can be filtered by depth.
-        get => ObjectFullPath.Length - ObjectFullPath.Replace(@"\", "").Length;
+        // Counts the directory separators in the full path, e.g. "C:\a\b.txt" gives 2 on Windows.
+        // It is indexed together with the path so that rows can be filtered by depth.
+        get => ObjectFullPath.Length - ObjectFullPath.Replace(Path.DirectorySeparatorChar.ToString(), "").Length;
         // The setter is empty so Entity Framework can map the column. The value is always worked
         // out from ObjectFullPath, and any value that is assigned is dropped.
         set { }
