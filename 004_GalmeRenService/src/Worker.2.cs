@@ -300,7 +300,7 @@ public partial class Worker : BackgroundService
 
                     switch (isSucceed)
                     {
-                        case AutoBackupExecStatus.None:
+                        case AutoBackupExecStatus.Waiting:
                             return new EachAutoBackupStatusResult
                             {
                                 Status = EachAutoBackupStatusCode.None,

@@ -182,9 +182,9 @@ namespace GalmeRen.Service
                                 GalmeRen.Core.Models.AutoBackupIndividualHistoryModel individualHistory = autoBackupHistoryRepository.LoadAutoBackupIndividualHistory(_injectionModel.AccountId, guid, ClientAutoBackupId);
                                 if (individualHistory is not null)
                                 {
-                                    // Mail goes out only for histories whose status is Ended.
+                                    // Mail goes out only for histories that have ended (completed or not).
                                     // Other states are left without a notice.
-                                    if (individualHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Completed)
+                                    if (individualHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Completed or GalmeRen.Core.Const.BackupHistoryStatus.Incompleted)
                                     {
                                         mailSendOccured = true;
                                         try
@@ -242,7 +242,7 @@ namespace GalmeRen.Service
 
                             GalmeRen.Core.Controllers.Notify.MailNotifyController mailNotifyController = new GalmeRen.Core.Controllers.Notify.MailNotifyController();
                             GalmeRen.Core.Models.AutoBackupHistoryModel groupHistory = autoBackupHistoryRepository.LoadAutoBackupHistory(_injectionModel.AccountId, guid);
-                            if (groupHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Completed)
+                            if (groupHistory.Status is GalmeRen.Core.Const.BackupHistoryStatus.Completed or GalmeRen.Core.Const.BackupHistoryStatus.Incompleted)
                             {
                                 mailSendOccured = true;
                                 try

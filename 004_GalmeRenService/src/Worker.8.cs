@@ -299,7 +299,7 @@ public partial class Worker : BackgroundService
         // The status dictionary is indexed directly, so an id that is not in it throws
         // KeyNotFoundException to the caller.
         if (this._autoBackupController.AutoBackupTargetStatuses[x.ClientAutoBackupId] !=
-            AutoBackupExecStatus.Waiting)
+            AutoBackupExecStatus.Paused)
         {
             LogSingleton.Instance
                 .Debug($"一時停止中ではない,x.ClientAutoBackupId:{x.ClientAutoBackupId}", isForcedOutputLog: !_IsLogin());
@@ -356,7 +356,7 @@ public partial class Worker : BackgroundService
                 var eachExecResutl = this._autoBackupController.AutoBackupTargetStatuses[x.ClientAutoBackupId];
                 switch (eachExecResutl)
                 {
-                    case AutoBackupExecStatus.None:
+                    case AutoBackupExecStatus.Waiting:
                         return new EachAutoBackupStatusResult
                         {
                             Status = EachAutoBackupStatusCode.None,
@@ -431,8 +431,8 @@ public partial class Worker : BackgroundService
                 result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
                 result.MaxFileCount = _autoBackupController.MaxExecutingAutoBackupObjectCount;
                 break;
-            case AutoBackupExecStatus.Waiting:
-                result.Status = EachAutoBackupStatusCode.Waiting;
+            case AutoBackupExecStatus.Paused:
+                result.Status = EachAutoBackupStatusCode.Paused;
                 result.CurrentFileCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;
                 result.RetryFileCount = _autoBackupController.CurrentExecutingAutoBackupRetryObjectCount;
                 result.MaxFileCount = _autoBackupController.MaxExecutingAutoBackupObjectCount;
@@ -502,8 +502,8 @@ public partial class Worker : BackgroundService
                 result.CurrentExecutedBackupTargetCount = _autoBackupController.CurrentBackupedTargetCount;
                 result.MaxBackupTargetCount = _autoBackupController.MaxBackupedTargetCount;
                 break;
-            case AutoBackupExecStatus.Waiting:
-                result.Status = EachAutoBackupStatusCode.Waiting;
+            case AutoBackupExecStatus.Paused:
+                result.Status = EachAutoBackupStatusCode.Paused;
                 result.CurrentExecutingClientAutoBackupId = _autoBackupController.CurrentClientAutoBackupId ?? string.Empty;
                 result.CurrentExecutingName = _autoBackupController.CurrentExecutingName ?? string.Empty;
                 result.CurrentObjectCount = _autoBackupController.CurrentExecutingAutoBackupObjectCount;

@@ -73,9 +73,12 @@ public class AutoBackupHistoryCorrectionController
                     // the returned list.
                     switch (individualHistory.Status)
                     {
+                        // 実行途中で止まった履歴（待機中・実行中・一時停止）と未完了の履歴を集計し直す。完了した履歴はそのまま
                         case BackupHistoryStatus.Waiting:
                         case BackupHistoryStatus.Incompleted:
-                        case BackupHistoryStatus.Completed:
+                        case BackupHistoryStatus.Paused:
+                        case BackupHistoryStatus.Pausing:
+                        case BackupHistoryStatus.Running:
                             // An Incomplete entry with nothing left unexecuted is left untouched
                             // and is not reported for notification.
                             if (individualHistory.Status == BackupHistoryStatus.Incompleted &&
@@ -128,7 +131,8 @@ public class AutoBackupHistoryCorrectionController
                             };
                             dataItems.Add(dataCorrectList);
                             break;
-                        case BackupHistoryStatus.Running:
+                        // 準備中で止まった履歴は状態のデータベースを開かず、中断1件とする
+                        case BackupHistoryStatus.Preparationing:
                             LogSingleton.Instance.Debug("未実行履歴あり");
                             individualHistory.Status = BackupHistoryStatus.Incompleted;
                             // An abnormally terminated run is counted as one interruption, without
