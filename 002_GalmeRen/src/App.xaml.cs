@@ -128,7 +128,7 @@ namespace GalmeRen
                 if (appVM is not null)
                 {
                     var diagnosticsMessageClient = new GalmeRen.Controllers.MessageDialog.MessageDialogController(appVM.InjectionModel);
-                    diagnosticsMessageClient.ShowDialogAndWriteLog(appVM.DialogService, MessagesForUsers.CouldNotShowDianogdtics);
+                    diagnosticsMessageClient.ShowDialogAndWriteLog(appVM.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                 }
 
                 // Every branch sets Handled, so an unhandled dispatcher exception never ends the
@@ -175,7 +175,7 @@ namespace GalmeRen
                     {
                         // Another user's instance owns the name, so the error is shown once and
                         // the remaining processes are skipped.
-                        MessageBox.Show(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.AlreadyStartup),
+                        MessageBox.Show(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.E_SVC_090024__起動エラー_別OSユーザがツール実行中),
                             CoreConstFactory.Const.APPLICATION_NAME,
                             MessageBoxButton.OK,
                             MessageBoxImage.Error);

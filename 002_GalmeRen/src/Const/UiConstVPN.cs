@@ -1,5 +1,4 @@
 using GalmeRen.Core;
-using GalmeRen.Core.Data;
 
 namespace GalmeRen.Const
 {

@@ -46,7 +46,7 @@ namespace GalmeRen.Views {
             // flags falls to default.
             switch (status.Status) {
 
-                case ExecutingServiceState.None : {
+                case ExecutingServiceState.NotExecuting : {
                     messageId = null;
                     break;
                 }
@@ -61,7 +61,7 @@ namespace GalmeRen.Views {
                     break;
                 }
 
-                case ExecutingServiceState.Backup : {
+                case ExecutingServiceState.NowRunngingBackup : {
                     messageId = MessagesForUsers.AutoBackupProcessingBackup;
                     break;
                 }
@@ -71,8 +71,8 @@ namespace GalmeRen.Views {
                     break;
                 }
 
-                case ExecutingServiceState.RestoreFileItem : {
-                    messageId = MessagesForUsers.RestoringFileItems;
+                case ExecutingServiceState.NowRestoringItems : {
+                    messageId = MessagesForUsers.W_COMMON_100001__復元__復元処理中断確認;
                     break;
                 }
 
@@ -122,14 +122,14 @@ namespace GalmeRen.Views {
                     if (status.Status.Includes(ExecutingServiceState.BackupStorage)) {
                         result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.AutoBackupProcessingStorage);
                     }
-                    if (status.Status.Includes(ExecutingServiceState.Backup)) {
+                    if (status.Status.Includes(ExecutingServiceState.NowRunngingBackup)) {
                         result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.AutoBackupProcessingBackup);
                     }
                     if (status.Status.Includes(ExecutingServiceState.BackupLocalRepository)) {
                         result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.AutoBackupProcessingLocal);
                     }
-                    if (status.Status.Includes(ExecutingServiceState.RestoreFileItem)) {
-                        result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.RestoringFileItems);
+                    if (status.Status.Includes(ExecutingServiceState.NowRestoringItems)) {
+                        result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.W_COMMON_100001__復元__復元処理中断確認);
                     }
                     if (status.Status.Includes(ExecutingServiceState.CreateArchiveFile)) {
                         result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.CreatingAnArchiveFile);

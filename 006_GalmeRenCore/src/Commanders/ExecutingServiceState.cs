@@ -85,5 +85,65 @@ namespace GalmeRen.Core.Commanders
         /// </summary>
         [ExecutingServiceStateType("アップデート処理")]
         NowUpdating = 1 << 11,
+
+        /// <summary>
+        /// ストレージへのバックアップ処理 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("ストレージへのバックアップ処理")]
+        BackupStorage = 1 << 12,
+
+        /// <summary>
+        /// 自動バックアップ機能の切断 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("自動バックアップ機能の切断")]
+        Disable = 1 << 13,
+
+        /// <summary>
+        /// ローカルへのバックアップ処理 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("ローカルへのバックアップ処理")]
+        BackupLocalRepository = 1 << 14,
+
+        /// <summary>
+        /// アーカイブファイル作成処理 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("アーカイブファイル作成処理")]
+        CreateArchiveFile = 1 << 15,
+
+        /// <summary>
+        /// アーカイブファイルからの復元処理 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("アーカイブファイルからの復元処理")]
+        RestoreArchiveFile = 1 << 16,
+
+        /// <summary>
+        /// バックグラウンドでのサイズ集計処理 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("バックグラウンドでのサイズ集計処理")]
+        CollectingSizeInTheBackground = 1 << 17,
+
+        /// <summary>
+        /// アーカイブファイルからの復元処理（保護のみ） (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("アーカイブファイルからの復元処理（保護のみ）")]
+        RestoreArchiveFileOnlyProtect = 1 << 18,
+
+        /// <summary>
+        /// エラー発生 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("エラー発生")]
+        Error = 1 << 19,
+
+        /// <summary>
+        /// バックアップ一時停止 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("バックアップ一時停止")]
+        BackupPause = 1 << 20,
+
+        /// <summary>
+        /// ファイル・フォルダ復元の隔離 (GUI の終了確認が扱う状態)
+        /// </summary>
+        [ExecutingServiceStateType("ファイル・フォルダ復元の隔離")]
+        RestoreFileItemQuarantine = 1 << 21,
     }
 }

@@ -8,6 +8,10 @@ namespace GalmeRen.Core.Const
         NONE = 0,
         UI,
         SVC,
-        COMMON
+        COMMON,
+        /// <summary>
+        /// 情報 (メッセージダイアログでは扱わない種別)
+        /// </summary>
+        INFO
     }
 }

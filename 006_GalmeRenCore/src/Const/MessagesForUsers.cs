@@ -1245,4 +1245,35 @@ public enum MessagesForUsers
 
 
 		#endregion
+
+		#region ツール終了確認 (GUI)
+
+		[MessageDescription("W_COMMON_150001", "現在ストレージへのバックアップ処理中です。\nツールを終了した場合、バックアップ処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		AutoBackupProcessingStorage,
+
+		[MessageDescription("W_COMMON_150002", "自動バックアップ機能との接続が切断されています。\nツールを終了した場合、現在実行中の処理はすべて中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		AutoBackupModuleIsDiconnected,
+
+		[MessageDescription("W_COMMON_150003", "現在バックアップ処理中です。\nツールを終了した場合、バックアップ処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		AutoBackupProcessingBackup,
+
+		[MessageDescription("W_COMMON_150004", "現在ローカルへのバックアップ処理中です。\nツールを終了した場合、バックアップ処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		AutoBackupProcessingLocal,
+
+		[MessageDescription("W_COMMON_150005", "現在アーカイブファイルの作成中です。\nツールを終了した場合、アーカイブファイルの作成は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		CreatingAnArchiveFile,
+
+		[MessageDescription("W_COMMON_150006", "現在アーカイブファイルから復元中です。\nツールを終了した場合、復元処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		RestoringFilesFromArchive,
+
+		[MessageDescription("W_COMMON_150007", "現在バックグラウンドでファイルサイズを集計中です。\nツールを終了した場合、集計処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		CollectingFileSizeRunningInBackground,
+
+		[MessageDescription("W_COMMON_150008", "現在アーカイブファイルから保護対象のみ復元中です。\nツールを終了した場合、復元処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		RestoringFilesFromArchiveOnlyProtect,
+
+		[MessageDescription("W_COMMON_150009", "現在、処理を実行中です。\nツールを終了した場合、現在実行中の処理はすべて中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		CancelOngoingExecution,
+
+		#endregion ツール終了確認 (GUI)
 }

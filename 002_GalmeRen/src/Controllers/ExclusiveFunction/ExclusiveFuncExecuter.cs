@@ -184,14 +184,14 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 		/// </summary>
 		public static MessagesForUsers? GetMessage(ExecutingServiceState excludeState, ExecutingServiceState executingState)
 		{
-			if (excludeState == ExecutingServiceState.NONE)
+			if (excludeState == ExecutingServiceState.NotExecuting)
 			{
 				return null;
 			}
 			var count = 0;
 
 			var candidates = false;
-			foreach (ExecutingServiceState state in Enum.GetValues(typeof(ExecutingServiceState)))
+			foreach (ExecutingServiceState state in System.Enum.GetValues(typeof(ExecutingServiceState)))
 			{
 
 				if (executingState.Includes(state))
@@ -207,7 +207,7 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 			if (candidates == true)
 			{
 
-				return ExcludedTypeMessages.CandidatesForDeletingDiffFileMessages;
+				return MessagesForUsers.E_PROJ0000_110036__同時操作__複数実行中;
 			}
 
 			if (ExecutingStates.ExculdedStatesToMessages.ContainsKey(excludeState))
@@ -228,39 +228,39 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 		{
 			var statusTextList = new List<string>();
 
-			if (resultStatus.Includes(ExecutingServiceState.RESTORING))
+			if (resultStatus.Includes(ExecutingServiceState.NowRestoringItems))
 			{
 				statusTextList.Add("復元中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.BACKING_UP))
+			if (resultStatus.Includes(ExecutingServiceState.NowRunngingBackup))
 			{
 				statusTextList.Add("バックアップ中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.DOWNLOADING))
+			if (resultStatus.Includes(ExecutingServiceState.NowDownloading))
 			{
 				statusTextList.Add("ダウンロード中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.UPLOADING))
+			if (resultStatus.Includes(ExecutingServiceState.NowUploading))
 			{
 				statusTextList.Add("アップロード中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.DELETING_BACKUP_ARCHIVE) || resultStatus.Includes(ExecutingServiceState.DELETING_RESTORE_FOLDER))
+			if (resultStatus.Includes(ExecutingServiceState.NowDeletingItems) || resultStatus.Includes(ExecutingServiceState.NowOnlineDeleting))
 			{
 				statusTextList.Add("削除中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.COPYING))
+			if (resultStatus.Includes(ExecutingServiceState.NowCoping))
 			{
 				statusTextList.Add("コピー中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.MOVING))
+			if (resultStatus.Includes(ExecutingServiceState.NowMoving))
 			{
 				statusTextList.Add("移動中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.RENAMING))
+			if (resultStatus.Includes(ExecutingServiceState.NowChangingName))
 			{
 				statusTextList.Add("名前変更中です");
 			}
-			if (resultStatus.Includes(ExecutingServiceState.CREATING_FOLDER))
+			if (resultStatus.Includes(ExecutingServiceState.NowCreatingFolder))
 			{
 				statusTextList.Add("フォルダ作成中です");
 			}

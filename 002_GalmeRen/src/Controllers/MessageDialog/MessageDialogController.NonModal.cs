@@ -1,6 +1,5 @@
 using GalmeRen.Const;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Interfaces;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
@@ -22,7 +21,7 @@ namespace GalmeRen.Controllers.MessageDialog
         /// ダイアログ表示（ノンモーダル、OK）
         /// </summary>
         public (ButtonResult, bool) Show(IDialogService dialog, string Id, string title, string message, bool showDoNotRedisplayCheckBox,
-            MessageDialogLevel level = MessageDialogLevel.Info, DialogButtonType buttonType = DialogButtonType.Yes)
+            MessageDialogLevel level = MessageDialogLevel.Info, DialogButtonType buttonType = DialogButtonType.OnlyOK)
         {
             if (dialog == null)
             {
@@ -100,13 +99,13 @@ namespace GalmeRen.Controllers.MessageDialog
                     case MessageDialogLevel.Info:
                         // Message text is generated with no data arguments, and logging is never
                         // forced here, unlike the modal path, which follows _isForcedOutputLog.
-                        LogSingleton.Instance.Info(message.GenerateMessage(), false);
+                        LogSingleton.Instance.Info(message.GenerateMessage(), isForcedOutputLog: false);
                         break;
                     case MessageDialogLevel.Warning:
-                        LogSingleton.Instance.Warn(message.GenerateMessage(), false);
+                        LogSingleton.Instance.Warn(message.GenerateMessage(), isForcedOutputLog: false);
                         break;
                     case MessageDialogLevel.Error:
-                        LogSingleton.Instance.Error(message.GenerateMessage(), false);
+                        LogSingleton.Instance.Error(message.GenerateMessage(), isForcedOutputLog: false);
                         break;
                     default:
                         break;
@@ -131,14 +130,14 @@ namespace GalmeRen.Controllers.MessageDialog
                         {
                             // Settings file problems on this path are logged at Error level, not
                             // Debug.
-                            LogSingleton.Instance.Error(ex, false);
+                            LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
 
                             // 初期パスワードを使って初期化したファイルを再度作る
                             repo.SaveDefault(new AlreadyReadServiceMessageModel(), _injectionModel.AccountId ?? string.Empty);
                         }
                         catch (MessagePack.MessagePackSerializationException ex)
                         {
-                            LogSingleton.Instance.Error(ex, false);
+                            LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
 
                             // 初期パスワードを使って初期化したファイルを再度作る
 
@@ -153,13 +152,13 @@ namespace GalmeRen.Controllers.MessageDialog
                     }
                     catch (Exception ex)
                     {
-                        LogSingleton.Instance.Error(ex, false);
+                        LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
                         throw; // 上位へ通知
                     }
 
                     if (loadModel.DoNotRedisplayMessageIds.Contains(message.MessageId()))
                     {
-                        LogSingleton.Instance.Debug("再表示しないリストに含まれているためメッセージの表示処理をスキップ:" + message.MessageId(), false);
+                        LogSingleton.Instance.Debug("再表示しないリストに含まれているためメッセージの表示処理をスキップ:" + message.MessageId(), isForcedOutputLog: false);
                         // A message on the do-not-redisplay list is skipped without opening any
                         // window.
                         return ButtonResult.None;

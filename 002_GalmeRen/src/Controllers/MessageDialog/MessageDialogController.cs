@@ -1,6 +1,5 @@
 using GalmeRen.API.Models;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Interfaces;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
@@ -54,7 +53,7 @@ namespace GalmeRen.Controllers.MessageDialog
                     {
                         // The flag is still false at this point, so this debug entry is not
                         // forced.
-                        LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
 
                         // 初期パスワードを使って初期化したファイルを再度作る
                         repo.SaveDefault(new BackupSettingModel(), injectionModel.AccountId);
@@ -63,7 +62,7 @@ namespace GalmeRen.Controllers.MessageDialog
                     {
                         // An unreadable file is replaced with a fresh default, just like a missing
                         // one, so the next load succeeds.
-                        LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
 
                         // 初期パスワードを使って初期化したファイルを再度作る
 
@@ -71,7 +70,7 @@ namespace GalmeRen.Controllers.MessageDialog
                     }
                     catch (Exception ex)
                     {
-                        LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                         // Any other failure aborts construction; no controller exists without
                         // knowing the logging mode.
                         throw; // 上位へ通知
@@ -85,7 +84,7 @@ namespace GalmeRen.Controllers.MessageDialog
                 {
                     // This also logs exceptions already logged and rethrown by the inner handler,
                     // so one failure can be written twice.
-                    LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     throw; // 上位へ通知
                 }
             }
@@ -95,7 +94,7 @@ namespace GalmeRen.Controllers.MessageDialog
         /// ダイアログ表示（モーダル、Yes、No等を返却する）
         /// </summary>
         public (ButtonResult, bool) ShowDialog(IDialogService dialog, string Id, string title, string message, bool showDoNotRedisplayCheckBox, 
-            MessageDialogLevel level = MessageDialogLevel.Info, DialogButtonType buttonType = DialogButtonType.Yes)
+            MessageDialogLevel level = MessageDialogLevel.Info, DialogButtonType buttonType = DialogButtonType.OnlyOK)
         {
             if (dialog == null)
             {
@@ -178,13 +177,13 @@ namespace GalmeRen.Controllers.MessageDialog
                 switch (level)
                 {
                     case MessageDialogLevel.Info:
-                        LogSingleton.Instance.Info(message.GenerateMessage(data1, data2), _isForcedOutputLog);
+                        LogSingleton.Instance.Info(message.GenerateMessage(data1, data2), isForcedOutputLog: _isForcedOutputLog);
                         break;
                     case MessageDialogLevel.Warning:
-                        LogSingleton.Instance.Warn(message.GenerateMessage(data1, data2), _isForcedOutputLog);
+                        LogSingleton.Instance.Warn(message.GenerateMessage(data1, data2), isForcedOutputLog: _isForcedOutputLog);
                         break;
                     case MessageDialogLevel.Error:
-                        LogSingleton.Instance.Error(message.GenerateMessage(data1, data2), _isForcedOutputLog);
+                        LogSingleton.Instance.Error(message.GenerateMessage(data1, data2), isForcedOutputLog: _isForcedOutputLog);
                         break;
                     default:
                         break;
@@ -209,14 +208,14 @@ namespace GalmeRen.Controllers.MessageDialog
                         }
                         catch (FileNotExistException ex)
                         {
-                            LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
 
                             // 初期パスワードを使って初期化したファイルを再度作る
                             repo.SaveDefault(new AlreadyReadServiceMessageModel(), _injectionModel.AccountId ?? string.Empty);
                         }
                         catch (MessagePack.MessagePackSerializationException ex)
                         {
-                            LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
 
                             // 初期パスワードを使って初期化したファイルを再度作る
 
@@ -224,13 +223,13 @@ namespace GalmeRen.Controllers.MessageDialog
                         }
                         catch (Exception ex)
                         {
-                            LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                             throw; // 上位へ通知
                         }
                     }
                     catch (Exception ex)
                     {
-                        LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                         throw; // 上位へ通知
                     }
 
@@ -238,7 +237,7 @@ namespace GalmeRen.Controllers.MessageDialog
                     // do-not-redisplay.
                     if (loadModel.DoNotRedisplayMessageIds.Contains(message.MessageId()))
                     {
-                        LogSingleton.Instance.Debug("再表示しないリストに含まれているためメッセージの表示処理をスキップ:" + message.MessageId(), _isForcedOutputLog);
+                        LogSingleton.Instance.Debug("再表示しないリストに含まれているためメッセージの表示処理をスキップ:" + message.MessageId(), isForcedOutputLog: _isForcedOutputLog);
                         // None also means "not shown", so callers cannot tell a skipped dialog
                         // from one closed without a choice.
                         return ButtonResult.None;
