@@ -8,9 +8,7 @@ using GalmeRen.Controllers.Service;
 using GalmeRen.Controllers.Toast;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Const.Config;
 using GalmeRen.Core.Controllers.AppRestart;
-using GalmeRen.Core.Entity;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
@@ -24,7 +22,6 @@ using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
 using MessagePack;
 using Microsoft.Win32;
-using Notifications.Wpf;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -37,7 +34,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Unity;
 using Socket = GalmeRen.API.Repositories.Authentication.LoginSessionCheckClient;
-using ToastMessage = GalmeRen.Const.ToastMessage;
 
 namespace GalmeRen.ViewModels
 {

@@ -1,9 +1,7 @@
 using GalmeRen.API.Const;
-using GalmeRen.API.Enums;
 using GalmeRen.API.Models;
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.API.Repositories.FileSystemObject;
-using GalmeRen.Commanders;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Commanders;
@@ -11,8 +9,8 @@ using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
-using GalmeRen.UserControls.FileList.Models;
 using GalmeRen.UserControls.FolderList.Models;
+using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
 using GalmeRen.ViewModels;
 using Prism.Commands;
 using Prism.Events;
@@ -25,15 +23,12 @@ using System.Net;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Resources;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows;
 using System.Windows.Threading;
 using Unity;
-using GalmeRen.UserControls.CheckOut.ViewModels;
-using GalmeRen.UserControls.FileList.ViewModels;
 
 namespace GalmeRen.UserControls.ChangeName.ViewModels
 {

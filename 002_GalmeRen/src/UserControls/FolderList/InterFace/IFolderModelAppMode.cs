@@ -1,7 +1,5 @@
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Services.StorageAccessService;
-using ReactiveProperty.Core;
 using System.Threading.Tasks;
 
 namespace GalmeRen.UserControls.FolderList.InterFace

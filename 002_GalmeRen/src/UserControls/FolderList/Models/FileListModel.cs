@@ -1,10 +1,5 @@
-using GalmeRen.Core.Generic.Models;
-using GalmeRen.Models.Storage;
 using GalmeRen.UserControls.FolderList.InterFace;
-using GalmeRen.UserControls.FolderList.Models.Object;
 using GalmeRen.UserControls.FolderList.Views;
-using GalmeRen.UserControls.FolderManage.Views;
-using GalmeRen.UserControls.FolderManage;
 using System.Collections.ObjectModel;
 
 namespace GalmeRen.UserControls.FolderList.Models

@@ -1,22 +1,6 @@
-using GalmeRen.Generic.Enums.UserControls.FolderList;
-using GalmeRen.Generic.Commons;
-using GalmeRen.Generic.Exceptions;
-using GalmeRen.Generic.Extentions;
-using GalmeRen.Generic.Logging;
-using GalmeRen.Generic.Storage;
-using GalmeRen.Generic.Utilitys;
-using GalmeRen.Models.FolderList;
-using GalmeRen.Models.Storage;
-using GalmeRen.Service.RequestQuery;
-using GalmeRen.Service.FolderListWatch;
 using GalmeRen.Core.Commanders;
 using GalmeRen.UserControls.FolderList.InterFace;
-using GalmeRen.UserControls.FolderList.Models.Object;
 using GalmeRen.UserControls.FolderList.Views;
-using GalmeRen.UserControls.FolderManage;
-using GalmeRen.UserControls.FolderManage.Views;
-using GalmeRen.UserControls.Popups;
-using GalmeRen.Generic.Enums.Models;
 
 namespace GalmeRen.UserControls.FolderList.Models
 {

@@ -16,7 +16,6 @@ using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
-using GalmeRen.Resources.Resource;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.ViewModels;
@@ -392,7 +391,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             try
             {
                 // An empty target ID requests the top level of the online storage.
-                var securityResponse = await GetObjectInfo("", 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.ONLINE, kind: Kind.FOLDERS);
+                var securityResponse = await GetObjectInfo("", 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.ONLINE, kind: Kind.Folder);
 
                 if (securityResponse != null)
                 {
@@ -400,14 +399,14 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
                     if (securityFolderId != null)
                     {
-                        var manualBackupResponse = await GetObjectInfo(securityFolderId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, kind: Kind.FOLDERS);
+                        var manualBackupResponse = await GetObjectInfo(securityFolderId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, kind: Kind.Folder);
                         if (manualBackupResponse != null)
                         {  
                             var manualBackupFolderId = manualBackupResponse.FolderObjects.Where(v => v.FolderName == ReserveManualBackupFolderName).FirstOrDefault()?.FolderId;
                             if (manualBackupFolderId != null)
                             {
 
-                                var adminUserResponse = await GetObjectInfo(manualBackupFolderId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, kind: Kind.FOLDERS);
+                                var adminUserResponse = await GetObjectInfo(manualBackupFolderId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, kind: Kind.Folder);
                                 if (adminUserResponse == null)
                                 {
                                     return;
@@ -602,7 +601,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         /// <param name="targetId">取得対象フォルダID</param>
         /// <param name="page">要求ページ数</param>
         /// <returns></returns>
-        private async Task<FetchObjectInfoResponseModelNew> GetObjectInfo(string targetId, int page, ThreeStateOrderBy orderBy, SortByType sortBy,StrageType strageType, CancellationToken? token = null, Kind kind = Kind.ALL, bool useLimit = false)
+        private async Task<FetchObjectInfoResponseModelNew> GetObjectInfo(string targetId, int page, ThreeStateOrderBy orderBy, SortByType sortBy,StrageType strageType, CancellationToken? token = null, Kind kind = Kind.All, bool useLimit = false)
         {
             try
             {
@@ -610,7 +609,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 // and the offset then becomes 0 for any page. Example: page 3 with limit 100 gives
                 // offset 200, while limit 0 gives offset 0.
                 Int32 limit = 100;
-                if(kind == Kind.FOLDERS && useLimit == false) limit = 0;
+                if(kind == Kind.Folder && useLimit == false) limit = 0;
                 ThrowIfCancel(token);
                 using (IFetchObjectsClient client = SecurityOnlineFactory.GetFetchObjectInfoClient(ConnectSetting.InternetProtocol,strageType == StrageType.ONLINE))
                 {
@@ -735,7 +734,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     {
                         // Kind is always ALL. TargetFolderDisable 1 leaves the selected folder
                         // itself out of the results, and 0 includes it.
-                        repponse = await client.GetAsync(InjectionModel, new SearchObjectInfoRequestModel { OrderBy = orderBy == ThreeStateOrderBy.NONE ? SortOrder.ASC : orderBy == ThreeStateOrderBy.ASC ? SortOrder.ASC : SortOrder.DESC, SortBy = sortBy == SortByType.DATE ? "save_time" : "name", Limit = limit, Offset = offset, Kind = API.Const.Kind.ALL, TargetFolderId = targetId, Keyword = keyword, Tag = null, TargetFolderDisable = targetFolderDisable });
+                        repponse = await client.GetAsync(InjectionModel, new SearchObjectInfoRequestModel { OrderBy = orderBy == ThreeStateOrderBy.NONE ? SortOrder.ASC : orderBy == ThreeStateOrderBy.ASC ? SortOrder.ASC : SortOrder.DESC, SortBy = sortBy == SortByType.DATE ? "save_time" : "name", Limit = limit, Offset = offset, Kind = API.Const.Kind.All, TargetFolderId = targetId, Keyword = keyword, Tag = null, TargetFolderDisable = targetFolderDisable });
                     }, cancellationToken: token);
                     ThrowIfCancel(token);
                     return repponse;
@@ -1218,7 +1217,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             // Collects every member folder ID page by page until a page returns
                             // nothing. This is done once per selection and reset when the
                             // selection or the reload flag changes.
-                            FetchObjectInfoResponseModelNew response = await GetObjectInfo(selectedFolder.ObjectId, pageNo, ThreeStateOrderBy.ASC, SortByType.NAME, selectedFolder.StrageType, token, Kind.ALL, false);
+                            FetchObjectInfoResponseModelNew response = await GetObjectInfo(selectedFolder.ObjectId, pageNo, ThreeStateOrderBy.ASC, SortByType.NAME, selectedFolder.StrageType, token, Kind.All, false);
 
                             if (response.ResultCount < 1)
                             {
@@ -1468,7 +1467,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 ThrowIfCancel(Cts.Token);
 
-                FetchObjectInfoResponseModelNew response = await GetObjectInfo(target.ObjectId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, Cts.Token, Kind.ALL);
+                FetchObjectInfoResponseModelNew response = await GetObjectInfo(target.ObjectId, 1, ThreeStateOrderBy.ASC, SortByType.NAME, StrageType.SECURE, Cts.Token, Kind.All);
                 if (response != null)
                 {
                     foreach (FetchFolderObjectInfoInnerModel item in response.FolderObjects)
@@ -1859,7 +1858,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     }
                 }
             }
-            return await GetObjectInfo(targetId, page, ThreeStateOrderBy.ASC, SortByType.NAME, strageType, token, Kind.FOLDERS, useLimit);
+            return await GetObjectInfo(targetId, page, ThreeStateOrderBy.ASC, SortByType.NAME, strageType, token, Kind.Folder, useLimit);
         }
 
         /// <summary>
@@ -2353,7 +2352,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             {
                                 target.InAcquisition = true;
 
-                                List<FolderListItemViewModel> resultList = await GetFolderItemListAsync(target, ThreeStateOrderBy.ASC, SortByType.NAME, 1, Kind.FOLDERS);
+                                List<FolderListItemViewModel> resultList = await GetFolderItemListAsync(target, ThreeStateOrderBy.ASC, SortByType.NAME, 1, Kind.Folder);
 
                                 foreach (var item in resultList)
                                 {
@@ -2482,7 +2481,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 using (ScopedRefCountBool _ = new ScopedRefCountBool(IsTreeListLoading))
                 {
-                    List<FolderListItemViewModel> result = await GetFolderItemListAsync(target, orderBy, sortBy, CurrentPage.Value, Kind.ALL);
+                    List<FolderListItemViewModel> result = await GetFolderItemListAsync(target, orderBy, sortBy, CurrentPage.Value, Kind.All);
                     ListItemsDispose();
                     ListItems.AddRange(result);
                 }
@@ -2543,13 +2542,13 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 FetchObjectInfoResponseModelNew response;
                 if (target.VirtualFolderType == VirtualFolderType.MANUAL_BACKSPACE_ROOT_FOLDER)
                 {
-                    response = await GetObjectInfo(targetId, pageNo, orderBy, sortBy, target.StrageType, Cts.Token, Kind.FOLDERS);
+                    response = await GetObjectInfo(targetId, pageNo, orderBy, sortBy, target.StrageType, Cts.Token, Kind.Folder);
                     if (response != null)
                     {
                         ThrowIfCancel(Cts.Token);
                         // A folders-only request (tree use) asks for every admin folder with page
                         // 0. A list request uses the current page.
-                        var result = await GetManualBackupRootFolderList(response, kind == Kind.FOLDERS ? 0 : pageNo);
+                        var result = await GetManualBackupRootFolderList(response, kind == Kind.Folder ? 0 : pageNo);
                         List<FolderTreeItemViewModel> rootList = result.Item1;
                         // For the manual root, the page count comes from the number of backup
                         // folders found, not from the server's result count.

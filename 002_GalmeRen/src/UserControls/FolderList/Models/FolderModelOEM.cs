@@ -1,38 +1,22 @@
-using GalmeRen.Controllers.FileResource;
 using GalmeRen.Controllers.MessageDialog;
-using GalmeRen.Controllers.UserControl;
-using GalmeRen.Controllers.UserControl.FolderListControl;
 using GalmeRen.Core;
 using GalmeRen.Core.Attributes;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Logging;
 using GalmeRen.Core.Utils;
-using GalmeRen.Core.Utils.FileResource;
-using GalmeRen.Core.Utils.FileSystem;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.Views;
 using GalmeRen.UserControls.Login;
-using GalmeRen.UserControls.Login.Controllers;
-using GalmeRen.UserControls.Login.ViewModels.Setting;
-using GalmeRen.UserControls.Message;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.UserControls.FolderList.ViewModels;
-using GalmeRen.Core.Logging.Import.Upload;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Core.Logging.Import.Button;
 using System.Linq.Expressions;
-using GalmeRen.Resources;
-using GalmeRen.Core.Communication;
 using Prism.Services.Dialogs;
 using System.Windows.Media.Animation;
-using GalmeRen.Core.Utils.Cryptography;
 using System.Threading.Tasks;
-using GalmeRen.Models.Login;
-using GalmeRen.Core.Messages;
 
 
 

@@ -6,8 +6,6 @@ using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Attributes;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Logger;
-using GalmeRen.CoreGRPC.Commanders;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.ViewModels;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Windows.Threading;
-using GalmeRen.Components.Controls;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Core;
 using GalmeRen.Core.Const;

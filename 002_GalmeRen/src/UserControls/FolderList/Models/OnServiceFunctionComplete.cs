@@ -1,15 +1,7 @@
-using GalmeRen.API.Services.Notifier;
-using GalmeRen.API.Services.PathListUpdateNotice;
-using GalmeRen.ApplicationSettings.Models;
-using GalmeRen.ApplicationSettings.Models.Extensions;
 using GalmeRen.Controllers.Upload;
 using GalmeRen.Core;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Core.Data;
 using GalmeRen.Exceptions;
-using GalmeRen.Services.ImagingLog;
-using GalmeRen.UserControls.ConfirmationWindow.ViewModels;
-using GalmeRen.Utils.Commands;
 using GalmeRen.Utils.Delegates;
 using GalmeRen.Utils.Helpers;
 

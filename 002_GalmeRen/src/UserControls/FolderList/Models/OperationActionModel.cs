@@ -3,7 +3,6 @@ using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Controllers.Grpc;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Controllers.Upload;
-using GalmeRen.Controllers.Upload.FormInfo;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Utils;

@@ -1,4 +1,3 @@
-using GalmeRen.Core.Base;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.UserControls.FolderList.InterFace;

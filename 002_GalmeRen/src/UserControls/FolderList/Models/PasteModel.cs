@@ -1,8 +1,6 @@
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.API.Repositories.FileSystemObject;
 using GalmeRen.Controllers.ExclusiveFunction;
-using GalmeRen.Controllers.KeepAlive;
-using GalmeRen.Controllers.LogIn;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
@@ -26,10 +24,8 @@ using GalmeRen.Utils.Helpers;
 using Prism.Services.Dialogs;
 using GalmeRen.API.Utils;
 using GalmeRen.API.Models;
-using GalmeRen.MessageDialog.Views;
 using Req = GalmeRen.API.Models.FileSystemObject.FetchObjectInfoRequestModelNew;
 using Res = GalmeRen.API.Models.FileSystemObject.FetchObjectInfoResponseModelNew;
-using GalmeRen.API.Models.ConnectCheck;
 
 namespace GalmeRen.UserControls.FolderList.Models
 {

@@ -16,7 +16,6 @@ using GalmeRen.Core.Utils;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.Models;
-using GalmeRen.UserControls.FolderList.Styles;
 using GalmeRen.UserControls.FolderList.Views;
 using GalmeRen.Utils.Behaviors;
 using GalmeRen.Utils.Helpers;

@@ -11,8 +11,6 @@ using System.Reactive.Disposables;
 using System.Windows;
 using System.Windows.Threading;
 using GongSolutions.Wpf.DragDrop;
-using GalmeRen.Property;
-using GalmeRen.UserControls.FolderList.Views.Dialogs;
 using Prism.Events;
 using Prism.Services.Dialogs;
 using Prism.Mvvm;

@@ -8,7 +8,6 @@ using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GalmeRen.Models;
-using GalmeRen.UserControls.FolderList.Commanders;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.Models;
 using GalmeRen.Utils.Delegates;

@@ -10,7 +10,7 @@ using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Controllers.Service;
 using GalmeRen.Controllers.Toast;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Core.Commanders.AutoBackupCommander;
+using static GalmeRen.Core.Commanders.AutoBackupCommander;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;

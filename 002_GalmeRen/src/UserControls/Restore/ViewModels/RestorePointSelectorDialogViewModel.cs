@@ -9,7 +9,6 @@ using System.Reactive.Disposables;
 using System.Collections.ObjectModel;
 using GalmeRen.API.Models;
 using Unity;
-using GalmeRen.Controllers.Files;
 using GalmeRen.UserControls.MessageDialog.Models;
 using GalmeRen.UserControls.Restore.Models;
 using GalmeRen.Core.Utils;

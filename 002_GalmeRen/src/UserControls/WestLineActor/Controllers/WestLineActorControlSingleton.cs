@@ -11,8 +11,6 @@ using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GrpcCore = Grpc.Core;
 using MessagePack;
-using GalmeRen.API.Repositories.Oem;
-using GalmeRen.API.Models.Oem;
 
 namespace GalmeRen.UserControls.WestLineActor.Controllers
 {

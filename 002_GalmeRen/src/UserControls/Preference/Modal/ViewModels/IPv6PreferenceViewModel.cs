@@ -11,7 +11,6 @@ using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Utils;
 using GalmeRen.Models;
-using GalmeRen.Services;
 
 using Google.Protobuf.WellKnownTypes;
 

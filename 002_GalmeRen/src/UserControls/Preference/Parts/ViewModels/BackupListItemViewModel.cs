@@ -11,34 +11,25 @@ using Prism.Services.Dialogs;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 
-using GalmeRen.Utils.Wpf;
 
 using GalmeRen.API.Attributes;
 using GalmeRen.API.Models;
 
 using GalmeRen.Controllers.Grpc;
-using GalmeRen.Controllers.TaskTray;
-using GalmeRen.Controllers.Wpf.ControlHelper.Style;
-using GalmeRen.Controllers.Wpf.ControlHelper.Window;
 using GalmeRen.Controllers.MessageDialog;
-using GalmeRen.Controllers.Notification;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Controllers.Service;
 
 using GalmeRen.Core.Utils;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Dialogs;
-using GalmeRen.Core.Enums;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Core.Models.ServiceOption;
 
 using GalmeRen.Exceptions;
 
 using GalmeRen.UserControls.Preference.Parts.Models;
 
-using GalmeRen.Controllers.Wpf.ControlHelper.Message;
 using GalmeRen.Utils.Extensions;
 
 namespace GalmeRen.UserControls.Preference.Parts.ViewModels
