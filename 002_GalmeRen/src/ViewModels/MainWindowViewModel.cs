@@ -480,7 +480,7 @@ namespace GalmeRen.ViewModels
                     long enumMessageId = notify.EnumMessageId;
                     // Enum.ToObject does not check that the id is defined in MessagesForUsers, so
                     // any long value from the service passes through here.
-                    MessagesForUsers messageId = (MessagesForUsers)Enum.ToObject(typeof(MessagesForUsers), enumMessageId);
+                    MessagesForUsers messageId = (MessagesForUsers)System.Enum.ToObject(typeof(MessagesForUsers), enumMessageId);
                     //前回ユーザが表示させなくしたメッセージでは無い場合、メッセージを表示させる
 
                     if (!readMessageModel.DoNotRedisplayMessageIds.Contains(messageId.MessageId()))
@@ -560,7 +560,7 @@ namespace GalmeRen.ViewModels
                     foreach (var backupError in result.BackupErrorResults)
                     {
                         // バックアップエラーメッセージを生成
-                        var messageId = backupError.IsCapacityShortage ? MessagesForUsers.E_SVC_100012 : MessagesForUsers.E_SVC_100013;
+                        var messageId = backupError.IsCapacityShortage ? MessagesForUsers.E_SVC_100012__自動バックアップスキップ__復元中 : MessagesForUsers.E_SVC_100013__自動バックアップスキップ__削除中;
                         var message = messageId.Message();
                         var shouldShowDoNotRedisplayCheckBox = messageId.ShouldShowDoNotRedisplayCheckBox();
                         var buttonType = messageId.ButtonType();
@@ -634,7 +634,7 @@ namespace GalmeRen.ViewModels
                 if (result.HasNotExecutedDuringSleep)
                 {
                     var indicatorToast = new IndicatorToast();
-                    indicatorToast.ShowMessageNotify(this.InjectionModel, this.RegionManager, MessagesForUsers.S_UI_100000);
+                    indicatorToast.ShowMessageNotify(this.InjectionModel, this.RegionManager, MessagesForUsers.E_COMMON_090011__スリープチェック__スリープ復帰時に未実行のバックアップ履歴が存在する);
                 }
                 try
                 {
@@ -682,7 +682,7 @@ namespace GalmeRen.ViewModels
                         {
                             LogSingleton.Instance.Error(ex);
                             //認証エラー
-                            if (ex.StatusCode == System.Net.HttpStatusCode.Unauthorized && ex.XFBSErrorCode == XFBSErrorCode.Forbidden_SessiionId)
+                            if (ex.StatusCode == System.Net.HttpStatusCode.Unauthorized && ex.XFBSErrorCode == XFBSErrorCode._3_InvalidUserACL)
                             {
                                 var cipheredLoginSettingRepository = SettingFileRepositoryFactory.CreateCipheredLoginSettingModelRepository();
                                 var cipheredLoginSettingModel = new CipheredLoginSettingModel();

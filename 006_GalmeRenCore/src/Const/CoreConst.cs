@@ -123,6 +123,11 @@ namespace GalmeRen.Core.Const
         /// VPN版
         /// </summary>
         VPN = 3,
+
+        /// <summary>
+        /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
+        /// </summary>
+        AnyDrive = 4,
     }
 
     /// <summary>
