@@ -125,9 +125,14 @@ namespace GalmeRen.Core.Const
         VPN = 3,
 
         /// <summary>
+        /// 復元専用
+        /// </summary>
+        Restore = 4,
+
+        /// <summary>
         /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
         /// </summary>
-        AnyDrive = 4,
+        AnyDrive = 5,
     }
 
     /// <summary>
