@@ -128,6 +128,11 @@ namespace GalmeRen.Core.Const
         /// 復元専用
         /// </summary>
         Restore = 4,
+
+        /// <summary>
+        /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
+        /// </summary>
+        AnyDrive = 5,
     }
 
     /// <summary>
