@@ -123,6 +123,16 @@ namespace GalmeRen.Core.Const
         /// VPN版
         /// </summary>
         VPN = 3,
+
+        /// <summary>
+        /// 復元専用
+        /// </summary>
+        Restore = 4,
+
+        /// <summary>
+        /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
+        /// </summary>
+        AnyDrive = 5,
     }
 
     /// <summary>

@@ -1,66 +1,78 @@
 using GalmeRen.Core.Attributes;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Utils;
+using GalmeRen.Core.Models;
+using GalmeRen.Core.Repositories;
+using GalmeRen.Exceptions;
 using MessagePack;
 using Prism.Services.Dialogs;
-using System.IO;
 
 namespace GalmeRen.Utils.Helpers;
 
 /// <summary>
-/// 「次回から表示しない」チェック付きの確認ダイアログ（MoveWarningConfirmDialogView）を開き、
-/// チェックの状態をアカウントごとの設定ファイル（DontShowNextTime の StringValue）に保存する
+/// 「次回から表示しない」付きの確認ダイアログ。選択はアカウントごとに DontShowNextTime の名前のファイルへ保存する
 /// </summary>
 public class CheckBoxMessageDialogHelper
 {
-    private readonly string settingFilePath;
+    private readonly DontShowNextTimeSettingRepository _repository;
+    private readonly string _accountId;
 
-    public CheckBoxMessageDialogHelper(GalmeRen.Utils.Helpers.DontShowNextTime kind, MessagesForUsers message, string accountId)
+    public CheckBoxMessageDialogHelper(DontShowNextTime kind, MessagesForUsers message, string accountId)
     {
-        // 保存先は 基本フォルダ / 法人コード / アカウントID（オプション画面の設定リセットが削除する場所）
-        settingFilePath = Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, OEMCompanySingleton.Instance.LoadCompanyCode(), accountId ?? string.Empty, kind.GetStringValue());
+        _repository = new DontShowNextTimeSettingRepository(kind.GetStringValue());
+        _accountId = accountId;
         MessageForDisplay = message.GenerateMessage();
-    }
-
-    /// <summary>
-    /// ダイアログに表示するメッセージ
-    /// </summary>
-    public string MessageForDisplay { get; }
-
-    /// <summary>
-    /// 次回から表示しない設定か（設定ファイルが無い、読めない場合は表示する）
-    /// </summary>
-    public bool DontShowNextTime
-    {
-        get
+        try
         {
-            try
-            {
-                return File.Exists(settingFilePath) && MessagePackSerializer.Deserialize<bool>(File.ReadAllBytes(settingFilePath));
-            }
-            catch (MessagePackSerializationException ex)
-            {
-                LogSingleton.Instance.Debug(ex);
-                return false;
-            }
+            DontShowNextTime = _repository.LoadDefault(accountId).DontShowNextTime;
+        }
+        catch (FileNotExistException)
+        {
+            DontShowNextTime = false;
         }
     }
 
     /// <summary>
-    /// 次回から表示しない設定を保存する
+    /// 次回から表示しないが選ばれているか
     /// </summary>
-    public void SetDoNotShowNextTime()
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(settingFilePath)!);
-        File.WriteAllBytes(settingFilePath, MessagePackSerializer.Serialize(true));
-    }
+    public bool DontShowNextTime { get; private set; }
 
     /// <summary>
-    /// 確認ダイアログを開く（モーダル）
+    /// ダイアログに出すメッセージ
+    /// </summary>
+    public string MessageForDisplay { get; }
+
+    /// <summary>
+    /// 確認ダイアログ (MoveWarningConfirmDialogView) をモーダルで開く
     /// </summary>
     public void ShowDialog(IDialogService dialogService, Action<IDialogResult> callback)
     {
         var parameters = new DialogParameters { { "DoNotShowNextTimeParam", this } };
         dialogService.ShowDialog("MoveWarningConfirmDialogView", parameters, callback);
     }
+
+    /// <summary>
+    /// 次回から表示しないを保存する
+    /// </summary>
+    public void SetDoNotShowNextTime()
+    {
+        DontShowNextTime = true;
+        _repository.SaveDefault(new DontShowNextTimeSettingModel { DontShowNextTime = true }, _accountId);
+    }
+}
+
+/// <summary>
+/// 「次回から表示しない」の設定
+/// </summary>
+[MessagePackObject]
+public class DontShowNextTimeSettingModel : ICopyable<DontShowNextTimeSettingModel>
+{
+    [Key(nameof(DontShowNextTime))]
+    public bool DontShowNextTime { get; set; }
+
+    public void Copy(DontShowNextTimeSettingModel from) => DontShowNextTime = from.DontShowNextTime;
+}
+
+internal class DontShowNextTimeSettingRepository(string fileName) : SettingFileRepositoryBase<DontShowNextTimeSettingModel>
+{
+    protected override string _FileName => fileName;
 }

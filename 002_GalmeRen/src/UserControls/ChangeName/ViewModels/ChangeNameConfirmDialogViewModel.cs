@@ -10,6 +10,7 @@ using GalmeRen.Core.Models;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GalmeRen.UserControls.FolderList.Models;
+using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
 using GalmeRen.ViewModels;
 using Prism.Commands;
 using Prism.Events;
@@ -28,7 +29,6 @@ using System.Web;
 using System.Windows;
 using System.Windows.Threading;
 using Unity;
-using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
 using Reactive.Bindings.Extensions;
 
 namespace GalmeRen.UserControls.ChangeName.ViewModels

@@ -11,6 +11,7 @@ using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.Models;
+using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
 using GalmeRen.UserControls.MessageDialog.Models;
 using GalmeRen.UserControls.FolderList.ViewModels;
 using GalmeRen.Utils.Helpers;
@@ -33,7 +34,6 @@ using GalmeRen.UserControls.FolderList.InterFace;
 using Prism.Mvvm;
 using System.Threading;
 using Unity;
-using FolderModel = GalmeRen.UserControls.FolderList.Models.FolderModel;
 
 namespace GalmeRen.UserControls.Delete.ViewModels
 {

@@ -1,12 +1,12 @@
 namespace GalmeRen.UserControls.FolderList.Commanders;
 
 /// <summary>
-/// フォルダ一覧画面の定数
+/// フォルダ一覧の定数
 /// </summary>
 public static class CommonConst
 {
     /// <summary>
-    /// フォルダ一覧の表示モード（WindowSettingModel.Mode に保存する値）
+    /// フォルダ一覧の表示形式 (WindowSettingModel.Mode に保存する値)
     /// </summary>
     public enum FolderListWindowMode
     {
