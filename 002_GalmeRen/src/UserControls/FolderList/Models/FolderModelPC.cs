@@ -7,7 +7,6 @@ using GalmeRen.Core.Utils;
 using GalmeRen.UserControls.FolderList.InterFace;
 using GalmeRen.UserControls.FolderList.Models;
 using GalmeRen.UserControls.FolderList.Views;
-using GalmeRen.UserControls.Login;
 using System;
 using System.Linq;
 using System.Windows;
