@@ -9,7 +9,7 @@ namespace GalmeRen.UserControls.About.Views
     public partial class ToolInfoView : UserControl
     {
         /// <summary>
-        /// Loads ToolInfoView.xaml, which declares no child content.
+        /// Loads ToolInfoView.xaml; its bindings are served by ToolInfoViewModel.
         /// </summary>
         public ToolInfoView()
         {

@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using GalmeRen.UserControls.Login.ViewModels;
 
 namespace GalmeRen.UserControls.Login.Views
 {
@@ -13,6 +15,22 @@ namespace GalmeRen.UserControls.Login.Views
         public LoginView()
         {
             InitializeComponent();
+            // PasswordBox はバインドできないため、ビューモデルのパスワードと双方向に写す
+            DataContextChanged += (_, _) =>
+            {
+                if (DataContext is LoginViewModel vm)
+                {
+                    vm.Password.Subscribe(x => { if (PasswordBox.Password != (x ?? string.Empty)) PasswordBox.Password = x ?? string.Empty; });
+                }
+            };
+        }
+
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is LoginViewModel vm && vm.Password.Value != PasswordBox.Password)
+            {
+                vm.Password.Value = PasswordBox.Password;
+            }
         }
     }
 }
