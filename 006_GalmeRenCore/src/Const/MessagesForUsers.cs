@@ -1247,4 +1247,17 @@ public enum MessagesForUsers
 
 
 		#endregion
+
+		#region issue 7 (GUI 002): ログイン・設定画面が使い、既存に同じ意味のものがないメッセージ
+		[MessageDescription("W_COMMON_070001", "セキュリティフォルダへのアクセス権限がないため、自動バックアップを設定できません。\nご契約者（管理者）へお問い合わせください。", true, true, false, DialogButtonType.OnlyOK)]
+		W_COMMON_070001__自動バックアップ設定__セキュリティフォルダへのアクセス権限なし,
+		[MessageDescription("E_COMMON_070002", "テストメールの送信が完了していないため、設定を保存できませんでした。\nテストメールを送信してから「設定完了」ボタンを押下してください。", true, true, false, DialogButtonType.OnlyOK)]
+		E_COMMON_070002__メール通知設定__テストメール未送信のため保存不可,
+		[MessageDescription("W_COMMON_070003", "入力されていない項目があります。\n入力内容をご確認のうえ、再度ログインしてください。", true, true, false, DialogButtonType.OnlyOK)]
+		W_COMMON_070003__ログイン失敗__必須項目が未入力,
+		[MessageDescription("W_COMMON_070004", "メールアドレスの確認が完了していません。\n登録したメールアドレスに届いたメールをご確認のうえ、再度ログインしてください。", true, true, false, DialogButtonType.OnlyOK)]
+		W_COMMON_070004__ログイン失敗__メールアドレス未確認,
+		[MessageDescription("E_PROA0270_070001", "入力された端末認証キーは、過去6日以内に別の端末で使用されたため登録できません。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		E_PROA0270_070001__ログイン失敗__端末認証失敗_過去6日以内に他の端末で使用,
+		#endregion issue 7
 }

@@ -211,64 +211,50 @@ namespace GalmeRen.UserControls.About.ViewModels
                 var executingServiceResultWrapper = new ExecutingServiceResultWrapper(executingServiceResult);
                 executingServiceResult = null;
                 var executingState = executingServiceResultWrapper.Status;
-                // Only None, Error and FetchInformationFailed go on to the update. Every
-                // running-job state shows its own message and stops, and any state not listed here
-                // is refused through the default branch.
+                // Only NotExecuting goes on to the update. Every running-job state shows its own
+                // message and stops, and any state not listed here is refused through the default
+                // branch.
                 switch (executingState)
                 {
-                    // 実行中の処理がない、実行中の処理から情報を取得する際にエラー
-                    case ExecutingServiceState.None:
-                        break;
-                    case ExecutingServiceState.Error:
-                        break;
-                    case ExecutingServiceState.FetchInformationFailed:
+                    // 実行中の処理がない
+                    case ExecutingServiceState.NotExecuting:
                         break;
 
                     // 定期バックアップ実行中、コマンド系は依存する処理によってエラー扱いになる
-                    case ExecutingServiceState.RegularBackupExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_REGULAR_BACKUP_EXEC);
+                    case ExecutingServiceState.NowRunngingBackup:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_090001__手動アップデート__自動バックアップ中はアップデート不可);
                         return;
-                    case ExecutingServiceState.CommandBackupExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_COMMAND_BACKUP_EXEC);
+                    case ExecutingServiceState.NowRestoringItems:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_100001__手動アップデート__復元中はアップデート不可);
                         return;
-                    case ExecutingServiceState.RestoreExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_COMMAND_RESTORE_EXEC);
+                    case ExecutingServiceState.NowDeletingItems:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_100002__手動アップデート__削除中はアップデート不可);
                         return;
-                    case ExecutingServiceState.ScheduledRestoreExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_COMMAND_SCHEDULED_RESTORE_EXEC);
+                    case ExecutingServiceState.NowUploading:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_110004__手動アップデート__アップロード中はアップデート不可);
                         return;
-                    case ExecutingServiceState.DeleteFolderTreesExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_COMMAND_DELETE_FOLDER_TREES_EXEC);
+                    case ExecutingServiceState.NowDownloading:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_110003__手動アップデート__ダウンロード中はアップデート不可);
                         return;
-                    case ExecutingServiceState.DeleteDirectHandoffDataExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_COMMAND_DELETE_DIRECT_HANDOFF_DATA_EXEC);
+                    case ExecutingServiceState.NowMoving:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_110002__手動アップデート__移動中はアップデート不可);
                         return;
-                    case ExecutingServiceState.FUNC_2_UploadExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_FUNC_2_UPLOAD_EXEC);
-                        return;
-                    case ExecutingServiceState.FUNC_3_SplitExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_FUNC_3_SPLIT_EXEC);
-                        return;
-                    case ExecutingServiceState.FUNC_4_MoveExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_FUNC_4_MOVE_EXEC);
-                        return;
-                    case ExecutingServiceState.FUNC_6_CopyExecuting:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_FUNC_6_COPY_EXEC);
+                    case ExecutingServiceState.NowCoping:
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_110001__手動アップデート__コピー中はアップデート不可);
                         return;
                     default:
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERR_MSG_UNDEFINED_STATE);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_110008__手動アップデート__複数実行中はアップデート不可);
                         return;
                 }
 
                 // 定期バックアップ（自動）実行中は、自動バックアップ詳細情報の取得で情報を置いてくる前提
                 var currentAutoBackupResult = await client.FetchCurrentAutoBackupDetailAsync(new Empty());
-                // Any status other than SuccessNotEmptyResult stops the update, an empty result
-                // included.
+                // Any status other than None (no auto backup running) stops the update.
                 var currentAutoBackupResultWrapper = currentAutoBackupResult;
                 currentAutoBackupResult = null;
-                if (currentAutoBackupResultWrapper.Status != CurrentAutoBackupDetailResultStatus.SuccessNotEmptyResult)
+                if (currentAutoBackupResultWrapper.Status != EachAutoBackupStatusCode.None)
                 {
-                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ERROR_CONTROLLER_ERROR);
+                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROH0100_090001__手動アップデート__自動バックアップ中はアップデート不可);
                     return;
                 }
 
@@ -388,7 +374,7 @@ namespace GalmeRen.UserControls.About.ViewModels
                 else
                 {
                     var controller = new MessageDialogController(InjectionModel);
-                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.INF_MSG_FLETS_TOOL_NORMAL_END);
+                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_PROG0240_090001__最新バージョンアップデート__最新バージョンアップデート済);
                 }
             }
             catch(Exception e)
@@ -397,7 +383,7 @@ namespace GalmeRen.UserControls.About.ViewModels
                 // an error.
                 GalmeRen.Core.Utils.LogSingleton.Instance.Error(e);
                 var controller = new MessageDialogController(InjectionModel);
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.WRN_MSG_FLETS_TOOL_VERSION_CHECK_ERROR);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROG0240_090001__最新バージョン確認__バージョンアップ確認XMLが存在しない);
             }
 
         }

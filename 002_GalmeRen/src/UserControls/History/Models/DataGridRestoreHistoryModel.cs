@@ -239,8 +239,8 @@ namespace GalmeRen.UserControls.History.Models
                 stateString += CoreConstFactory.Const.RESTORE_USER_RETRY_SUFFIX;
             }
             StatusForView = stateString;
-            // Retry is offered for every model version except Legacy.
-            CanUserRetry = version != RestoreIndivisualHistoryModel.ModelVersion.Legacy;
+            // Retry is offered for every model version except Phase1 (the initial history).
+            CanUserRetry = version != RestoreIndivisualHistoryModel.ModelVersion.Phase1;
             // BeginTime is shown without local-time conversion, unlike the backup rows, and it is
             // set even while the restore is waiting.
             BeginTime = model.BeginTime.ToString();

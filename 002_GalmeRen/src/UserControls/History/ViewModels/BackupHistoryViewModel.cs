@@ -348,7 +348,7 @@ namespace GalmeRen.UserControls.History.ViewModels
                         dialogController
                             .ShowDialogAndWriteLog(
                                 this.DialogService,
-                                MessagesForUsers.GrpcOtherErrorMsgPlease);
+                                MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     }));
                     return;
                 }
@@ -381,7 +381,7 @@ namespace GalmeRen.UserControls.History.ViewModels
                                 controller
                                     .ShowDialogAndWriteLog(
                                         DialogService,
-                                        MessagesForUsers.FileReadMsgFailedCritical);
+                                        MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                             });
                     }
                     catch (MessagePackSerializationException e)
@@ -393,7 +393,7 @@ namespace GalmeRen.UserControls.History.ViewModels
                                 controller
                                     .ShowDialogAndWriteLog(
                                         DialogService,
-                                        MessagesForUsers.FileReadMsgFailedCritical);
+                                        MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                             });
                     }
                     catch (Exception)

@@ -121,14 +121,14 @@ namespace GalmeRen.UserControls.ImportantMatterDescription.ViewModels {
                 } catch (FileNotExistException e) {
                     // A missing file and an unreadable MessagePack file are treated alike: a new
                     // file is written holding only the logged-in account.
-                    LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                     // 設定ファイル初めて作成する場合
                     accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                     accountConnectSettingModel.SetLoggedInAccountIdWithCipher(InjectionModel.AccountId);
                     connectSetting.Models.Add(accountConnectSettingModel);
                     connectSettingRepository.SaveDefault(connectSetting);
                 } catch (MessagePackSerializationException e) {
-                    LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                     // 設定ファイル初めて作成する場合
                     accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                     accountConnectSettingModel.SetLoggedInAccountIdWithCipher(InjectionModel.AccountId);
@@ -139,7 +139,7 @@ namespace GalmeRen.UserControls.ImportantMatterDescription.ViewModels {
             } catch (Exception e) {
                 // Any other failure, including one from SaveDefault inside the handlers above, is
                 // logged and rethrown, so navigation never proceeds with half-made settings.
-                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
 
@@ -174,15 +174,15 @@ namespace GalmeRen.UserControls.ImportantMatterDescription.ViewModels {
             } catch (FileNotExistException e) {
                 // After writing a default file, backupSettingModel stays as constructed, so the
                 // IsInitialized check below follows the new default object.
-                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                 // 設定ファイル初めて作成する場合
                 backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
             } catch (MessagePackSerializationException e) {
-                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                 // 設定ファイル初めて作成する場合
                 backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
             } catch (Exception e) {
-                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
 
@@ -256,14 +256,14 @@ namespace GalmeRen.UserControls.ImportantMatterDescription.ViewModels {
                     connectSetting = connectSettingRepository.LoadDefault();
 
                 } catch (FileNotExistException e) {
-                    LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                     // 設定ファイル初めて作成する場合
                     accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                     accountConnectSettingModel.SetLoggedInAccountIdWithCipher(InjectionModel.AccountId);
                     connectSetting.Models.Add(accountConnectSettingModel);
                     connectSettingRepository.SaveDefault(connectSetting);
                 } catch (MessagePackSerializationException e) {
-                    LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                     // 設定ファイル初めて作成する場合
                     accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                     accountConnectSettingModel.SetLoggedInAccountIdWithCipher(InjectionModel.AccountId);
@@ -272,7 +272,7 @@ namespace GalmeRen.UserControls.ImportantMatterDescription.ViewModels {
 
                 }
             } catch (Exception e) {
-                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
 

@@ -356,17 +356,17 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (FileNotExistException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             loginSettingRepository.SaveDefault(new CipheredLoginSettingModel());
         }
         catch (MessagePackSerializationException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             loginSettingRepository.SaveDefault(new CipheredLoginSettingModel());
         }
         catch (Exception ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             throw;
         }
 
@@ -384,17 +384,17 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (FileNotExistException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 connectSettingRepository.SaveDefault(connectSetting);
             }
             catch (MessagePackSerializationException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 connectSettingRepository.SaveDefault(connectSetting);
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
             InternetProtocolType.Value = connectSetting.InternetProtocol;
@@ -498,12 +498,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (FileNotExistException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 connectSettingRepository.SaveDefault(connectSetting);
             }
             catch (MessagePackSerializationException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 connectSettingRepository.SaveDefault(connectSetting);
             }
             catch
@@ -527,12 +527,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (ApiErrorException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             throw;
         }
         catch (Exception ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             throw;
         }
     }
@@ -551,7 +551,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             // 画像認証の回答が入力されていない場合はエラー
             if (string.IsNullOrEmpty(CaptchaAuthId.Value))
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.LoginNecessaryInput3);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_COMMON_070003__ログイン失敗__必須項目が未入力);
                 return;
             }
         }
@@ -584,18 +584,18 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (FileNotExistException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             connectSettingRepository.SaveDefault(connectSetting);
         }
         catch (MessagePackSerializationException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             connectSettingRepository.SaveDefault(connectSetting);
         }
         catch (Exception ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
-            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.AnErrorOccured);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
+            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
             var paramReturnLogin = new NavigationParameters();
             paramReturnLogin.Add("LoginId", model.LoginId);
             RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
@@ -618,7 +618,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 else
                 {
-                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.IPv6NotEnabled);
+                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090018__ログイン失敗__IPv6設定が無効_IPv6設定が必要);
                     var paramReturnLogin = new NavigationParameters();
                     paramReturnLogin.Add("LoginId", model.LoginId);
                     RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
@@ -645,19 +645,19 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             // サービスとの疎通ができなかった場合
             catch (RpcException ex)
             {
-                LogSingleton.Instance.Error(ex, isForcedOutput: false);
+                LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
                 //サービスが停止していた場合はサービスを起動する(10秒待機)
                 var serviceController = new AppServiceController();
                 if (serviceController.IsRegisteredService())
                 {
                     if (!serviceController.IsRunning())
                     {
-                        LogSingleton.Instance.Info("サービス停止中を検知：サービス起動実施", isForcedOutput: false);
+                        LogSingleton.Instance.Info("サービス停止中を検知：サービス起動実施", isForcedOutputLog: false);
                         serviceController.Start();
                     }
                     else
                     {
-                        LogSingleton.Instance.Info("サービス起動中を検知：サービス再起動実施", isForcedOutput: false);
+                        LogSingleton.Instance.Info("サービス起動中を検知：サービス再起動実施", isForcedOutputLog: false);
                         serviceController.Stop();
                         await Task.Delay(TimeSpan.FromSeconds(1));
                         serviceController.Start();
@@ -695,13 +695,13 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (HttpRequestException ex) when (ex.InnerException is SocketException)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     await Task.Delay(TimeSpan.FromSeconds(5));
                     counter++;
                 }
                 catch (Exception ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     throw;
                 }
             }
@@ -731,7 +731,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (GalmeRenAppException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                 accountConnectSettingModel.SetLoggedInAccountIdWithCipher(loginResponse.AccountId);
                 connectSetting.Models.Add(accountConnectSettingModel);
@@ -750,7 +750,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (GalmeRenAppException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                 accountConnectSettingModel.SetLoggedInAccountIdWithCipher(loginResponse.AccountId);
                 connectSetting.Models.Add(accountConnectSettingModel);
@@ -778,19 +778,19 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 catch (RpcException ex)
                 {
                     //排他による鍵の解放に失敗した場合はサービスを再起動する
-                    LogSingleton.Instance.Error(ex, isForcedOutput: false);
+                    LogSingleton.Instance.Error(ex, isForcedOutputLog: false);
                     //サービスが停止していた場合はサービスを起動する(10秒待機)
                     var serviceController = new AppServiceController();
                     if (serviceController.IsRegisteredService())
                     {
                         if (!serviceController.IsRunning())
                         {
-                            LogSingleton.Instance.Info("サービス停止中を検知：サービス起動実施", isForcedOutput: false);
+                            LogSingleton.Instance.Info("サービス停止中を検知：サービス起動実施", isForcedOutputLog: false);
                             serviceController.Start();
                         }
                         else
                         {
-                            LogSingleton.Instance.Info("サービス起動中を検知：サービス再起動実施", isForcedOutput: false);
+                            LogSingleton.Instance.Info("サービス起動中を検知：サービス再起動実施", isForcedOutputLog: false);
                             serviceController.Stop();
                             await Task.Delay(TimeSpan.FromSeconds(1));
                             serviceController.Start();
@@ -813,7 +813,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                     // account id is cleared and the saved method is switched, Pro to OtherThanAiO
                     // and all others to IPv6. The user is then sent back to sign in again.
                     InjectionModel.AccountId = string.Empty;
-                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ShouldUseDifferentLoginMethod);
+                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン);
                     if (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.IPv4
                         && loginResponse.PROPlanType == ProPlanType.Pro)
                     {
@@ -898,7 +898,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         }
                         catch (Exception ex)
                         {
-                            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                         }
                         // A failed load leaves currentCompanyModel as constructed. Any enterprise
                         // code in the response that differs from it counts as a first login. The
@@ -951,7 +951,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                     }
                     catch (Exception ex)
                     {
-                        LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     }
 
                     _ServiceLogin(model);
@@ -973,7 +973,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                             param.Add("IsAgreedImportantSubject", loginResponse.IsAgreedImportantSubject);
                             _dispatcher.Invoke(new Action(() =>
                             {
-                                LogSingleton.Instance.Debug("端末認証キーが無かった", isForcedOutput: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug("端末認証キーが無かった", isForcedOutputLog: _isForcedOutputLog);
                                 RegionManager.RequestNavigate("ContentRegion", "TerminalAuthKeyRegisterView", param);
                             }));
                             return;
@@ -1001,14 +1001,14 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                             }
                             catch (ApiErrorException ex)
                             {
-                                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                                 if (ex.StatusCode == HttpStatusCode.Unauthorized)
                                 {
                                     if (ex.XFBSErrorCode == XFBSErrorCode.TerminalAuthKeyInconsistency)
                                     {
                                         if (CoreConstFactory.Const.APP_MODE != GalmeRen.Core.Const.AppMode.OEM)
                                         {
-                                            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.TerminalAuthKeyInconsistency);
+                                            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0270_090005__ログイン失敗__端末認証失敗_端末認証キーの不一致);
                                             var paramReturnLogin = new NavigationParameters();
                                             paramReturnLogin.Add("LoginId", model.LoginId);
                                             RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
@@ -1016,7 +1016,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                                         }
                                         else
                                         {
-                                            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.UnauthorizedAccess);
+                                            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0270_090005__ログイン失敗__端末認証失敗_端末認証キーの不一致);
                                             {
                                                 var paramReturnLogin = new NavigationParameters();
                                                 paramReturnLogin.Add("LoginId", model.LoginId);
@@ -1031,7 +1031,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                                         param.Add("IsAgreedImportantSubject", loginResponse.IsAgreedImportantSubject);
                                         _dispatcher.Invoke(new Action(() =>
                                         {
-                                            LogSingleton.Instance.Debug("端末認証キーが無かった", isForcedOutput: _isForcedOutputLog);
+                                            LogSingleton.Instance.Debug("端末認証キーが無かった", isForcedOutputLog: _isForcedOutputLog);
                                             RegionManager.RequestNavigate("ContentRegion", "TerminalAuthKeyRegisterView", param);
                                         }));
                                         return;
@@ -1089,12 +1089,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 catch (FileNotExistException ex)
                 {
                     // 初回起動、あるいはログイン情報を削除された場合
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), accountConnectSettingModel.UncipheredLoggedInAccountId);
                 }
                 catch (MessagePackSerializationException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), accountConnectSettingModel.UncipheredLoggedInAccountId);
                 }
                 catch
@@ -1114,7 +1114,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                     // The RegulatedLineAuthMessage notice is shown only when PowerPolicyHelper
                     // reports that the PC will be suspended.
                     if (PowerPolicyHelper.WillBeSuspended())
-                        indicatorToast.ShowMessageNotify(InjectionModel, RegionManager, MessagesForUsers.RegulatedLineAuthMessage);
+                        indicatorToast.ShowMessageNotify(InjectionModel, RegionManager, MessagesForUsers.E_COMMON_090010__スリープチェック__ツールUI起動時にパソコンにスリープ設定がされている);
 
                     // This asks the background service whether a backup was skipped while the PC
                     // slept. A separate notice is shown if so.
@@ -1154,7 +1154,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             {
                 _dispatcher.Invoke(new Action(() =>
                 {
-                    LogSingleton.Instance.Debug("ログインAPIのレスポンスがnullだった", isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug("ログインAPIのレスポンスがnullだった", isForcedOutputLog: _isForcedOutputLog);
                     var param = new NavigationParameters();
                     param.Add("LoginId", model.LoginId);
                     RegionManager.RequestNavigate("ContentRegion", "LoginView", param);
@@ -1163,7 +1163,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (InvalidApiResponseException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             // An unusable login response calls ExecLogout before the user is returned to the login
             // screen.
             await _authController.ExecLogout();
@@ -1176,7 +1176,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (ApiErrorException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
 
             MessagesForUsers? message = null;
             // A 401 with error code 156 carries an XML body. If authority is "0", the user is sent
@@ -1199,12 +1199,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (Exception exception)
                 {
-                    LogSingleton.Instance.Debug(exception, isForcedOutput: false);
+                    LogSingleton.Instance.Debug(exception, isForcedOutputLog: false);
                 }
 
                 if (authority == "0")
                 {
-                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.LoginFailedWestLineAuth);
+                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_COMMON_090001__ログイン失敗__回線認証失敗_画像認証API);
                     var paramWestLine = new NavigationParameters();
                     paramWestLine.Add("LoginId", model.LoginId);
                     paramWestLine.Add("Password", model.Password);
@@ -1214,7 +1214,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 else
                 {
-                    message = MessagesForUsers.WestLineAuthFailed;
+                    message = MessagesForUsers.E_COMMON_090021__ログイン失敗__回線認証失敗_契約なし;
                 }
             }
             
@@ -1236,15 +1236,15 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 switch (ex.XFBSErrorCode)
                 {
                     case XFBSErrorCode.AuthenticationFailed:
-                        message = MessagesForUsers.LoginFailed;
+                        message = MessagesForUsers.E_COMMON_090016__ログイン失敗__ログインIDまたはパスワードが誤っている;
                         break;
                     case XFBSErrorCode.AuthenticationFailedLast:
-                        message = MessagesForUsers.LoginFailed2;
+                        message = MessagesForUsers.E_COMMON_090016__ログイン失敗__ログインIDまたはパスワードが誤っている;
                         break;
 
                     // "XFBS-AuthenticatorValidationValue" エラー処理
                     case XFBSErrorCode.InconsistencyUserType:
-                        message = MessagesForUsers.InconsistencyUserType;
+                        message = MessagesForUsers.E_COMMON_090023__ログイン失敗__端末認証失敗_ログインIDまたはパスワードの不一致;
                         break;
 
                     // "XFBS-ImageAuthenticationRequireDetection" エラー処理
@@ -1252,7 +1252,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         // This shows the captcha area and fetches a new image id for the selected
                         // method. If the fetch fails, the area stays shown and AnErrorOccured is
                         // displayed.
-                        LogSingleton.Instance.Debug("キャプチャ認証モード開始", isForcedOutput: _isForcedOutputLog);
+                        LogSingleton.Instance.Debug("キャプチャ認証モード開始", isForcedOutputLog: _isForcedOutputLog);
 
                         // コントローラの表示状態を"有効"に変更
                         IsVisibleCaptchaArea.Value = true;
@@ -1271,12 +1271,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                             }
                             catch (FileNotExistException e)
                             {
-                                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                                 connectSettingRepository.SaveDefault(connectSetting);
                             }
                             catch (MessagePackSerializationException e)
                             {
-                                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                                 connectSettingRepository.SaveDefault(connectSetting);
                             }
                             catch
@@ -1297,13 +1297,13 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         }
                         catch (ApiErrorException exOfCaptcha)
                         {
-                            LogSingleton.Instance.Debug(exOfCaptcha, isForcedOutput: _isForcedOutputLog);
-                            message = MessagesForUsers.AnErrorOccured;
+                            LogSingleton.Instance.Debug(exOfCaptcha, isForcedOutputLog: _isForcedOutputLog);
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         }
                         catch (Exception e)
                         {
-                            LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
-                            message = MessagesForUsers.AnErrorOccured;
+                            LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         }
                         break;
 
@@ -1311,7 +1311,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                     case XFBSErrorCode.ForceImageAuthenticationRequireDetection:
                         // This is handled the same way as the captcha case above; only the log
                         // text differs.
-                        LogSingleton.Instance.Debug("強制キャプチャ認証モード開始", isForcedOutput: _isForcedOutputLog);
+                        LogSingleton.Instance.Debug("強制キャプチャ認証モード開始", isForcedOutputLog: _isForcedOutputLog);
 
                         // コントローラの表示状態を"有効"に変更
                         IsVisibleCaptchaArea.Value = true;
@@ -1330,12 +1330,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                             }
                             catch (FileNotExistException e)
                             {
-                                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                                 connectSettingRepository.SaveDefault(connectSetting);
                             }
                             catch (MessagePackSerializationException e)
                             {
-                                LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
                                 connectSettingRepository.SaveDefault(connectSetting);
                             }
                             catch
@@ -1356,13 +1356,13 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         }
                         catch (ApiErrorException exOfCaptcha)
                         {
-                            LogSingleton.Instance.Debug(exOfCaptcha, isForcedOutput: _isForcedOutputLog);
-                            message = MessagesForUsers.AnErrorOccured;
+                            LogSingleton.Instance.Debug(exOfCaptcha, isForcedOutputLog: _isForcedOutputLog);
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         }
                         catch (Exception e)
                         {
-                            LogSingleton.Instance.Debug(e, isForcedOutput: _isForcedOutputLog);
-                            message = MessagesForUsers.AnErrorOccured;
+                            LogSingleton.Instance.Debug(e, isForcedOutputLog: _isForcedOutputLog);
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         }
                         break;
 
@@ -1388,7 +1388,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                     case XFBSErrorCode.IncompleteInitialUserRegistration:
                         // FormalUser keeps the chosen method. OEM mode is forced to IPv4 and every
                         // other mode to IPv6, and the change is saved so the next attempt uses it.
-                        message = MessagesForUsers.IncompleteInitialUserRegistrationText;
+                        message = MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
                         switch (AppMode.Value)
                         {
                             case GalmeRen.Core.Const.AppMode.FormalUser:
@@ -1409,7 +1409,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         }
                         break;
                     case XFBSErrorCode.InconsistentInternetConnectDevice:
-                        message = MessagesForUsers.IncompleteInitialUserRegistrationText;
+                        message = MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
                         // This code forces IPv4 in every mode and shows the same message as
                         // incomplete registration.
                         connectSetting.InternetProtocol = GalmeRen.API.Const.InternetProtocolType.IPv4;
@@ -1443,10 +1443,10 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 {
 
                     case XFBSErrorCode.EmailNotEntered:
-                        message = MessagesForUsers.LoginNecessaryInput3;
+                        message = MessagesForUsers.W_COMMON_070003__ログイン失敗__必須項目が未入力;
                         break;
                     case XFBSErrorCode.MailAddressNotConfirmed:
-                        message = MessagesForUsers.LoginNecessaryInput6;
+                        message = MessagesForUsers.W_COMMON_070004__ログイン失敗__メールアドレス未確認;
                         break;
                     default:
                         // The same rule applies to 409: only the two listed codes have a message.
@@ -1460,7 +1460,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             {
                 // ServiceUnavailable shows the maintenance message and overrides any message set
                 // above.
-                message = MessagesForUsers.MaintenanceVPN;
+                message = MessagesForUsers.E_COMMON_090015__システムエラー__メンテナンス中;
             }
 
             // メッセージ表示
@@ -1472,8 +1472,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch(GalmeRenAppException ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
-            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.AnErrorOccured);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
+            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
             var paramReturnLogin = new NavigationParameters();
             paramReturnLogin.Add("LoginId", model.LoginId);
             RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
@@ -1483,23 +1483,23 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             // The checks run in this order: exhausted retries, then a TLS authentication failure,
             // then the timeout message for OtherThanAiO, and UnAuthenticated for everything else.
             // connectSetting here is the setting read before the login call.
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             // エラーメッセージを出力
             if (ex.Message == "HttpRequest is retired")
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SuspendConnection);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生);
             }
             else if (ex.InnerException is AuthenticationException)
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CertificateValidationFailed);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090001__通信失敗エラー__通信先サーバーの証明書が発行元不明);
             }
             else if (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.OtherThanAiO)
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.Timeout);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_140001__通信失敗エラー__ネット接続未確立の疑い);
             }
             else
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.UnAuthenticated);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090021__ログイン失敗__回線認証失敗_契約なし);
             }
             var paramReturnLogin = new NavigationParameters();
             paramReturnLogin.Add("LoginId", model.LoginId);
@@ -1508,8 +1508,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         catch (IllegalInternetProtocolException ex)
         {
             // インターネットプロトコル選択値が不正の場合は初期値に戻す
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
-            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.AnErrorOccured);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
+            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
             // An invalid method is reset to DEFAULT_INTERNET_PROTOCOL and saved. The view is
             // refreshed after navigating back so the buttons match the reset method.
             connectSetting.InternetProtocol = CoreConstFactory.Const.DEFAULT_INTERNET_PROTOCOL;
@@ -1519,9 +1519,9 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (Exception ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             // エラーメッセージを出力
-            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.AnErrorOccured);
+            controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
             var paramReturnLogin = new NavigationParameters();
             paramReturnLogin.Add("LoginId", model.LoginId);
             RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
@@ -1547,7 +1547,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         {
             _dispatcher.Invoke(new Action(() =>
             {
-                LogSingleton.Instance.Debug("ログインAPIのレスポンスがnullだった", isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug("ログインAPIのレスポンスがnullだった", isForcedOutputLog: _isForcedOutputLog);
                 var param = new NavigationParameters();
                 param.Add("LoginId", model.LoginId);
                 RegionManager.RequestNavigate("ContentRegion", "LoginView", param);
@@ -1586,22 +1586,22 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (FileNotExistException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 companyModelRepository.SaveDefault(new OEMCompanyModel());
             }
             catch (MessagePackSerializationException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 companyModelRepository.SaveDefault(new OEMCompanyModel());
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
             if (string.IsNullOrWhiteSpace(companyModel.OemCompanyCode))
             {
-                LogSingleton.Instance.Debug("事業者コードの取得に失敗", isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug("事業者コードの取得に失敗", isForcedOutputLog: _isForcedOutputLog);
             }
             else
             {
@@ -1613,7 +1613,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (FileNotExistException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     // A default company setting is written only when a company code is set.
                     // Without one, the reminder link falls back as below.
                     if (!string.IsNullOrWhiteSpace(OEMCompanySingleton.Instance.LoadCompanyCode()))
@@ -1623,7 +1623,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (MessagePackSerializationException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     if (!string.IsNullOrWhiteSpace(OEMCompanySingleton.Instance.LoadCompanyCode()))
                     {
                         companySettingRepository.SaveDefault(new CompanySettingModel());
@@ -1631,7 +1631,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (Exception ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     throw;
                 }
             }
@@ -1644,17 +1644,17 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (FileNotExistException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 companySettingRepository.SaveDefault(new CompanySettingModel());
             }
             catch (MessagePackSerializationException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 companySettingRepository.SaveDefault(new CompanySettingModel());
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
         }
@@ -1840,22 +1840,22 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (FileNotExistException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 companyModelRepository.SaveDefault(new OEMCompanyModel());
             }
             catch (MessagePackSerializationException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 companyModelRepository.SaveDefault(new OEMCompanyModel());
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 throw;
             }
             if (string.IsNullOrWhiteSpace(companyModel.OemCompanyCode))
             {
-                LogSingleton.Instance.Debug("事業者コードの取得に失敗", isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug("事業者コードの取得に失敗", isForcedOutputLog: _isForcedOutputLog);
             }
             else
             {
@@ -1871,7 +1871,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (FileNotExistException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     if (!string.IsNullOrWhiteSpace(OEMCompanySingleton.Instance.LoadCompanyCode()))
                     {
                         companySettingRepository.SaveDefault(new CompanySettingModel());
@@ -1879,7 +1879,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (MessagePackSerializationException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     if (!string.IsNullOrWhiteSpace(OEMCompanySingleton.Instance.LoadCompanyCode()))
                     {
                         companySettingRepository.SaveDefault(new CompanySettingModel());
@@ -1887,7 +1887,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 catch (Exception ex)
                 {
-                    LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     throw;
                 }
                 // The title puts the OEM service name on its own line. For example, a service name
@@ -1955,12 +1955,12 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             }
             catch (FileNotExistException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 connectSettingRepository.SaveDefault(connectSetting);
             }
             catch (MessagePackSerializationException ex)
             {
-                LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 connectSettingRepository.SaveDefault(connectSetting);
             }
             catch
@@ -1972,7 +1972,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
         }
         catch (Exception ex)
         {
-            LogSingleton.Instance.Debug(ex, isForcedOutput: _isForcedOutputLog);
+            LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
             throw;
         }
     }

@@ -93,7 +93,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
             {
                 // The progress ring is shown while the work below runs. The error handlers leave
                 // it through the journal's GoBack or a navigation to LoginView.
-                RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "ProgressRingView");
+                RegionManager.RequestNavigate("ContentRegion", "ProgressRingView");
 
                 //アカウント連携リポジトリ
                 CipheredConnectSettingModelRepository connectSettingRepository = CreateCipheredConnectSettingModelRepository();
@@ -168,7 +168,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                     NavigationParameters param = new NavigationParameters();
                     // The terms screen is opened with its agreement check box visible.
                     param.Add("IsVisibleCheckBox", true);
-                    RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "ImportantMatterDescriptionView", param);
+                    RegionManager.RequestNavigate("ContentRegion", "ImportantMatterDescriptionView", param);
                     return;
                 }
 
@@ -176,7 +176,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                 //メールアドレスの有無を判定して処理を分ける。（インポートの場合は、インポート直前のログイン処理で先にメールアドレスの登録を挟むので分ける必要は無い）
                 if (string.IsNullOrWhiteSpace(InjectionModel.MailAddress))
                 {
-                    RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "MailAddressRegistrationView");
+                    RegionManager.RequestNavigate("ContentRegion", "MailAddressRegistrationView");
                     return;
                 }
                 else
@@ -211,7 +211,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                     //バックアップ設定が初期化済みの場合はメニュー画面へ
                     if (backupSettingModel.IsInitialized)
                     {
-                        RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "MainMenuView");
+                        RegionManager.RequestNavigate("ContentRegion", "MainMenuView");
                         return; 
                     }
 
@@ -225,7 +225,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                     {
                         //旧ツールの日報等が存在する場合
                         //前バージョン引継ぎ要否画面へ
-                        RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "OldToolInheritPreferenceView");
+                        RegionManager.RequestNavigate("ContentRegion", "OldToolInheritPreferenceView");
                     }
                     else
                     {
@@ -233,7 +233,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                         NavigationParameters param = new NavigationParameters();
                         // This marks the destination screen as part of first-use setup.
                         param.Add("IsInitialSetting", true);
-                        RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "BackupDestinationPreferenceView", param);
+                        RegionManager.RequestNavigate("ContentRegion", "BackupDestinationPreferenceView", param);
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                 if (ex.StatusCode == HttpStatusCode.NotFound)
                 {
                     // The same 404 maps to a different message in tenant mode.
-                    MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.TENANT ? MessagesForUsers.UNLINKABLE_OF_THE_AUTHKEY : MessagesForUsers.UNMATCH_TENANT_VERSION_OF_THE_TERMINALAUTH_KEY;
+                    MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.TENANT ? MessagesForUsers.E_PROA0270_090001__ログイン失敗__端末認証失敗_端末認証キーが無効 : MessagesForUsers.E_PROA0270_090002__ログイン失敗__端末認証失敗_端末認証キーが無効及び契約者へ問い合わせ;
                     messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                 }
                 // A Conflict with any error code not handled below shows no dialog and falls
@@ -255,30 +255,30 @@ namespace GalmeRen.UserControls.Login.ViewModels
                     //他プロセスが0~6日の期間で利用済みの場合
                     if (ex.XFBSErrorCode == XFBSErrorCode.USED_OTHER_PROCESS_IN_PAST_SIX_DAYS)
                     {
-                        MessagesForUsers message = MessagesForUsers.OUT_OF_PERIOD_OF_ADOINSTALL_PROCESS;
+                        MessagesForUsers message = MessagesForUsers.E_PROA0270_070001__ログイン失敗__端末認証失敗_過去6日以内に他の端末で使用;
                         messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                     }
                     //static(又はtransitional)が存在する、tenantの役員ユーザーが登録しようとした、の2パターン
                     if (ex.XFBSErrorCode == XFBSErrorCode.ALREADY_EXISTS_STATIC_AUTHKEY || ex.XFBSErrorCode == XFBSErrorCode.STATIC_AUTH_KEY_EDITOR_PROHIBITED)
                     {
-                        MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.TENANT ? MessagesForUsers.DUPLICATE_ALREADY_SAVED_STATIC_AUTHKEY : MessagesForUsers.STATIC_AUTH_KEY_EDITOR_ON_TENANT_IS_PROHIBITED;
+                        MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.TENANT ? MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン : MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
                         messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                         // A static key conflict returns to login instead of the previous screen.
                         // The return skips the GoBack below.
-                        RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "LoginView");
+                        RegionManager.RequestNavigate("ContentRegion", "LoginView");
                         return;
                     } 
                 }
                 // All other API errors, including 404 and the six-day conflict, go back one
                 // journal entry, which leaves the progress ring.
-                RegionManager.Regions[ViewRegionNames.CONTENT_REGION.GetRegionName()].NavigationService.Journal.GoBack();
+                RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
             }
             catch (Exception ex)
             {
                 LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
                 // Non-API errors also step back before rethrowing. Because this is async void, the
                 // exception is raised on the UI synchronization context.
-                RegionManager.Regions[ViewRegionNames.CONTENT_REGION.GetRegionName()].NavigationService.Journal.GoBack();
+                RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                 throw;
             }
         }
@@ -289,7 +289,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
         private void _OnClickBackButtonAction()
         {
             // Back always goes to LoginView, not to the previous journal entry.
-            RegionManager.RequestNavigate(ViewRegionNames.CONTENT_REGION.GetRegionName(), "LoginView");
+            RegionManager.RequestNavigate("ContentRegion", "LoginView");
         }
 
         #region ライフサイクルメソッド

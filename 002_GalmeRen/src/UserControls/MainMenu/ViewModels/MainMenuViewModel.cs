@@ -387,12 +387,12 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
                 // サービス停止中、自動バックアップ同期中、世代管理実行中、
                 // 復元実行中、ファイル削除実行中、監視対象フォルダへ移行バックアップ中、圧縮見えるくん 下りDL中、圧縮見えるくん DL解凍中、圧縮見えるくん 監視対象フォルダ更新中はログアウトさせない
                 CurrentAutoBackupDetailResult currentAutoBackupDetail = await grpcClient.FetchCurrentAutoBackupDetailAsync(new());
-                // Any status other than Success is taken as backup work in progress; a Yes answer
+                // Any status other than None is taken as backup work in progress; a Yes answer
                 // stops the auto backup of every configured source, one after another, before the
                 // flow continues.
-                if (currentAutoBackupDetail.Status != CurrentAutoBackupDetailState.Success)
+                if (currentAutoBackupDetail.Status != EachAutoBackupStatusCode.None)
                 {
-                    result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage136);
+                    result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.W_COMMON_090003__自動バックアップ中__自動バックアップ中にログアウト);
                     if (result == ButtonResult.Yes)
                     {
                         var backupSetting = _GetBackupSetting();
@@ -410,52 +410,21 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
 
                 var executingServiceResult = new ExecutingServiceResultWrapper(await grpcClient.FetchExecutingServiceAsync(new()));
                 var state = executingServiceResult.Status;
-                // Each kind of running service work gets its own confirmation dialog. Compare,
-                // compress-cancel and restore-cancel already count as Yes without a dialog, and
-                // any state not listed falls to a generic question.
+                // Each kind of running service work gets its own confirmation dialog, and any
+                // state not listed falls to a generic question.
                 switch (state)
                 {
-                    case ExecutingServiceState.Running:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage186);
+                    case ExecutingServiceState.NowRunngingBackup:
+                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.W_COMMON_110016__複数実行中__複数実行中にログアウト);
                         break;
-                    case ExecutingServiceState.AutoGenerationControlExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage87);
+                    case ExecutingServiceState.NowRestoringItems:
+                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.W_COMMON_100003__復元中__復元中にログアウト);
                         break;
-                    case ExecutingServiceState.RestoreExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage228);
-                        break;
-                    case ExecutingServiceState.DeleteFileExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage115);
-                        break;
-                    case ExecutingServiceState.AutoSwitchingBackupToSyncFolderExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage116);
-                        break;
-                    case ExecutingServiceState.EdgeDownloadExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage88);
-                        break;
-                    case ExecutingServiceState.EdgeUnzipExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage237);
-                        break;
-                    case ExecutingServiceState.EdgeLinkActionExecuting:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage236);
-                        break;
-                    case ExecutingServiceState.EdgeChangeMonitorListFileBackup:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage229);
-                        break;
-                    case ExecutingServiceState.EdgeChangeMonitorListFileSyncFolder:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage238);
-                        break;
-                    case ExecutingServiceState.FileCompareExecuting:
-                        result = ButtonResult.Yes;
-                        break;
-                    case ExecutingServiceState.CompressCancelExecuting:
-                        result = ButtonResult.Yes;
-                        break;
-                    case ExecutingServiceState.RestoreCancelExecuting:
-                        result = ButtonResult.Yes;
+                    case ExecutingServiceState.NowDeletingItems:
+                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.W_COMMON_100004__削除中__削除中にログアウト);
                         break;
                     default:
-                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.QuestionMessage255);
+                        result = messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.W_PROQ0010_090001__ログアウト__ログアウトボタンを押下);
                         break;
                 }
 
@@ -482,7 +451,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
                 // logout.
                 if (ex.StatusCode != Grpc.Core.StatusCode.Unavailable)
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                     return;
                 }
@@ -530,7 +499,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
                     }
                     else
                     {
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                         RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                     }
                     return;
@@ -542,7 +511,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
                 LogSingleton.Instance.Error(ex);
                 if (ex.StatusCode != Grpc.Core.StatusCode.Unavailable)
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                     return;
                 }
@@ -550,7 +519,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                 RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                 return;
             }
@@ -585,7 +554,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                 RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                 return;
             }
@@ -603,14 +572,14 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
             catch (ApiErrorException ex)
             {
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                 RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                 return;
             }
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.Error116);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, Core.Const.MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                 RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                 return;
             }

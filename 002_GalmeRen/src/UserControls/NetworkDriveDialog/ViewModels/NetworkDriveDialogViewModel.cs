@@ -243,7 +243,7 @@ namespace GalmeRen.UserControls.NetworkDriveDialog.ViewModels
                 var messageDIalogController = new MessageDialogController(_injectionModel);
                 // After all tries fail the dialog stays open, so the user can correct the
                 // credentials and press OK again.
-                messageDIalogController.ShowDialogAndWriteLog(_dialogService, CoreConst.MessagesForUsers.Msg000216);
+                messageDIalogController.ShowDialogAndWriteLog(_dialogService, CoreConst.MessagesForUsers.E_COMMON_090050__ネットワークドライブのユーザ名またはパスワードが間違えている場合);
                 return;
             }
 

@@ -205,7 +205,7 @@ namespace GalmeRen.UserControls.NetworkDriveRestoreDialog.ViewModels
                 var messageDIalogController = new MessageDialogController(_injectionModel!);
 
                 // メッセージ：指定したネットワークドライブにアクセスできない。
-                messageDIalogController.ShowDialogAndWriteLog(_dialogService!, MessagesForUsers.TheNetworkDriveYouSpecifiedIsNotReachable);
+                messageDIalogController.ShowDialogAndWriteLog(_dialogService!, MessagesForUsers.E_COMMON_090050__ネットワークドライブのユーザ名またはパスワードが間違えている場合);
 
                 // On failure the dialog stays open so the user can correct the credentials and
                 // press OK again.

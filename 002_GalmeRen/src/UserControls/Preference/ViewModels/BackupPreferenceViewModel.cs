@@ -290,7 +290,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 {
                     LogSingleton.Instance.Error(e, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_GetBackupSetting");
                     // メッセージを設定する
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ReadErrorRecreate);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
 
                     // 例外が起こったら初期化ファイルを作る
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), this.InjectionModel.AccountId);
@@ -302,7 +302,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 {
                     LogSingleton.Instance.Error(e, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_GetBackupSetting");
                     // メッセージを設定する
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ReadErrorRecreate);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
 
                     // 例外が起こったら初期化ファイルを作る
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), this.InjectionModel.AccountId);
@@ -452,7 +452,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 
                     // 全部のバックアップ対象の状態が正常な場合のみアクセス可
                     MessagesForUsers? msg = null;
-                    if (results.All(x => x == EachAutoBackupStatusCode.OK))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         // エラー項目があればまとめて返す
                         try
@@ -467,17 +467,17 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                                 if (string.IsNullOrWhiteSpace(backupSettingModel.BackupDestObjectPath) && (backupSettingModel.BackupSourceList == null || !backupSettingModel.BackupSourceList.Any()))
                                 {
                                     // 保存先とバックアップ元ともにエラーの場合
-                                    msg = MessagesForUsers.NotSetBackupSetting;
+                                    msg = MessagesForUsers.E_PROF0100_120001__バックアップエラー__バックアップ先とバックアップ元のフォルダの指定が不正もしくは削除済;
                                 }
                                 else if (string.IsNullOrWhiteSpace(backupSettingModel.BackupDestObjectPath))
                                 {
                                     // 保存先がエラーの場合
-                                    msg = MessagesForUsers.ExceptionOccuredGetFileDetail;
+                                    msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
                                 }
                                 else if (backupSettingModel.BackupSourceList == null || !backupSettingModel.BackupSourceList.Any())
                                 {
                                     // バックアップ元がエラーの場合
-                                    msg = MessagesForUsers.NotSetBackupSettingSource;
+                                    msg = MessagesForUsers.E_PROF0100_120002__バックアップエラー__バックアップ元のフォルダの指定が不正もしくは削除済;
                                 }
 
                                 // バックアップ先エラーチェック
@@ -512,27 +512,27 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                                                     case XFBSErrorCode.ApiObjectNotExist:
                                                         if (CoreConstFactory.Const.APP_MODE == AppMode.Expert)
                                                         {
-                                                            msg = MessagesForUsers.DestinationFileNotFoundVerbaseExpert;
+                                                            msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
                                                         }
                                                         else
                                                         {
-                                                            msg = MessagesForUsers.DestinationFileNotFoundVerbaseNormal;
+                                                            msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
                                                         }
                                                         break;
                                                     default:
-                                                        msg = MessagesForUsers.ExceptionOccuredGetFileDetail;
+                                                        msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
                                                         break;
                                                 }
                                                 break;
                                             default:
-                                                msg = MessagesForUsers.ExceptionOccuredGetFileDetail;
+                                                msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
                                                 break;
                                         }
                                     }
                                     catch (Exception ex)
                                     {
                                         LogSingleton.Instance.Error(ex, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_UpdateIsEnableBackup");
-                                        msg = MessagesForUsers.ExceptionOccuredGetFileDetail;
+                                        msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
                                     }
 
                                     // The setting is written and _model updated only after the
@@ -583,7 +583,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                         catch (Exception e)
                         {
                             LogSingleton.Instance.Error(e, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_UpdateIsEnableBackup");
-                            messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.ReadFileControlMasterError);
+                            messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
 
                             // 元に戻すを押したときのように動作する
                             this._isUndo = true;
@@ -595,7 +595,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     }
                     else
                     {
-                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.UnknownError);
+                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
 
                         // 元に戻すを押したときのように動作する
                         this._isUndo = true;
@@ -636,7 +636,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     var results = await Task.WhenAll(tasks);
 
                     // 全部のバックアップ対象の状態が正常な場合のみアクセス可
-                    if (results.All(x => x == EachAutoBackupStatusCode.OK))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         // The close delegate is registered before navigating, and controls stay
                         // disabled until it runs and re-enables them.
@@ -648,7 +648,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.UnknownError);
+                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     }
                 }
                 catch (Exception e)
@@ -679,7 +679,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     var results = await Task.WhenAll(tasks);
 
                     // 全部のバックアップ対象の状態が正常な場合のみアクセス可
-                    if (results.All(x => x == EachAutoBackupStatusCode.OK))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         ModalDelegateModel.ModalDelegate(true);
                         ModalDelegateModel.CloseModalDelegate = this._OnCloseChangeDestinationModalAction;
@@ -689,7 +689,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.UnknownError);
+                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     }
                 }
                 catch (Exception e)
@@ -720,7 +720,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     var results = await Task.WhenAll(tasks);
 
                     // 全部のバックアップ対象の状態が正常な場合のみアクセス可
-                    if (results.All(x => x == EachAutoBackupStatusCode.OK))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         ModalDelegateModel.ModalDelegate(true);
                         ModalDelegateModel.CloseModalDelegate = this._OnCloseAddBackupSourceModalAction;
@@ -730,7 +730,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.UnknownError);
+                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     }
                 }
                 catch (Exception e)
@@ -761,7 +761,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     var results = await Task.WhenAll(tasks);
 
                     // 全部のバックアップ対象の状態が正常な場合のみアクセス可
-                    if (results.All(x => x == EachAutoBackupStatusCode.OK))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         ModalDelegateModel.ModalDelegate(true);
                         ModalDelegateModel.CloseModalDelegate = this._OnCloseExclusionExtensionModalAction;
@@ -771,7 +771,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.UnknownError);
+                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     }
                 }
                 catch (Exception e)
@@ -840,7 +840,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     var results = await Task.WhenAll(tasks);
 
                     // 全部のバックアップ対象の状態が正常な場合のみアクセス可
-                    if (results.All(x => x == EachAutoBackupStatusCode.OK))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         ModalDelegateModel.ModalDelegate(true);
                         ModalDelegateModel.CloseModalDelegate = this._OnCloseDifferenceComparisonModalAction;
@@ -850,7 +850,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.UnknownError);
+                        messageDialogController.ShowDialogAndWriteLog(this.DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     }
                 }
                 catch (Exception e)
@@ -948,7 +948,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     LogSingleton.Instance.Error(e, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_UpdateBackupPreferenceView");
 
                     // 例外が起こったらポップアップを発生して初期化ファイルを作るメソッド
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ReadErrorRecreate);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), this.InjectionModel.AccountId);
                     return;
                 }
@@ -957,7 +957,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     LogSingleton.Instance.Error(e, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_UpdateBackupPreferenceView");
 
                     // 例外が起こったらポップアップを発生して初期化ファイルを作るメソッド
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ReadErrorRecreate);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), this.InjectionModel.AccountId);
                     return;
                 }

@@ -231,7 +231,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     
                     // Only the backup settings loader shows a dialog on a missing or unreadable
                     // file. The notify and read-message loaders recover silently.
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.LoadSettingFileFailed);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     // Recovery overwrites the file with defaults and reloads it, so the returned
                     // model matches what is now on disk. If that reload fails, the outer catch
                     // logs and rethrows.
@@ -241,7 +241,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 catch (MessagePack.MessagePackSerializationException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.LoadSettingFileFailed);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     settingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                     model.Copy(settingRepository.LoadDefault(InjectionModel.AccountId));
                 }
@@ -402,7 +402,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 // just recreated is checked in its freshly constructed state.
                 if (model.CipheredSendFromAddress == null)
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MailNotifySettingFileIsNull);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROF0200_090001__自動バックアップ設定__メール通知設定が未設定);
                     return false;
                 }
             }
@@ -452,7 +452,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     // All() is true for an empty list, so with no backup sources changes are
                     // always allowed. Any status other than Normal blocks the change and reverts
                     // the control.
-                    if (results.All(x => x == EachAutoBackupStatusCode.Normal))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         _model.IsEnableUsageNotify = value;
                         // The cached value is updated before saving. If the save fails, the undo
@@ -463,7 +463,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         // バックアップの設定が誤っている時の処理
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CannotTurnOnOrChangeNotify);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
                         // The revert restores the last accepted value. If that equals the current
                         // value, ReactiveProperty raises nothing.
                         _isUndo = true;
@@ -506,7 +506,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                         tasks.Add(backupSource.GetAutoBackupStatusCode());
                     }
                     var results = await Task.WhenAll(tasks);
-                    if (results.All(x => x == EachAutoBackupStatusCode.Normal))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         // Email alerts also need a sender address on file. Without one,
                         // _CheckSetting has already shown its dialog and the toggle is put back.
@@ -519,11 +519,11 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                             // save has returned without throwing.
                             if (value)
                             {
-                                LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.SetNotifyFirst));
+                                LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.I_COMMON_090003__自動バックアップ設定__通知をONに設定));
                             }
                             else
                             {
-                                LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.UnSetNotifyFirst));
+                                LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.I_COMMON_090004__自動バックアップ設定__通知をOFFに設定));
                             }
                         }
                         else
@@ -536,7 +536,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         // バックアップの設定が誤っている時の処理
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CannotTurnOnOrChangeNotify);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
                         _isUndo = true;
                         IsEnableEmailNotify.Value = _model.IsEnableEmailNotify;
                         _isUndo = false;
@@ -577,7 +577,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                         tasks.Add(backupSource.GetAutoBackupStatusCode());
                     }
                     var results = await Task.WhenAll(tasks);
-                    if (results.All(x => x == EachAutoBackupStatusCode.Normal))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         // The previous type is captured before it is overwritten because an enum
                         // cannot be restored by negation the way the bool toggles are.
@@ -588,7 +588,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     else
                     {
                         // バックアップの設定が誤っている時の処理
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CannotTurnOnOrChangeNotify);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
                         _isUndo = true;
                         MailNotifyType.Value = _model.NotifyType;
                         _isUndo = false;
@@ -619,13 +619,13 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 catch (FileNotExistException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.LoadSettingFileFailed);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     settingRepository.SaveDefault(new CipheredNotifySettingModel(), InjectionModel.AccountId);
                 }
                 catch (MessagePack.MessagePackSerializationException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.LoadSettingFileFailed);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     settingRepository.SaveDefault(new CipheredNotifySettingModel(), InjectionModel.AccountId);
                 }
                 catch (Exception)
@@ -719,7 +719,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 LogSingleton.Instance.Error(e);
                 
                 MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.UpdateSettingFileFailed);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                 // The undo writes a bound property, which fires its handler. _isUndo makes that
                 // handler return early, and the exception is rethrown to the caller's catch, which
                 // logs it again and checks the service.
@@ -745,7 +745,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     tasks.Add(backupSource.GetAutoBackupStatusCode());
                 }
                 var results = await Task.WhenAll(tasks);
-                if (results.All(x => x == EachAutoBackupStatusCode.Normal))
+                if (results.All(x => x == EachAutoBackupStatusCode.None))
                 {
                     ModalDelegateModel.ModalDelegate(true);
                     // The close callback is assigned before navigating, so closing the dialog
@@ -754,12 +754,12 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     // Controls stay disabled while the mail dialog is open and come back only
                     // through _OnCloseMailNotifyModalAction.
                     IsEnableControl.Value = false;
-                    RegionManager.RequestNavigate("ModalRegion", nameof(View.MailNotifyPreferenceView));
+                    RegionManager.RequestNavigate("ModalRegion", nameof(Modal.Views.MailNotifyPreferenceView));
                 }
                 else
                 {
                     // バックアップの設定が誤っている時の処理
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CannotTurnOnOrChangeNotify);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
                 }
             }
             catch (Exception e)
@@ -782,7 +782,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 ModalDelegateModel.ModalDelegate(true);
                 ModalDelegateModel.CloseModalDelegate = _OnCloseMailNotifyModalAction;
                 IsEnableControl.Value = false;
-                RegionManager.RequestNavigate("ModalRegion", nameof(View.MailNotifyPreferenceView));
+                RegionManager.RequestNavigate("ModalRegion", nameof(Modal.Views.MailNotifyPreferenceView));
             }
         }
 
@@ -823,7 +823,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                     tasks.Add(backupSource.GetAutoBackupStatusCode());
                 }
                 var results = await Task.WhenAll(tasks);
-                if (results.All(x => x == EachAutoBackupStatusCode.Normal))
+                if (results.All(x => x == EachAutoBackupStatusCode.None))
                 {
                     try
                     {
@@ -860,13 +860,13 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                         }
 
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SettingFileHasBeenDeleted);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_PROF0200_090001__お知らせ通知_警告表示の非表示リセット);
                     }
                     catch (Exception e)
                     {
                         LogSingleton.Instance.Error(e);
                         MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.UpdateSettingFileFailed);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                         // The failure dialog is shown here. The rethrow reaches the outer catch,
                         // which logs again and checks the service.
                         throw;
@@ -876,7 +876,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                 {
                     // バックアップの設定が誤っている時の処理
                     MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CannotTurnOnOrChangeNotify);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
                 }
             }
             catch (Exception e)

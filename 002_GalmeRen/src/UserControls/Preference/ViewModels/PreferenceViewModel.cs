@@ -102,7 +102,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 		private void _OnClickBackButtonAction()
 		{
 			// 戻る
-			_ = RegionManager.RequestNavigate("ContentRegion", nameof(API.Const.NavigationRegionName.MainMenuView));
+			RegionManager.RequestNavigate("ContentRegion", nameof(MainMenu.Views.MainMenuView));
 		}
 		/// <summary>
 		/// バックアップ設定ボタンクリック
@@ -110,7 +110,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 		private void _OnClickBackupPreferenceAction()
 		{
 			// バックアップ設定へ
-			_ = RegionManager.RequestNavigate("PreferenceRegion", nameof(NavigationRegionName.BackupPreferenceView));
+			RegionManager.RequestNavigate("PreferenceRegion", nameof(Views.BackupPreferenceView));
 		}
 		/// <summary>
 		/// 通知設定ボタンクリック
@@ -118,7 +118,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 		private void _OnClickNotifyPreferenceAction()
 		{
 			// 通知設定へ
-			_ = RegionManager.RequestNavigate("PreferenceRegion", nameof(NavigationRegionName.NotifyPreferenceView));
+			RegionManager.RequestNavigate("PreferenceRegion", nameof(Views.NotifyPreferenceView));
 		}
 		/// <summary>
 		/// ツール設定ボタンクリック
@@ -126,7 +126,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 		private void _OnClickToolPreferenceAction()
 		{
 			// ツール設定へ
-			_ = RegionManager.RequestNavigate("PreferenceRegion", nameof(NavigationRegionName.ToolPreferenceView));
+			RegionManager.RequestNavigate("PreferenceRegion", nameof(Views.ToolPreferenceView));
 		}
 		// IDisposable, Interface
 		public void Dispose()

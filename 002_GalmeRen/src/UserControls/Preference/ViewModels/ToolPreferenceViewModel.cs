@@ -146,7 +146,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 					catch (FileNotExistException ex)
 					{
 						LogSingleton.Instance.Error(ex);
-						dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FileBroken_APP, null);
+						dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
 						// Rewrites the file with defaults so the next load finds a readable file.
 						// The SaveDefault result is discarded.
 						_ = toolSettingRepository.SaveDefault(new ToolSettingModel(), InjectionModel.AccountId);
@@ -154,7 +154,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 					catch (MessagePackSerializationException ex)
 					{
 						LogSingleton.Instance.Error(ex);
-						dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FileBroken_APP, null);
+						dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
 						_ = toolSettingRepository.SaveDefault(new ToolSettingModel(), InjectionModel.AccountId);
 					}
 					catch (Exception)
@@ -198,7 +198,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				catch (FileNotExistException ex)
 				{
 					LogSingleton.Instance.Error(ex);
-					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FileBroken_APP, null);
+					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
 					_ = backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
 					// The defaults just written are read back, so the returned model comes from
 					// the file. If that reload fails, the outer catch logs it and rethrows.
@@ -207,7 +207,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				catch (MessagePackSerializationException ex)
 				{
 					LogSingleton.Instance.Error(ex);
-					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FileBroken_APP, null);
+					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
 					_ = backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
 					loadModel.Copy(backupSettingRepository.LoadDefault(InjectionModel.AccountId));
 				}
@@ -286,7 +286,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 						EachAutoBackupStatusCode[] results = await Task.WhenAll(tasks);
 						// All is true for an empty array, so with no backup sources the change is
 						// always accepted.
-						if (results.All(x => x == EachAutoBackupStatusCode.OK))
+						if (results.All(x => x == EachAutoBackupStatusCode.None))
 						{
 							// モデルを更新
 							Model.IsEnableAutoUpdate = value;
@@ -297,7 +297,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 						}
 						else
 						{
-							dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.Exist_STATE_NO_FILTER, null);
+							dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更, null);
 							// バインディングと一致させる
 							_isUndo = true;
 							// Writing the control back re-enters this handler. _isUndo makes that
@@ -343,12 +343,12 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 							tasks.Add(backupSource.GetAutoBackupStatusCode());
 						}
 						EachAutoBackupStatusCode[] results = await Task.WhenAll(tasks);
-						if (results.All(x => x == EachAutoBackupStatusCode.OK))
+						if (results.All(x => x == EachAutoBackupStatusCode.None))
 						{
 							// デバッグログを取る場合の警告ダイアログの出力
 							if (value == true)
 							{
-								var messageResult = dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.IsDebugLog);
+								var messageResult = dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROF0400_090001__ログ出力設定__ログ出力レベル設定をトラブル対応用に切り替え);
 								// Any answer other than Yes reverts the checkbox and saves
 								// nothing.
 								if (messageResult != ButtonResult.Yes)
@@ -366,7 +366,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 						}
 						else
 						{
-							dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.Exist_STATE_NO_FILTER, null);
+							dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更, null);
 							// バインディングと一致させる
 							_isUndo = true;
 							IsEnableDebugLog.Value = Model.IsEnableDebugLog;
@@ -402,7 +402,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				EachAutoBackupStatusCode[] results = await Task.WhenAll(tasks);
 				// The proxy page opens only when every backup source reports OK. With no sources
 				// it always opens.
-				if (results.All(x => x == EachAutoBackupStatusCode.OK))
+				if (results.All(x => x == EachAutoBackupStatusCode.None))
 				{
 					ModalDelegateModel.ModalDelegate.Invoke(true);
 					// Closing the modal calls back here to re-enable the controls disabled on the
@@ -411,11 +411,11 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 					IsEnableControl.Value = false;
 					NavigationParameters param = new NavigationParameters();
 					param.Add("IsModalRegion", true);
-					_ = RegionManager.RequestNavigate(nameof(API.Const.NavigationRegionName.ModalRegion), nameof(API.Const.NavigationRegionName.ProxyPreferenceView), param);
+					RegionManager.RequestNavigate("ModalRegion", nameof(CommonPreference.Views.ProxyPreferenceView), param);
 				}
 				else
 				{
-					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.Exist_STATE_NO_FILTER, null);
+					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更, null);
 				}
 			}
 			catch (Grpc.Core.RpcException ex)
@@ -427,7 +427,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				if (ex.StatusCode != Grpc.Core.StatusCode.Unavailable)
 				{
 					MessageDialogController dialogController = new MessageDialogController(InjectionModel);
-					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ServiceConectionError_Exit, null);
+					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090043__共通__サービスが停止している為設定変更できない, null);
 					return;
 				}
 				ModalDelegateModel.ModalDelegate.Invoke(true);
@@ -435,7 +435,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				IsEnableControl.Value = false;
 				NavigationParameters param = new NavigationParameters();
 				param.Add("IsModalRegion", true);
-				_ = RegionManager.RequestNavigate(nameof(API.Const.NavigationRegionName.ModalRegion), nameof(API.Const.NavigationRegionName.ProxyPreferenceView), param);
+				RegionManager.RequestNavigate("ModalRegion", nameof(CommonPreference.Views.ProxyPreferenceView), param);
 			}
 		}
 		/// <summary>
@@ -458,7 +458,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				{
 					LogSingleton.Instance.Error(ex);
 					MessageDialogController dialogController = new MessageDialogController(InjectionModel);
-					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.Save_Exital);
+					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
 					// バインディングと一致させる
 					_isUndo = true;
 					undo.Invoke();

@@ -274,7 +274,7 @@ namespace GalmeRen.UserControls.WestLineActor.Views
                     _isFinished = true;
 
                     var mdc = new MessageDialogController(InjectionModel);
-                    mdc.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CONTRACT_ERROR);
+                    mdc.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0280_090001__ログイン失敗__回線認証失敗_NTT西日本回線情報通知設定画面で認証に失敗);
                     // 画面遷移(ログイン画面)用 NavigationParameter
                     RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
                     return;
@@ -285,7 +285,7 @@ namespace GalmeRen.UserControls.WestLineActor.Views
                     _isFinished = true;
 
                     var mdc = new MessageDialogController(InjectionModel);
-                    mdc.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CONTRACT_ERROR);
+                    mdc.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0280_090001__ログイン失敗__回線認証失敗_NTT西日本回線情報通知設定画面で認証に失敗);
                     // 画面遷移(ログイン画面)用 NavigationParameter
                     RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
                     return;

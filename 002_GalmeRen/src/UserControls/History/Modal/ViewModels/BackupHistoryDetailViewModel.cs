@@ -109,7 +109,7 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
         {
             // 90日を超えて実行さているので、ファイルは存在しない。
             messaDialog.ShowDialogAndWriteLog
-                (DialogService, MessagesForUsers.IsDltedCsv);
+                (DialogService, MessagesForUsers.I_LVPROE0110_090002__バックアップ状況一覧_90日以上に実施したバックアップ詳細画面で削除ファイル一覧を出力を押下した場合);
             return;
         }
         var dialog = new CommonOpenFileDialog("出力先フォルダ選択");
@@ -129,7 +129,7 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
                 }
                 fileInfo.CopyTo(path);
                 messaDialog.ShowDialogAndWriteLog
-                    (DialogService, MessagesForUsers.CsvDownloadFolder);
+                    (DialogService, MessagesForUsers.I_PROE0110_000002__バックアップ状況詳細__削除ファイル一覧の出力完了);
             }
             catch(Exception ex)
             {
@@ -138,7 +138,7 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
                 LogSingleton.Instance.Error(ex);
 
                 messaDialog.ShowDialogAndWriteLog
-                    (DialogService, MessagesForUsers.ErrorCopyCsv);
+                    (DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                 var path = Path.GetDirectoryName(_historyModel.DeleteCSVPath);
                 Process.Start(new ProcessStartInfo("explorer", path));
             }
@@ -155,7 +155,7 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
         {
             // 90日を超えて実行さているので、ファイルは存在しない。
             messaDialog.ShowDialogAndWriteLog
-                (DialogService, MessagesForUsers.IsDltedCsv2);
+                (DialogService, MessagesForUsers.I_LVPROE0110_090001__バックアップ状況一覧_90日以上に実施したバックアップ詳細画面でエラー情報を出力するを押下した場合);
             return;
         }
         var dialog = new CommonOpenFileDialog("出力先フォルダ選択");
@@ -173,14 +173,14 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
                 }
                 fileInfo.CopyTo(path);
                 messaDialog.ShowDialogAndWriteLog
-                    (DialogService, MessagesForUsers.CompleteCsvOutput);
+                    (DialogService, MessagesForUsers.I_PROE0110_000001__バックアップ状況詳細__エラー情報の出力完了);
             }
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
 
                 messaDialog.ShowDialogAndWriteLog
-                    (DialogService, MessagesForUsers.ErrorCopyCsv);
+                    (DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                 var path = Path.GetDirectoryName(_historyModel.ErrorCSVPath);
                 Process.Start(new ProcessStartInfo("explorer", path));
             }

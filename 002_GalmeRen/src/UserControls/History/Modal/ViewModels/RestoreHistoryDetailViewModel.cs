@@ -223,7 +223,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
             }
             if (isOver90Days)
             {
-                _messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.ERROR_LOG_FILE_DELETED);
+                _messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.I_LVPROE0210_100002__復元状況詳細_90日以前に実施した復元のエラー情報を出力するを押下した場合);
                 return;
             }
             CommonOpenFileDialog dialog = new CommonOpenFileDialog("出力先フォルダ選択") { IsFolderPicker = true };
@@ -242,12 +242,12 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                     }
 
                     errorCSVInf.CopyTo(outputFilePath);
-                    _messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.INF_COPY_FILE);
+                    _messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.I_LVPROE0210_100001__復元状況詳細__エラー情報の出力完了);
                 }
                 catch (Exception ex)
                 {
                     LogSingleton.Instance.Error(ex);
-                    _messageDialogController.ShowDialogAndWriteLog(this.DialogService, GalmeRen.Core.Const.MessagesForUsers.ERR_FILE_COPY);
+                    _messageDialogController.ShowDialogAndWriteLog(this.DialogService, GalmeRen.Core.Const.MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                     // エラーログフォルダを開く
                     string eventlogDir = System.IO.Path.GetDirectoryName(_historyModel.ErrorCSVPath);
                     ProcessStartInfo pi = new ProcessStartInfo("explorer", eventlogDir);
@@ -279,7 +279,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
             var msg = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.USERRETRY_EXE_BASE_CHECK);
             if (msg is null)
             {
-                msg = FAzConst.MessagesForUsers.ERR_LOAD_ERROR_CSV_FAILED_COPY; // ユーザーリトライもエラー時のメッセージはこの通常のもの使いまーす
+                msg = FAzConst.MessagesForUsers.E_LVPROE0210_110001__復元リトライ__リトライ対象外CSVファイル; // ユーザーリトライもエラー時のメッセージはこの通常のもの使いまーす
                 try
                 {
                     // Erroe.csv 必要情報を取る
@@ -327,7 +327,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                     if (RestoreSourceFolderFullPath.StartsWith(@"\\"))
                     {
                         // ユーザー選択にてネットワークパスが設定されている場合、後続の処理が失敗- #STDEV-8689
-                        _ = messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.ERR_USERRETRY_WITH_USER_SELECTED_NETWORK_PATH);
+                        _ = messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.E_COMMON_130001__復元__ネットワークドライブの割り当て設定なし);
                         return;
                     }
                     else
@@ -342,7 +342,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                             // ここでドライブをチェック（種類が判別できないドライブにリストアはダメ）
                             if (driveType == DriveType.Unknown || driveType == DriveType.NoRootDirectory)
                             {
-                                _ = this.messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, FAzConst.MessagesForUsers.ERR_GETTING_LOCALDISK_FAILED);
+                                _ = this.messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, FAzConst.MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                                 return;
                             }
 
@@ -353,7 +353,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                                 NetworkDrivePhysicalPath = NetworkDriveUtil.GetUniversalName(NetworkDriveDriveLetter + ":\\");
                                 if (string.IsNullOrEmpty(NetworkDrivePhysicalPath))
                                 {
-                                    _ = messageDialogController.ShowDialogAndWriteLog(DialogService, FAzConst.MessagesForUsers.ERR_FILE_COPY_NO_FOLDER);
+                                    _ = messageDialogController.ShowDialogAndWriteLog(DialogService, FAzConst.MessagesForUsers.E_COMMON_130001__復元__ネットワークドライブの割り当て設定なし);
                                     return;
                                 }
 
@@ -385,7 +385,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                         catch (Exception ex)
                         {
                             LogSingleton.Instance.Error(ex);
-                            _ = messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, FAzConst.MessagesForUsers.ERR_GETTING_LOCALDISK_FAILED);
+                            _ = messageDialogController.ShowDialogAndWriteLog(dataContext.DialogService, FAzConst.MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                             return;
                         }
                         break;
@@ -394,7 +394,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
             }
 
             // 完全上書きにて実行してもよろしいですか？
-            if (ButtonResult.Yes != messageDialogController.ShowDialogAndWriteLog(dialogService, FAzConst.MessagesForUsers.CONFIRM_USERRETRY_START))
+            if (ButtonResult.Yes != messageDialogController.ShowDialogAndWriteLog(dialogService, FAzConst.MessagesForUsers.W_PROJ0610_100001__復元__上書き確認))
                 return;
 
             IsUserRetryButtonEnabled.Value = false;

@@ -184,7 +184,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
 
             // All returns true for an empty array, so with no backup sources the destination is
             // updated without any status check.
-            if (results.All(x => x == Core.Commanders.EachAutoBackupStatusCode.Ok))
+            if (results.All(x => x == Core.Commanders.EachAutoBackupStatusCode.None))
             {
                 await controller.UpdateBackupDestination(backupSettingModel, this.InjectionModel, this.BackupDestFolderName.Value);
                 // Overwrites any default written by the fallback branches above with the updated
@@ -198,7 +198,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
             {
                 controllerOfDialog.ShowDialogAndWriteLog(
                     this.DialogService,
-                    Core.Const.MessagesForUsers.DVDeny_HL_Failed_New_Version
+                    Core.Const.MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更
                     );
 
                 this._ChangeSaveAndNextButtonEnabled(true);
@@ -209,7 +209,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
             Core.Utils.LogSingleton.Instance.Error(exc);
             controllerOfDialog.ShowDialogAndWriteLog(
                 this.DialogService,
-                Core.Const.MessagesForUsers.AppSetting_Save_Failed
+                Core.Const.MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗
                 );
             this._ChangeSaveAndNextButtonEnabled(true);
             return;
@@ -257,7 +257,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
             var controllerOfDialog = new GalmeRen.Controllers.MessageDialog.MessageDialogController(this.InjectionModel);
             controllerOfDialog.ShowDialogAndWriteLog(
                 this.DialogService,
-                Core.Const.MessagesForUsers.AppSetting_Save_Failed
+                Core.Const.MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗
                 );
             // On failure the user stays on this screen and no navigation happens.
             return;
@@ -291,7 +291,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
         {
             controllerOfDialog.ShowDialogAndWriteLog(
             this.DialogService,
-            Core.Const.MessagesForUsers.ProhibitedCharacterContained
+            Core.Const.MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列
             );
             return false;
         }
@@ -301,7 +301,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
         {
             controllerOfDialog.ShowDialogAndWriteLog(
             this.DialogService,
-            Core.Const.MessagesForUsers.CantStartFromPeriod
+            Core.Const.MessagesForUsers.E_PROB0100_090002__バックアップ設定失敗__ファイル指定失敗_先頭ピリオド
             );
             return false;
         }
@@ -315,7 +315,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
         {
             controllerOfDialog.ShowDialogAndWriteLog(
             this.DialogService,
-            Core.Const.MessagesForUsers.TooLongErrorMessage
+            Core.Const.MessagesForUsers.E_PROB0100_090003__バックアップ設定失敗__ファイル指定失敗_ファイル名文字数超過
             );
 
             return false;
@@ -508,7 +508,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
                     var controllerOfDialog = new GalmeRen.Controllers.MessageDialog.MessageDialogController(this.InjectionModel);
                     controllerOfDialog.ShowDialogAndWriteLog(
                         this.DialogService,
-                        Core.Const.MessagesForUsers.FailedToGetConfigingDestinationMessage
+                        Core.Const.MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                     this.BackupDestFolderName.Value = System.Environment.MachineName;
                 }
@@ -553,14 +553,14 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
             {
                 controllerOfDialog.ShowDialogAndWriteLog(
                     this.DialogService,
-                    Core.Const.MessagesForUsers.WarningDialog_NoSecurityFolderAccess_UserId
+                    Core.Const.MessagesForUsers.W_COMMON_070001__自動バックアップ設定__セキュリティフォルダへのアクセス権限なし
                     );
             }
             else
             {
                 controllerOfDialog.ShowDialogAndWriteLog(
                     this.DialogService,
-                    Core.Const.MessagesForUsers.WarningDialog_NoSecurityFolderAccess_GakuenId
+                    Core.Const.MessagesForUsers.W_COMMON_070001__自動バックアップ設定__セキュリティフォルダへのアクセス権限なし
                     );
             }
             return false;

@@ -291,13 +291,13 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             var results = await Task.WhenAll(tasks);
 
             // 全ての自動バックアップの状態が正常な場合のみ追加可能
-            if (results.All(x => x == EachAutoBackupStatusCode.Normal))
+            if (results.All(x => x == EachAutoBackupStatusCode.None))
             {
                 //ドライブからリネーム、移動しているかをチェック
                 if (!await _IsConnectableNetworkDrive()) return;
 
                 // 追加の確認ダイアログを表示
-                var result = messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CONFIRM_ADD_AUTO_BACKUP_FOLDERS, prevMessage: null, prevException: null);
+                var result = messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROB0110_090004__バックアップ設定確認__バックアップ対象フォルダの追加);
                 if (result == ButtonResult.Yes)
                 {
                     try
@@ -319,14 +319,14 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                         LogSingleton.Instance.Error(ex);
 
                         // バックアップ条件の追加に失敗したら失敗ダイアログを表示
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SAVE_BACKUP_SETTING_FAILED, prevMessage: null, prevException: null);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                     }
                 }
             }
             else
             {
                 // 1つでもバックアップ不可の自動バックアップがあったら追加できない旨を表示
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.DO_NOT_ADD_AUTO_BACKUP_FOLDER, prevMessage: null, prevException: null);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
             }
         }
 
@@ -352,13 +352,13 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                 {
                     case DriveType.NoRootDirectory:
                     case DriveType.Unknown:
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ND_INCORECT_FOLDER, prevMessage: null, prevException: null);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                         return false;
                     case DriveType.Network:
                         //ネットワークドライブならパスの判定が必要
                         if (string.IsNullOrEmpty(NetworkDriveUtil.GetUniversalName(driveLetter + ":\\")))
                         {
-                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ND_STATE_ERROR, prevMessage: null, prevException: null);
+                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090054__ネットワークドライブ接続__ドライブのUNCパス名が取得できない);
                             return false;
                         }
                         break;
@@ -370,7 +370,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ND_INCORECT_FOLDER, prevMessage: null, prevException: null);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                 return false;
             }
 
@@ -437,7 +437,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                         // The failed source is kept so the next attempt tries the same source
                         // again.
                         _prevNetworkFolder = backupSource;
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.NETWORK_DRIVE_MOUNT_ERROR, prevMessage: null, prevException: null);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090050__ネットワークドライブのユーザ名またはパスワードが間違えている場合);
                         return false;
                     }
                 }
@@ -603,16 +603,16 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             var backupSourceList = _GetBackupSourceList();
 
             // バリデーションチェック
-            if (!(_ValidateFilePath(filePath, _IsPathTooLong, MessagesForUsers.THE_PATH_TOO_LONG)
-            && _ValidateFilePath(filePath, _IsUserFolder, MessagesForUsers.USER_FOLDER_SELECTED)
-            && _ValidateFilePath(filePath, _IsDrive, MessagesForUsers.THERE_IS_NO_PARENT_FOLDER)
-            && _ValidateFilePath(filePath, _IsProgramFilesFolder, MessagesForUsers.PROGRAM_FILES_FOLDER_SELECTED)
-            && _ValidateFilePath(filePath, _HasInvalidPathChars, MessagesForUsers.CANT_CHOOSE_FOLDER_BY_INVALID_CHARACTER)
-            && _ValidateFilePath(filePath, _IsStartFromPeriod, MessagesForUsers.CANT_CHOOSE_FOLDER_BY_INVALID_CHARACTER)
-            && _ValidateFilePath(filePath, x => _IsAddedParentFolder(x, backupSourceList), MessagesForUsers.THERE_IS_A_PARENT_FOLDER)
-            && _ValidateFilePath(filePath, x => _IsAddedThisFolder(x, backupSourceList), MessagesForUsers.THERE_IS_A_CHILD_FOLDER)
-            && _ValidateFilePath(filePath, _IsUncPath, MessagesForUsers.THIS_FOLDER_IS_INCORRECT)
-            && _ValidateFilePath(filePath, _IsInvalidFolderName, MessagesForUsers.CANT_CHOOSE_FOLDER_BY_INVALID_FOLDER_NAME))
+            if (!(_ValidateFilePath(filePath, _IsPathTooLong, MessagesForUsers.E_PROB0110_090004__バックアップ設定失敗__ファイル指定失敗_パス長超過)
+            && _ValidateFilePath(filePath, _IsUserFolder, MessagesForUsers.W_PROB0110_090001__バックアップ設定確認__ファイル指定確認)
+            && _ValidateFilePath(filePath, _IsDrive, MessagesForUsers.W_PROB0110_090002__バックアップ設定確認__指定フォルダにドライブが含まれる)
+            && _ValidateFilePath(filePath, _IsProgramFilesFolder, MessagesForUsers.W_PROB0110_090003__バックアップ設定確認__指定フォルダにプログラムが含まれる)
+            && _ValidateFilePath(filePath, _HasInvalidPathChars, MessagesForUsers.E_PROB0100_090001__バックアップ設定失敗__ファイル指定失敗_無効な文字列)
+            && _ValidateFilePath(filePath, _IsStartFromPeriod, MessagesForUsers.E_PROB0100_090002__バックアップ設定失敗__ファイル指定失敗_先頭ピリオド)
+            && _ValidateFilePath(filePath, x => _IsAddedParentFolder(x, backupSourceList), MessagesForUsers.E_PROB0110_090001__バックアップ設定失敗__ファイル指定失敗_指定フォルダの重複)
+            && _ValidateFilePath(filePath, x => _IsAddedThisFolder(x, backupSourceList), MessagesForUsers.E_PROB0110_090002__バックアップ設定失敗__ファイル指定失敗_バックアップ設定済)
+            && _ValidateFilePath(filePath, _IsUncPath, MessagesForUsers.E_PROB0110_090003__バックアップ設定失敗__ネットワークドライブの割り当て設定なし)
+            && _ValidateFilePath(filePath, _IsInvalidFolderName, MessagesForUsers.E_PROB0100_090005__バックアップ元設定__フォルダ名不正))
             || !_IsValidDrive(filePath)
             || !_IsValidUNC(filePath))
             {
@@ -647,7 +647,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             if (condition(filePath))
             {
                 var messageDialogController = new MessageDialogController(InjectionModel);
-                var result = messageDialogController.ShowDialogAndWriteLog(DialogService, message, prevMessage: null, prevException: null);
+                var result = messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                 return message.ButtonType() == DialogButtonType.YesNo && result == ButtonResult.Yes;
             }
             return true;
@@ -771,14 +771,14 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                 {
                     case DriveType.NoRootDirectory:
                     case DriveType.Unknown:
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ND_INCORECT_FOLDER, prevMessage: null, prevException: null);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                         return false;
                 }
             }
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ND_INCORECT_FOLDER, prevMessage: null, prevException: null);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090053__ネットワークドライブ接続__ドライブにアクセスできない);
                 return false;
             }
 
@@ -808,7 +808,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     case DriveType.Network:
                         if (string.IsNullOrEmpty(NetworkDriveUtil.GetUniversalName(driveLetter + ":\\")))
                         {
-                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ND_STATE_ERROR, prevMessage: null, prevException: null);
+                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090054__ネットワークドライブ接続__ドライブのUNCパス名が取得できない);
                             return false;
                         }
                         break;
@@ -907,7 +907,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     {
                         // During initial setup a missing file is expected, so no dialog is shown
                         // and a new file is written without one.
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.BACKUP_SETTING_HAS_NOT_SET_NOT_CALL_HOTLINE, prevMessage: null, prevException: null);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     }
 
                     // ファイルがなければ新規作成する
@@ -918,7 +918,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     LogSingleton.Instance.Error(ex);
 
                     // オブジェクトの形式が古かった旨のエラーダイアログを表示
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.BACKUP_SETTING_HAS_NOT_SET_NOT_CALL_HOTLINE, prevMessage: null, prevException: null);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
 
                     // ファイルがなければ新規作成する
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);

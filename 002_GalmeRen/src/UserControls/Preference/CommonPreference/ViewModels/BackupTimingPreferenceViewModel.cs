@@ -323,7 +323,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     var results = await Task.WhenAll(tasks);
 
                     // 各バックアップ対象において自動バックアップ可能どうかを確認します。
-                    if (results.All(x => x == EachAutoBackupStatusCode.CanAutoBackup))
+                    if (results.All(x => x == EachAutoBackupStatusCode.None))
                     {
                         // The new schedule is written into backupSetting in memory first. It is
                         // saved only if the user confirms at 311.
@@ -332,7 +332,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                         controller.UpdateBackupTiming(backupSetting, this._model);
 
                         // 画面を遷移して良いかどうかを確認
-                        ButtonResult result = messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CompletedButtonConfirm);
+                        ButtonResult result = messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROB0110_090005__バックアップ設定確認__自動バックアップ設定完了確認);
                         // If the user answers anything other than Yes, nothing is saved and the
                         // modal stays open.
                         if (result == ButtonResult.Yes)
@@ -346,7 +346,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     {
                         // If any source cannot be backed up automatically, the modal closes
                         // without saving the new timing.
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CantAtuoBackupError);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
                         ModalDelegateModel.ModalDelegate.Invoke(false);
                     }
                  }
@@ -354,7 +354,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                 {
                     LogSingleton.Instance.Error(e);
                     MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.BackupSourceDirectoryUnauthorized);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROJ0300_110006__アップロード__権限なし);
                 }
 
                 
@@ -408,7 +408,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
 
                 // 完了ボタンが押下された際の確認ダイアログ
                 MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
-                ButtonResult result = messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CompletedButtonConfirm);
+                ButtonResult result = messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROB0110_090005__バックアップ設定確認__自動バックアップ設定完了確認);
                 if (result == ButtonResult.Yes)
                 {
                     // メニュー画面に遷移し、自動アップロード設定内容を登録
@@ -499,11 +499,11 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                 MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
                 if (CoreConstFactory.Const.APP_MODE == AppMode.Pandaria)
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.BackupNotMadeFolderWarning);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_COMMON_070001__自動バックアップ設定__セキュリティフォルダへのアクセス権限なし);
                 }
                 else
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.BackupNotMadeWarning);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_COMMON_070001__自動バックアップ設定__セキュリティフォルダへのアクセス権限なし);
                 }
                 return false;
             }

@@ -166,7 +166,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 				// account exists, else backup-destination setup.
 				if (backupSettingModel.IsInitialized)
 				{
-					RegionManager.RequestNavigate(RegionNames.ContentRegion,
+					RegionManager.RequestNavigate("ContentRegion",
 						"MainMenuView");
 				}
 				else
@@ -176,7 +176,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 						OEMCompanySingleton.Instance.LoadCompanyCode(), InjectionModel.AccountId);
 					if (Directory.Exists(OLD_TOOL_SAVE_PATH))
 					{
-						RegionManager.RequestNavigate(RegionNames.ContentRegion, "OldToolInheritPreferenceView");
+						RegionManager.RequestNavigate("ContentRegion", "OldToolInheritPreferenceView");
 					}
 					else
 					{
@@ -186,7 +186,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 						// first-time setup.
 						navigationParameters.Add("IsInitialSetting", true);
 
-						RegionManager.RequestNavigate(RegionNames.ContentRegion,
+						RegionManager.RequestNavigate("ContentRegion",
 							"BackupDestinationPreferenceView", navigationParameters);
 					}
 				}
@@ -204,7 +204,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 			if (mailAddress.Length > MAIL_ADDRESS_CHARACTER_LIMIT)
 			{
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers.MAIL_ADDRESS_EXCEEDED_MAXIMUM_CHARACTER_COUNT);
+					MessagesForUsers.E_PROA0190_090002__ログイン失敗__端末認証失敗_メールアドレス文字数超過);
 				return false;
 			}
 			else if (!Regex.IsMatch(mailAddress, @"[^\s]+@[^\s]+"))
@@ -259,7 +259,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 				else if (mailAddress != validationMailAddress)
 				{
 					messageDialogController.ShowDialogAndWriteLog(DialogService,
-						MessagesForUsers.DOES_NOT_MATCH_WITH_EMAIL_ADDRESS_ENTERED_FOR_CONFIRMATION);
+						MessagesForUsers.E_PROA0190_090005__ログイン失敗__端末認証失敗_メールアドレスの不一致);
 					return false;
 				}
 				else
@@ -301,7 +301,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 					if (cipheredLoginSettingModel.UncipheredLoginId == mailAddress)
 					{
 						messageDialogController.ShowDialogAndWriteLog(DialogService,
-							MessagesForUsers.CAN_NOT_ENTER_THE_EMAIL_ADDRESS_APPLIED_FOR_USER_REGISTRATION_AGAIN);
+							MessagesForUsers.E_PROA0190_090001__ログイン失敗__メールアドレス登録失敗_メールアドレス登録済);
 						return false;
 					}
 

@@ -132,7 +132,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             if (_IsExecutingOldTool())
             {
                 _dispatcher.Invoke(() =>
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageAppExecuting)
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_LVPROR0100_090003__自動バックアップ設定__既存ツール動作中)
                     );
 
                 return;
@@ -325,7 +325,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
 
                         _dispatcher.Invoke(() =>
                         {
-                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageOldToolInheritFailed);
+                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_000003__設定引継ぎ__設定情報の引き継ぎに失敗);
                             RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                         });
 
@@ -372,7 +372,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                                 _dispatcher.Invoke(() =>
                                 {
                                     IsVisibleErrorMessage.Value = true;
-                                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageOldToolVersionNotSupported);
+                                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090049__引継ぎ処理_対応バージョン未満);
                                     RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
                                 });
 
@@ -630,14 +630,14 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     {
                         _TurnOffAutoBackupForOldTool(settingBasePath);
                         _dispatcher.Invoke(() =>
-                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageOldToolDisableAutoBackupFunction)
+                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_000001__自動バックアップ設定__専用ツールの自動バックアップ設定をOFF)
                             );
                     }
                     catch(Exception ex)
                     {
                         LogSingleton.Instance.Error(ex, LogFilePath, nameof(_OnClickInheritButtonAction), 639, _isForcedOutputLog);
                         _dispatcher.Invoke(() =>
-                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageFailedToStopAutoBackup)
+                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_090004__自動バックアップ設定__専用ツールの自動バックアップ設定をOFFに出来なかった場合)
                             );
                     }
 
@@ -650,7 +650,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                         if (result == -1)
                         {
                             _dispatcher.Invoke(() =>
-                                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageInternalServerError)
+                                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_090003__引継ぎ処理_既存ツールファイル読み込みエラー)
                                 );
                         }
                         else
@@ -658,13 +658,13 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                             if (result > 0)
                             {
                                 _dispatcher.Invoke(() =>
-                                    messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.MessageOldToolTaskSchedulerUnregisterError)
+                                    messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_000001__自動バックアップ設定__タスクスケジューラに登録した自動バックアップの削除に失敗)
                                     );
                             }
                             else
                             {
                                 _dispatcher.Invoke(() =>
-                                    messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.MessageOldToolDisableScheduledTask)
+                                    messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_090005__自動バックアップ設定__専用ツールの自動バックアップタスクスケジューラを削除した場合)
                                     );
                             }
                         }
@@ -673,7 +673,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     {
                         LogSingleton.Instance.Error(ex, LogFilePath, nameof(_OnClickInheritButtonAction), 678, _isForcedOutputLog);
                         _dispatcher.Invoke(() =>
-                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageInternalServerError)
+                            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_090003__引継ぎ処理_既存ツールファイル読み込みエラー)
                             );
                     }
 
@@ -692,7 +692,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
 
                     _dispatcher.Invoke(() =>
                     messageDialogController.ShowDialogAndWriteLog(DialogService,
-                        _inheritResult == InheritResult.Inheritable ? MessagesForUsers.MessageOldToolInheritResult : MessagesForUsers.MessageOldToolDontInheritResult)
+                        _inheritResult == InheritResult.Inheritable ? MessagesForUsers.I_LVPROR0100_090003__引継ぎ処理_設定および履歴データ引き継ぎ処理に成功した場合 : MessagesForUsers.I_LVPROR0100_000002__自動バックアップ設定__設定引継ぎ成功)
                     );
                     
 
@@ -708,7 +708,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     _dispatcher.Invoke(() =>
                     {
                         RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();
-                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageUnexpectedError);
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
                     });
                 }
             });
@@ -819,7 +819,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
 
             _TurnOffAutoBackupForOldTool(settingBasePath);
             _dispatcher.Invoke(() =>
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageOldToolDisableAutoBackupFunction)
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_000001__自動バックアップ設定__専用ツールの自動バックアップ設定をOFF)
                     );
 
             // 旧ツールのタスクスケジューラーを削除
@@ -829,7 +829,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                 if (result == -1)
                 {
                     _dispatcher.Invoke(() =>
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageInternalServerError)
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_090003__引継ぎ処理_既存ツールファイル読み込みエラー)
                     );
                 }
                 else
@@ -837,13 +837,13 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                     if (result > 0)
                     {
                         _dispatcher.Invoke(() =>
-                            messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.MessageOldToolTaskSchedulerUnregisterError)
+                            messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_000001__自動バックアップ設定__タスクスケジューラに登録した自動バックアップの削除に失敗)
                             );
                     }
                     else
                     {
                         _dispatcher.Invoke(() =>
-                            messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.MessageOldToolDisableScheduledTask)
+                            messageDialogController.ShowAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_090005__自動バックアップ設定__専用ツールの自動バックアップタスクスケジューラを削除した場合)
                             );
                     }
                 }
@@ -853,7 +853,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             {
                 LogSingleton.Instance.Error(ex, LogFilePath, nameof(_OnClickDontInheritButtonAction), 870, _isForcedOutputLog);
                 _dispatcher.Invoke(() =>
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.MessageInternalServerError)
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_LVPROR0100_090003__引継ぎ処理_既存ツールファイル読み込みエラー)
                     );
             }
 

@@ -115,7 +115,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
                 LogSingleton.Instance.Error(ex);
 
                 dialogController.ShowDialogAndWriteLog(this.DialogService,
-                    MessagesForUsers.FileNotExistMessageWithOperation);
+                    MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
 
                 settingRepository.SaveDefault(new CipheredConnectSettingModel());
             }
@@ -124,7 +124,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
                 LogSingleton.Instance.Error(ex);
 
                 dialogController.ShowDialogAndWriteLog(this.DialogService,
-                    MessagesForUsers.FileNotExistMessageWithOperation);
+                    MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
 
                 settingRepository.SaveDefault(new CipheredConnectSettingModel());
             }
@@ -221,7 +221,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
 
                     // Saving is allowed only when every source answers Accept; with an empty
                     // source list All returns true.
-                    isNotExecAutoBackup = results.All(x => x == EachAutoBackupStatusCode.Accept);
+                    isNotExecAutoBackup = results.All(x => x == EachAutoBackupStatusCode.None);
                 }
                 catch (RpcException ex)
                 {
@@ -234,7 +234,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
                         MessageDialogController dialogController = new(InjectionModel);
 
                         dialogController.ShowDialogAndWriteLog
-                            (DialogService, MessagesForUsers.InvalidConnectSetting);
+                            (DialogService, MessagesForUsers.E_COMMON_090043__共通__サービスが停止している為設定変更できない);
 
                         return;
                     }
@@ -316,7 +316,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
 
                         MessageDialogController controller = new(InjectionModel);
 
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FileWriteFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
 
                         return;
                     }
@@ -335,20 +335,20 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
                 else
                 {
                     RegionManager.RequestNavigate
-                        ("ContentRegion", nameof(LoginViewName.LoginView));
+                        ("ContentRegion", nameof(Login.Views.LoginView));
                 }
             }
             else
             {
                 messageDialogController.ShowDialogAndWriteLog
-                    (DialogService, MessagesForUsers.AutoBackupIsEnabled);
+                    (DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
             }
         }
         catch (Exception ex)
         {
             LogSingleton.Instance.Error(ex);
 
-            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FileWriteFailed);
+            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
         }
     }
 
@@ -357,10 +357,10 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
     {
         return new[]
             {
-                (new Func<string, bool>(port => Regex.IsMatch(port, @"\D")), MessagesForUsers.PortNotInt)
+                (new Func<string, bool>(port => Regex.IsMatch(port, @"\D")), MessagesForUsers.W_PROF0410_090001__ネットワークのプロキシ設定__ポート番号の不正__半角数字のみ)
                 ,
                 (new Func<string, bool>(port => !ushort.TryParse(port, out ushort _)),
-                    MessagesForUsers.PortInvalidIntRange)
+                    MessagesForUsers.W_PROF0410_090002__ネットワークのプロキシ設定__ポート番号の不正__指定の範囲内のみ)
             }
             .All(x =>
             {
@@ -388,7 +388,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
         }
         else
         {
-            RegionManager.RequestNavigate("ContentRegion", nameof(LoginViewName.LoginView));
+            RegionManager.RequestNavigate("ContentRegion", nameof(Login.Views.LoginView));
         }
     }
 

@@ -76,7 +76,7 @@ public class DifferenceComparisonViewModel : BindableBase, IDisposable, INavigat
             if (value)
             {
                 var controller = new MessageDialogController(InjectionModel);
-                var result = controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.DiffCompareRunNoticeDialog);
+                var result = controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROF0110_090001__差分比較設定__差分比較アップロードをするからしないに切り替え);
                 
                 if (result != ButtonResult.Yes)
                 {
@@ -152,7 +152,7 @@ public class DifferenceComparisonViewModel : BindableBase, IDisposable, INavigat
             // read error dialog.
             var results = await Task.WhenAll(tasks);
             // All on an empty list is true, so with no backup sources the save always goes ahead.
-            var isAllInitial = results.All(x => x == EachAutoBackupStatusCode.INITIAL);
+            var isAllInitial = results.All(x => x == EachAutoBackupStatusCode.None);
             
             if (isAllInitial)
             {
@@ -165,7 +165,7 @@ public class DifferenceComparisonViewModel : BindableBase, IDisposable, INavigat
             }
             else
             {
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.DiffCompareSettingFailedNotAllStatusInitialDialog);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
             }
 
             // The dialog closes whether the save was done or refused, but stays open if an
@@ -175,7 +175,7 @@ public class DifferenceComparisonViewModel : BindableBase, IDisposable, INavigat
         catch (Exception e)
         {
             LogSingleton.Instance.Error(e);
-            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.DiffCompareSettingReadDialog);
+            messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
         }
     }
 
@@ -209,13 +209,13 @@ public class DifferenceComparisonViewModel : BindableBase, IDisposable, INavigat
                 catch (FileNotExistException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.DiffCompareSettingInitializeDialog);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                 }
                 catch (MessagePackSerializationException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.DiffCompareSettingInitializeDialog);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                 }
                 catch (Exception)

@@ -224,7 +224,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             // Saving goes ahead only when every backup source reports Server. If there are no
             // sources, All returns true and the settings are saved. Any other status shows the
             // backing-up message and closes the dialog without saving.
-            if (results.All(x => x == EachAutoBackupStatusCode.Server))
+            if (results.All(x => x == EachAutoBackupStatusCode.None))
             {
                 if (backupSettingModel.ExcludeExtensionList == null)
                 {
@@ -291,14 +291,14 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     LogSingleton.Instance.Error(e);
                     // エラーメッセージを表示
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.UPDATE_SETTING_FAILED);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                     return;
                 }
             }
             else
             {
                 // バックアップ不可能な状態(バックアップ実行中)
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ON_BACKING_UP);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更);
             }
 
             // Reached after a successful save or after the backing-up message. The dialog closes
@@ -414,13 +414,13 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 catch (FileNotExistException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FAILED_READ_BACKUP_SETTING);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                 }
                 catch (MessagePackSerializationException e)
                 {
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FAILED_READ_BACKUP_SETTING);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                 }
                 catch (Exception e)
@@ -547,7 +547,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             // Rejects the input if any one of these characters appears anywhere in it.
             if (illegalChars.Any(x => ManuallyInputExcludeListString.Value.Contains(x)))
             {
-                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ILLEGAL_CHARS_CONTAINED_IN_EXCLUSION_FILE_EXTENSION);
+                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0120_090001__システムエラー__拡張子設定に禁止文字を含む);
                 return false;
             }
 
@@ -556,7 +556,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             // Rejects two commas with only spaces between them, such as ",," or ", ,".
             if (testSpaceCommaRegex.IsMatch(ManuallyInputExcludeListString.Value))
             {
-                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CONSECUTIVE_COMMAS_CONTAINED_IN_EXCLUSION_FILE_EXTENSION);
+                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0120_090002__システムエラー__拡張子設定にカンマが連続で続いている);
                 return false;
             }
 
@@ -565,7 +565,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             // Rejects two periods with only spaces between them, such as ".." or ". .".
             if (testConsecutivePeriodRegex.IsMatch(ManuallyInputExcludeListString.Value))
             {
-                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.CONSECUTIVE_PERIODS_CONTAINED_IN_EXCLUSION_FILE_EXTENSION);
+                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0120_090003__システムエラー__拡張子設定にドットが連続で続いている);
                 return false;
             }
 
@@ -581,7 +581,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 // Each entry is limited on its own as well as by the totals below.
                 if (trimmedExtension.Length > Core.Const.CoreConstFactory.Const.MAX_PATH_LENGTH)
                 {
-                    c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.EXCLUSION_FILE_EXTENSION_LENGTH_OVER);
+                    c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0120_090004__システムエラー__カンマ間の文字列の文字数が261文字以上存在している);
                     return false;
                 }
 
@@ -609,7 +609,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             // save time. The limits are 100 entries and 400 characters including commas.
             if (registCount > MAX_EXTENSION_COUNT || registChars > MAX_EXTENSION_LENGTH)
             {
-                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.EXTENSION_EXCLUSION_OVER);
+                c.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0120_090005__システムエラー__除外ファイル拡張子設定が登録上限を超えている);
                 return false;
             }
 

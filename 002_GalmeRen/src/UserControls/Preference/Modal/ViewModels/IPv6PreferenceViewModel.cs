@@ -188,11 +188,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                     if (result.IsSuccess)
                     {
                         IsEnabledIPv6Setting.Value = true;
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SetIPv6Success);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_PROA0260_090001__接続設定__IPv6アドレス設定完了);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SetIPv6Failed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
                 }
                 catch (Exception ex)
@@ -207,7 +207,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             }
             else
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SetIPv6Failed);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
             }
         }
 
@@ -242,11 +242,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -258,11 +258,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -274,11 +274,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -290,11 +290,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;

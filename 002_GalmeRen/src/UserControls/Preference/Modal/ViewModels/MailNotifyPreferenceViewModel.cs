@@ -310,14 +310,14 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     // メール通知設定ファイル読み込みの読み込みが失敗した場合
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ReadSetting);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     notifySettingModelRepository.SaveDefault(new CipheredNotifySettingModel(), InjectionModel.AccountId);
                 }
                 catch (MessagePackSerializationException e)
                 {
                     // メール通知設定ファイル読み込みの読み込みが失敗した場合
                     LogSingleton.Instance.Error(e);
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ReadSetting);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗);
                     notifySettingModelRepository.SaveDefault(new CipheredNotifySettingModel(), InjectionModel.AccountId);
                 }
                 catch (Exception)
@@ -422,7 +422,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 LogSingleton.Instance.Error(e);
                 // Other load errors are reported, but the save still continues. It then runs with
                 // whatever notifyModel and backupSetting hold at this point.
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SaveSetting);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
             }
 
             #region 整合性チェック
@@ -436,7 +436,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             var results = await Task.WhenAll(tasks);
             // All() is true for an empty list, so having no backup sources counts as consistent
             // and the settings are saved.
-            if (results.All(x => x == EachAutoBackupStatusCode.OK))
+            if (results.All(x => x == EachAutoBackupStatusCode.None))
             {
                 // ---「メール通知設定（メール通知設定ファイル）」作成・設定---
                 notifyModel.SetServerNameWithCipher(ServerName.Value);
@@ -461,25 +461,25 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                     // alerts were already on, nothing is logged.
                     notifyModel.IsEnableMailNotify = true;
 
-                    LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.MailSettingIsAutoRelease));
+                    LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.I_COMMON_090003__自動バックアップ設定__通知をONに設定));
                 }
 
                 try
                 {
                     repository.SaveDefault(notifyModel, InjectionModel.AccountId);
-                    LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.SettingSaved));
+                    LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.I_COMMON_090005__自動バックアップ設定__設定完了ボタンを押下));
                 }
                 catch (Exception e)
                 {
                     LogSingleton.Instance.Error(e);
                     // A write failure is shown to the user, and the dialog is still closed below.
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SaveSetting);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗);
                 }
             }
             else
             {
                 // 整合性エラー
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.IntegrityErrorFailedSaveSetting);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_070002__メール通知設定__テストメール未送信のため保存不可);
             }
 
             // 処理完了を伝える
@@ -551,7 +551,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
 
                 var progressParam = new NavigationParameters();
                 progressParam.Add("Message", "テストメール送信中");
-                RegionManager.RequestNavigate("ProgressRegion", nameof(Views.Main.ProgressRingView), progressParam);
+                RegionManager.RequestNavigate("ProgressRegion", nameof(ProgressRing.Views.ProgressRingView), progressParam);
 
                 // The buttons are locked while the mail is being sent, so neither a second test
                 // nor a save can start during the send. The finally block unlocks them.
@@ -567,15 +567,15 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 var sendResult = await controller.SendTestMail(notifyModel, connectSetting);
                 if (sendResult)
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SuccessTestMail);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_PROF0210_090002__自動バックアップ設定__テストメール送信完了_設定完了ボタン通知);
 
-                    LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.SuccessTestMailSentForManual));
+                    LogSingleton.Instance.Info(MessagesForUsersExtension.GenerateMessage(MessagesForUsers.I_PROF0210_090001__自動バックアップ設定__テストメール送信完了));
 
                     IsEnableSaveButton.Value = true;
                 }
                 else
                 {
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FailedTestMail);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
 
                     IsEnableSaveButton.Value = false;
                 }
@@ -584,7 +584,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             {
                 // 認証（接続）失敗の場合
                 LogSingleton.Instance.Error(ex);
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FailedAuthenticationTestMail);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_140003__メール送信失敗__認証失敗);
 
                 IsEnableSaveButton.Value = false;
             }
@@ -598,12 +598,12 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                     (ex.InnerException.GetType() == typeof(SocketException)))
                 {
                     // メールサーバ接続失敗の場合
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FailedConnectionTestMail);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090045__メール送信失敗__メール送信中に送信完了前に通信が切断);
                 }
                 else
                 {
                     // その他の場合
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FailedTestMail);
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
                 }
 
                 IsEnableSaveButton.Value = false;
@@ -659,28 +659,28 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 string.IsNullOrEmpty(port))
             {
                 // Missing input reuses the test-failure message rather than a separate one.
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.FailedTestMail);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090044__メール送信失敗__メール送信時の例外を検知);
 
                 return false;
             }
             // 送信元アドレスがフォーマット不正の場合
             if (!_IsValidMailAddress(sendFromAddress))
             {
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.IncorrectSetting);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0210_090001__自動バックアップ設定__メールアドレス形式が不一致);
 
                 return false;
             }
             // 送信先アドレス１がフォーマット不正の場合
             if (!string.IsNullOrEmpty(sendToAddress1) && !_IsValidMailAddress(sendToAddress1))
             {
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.IncorrectSetting);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0210_090001__自動バックアップ設定__メールアドレス形式が不一致);
 
                 return false;
             }
             // 送信先アドレス２がフォーマット不正の場合
             if (!string.IsNullOrEmpty(sendToAddress2) && !_IsValidMailAddress(sendToAddress2))
             {
-                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.IncorrectSetting);
+                messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.W_PROF0210_090001__自動バックアップ設定__メールアドレス形式が不一致);
 
                 return false;
             }

@@ -42,15 +42,15 @@ public class BackupListItemModel
     public ReactivePropertySlim<bool> IsShowProgressBar { get; set; } = new ReactivePropertySlim<bool>(false);
 
     public ReactivePropertySlim<EachAutoBackupStatusCode> StatusCode { get; } =
-        new ReactivePropertySlim<EachAutoBackupStatusCode>(EachAutoBackupStatusCode.INITIAL)
+        new ReactivePropertySlim<EachAutoBackupStatusCode>(EachAutoBackupStatusCode.None)
         {
-            Value = EachAutoBackupStatusCode.INITIAL
+            Value = EachAutoBackupStatusCode.None
         };
     
     public string ClientAutoBackupId = "";
     
     /// <summary>
-    /// The status argument is never read, so StatusCode starts at INITIAL until Update runs.
+    /// The status argument is never read, so StatusCode starts at None until Update runs.
     /// </summary>
     public BackupListItemModel(string path, bool isEnableDirectlyUnderTheFolder, string clientAutoBackupId, string status)
     {
@@ -84,38 +84,38 @@ public static class BackupListItemModelExtension
             // A status not listed here changes StatusCode but leaves the flags as they were.
             switch (result.Status)
             {
-                case EachAutoBackupStatusCode.INITIAL:
+                case EachAutoBackupStatusCode.None:
                     model.IsRunningAutoBackup.Value = false;
                     model.IsShowResumeAutoBackupBtn.Value = false;
                     model.IsShowPauseAutoBackupBtn.Value = false;
                     model.IsShowProgressBar.Value = false;
                     break;
-                case EachAutoBackupStatusCode.FILE_SCANNING:
+                case EachAutoBackupStatusCode.Preparing:
                     model.IsRunningAutoBackup.Value = true;
                     model.IsShowResumeAutoBackupBtn.Value = false;
                     model.IsShowPauseAutoBackupBtn.Value = true;
                     model.IsShowProgressBar.Value = true;
                     break;
-                case EachAutoBackupStatusCode.LOADING_INFO:
+                case EachAutoBackupStatusCode.Running:
                     model.IsRunningAutoBackup.Value = true;
                     model.IsShowResumeAutoBackupBtn.Value = false;
                     model.IsShowPauseAutoBackupBtn.Value = true;
                     model.IsShowProgressBar.Value = true;
                     break;
-                case EachAutoBackupStatusCode.UPLOADING:
+                case EachAutoBackupStatusCode.Waiting:
                     model.IsRunningAutoBackup.Value = true;
                     model.IsShowResumeAutoBackupBtn.Value = false;
                     model.IsShowPauseAutoBackupBtn.Value = false;
                     model.IsShowProgressBar.Value = true;
                     break;
-                case EachAutoBackupStatusCode.FINALIZATION:
+                case EachAutoBackupStatusCode.Pausing:
                     model.IsRunningAutoBackup.Value = true;
                     model.IsShowResumeAutoBackupBtn.Value = false;
                     model.IsShowPauseAutoBackupBtn.Value = false;
                     model.IsShowProgressBar.Value = true;
                     break;
-                // WAITING is the only state that shows both the resume and pause buttons.
-                case EachAutoBackupStatusCode.WAITING:
+                // Paused is the only state that shows both the resume and pause buttons.
+                case EachAutoBackupStatusCode.Paused:
                     model.IsRunningAutoBackup.Value = true;
                     model.IsShowResumeAutoBackupBtn.Value = true;
                     model.IsShowPauseAutoBackupBtn.Value = true;

@@ -229,7 +229,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                     {
                         _ = messageDialogController.ShowDialogAndWriteLog(
                             _dialogService
-                            , MessagesForUsers.PleaseRetryAfterBackupIsCompleted
+                            , MessagesForUsers.E_LVPROF0100_090001__データ補正中に手動バックアップを実行した場合
                             );
                         return;
                     }
@@ -244,7 +244,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 {
                     _ = messageDialogController.ShowDialogAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupDestIsWhiteSpace
+                        , MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                     return;
                 }
@@ -259,11 +259,11 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
 
                 var results = await Task.WhenAll(tasks);
 
-                if (!results.All(x => x == EachAutoBackupStatusCode.Backuped))
+                if (!results.All(x => x == EachAutoBackupStatusCode.None))
                 {
                     _ = messageDialogController.ShowDialogAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupSourceNowSaveBackup
+                        , MessagesForUsers.E_PROJ0000_100005__サービス機能__自動バックアップ中メッセージ
                         );
                     return;
                 }
@@ -301,7 +301,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 {
                     _ = messageDialogController.ShowDialogAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupDestIsWhiteSpace
+                        , MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                     return;
                 }
@@ -314,7 +314,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                         Application.Current.Dispatcher.Invoke(() =>
                         messageDialogController.ShowDialogAndWriteLog(
                             _dialogService
-                            , MessagesForUsers.BackupHasBeenSuspended
+                            , MessagesForUsers.I_COMMON_000001__自動バックアップキャンセル__自動バックアップキャンセル処理中
                             )
                     ));
 #pragma warning restore 4014
@@ -364,14 +364,14 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 {
                     messageDialogController.ShowAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupSourceNowSaveBackup
+                        , MessagesForUsers.E_PROJ0000_100005__サービス機能__自動バックアップ中メッセージ
                         );
                 }
                 else if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.BackupDestWhiteSpace)
                 {
                     messageDialogController.ShowAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupDestIsWhiteSpace
+                        , MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                 }
 
@@ -442,9 +442,9 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
 
                 // Every source, not just this one, must be Backuped before removal is offered. An
                 // empty list passes this test.
-                if (results.All(x => x == EachAutoBackupStatusCode.Backuped))
+                if (results.All(x => x == EachAutoBackupStatusCode.None))
                 {
-                    MessagesForUsers message = MessagesForUsers.RemoveBackupSettingConfirmation;
+                    MessagesForUsers message = MessagesForUsers.W_PROF0100_000001__バックアップフォルダ指定解除__バックアップフォルダ指定解除;
 
                     MessageDialogController controller = new MessageDialogController(_injectionModel);
 
@@ -470,14 +470,14 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                             LogSingleton.Instance.Error(ex);
                             messageDialogController.ShowDialogAndWriteLog(
                                 _dialogService
-                                , MessagesForUsers.SavingBackupSetting
+                                , MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗
                                 );
                         }
                     }
                 }
                 else
                 {
-                    MessagesForUsers message = MessagesForUsers.BackupSettingItemIsRunningBackup;
+                    MessagesForUsers message = MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更;
                     _ = messageDialogController.ShowDialogAndWriteLog(_dialogService, message);
                 }
             }
