@@ -1,26 +1,40 @@
 // Stand-in for Microsoft.Xaml.Behaviors.Wpf (Microsoft.Xaml.Behaviors: EventTrigger, TriggerAction), not
 // served by any registry here.
-using System.Collections.ObjectModel;
 using System.Reflection;
+using System.Windows;
+using System.Windows.Markup;
 
 namespace Microsoft.Xaml.Behaviors;
 
-public abstract class TriggerAction
+/// <summary>Freezable, so that bindings in an action reach the DataContext of the element it is attached to.</summary>
+public abstract class TriggerAction : Freezable
 {
     protected internal abstract void Invoke(object parameter);
 }
 
 /// <summary>Listens to the named event of the object it is attached to and runs its actions.</summary>
-public class EventTrigger(string eventName)
+[ContentProperty(nameof(Actions))]
+public class EventTrigger : Freezable
 {
+    private static readonly DependencyProperty ActionsProperty = DependencyProperty.Register(
+        "ShadowActions", typeof(FreezableCollection<TriggerAction>), typeof(EventTrigger));
+
     private object _source;
     private Delegate _handler;
 
-    public Collection<TriggerAction> Actions { get; } = new();
+    public EventTrigger() => SetValue(ActionsProperty, new FreezableCollection<TriggerAction>());
+
+    public EventTrigger(string eventName) : this() => EventName = eventName;
+
+    public string EventName { get; set; }
+
+    public FreezableCollection<TriggerAction> Actions => (FreezableCollection<TriggerAction>)GetValue(ActionsProperty);
+
+    protected override Freezable CreateInstanceCore() => new EventTrigger();
 
     public void Attach(object source)
     {
-        var info = source.GetType().GetEvent(eventName) ?? throw new ArgumentException($"{source.GetType()} has no event {eventName}.");
+        var info = source.GetType().GetEvent(EventName) ?? throw new ArgumentException($"{source.GetType()} has no event {EventName}.");
         // Any event whose arguments derive from EventArgs binds to OnSourceEvent.
         var onSourceEvent = typeof(EventTrigger).GetMethod(nameof(OnSourceEvent), BindingFlags.NonPublic | BindingFlags.Instance);
         _handler = Delegate.CreateDelegate(info.EventHandlerType, this, onSourceEvent);
@@ -30,7 +44,7 @@ public class EventTrigger(string eventName)
 
     public void Detach()
     {
-        _source?.GetType().GetEvent(eventName).RemoveEventHandler(_source, _handler);
+        _source?.GetType().GetEvent(EventName).RemoveEventHandler(_source, _handler);
         _source = null;
     }
 

@@ -16,6 +16,7 @@ public enum ButtonResult
     Cancel,
     Yes,
     No,
+    Abort,
 }
 
 public interface IDialogParameters

@@ -123,6 +123,16 @@ namespace GalmeRen.Core.Const
         /// VPN版
         /// </summary>
         VPN = 3,
+
+        // issue 7 (GUI 002): 画面が分岐に使う他の版。この製品の APP_MODE にはならない
+        FormalUser = 701,
+        Storage = 702,
+        CaltevexEastBusiness = 703,
+        ScheduleTaskService = 704,
+        Pandaria = 705,
+        Expert = 706,
+        GAKUENID_MODE = 707,
+        GakunaviMode = 708,
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using GalmeRen.API.Models;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Controllers.Service;
 using GalmeRen.Core.Const;

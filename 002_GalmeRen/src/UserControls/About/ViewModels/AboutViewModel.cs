@@ -1,6 +1,5 @@
 using GalmeRen.API.Const;
 using GalmeRen.API.Models;
-using GalmeRen.Commanders;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Utils;

@@ -7,7 +7,6 @@ using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
 using GalmeRen.API.Repositories.ExternalInformation;
-using GalmeRen.Core.Const.CoreConstFactory;
 using Google.Protobuf.WellKnownTypes;
 using MessagePack;
 using Prism.Mvvm;

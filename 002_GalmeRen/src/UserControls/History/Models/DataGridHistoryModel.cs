@@ -159,24 +159,24 @@ namespace GalmeRen.UserControls.History.Models
             // final Status.
             if (model.DiffCompareDeleteIsCancelled)
             {
-                Status = BackupHistoryStatus.Error;
+                Status = BackupHistoryStatus.Incompleted;
                 StatusForView = Status.GetDescription();
-                ErrorStatus = BackupHistoryErrorStatus.CancelledDeleteObjectFinding;
+                ErrorStatus = BackupHistoryErrorStatus.Cancelled;
                 ErrorStatusForView = $"({ErrorStatus.GetDescription()})";
             }
 
             // A job still waiting to start has no meaningful start time, so BeginTime stays null.
-            if (Status != BackupHistoryStatus.InitialWaiting)
+            if (Status != BackupHistoryStatus.Preparationing)
             {
                 BeginTime = model.BeginTime.ToLocalTime().ToString();
             }
             // An end time is shown only for finished states. Dates up to 1900-01-01 are treated as
             // unset.
-            if (Status != BackupHistoryStatus.Processed
-                && Status != BackupHistoryStatus.InitialWaiting
-                && Status != BackupHistoryStatus.Processing
-                && Status != BackupHistoryStatus.Queue
-                && Status != BackupHistoryStatus.Blocked
+            if (Status != BackupHistoryStatus.Pausing
+                && Status != BackupHistoryStatus.Preparationing
+                && Status != BackupHistoryStatus.Running
+                && Status != BackupHistoryStatus.Waiting
+                && Status != BackupHistoryStatus.Paused
                 && Status != BackupHistoryStatus.Waiting
                 && model.EndTime > new DateTime(1900, 1, 1))
             {
@@ -185,7 +185,7 @@ namespace GalmeRen.UserControls.History.Models
 
             // Sizes and counts are left null while a job is waiting, so the grid shows them blank
             // instead of zero.
-            if (Status != BackupHistoryStatus.InitialWaiting && Status != BackupHistoryStatus.Waiting)
+            if (Status != BackupHistoryStatus.Preparationing && Status != BackupHistoryStatus.Waiting)
             {
                 TotalFileSize = model.TotalFileSize.ToString();
                 DeletedFileSize = model.DeletedFileSize.ToString();
@@ -428,10 +428,10 @@ namespace GalmeRen.UserControls.History.Models
         /// エラーCSVファイルパスリンクの状態
         /// </summary>
         /// <value></value>
-        public bool IsLinkable { get => Status != BackupHistoryStatus.Processed
-                && Status != BackupHistoryStatus.InitialWaiting
-                && Status != BackupHistoryStatus.Blocked
-                && Status != BackupHistoryStatus.Queue
+        public bool IsLinkable { get => Status != BackupHistoryStatus.Pausing
+                && Status != BackupHistoryStatus.Preparationing
+                && Status != BackupHistoryStatus.Paused
+                && Status != BackupHistoryStatus.Waiting
                 && Status != BackupHistoryStatus.Waiting; }
 
         /// <summary>

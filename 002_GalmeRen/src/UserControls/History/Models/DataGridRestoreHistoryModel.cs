@@ -200,7 +200,7 @@ namespace GalmeRen.UserControls.History.Models
         /// <summary>
         /// エラーCSVファイルパスリンクの状態
         /// </summary>
-        public bool IsLinkable { get => Status != RestoreResultStatus.InitialWaiting && Status != RestoreResultStatus.Copying; }
+        public bool IsLinkable { get => Status != RestoreResultStatus.Preparing && Status != RestoreResultStatus.Running; }
         #endregion
 
         #region constructor
@@ -244,7 +244,7 @@ namespace GalmeRen.UserControls.History.Models
             // BeginTime is shown without local-time conversion, unlike the backup rows, and it is
             // set even while the restore is waiting.
             BeginTime = model.BeginTime.ToString();
-            if (Status != RestoreResultStatus.InitialWaiting && Status != RestoreResultStatus.Copying)
+            if (Status != RestoreResultStatus.Preparing && Status != RestoreResultStatus.Running)
             {
                 // An end time is shown only once the job is past waiting or copying. Dates up to
                 // 1900-01-01 are treated as unset.

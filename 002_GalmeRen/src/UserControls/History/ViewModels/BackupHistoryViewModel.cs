@@ -632,11 +632,11 @@ namespace GalmeRen.UserControls.History.ViewModels
             // the listed ones.
             if (model != null
                 && !String.IsNullOrWhiteSpace(model.Id)
-                && model.Status != BackupHistoryStatus.Insufficient
-                && model.Status != BackupHistoryStatus.IncorrectDestination
-                && model.Status != BackupHistoryStatus.Failed
-                && model.Status != BackupHistoryStatus.Timeout
-                && model.Status != BackupHistoryStatus.Success
+                && model.Status != BackupHistoryStatus.NotExecute
+                && model.Status != BackupHistoryStatus.NotExecute
+                && model.Status != BackupHistoryStatus.NotExecute
+                && model.Status != BackupHistoryStatus.NotExecute
+                && model.Status != BackupHistoryStatus.NotExecute
                 )
             {
                 this._model.SelectedItem = model;

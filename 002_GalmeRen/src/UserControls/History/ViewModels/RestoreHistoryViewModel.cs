@@ -341,16 +341,16 @@ namespace GalmeRen.UserControls.History.ViewModels
                     foreach (var history in histories)
                     {
                         // 実行状態を再チェック（復帰対応のため）
-                        if (res.Status != CurrentRestoreResult.Types.EnumRestoreStatusCode.NotRunning &&
+                        if (res.Status != CurrentRestoreResult.Types.EnumRestoreStatusCode.None &&
                         history.RestoreId.ToString().Equals(res.CurrentRestoredId))
                         {
                             // The job the service reports as running is shown as Copying unless it
                             // is already Copying or waiting to start, so a job that was resumed is
                             // marked as running again.
-                            if (history.ResultStatus != Core.Const.RestoreResultStatus.Copying
-                            && history.ResultStatus != Core.Const.RestoreResultStatus.InitialWaiting)
+                            if (history.ResultStatus != Core.Const.RestoreResultStatus.Running
+                            && history.ResultStatus != Core.Const.RestoreResultStatus.Preparing)
                             {
-                                history.ResultStatus = Core.Const.RestoreResultStatus.Copying;
+                                history.ResultStatus = Core.Const.RestoreResultStatus.Running;
                             }
                         }
                         else
@@ -358,10 +358,10 @@ namespace GalmeRen.UserControls.History.ViewModels
                             // A row still recorded as Copying or waiting to start, which the
                             // service does not report as running, is shown as Canceling. Only the
                             // displayed status changes here.
-                            if (history.ResultStatus == Core.Const.RestoreResultStatus.Copying ||
-                            history.ResultStatus == Core.Const.RestoreResultStatus.InitialWaiting)
+                            if (history.ResultStatus == Core.Const.RestoreResultStatus.Running ||
+                            history.ResultStatus == Core.Const.RestoreResultStatus.Preparing)
                             {
-                                history.ResultStatus = Core.Const.RestoreResultStatus.Canceling;
+                                history.ResultStatus = Core.Const.RestoreResultStatus.Canceled;
                             }
                         }
 
@@ -391,8 +391,8 @@ namespace GalmeRen.UserControls.History.ViewModels
             // after opening a detail, so resetting the selection does not open the dialog again.
             // Running and not-yet-started jobs have no detail view.
             if (model == null || string.IsNullOrWhiteSpace(model.Id)
-                || model.Status == Core.Const.RestoreResultStatus.Copying
-                || model.Status == Core.Const.RestoreResultStatus.InitialWaiting)
+                || model.Status == Core.Const.RestoreResultStatus.Running
+                || model.Status == Core.Const.RestoreResultStatus.Preparing)
             {
                 return;
             }

@@ -400,10 +400,10 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             InternetProtocolType.Value = connectSetting.InternetProtocol;
 
             // 接続先設定に未設定または範囲外の値が設定されている場合は初期値に切り替える
-            if (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.None
+            if (connectSetting.InternetProtocol == default(GalmeRen.API.Const.InternetProtocolType)
                 || (int)connectSetting.InternetProtocol > 5)
             {
-                // A stored protocol of None, or any value of 6 or more, is replaced with the
+                // An unset protocol (0), or any value of 6 or more, is replaced with the
                 // initial protocol and saved back. Such a value therefore never reaches the login
                 // call.
                 connectSetting.InternetProtocol = InitialInternetProtocolTypeFactory.Create();
@@ -804,21 +804,21 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
 
                 // 選択されたログイン方法とアカウントのプランが一致しない場合
                 if ((connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.IPv4 &&
-                        loginResponse.PROPlanType == ProPlanType.Pro)
-                    || (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.Internet &&
-                        loginResponse.PROPlanType != ProPlanType.Pro))
+                        loginResponse.PROPlanType == ProPlanType.AiO)
+                    || (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.AiO_Internet &&
+                        loginResponse.PROPlanType != ProPlanType.AiO))
                 {
-                    // The chosen login method does not fit the plan: either a Pro account signed
-                    // in with IPv4, or a non-Pro account signed in with Internet. The injected
-                    // account id is cleared and the saved method is switched, Pro to OtherThanAiO
-                    // and all others to IPv6. The user is then sent back to sign in again.
+                    // The chosen login method does not fit the plan: either an AiO-plan account
+                    // signed in with IPv4, or another account signed in with AiO_Internet. The
+                    // injected account id is cleared and the saved method is switched, AiO to
+                    // AiO_Network and all others to IPv6. The user is then sent back to sign in again.
                     InjectionModel.AccountId = string.Empty;
                     controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン);
                     if (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.IPv4
-                        && loginResponse.PROPlanType == ProPlanType.Pro)
+                        && loginResponse.PROPlanType == ProPlanType.AiO)
                     {
                         // PROプランのアカウントが入力された場合
-                        connectSetting.InternetProtocol = GalmeRen.API.Const.InternetProtocolType.OtherThanAiO;
+                        connectSetting.InternetProtocol = GalmeRen.API.Const.InternetProtocolType.AiO_Network;
                     }
                     else
                     {
@@ -852,16 +852,16 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
 
                 // 認証タイプを判定
                 if (InternetProtocolType.Value == GalmeRen.API.Const.InternetProtocolType.IPv4
-                    || InternetProtocolType.Value == GalmeRen.API.Const.InternetProtocolType.OtherThanAiO
-                    || InternetProtocolType.Value == GalmeRen.API.Const.InternetProtocolType.Internet)
+                    || InternetProtocolType.Value == GalmeRen.API.Const.InternetProtocolType.AiO_Network
+                    || InternetProtocolType.Value == GalmeRen.API.Const.InternetProtocolType.AiO_Internet)
                 {
                     // 端末認証の接続方式の場合は端末認証
-                    InjectionModel.AuthType = AuthenticationType.Terminal;
+                    InjectionModel.AuthType = AuthenticationType.TerminalAuth;
                 }
                 else
                 {
                     // それ以外の場合は回線認証
-                    InjectionModel.AuthType = AuthenticationType.Line;
+                    InjectionModel.AuthType = AuthenticationType.LineAuth;
                 }
 
                 // インターネット接続選択値を保存
@@ -958,7 +958,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
 
                 // 認証タイプが端末認証の場合
-                if (InjectionModel.AuthType == AuthenticationType.Terminal)
+                if (InjectionModel.AuthType == AuthenticationType.TerminalAuth)
                 {
                     // 端末認証IDを取得できなかった場合
                     if (!accountConnectSettingModel.HasTerminalAuthId())
@@ -1004,7 +1004,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                                 LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                                 if (ex.StatusCode == HttpStatusCode.Unauthorized)
                                 {
-                                    if (ex.XFBSErrorCode == XFBSErrorCode.TerminalAuthKeyInconsistency)
+                                    if (ex.XFBSErrorCode == XFBSErrorCode._66_WrongTerminalKey)
                                     {
                                         if (CoreConstFactory.Const.APP_MODE != GalmeRen.Core.Const.AppMode.OEM)
                                         {
@@ -1025,7 +1025,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                                             return;
                                         }
                                     }
-                                    else if (ex.XFBSErrorCode == XFBSErrorCode.TerminalAuthKeyNotFound)
+                                    else if (ex.XFBSErrorCode == XFBSErrorCode._42_NonTerminalKey)
                                     {
                                         var param = new NavigationParameters();
                                         param.Add("IsAgreedImportantSubject", loginResponse.IsAgreedImportantSubject);
@@ -1040,7 +1040,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                                 else
                                 {
                                     // "Conflict"かつ"TerminalAuthKeyRegistered"は、既にサーバに認証情報がある場合のエラー。
-                                    if (ex.StatusCode == HttpStatusCode.Conflict && ex.XFBSErrorCode == XFBSErrorCode.TerminalAuthKeyRegistered)
+                                    if (ex.StatusCode == HttpStatusCode.Conflict && ex.XFBSErrorCode == XFBSErrorCode._21_ResourceExist)
                                     {
                                         // 正常とする
                                     }
@@ -1235,20 +1235,20 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             {
                 switch (ex.XFBSErrorCode)
                 {
-                    case XFBSErrorCode.AuthenticationFailed:
+                    case XFBSErrorCode._68_PasswordWrong:
                         message = MessagesForUsers.E_COMMON_090016__ログイン失敗__ログインIDまたはパスワードが誤っている;
                         break;
-                    case XFBSErrorCode.AuthenticationFailedLast:
+                    case XFBSErrorCode._7_NotRegistration:
                         message = MessagesForUsers.E_COMMON_090016__ログイン失敗__ログインIDまたはパスワードが誤っている;
                         break;
 
                     // "XFBS-AuthenticatorValidationValue" エラー処理
-                    case XFBSErrorCode.InconsistencyUserType:
+                    case XFBSErrorCode._38_AuthenticationMode:
                         message = MessagesForUsers.E_COMMON_090023__ログイン失敗__端末認証失敗_ログインIDまたはパスワードの不一致;
                         break;
 
                     // "XFBS-ImageAuthenticationRequireDetection" エラー処理
-                    case XFBSErrorCode.ImageAuthenticationRequireDetection:
+                    case XFBSErrorCode._39_ImageAuthenticationMode:
                         // This shows the captcha area and fetches a new image id for the selected
                         // method. If the fetch fails, the area stays shown and AnErrorOccured is
                         // displayed.
@@ -1308,7 +1308,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         break;
 
                     // "XFBS-ForceImageAuthenticationRequireDetection" エラー処理
-                    case XFBSErrorCode.ForceImageAuthenticationRequireDetection:
+                    case XFBSErrorCode._40_ForceImageMode:
                         // This is handled the same way as the captcha case above; only the log
                         // text differs.
                         LogSingleton.Instance.Debug("強制キャプチャ認証モード開始", isForcedOutputLog: _isForcedOutputLog);
@@ -1367,7 +1367,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         break;
 
                     // "XFBS-AccountLock" エラー処理
-                    case XFBSErrorCode.AccountLock:
+                    case XFBSErrorCode._41_AccountLock:
                         // FBAアカウントがロックされた場合
                         var accountRemainingTime = ex.ResponseHeaders.Where(x => x.Key == "X-FBS-Account-Remaining-Time").FirstOrDefault();
                         // When the remaining-time header is absent, the lookup yields a default
@@ -1385,7 +1385,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
 
                         RegionManager.RequestNavigate("ContentRegion", "LoginLockView", param);
                         break;
-                    case XFBSErrorCode.IncompleteInitialUserRegistration:
+                    case XFBSErrorCode._45_NoProfileInformation:
                         // FormalUser keeps the chosen method. OEM mode is forced to IPv4 and every
                         // other mode to IPv6, and the change is saved so the next attempt uses it.
                         message = MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
@@ -1408,7 +1408,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                                 break;
                         }
                         break;
-                    case XFBSErrorCode.InconsistentInternetConnectDevice:
+                    case XFBSErrorCode._4_InvalidTerminal:
                         message = MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
                         // This code forces IPv4 in every mode and shows the same message as
                         // incomplete registration.
@@ -1416,12 +1416,11 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                         connectSettingRepository.SaveDefault(connectSetting);
                         _UpdateView(GalmeRen.API.Const.InternetProtocolType.IPv4, false);
                         break;
-                    case XFBSErrorCode.InvalidSession:
-                    case XFBSErrorCode.SessionTimeout:
+                    case XFBSErrorCode._36_Unattested:
                         // Session errors show no dialog. The user just ends up back on the login
                         // screen.
                         break;
-                    case XFBSErrorCode.UnsupportedInternetProtocol:
+                    case XFBSErrorCode._12_LineAuthenticationFailure:
                         break;
                     // Code 156 is handled before the switch, which may have set message to
                     // WestLineAuthFailed. This case only keeps that message. Without it, the code
@@ -1442,10 +1441,10 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 switch (ex.XFBSErrorCode)
                 {
 
-                    case XFBSErrorCode.EmailNotEntered:
+                    case XFBSErrorCode._27_Uninputted:
                         message = MessagesForUsers.W_COMMON_070003__ログイン失敗__必須項目が未入力;
                         break;
-                    case XFBSErrorCode.MailAddressNotConfirmed:
+                    case XFBSErrorCode._5_ConflictState:
                         message = MessagesForUsers.W_COMMON_070004__ログイン失敗__メールアドレス未確認;
                         break;
                     default:
@@ -1493,7 +1492,7 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             {
                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090001__通信失敗エラー__通信先サーバーの証明書が発行元不明);
             }
-            else if (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.OtherThanAiO)
+            else if (connectSetting.InternetProtocol == GalmeRen.API.Const.InternetProtocolType.AiO_Network)
             {
                 controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_140001__通信失敗エラー__ネット接続未確立の疑い);
             }
@@ -1730,8 +1729,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
     /// </summary>
     private void _OnClickChangeInternetButtonAction()
     {
-        _UpdateView(GalmeRen.API.Const.InternetProtocolType.Internet, false);
-        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.Internet);
+        _UpdateView(GalmeRen.API.Const.InternetProtocolType.AiO_Internet, false);
+        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.AiO_Internet);
     }
 
     /// <summary>
@@ -1739,8 +1738,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
     /// </summary>
     private void _OnClickChangeNetworkButtonAction()
     {
-        _UpdateView(GalmeRen.API.Const.InternetProtocolType.OtherThanAiO, false);
-        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.OtherThanAiO);
+        _UpdateView(GalmeRen.API.Const.InternetProtocolType.AiO_Network, false);
+        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.AiO_Network);
     }
 
     /// <summary>
@@ -1748,8 +1747,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
     /// </summary>
     private void _OnClickAiOButtonAction()
     {
-        _UpdateView(GalmeRen.API.Const.InternetProtocolType.OtherThanAiO, false);
-        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.OtherThanAiO);
+        _UpdateView(GalmeRen.API.Const.InternetProtocolType.AiO_Network, false);
+        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.AiO_Network);
     }
 
     /// <summary>
@@ -1768,8 +1767,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
     /// </summary>
     private void _OnClickWestAreaButtonAction()
     {
-        _UpdateView(GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN, false);
-        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN);
+        _UpdateView(GalmeRen.API.Const.InternetProtocolType.WestLine, false);
+        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.WestLine);
     }
 
     /// <summary>
@@ -1788,8 +1787,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
     {
         // In Admin mode, the two VPN buttons toggle each other. This one passes false, which hides
         // itself and shows the East button, and the East button passes true to reverse that.
-        _UpdateView(GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN, false);
-        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN);
+        _UpdateView(GalmeRen.API.Const.InternetProtocolType.WestLine, false);
+        _UpdateConnectionSetting(GalmeRen.API.Const.InternetProtocolType.WestLine);
     }
 
     /// <summary>
@@ -1903,37 +1902,37 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
 
         Title.Value = title;
         // 管理者版、IPv6、拠点光回線認証またはVPNの場合IPv6プリファレンス設定リンクを表示する
-        ShouldShowIPv6Setting.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Admin
+        ShouldShowIPv6Setting.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.VPN
             || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.IPv6
-            || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN;
+            || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.WestLine;
         // 以下の場合ギガらくアプリAiO認証ボタンを表示する
         // 通常版且つ、IPv4またはIPv6の場合
-        IsVisibleAiOButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Normal
+        IsVisibleAiOButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.PRO
             && (internetProtocolType == GalmeRen.API.Const.InternetProtocolType.IPv4
                 || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.IPv6);
         // 以下の場合ギガらくアプリAiO認証ボタン以外を表示する
         // 通常版且つ、AiOの接続方式の場合
-        IsVisibleOtherThanAiOButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Normal
-            && (internetProtocolType == GalmeRen.API.Const.InternetProtocolType.OtherThanAiO
-                || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.Internet);
+        IsVisibleOtherThanAiOButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.PRO
+            && (internetProtocolType == GalmeRen.API.Const.InternetProtocolType.AiO_Network
+                || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.AiO_Internet);
         // 以下の場合東エリア回線認証ボタンを表示する
         // 通常版且つ、拠点光回線認証またはVPNの場合
-        IsVisibleEastAreaLineAuthButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Normal
-            && internetProtocolType == GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN;
+        IsVisibleEastAreaLineAuthButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.PRO
+            && internetProtocolType == GalmeRen.API.Const.InternetProtocolType.WestLine;
         // 以下の場合拠点光回線認証ボタンを表示する
         // 通常版且つ、IPv4またはIPv6の場合
-        IsVisibleWestAreaButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Normal
+        IsVisibleWestAreaButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.PRO
             && (internetProtocolType == GalmeRen.API.Const.InternetProtocolType.IPv4
                 || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.IPv6);
         // 管理者版の場合、VPNボタンの表示を切り替える
-        IsVisibleWestAreaVPNButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Admin && shouldShowWestAreaVPN;
+        IsVisibleWestAreaVPNButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.VPN && shouldShowWestAreaVPN;
         // In Admin mode exactly one of the two VPN buttons is visible, and outside Admin mode
         // neither is.
-        IsVisibleEastAreaVPNButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Admin && !shouldShowWestAreaVPN;
+        IsVisibleEastAreaVPNButton.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.VPN && !shouldShowWestAreaVPN;
         // For this flag, Admin mode always counts as WestLineAuthOrVPN, whatever method is
         // selected.
-        IsWestLineAuthOrVPN.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.Admin
-            || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.WestLineAuthOrVPN;
+        IsWestLineAuthOrVPN.Value = setting.APP_MODE == GalmeRen.Core.Const.AppMode.VPN
+            || internetProtocolType == GalmeRen.API.Const.InternetProtocolType.WestLine;
     }
 
     /// <summary>

@@ -110,7 +110,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                 }
                 catch (FileNotExistException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     //ファイルが存在しない場合、アカウント連携済みモデルは無い旨ログ出力し、そのまま先へ進む
                     accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                     // The account entry is added and saved at once, so the registration call below
@@ -122,7 +122,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                 }
                 catch (MessagePackSerializationException ex)
                 {
-                    LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                    LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                     //ファイルが開けなかったため、アカウント連携済みモデルは無い旨ログ出力し、そのまま先へ進む
                     accountConnectSettingModel = new CipheredAccountConnectSettingModel();
                     accountConnectSettingModel.SetLoggedInAccountIdWithCipher(InjectionModel.AccountId);
@@ -152,7 +152,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
                 // requested.
                 if (response is null)
                 {
-                    LogSingleton.Instance.Debug("レスポンスがnull", _isForcedOutputLog);
+                    LogSingleton.Instance.Debug("レスポンスがnull", isForcedOutputLog: _isForcedOutputLog);
                     return;
                 }
 
@@ -193,13 +193,13 @@ namespace GalmeRen.UserControls.Login.ViewModels
                     }
                     catch (FileNotExistException ex)
                     {
-                        LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                         //ファイルが存在しない場合は、バックアップ設定の初期値を反映して保存して先へ進む
                         backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                     }
                     catch (MessagePackSerializationException ex)
                     {
-                        LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                        LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                         //ファイルが開けなかったため、バックアップ設定の初期値を反映して保存して先へ進む
                         backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
                     }
@@ -239,13 +239,13 @@ namespace GalmeRen.UserControls.Login.ViewModels
             }
             catch (ApiErrorException ex)
             {
-                LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 MessageDialogController messageDialogController = new MessageDialogController(InjectionModel);
                 //既に登録済みの端末認証キーの場合(登録APIと照合して未一致の場合)
                 if (ex.StatusCode == HttpStatusCode.NotFound)
                 {
                     // The same 404 maps to a different message in tenant mode.
-                    MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.TENANT ? MessagesForUsers.E_PROA0270_090001__ログイン失敗__端末認証失敗_端末認証キーが無効 : MessagesForUsers.E_PROA0270_090002__ログイン失敗__端末認証失敗_端末認証キーが無効及び契約者へ問い合わせ;
+                    MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.OEM ? MessagesForUsers.E_PROA0270_090001__ログイン失敗__端末認証失敗_端末認証キーが無効 : MessagesForUsers.E_PROA0270_090002__ログイン失敗__端末認証失敗_端末認証キーが無効及び契約者へ問い合わせ;
                     messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                 }
                 // A Conflict with any error code not handled below shows no dialog and falls
@@ -253,15 +253,15 @@ namespace GalmeRen.UserControls.Login.ViewModels
                 if (ex.StatusCode == HttpStatusCode.Conflict)
                 {
                     //他プロセスが0~6日の期間で利用済みの場合
-                    if (ex.XFBSErrorCode == XFBSErrorCode.USED_OTHER_PROCESS_IN_PAST_SIX_DAYS)
+                    if (ex.XFBSErrorCode == XFBSErrorCode._74_MoreThanWeek)
                     {
                         MessagesForUsers message = MessagesForUsers.E_PROA0270_070001__ログイン失敗__端末認証失敗_過去6日以内に他の端末で使用;
                         messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                     }
                     //static(又はtransitional)が存在する、tenantの役員ユーザーが登録しようとした、の2パターン
-                    if (ex.XFBSErrorCode == XFBSErrorCode.ALREADY_EXISTS_STATIC_AUTHKEY || ex.XFBSErrorCode == XFBSErrorCode.STATIC_AUTH_KEY_EDITOR_PROHIBITED)
+                    if (ex.XFBSErrorCode == XFBSErrorCode._21_ResourceExist || ex.XFBSErrorCode == XFBSErrorCode._9_Prohibition)
                     {
-                        MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.TENANT ? MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン : MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
+                        MessagesForUsers message = CoreConstFactory.Const.APP_MODE != AppMode.OEM ? MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン : MessagesForUsers.E_COMMON_090022__ログイン失敗__端末認証失敗_無効なプラン;
                         messageDialogController.ShowDialogAndWriteLog(DialogService, message);
                         // A static key conflict returns to login instead of the previous screen.
                         // The return skips the GoBack below.
@@ -275,7 +275,7 @@ namespace GalmeRen.UserControls.Login.ViewModels
             }
             catch (Exception ex)
             {
-                LogSingleton.Instance.Debug(ex, _isForcedOutputLog);
+                LogSingleton.Instance.Debug(ex, isForcedOutputLog: _isForcedOutputLog);
                 // Non-API errors also step back before rethrowing. Because this is async void, the
                 // exception is raised on the UI synchronization context.
                 RegionManager.Regions["ContentRegion"].NavigationService.Journal.GoBack();

@@ -10,7 +10,6 @@ using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Controllers.Service;
 using GalmeRen.Controllers.Toast;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Core.Commanders.AutoBackupCommander;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
@@ -231,8 +230,8 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
                 // Any protocol other than Ipv6 falls back to the IPv4 admin URL.
                 url = InjectionModel.InternetProtocol switch
                 {
-                    InternetProtocolType.Ipv4 => companySetting.AdminUrlIpv4,
-                    InternetProtocolType.Ipv6 => companySetting.AdminUrlIpv6,
+                    InternetProtocolType.IPv4 => companySetting.AdminUrlIpv4,
+                    InternetProtocolType.IPv6 => companySetting.AdminUrlIpv6,
                     _ => companySetting.AdminUrlIpv4
                 };
             }
@@ -240,7 +239,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
             {
                 url =
                     UrlUtil.GetBaseUrl(InjectionModel.InternetProtocol) 
-                    + (InjectionModel.InternetProtocol == InternetProtocolType.AiONetwork ? Const.UiConstFactory.Const.ADMIN_SETTING_URL_PATH_AiO_Network : Const.UiConstFactory.Const.ADMIN_SETTING_URL_PATH);
+                    + (InjectionModel.InternetProtocol == InternetProtocolType.AiO_Network ? Const.UiConstFactory.Const.ADMIN_SETTING_URL_PATH_AiO_Network : Const.UiConstFactory.Const.ADMIN_SETTING_URL_PATH);
             }
 
             // An empty or whitespace URL is treated as failure and raised as an application
@@ -434,7 +433,7 @@ namespace GalmeRen.UserControls.MainMenu.ViewModels
                     // exclusive-function cancel that follows them.
                     grpcClient.StopRestoringFileItems(new());
                     grpcClient.StopDeletingFileFolder(new());
-                    await Controllers.ExclusiveFunction.ExclusiveFuncController.Instance.Cancel();
+                    await Controllers.ExclusiveFunction.ExclusiveFuncController.Instance.Cancel(exitingApp: false);
                 }
                 else
                 {

@@ -5,7 +5,7 @@ namespace GalmeRen.UserControls.Preference.Models;
 /// <summary>
 /// ツール設定モデル
 /// </summary>
-internal class ToolPreferenceModel : BindableBase
+public class ToolPreferenceModel : BindableBase
 {
     /// <summary>
     /// 自動更新可否フラグ

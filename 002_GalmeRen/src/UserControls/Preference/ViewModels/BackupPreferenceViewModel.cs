@@ -267,6 +267,24 @@ namespace GalmeRen.UserControls.Preference.ViewModels
         }
 
         /// <summary>
+        /// アクティブになったら設定を読み込み、一覧の状態更新を始める。非アクティブになったら止める
+        /// </summary>
+        protected void _RaiseIsActiveChanged()
+        {
+            if (IsActive)
+            {
+                this._UpdateBackupPreferenceView();
+                this.IsEnableControl.Value = true;
+                _timer.Start();
+            }
+            else
+            {
+                _timer.Stop();
+            }
+            this._OnActiveChanged();
+        }
+
+        /// <summary>
         /// バックアップ設定モデルを取得する
         /// </summary>
         /// <returns></returns>
@@ -509,7 +527,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
                                                 XFBSErrorCode xfbsErrorCode = ex.XFBSErrorCode;
                                                 switch (xfbsErrorCode)
                                                 {
-                                                    case XFBSErrorCode.ApiObjectNotExist:
+                                                    case XFBSErrorCode._19_ExistenceIsimpossible:
                                                         if (CoreConstFactory.Const.APP_MODE == AppMode.Expert)
                                                         {
                                                             msg = MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済;
@@ -981,8 +999,8 @@ namespace GalmeRen.UserControls.Preference.ViewModels
             // loaded value. _isLoading stays set across this assignment because the handler reads
             // it before its first await.
             IsEnableBackup.Value = _model.IsEnableBackup;
-            // True only for AutoBackupTiming.Dairy; any other timing shows as false.
-            IsAutoBackupDairy.Value = backupSettingModel.AutoBackupTiming == AutoBackupTiming.Dairy;
+            // True only for AutoBackupTiming.Daily; any other timing shows as false.
+            IsAutoBackupDairy.Value = backupSettingModel.AutoBackupTiming == AutoBackupTiming.Daily;
             // ToList gives the property a new list on every load. List compares by reference, so
             // the value is raised even when the contents are unchanged.
             IsEnableBackupTimingOnWeekList.Value = backupSettingModel.IsEnableBackupTimingOnWeekList.ToList();

@@ -649,7 +649,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
             // "cannot send" in red. Any other address state shows "set" in a normal colour.
             if (!string.IsNullOrWhiteSpace(model.UncipheredSendFromAddress))
             {
-                if (model.IsEnableSend == SendStatus.Failure)
+                if (model.IsEnableSend == SendStatus.Failed)
                 {
                     IsSettingedEmailNotify.Value = "メールを送信できない状態です";
                     IsCollarRed = true;

@@ -148,14 +148,13 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 						LogSingleton.Instance.Error(ex);
 						dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
 						// Rewrites the file with defaults so the next load finds a readable file.
-						// The SaveDefault result is discarded.
-						_ = toolSettingRepository.SaveDefault(new ToolSettingModel(), InjectionModel.AccountId);
+						toolSettingRepository.SaveDefault(new ToolSettingModel(), InjectionModel.AccountId);
 					}
 					catch (MessagePackSerializationException ex)
 					{
 						LogSingleton.Instance.Error(ex);
 						dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
-						_ = toolSettingRepository.SaveDefault(new ToolSettingModel(), InjectionModel.AccountId);
+						toolSettingRepository.SaveDefault(new ToolSettingModel(), InjectionModel.AccountId);
 					}
 					catch (Exception)
 					{
@@ -199,7 +198,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				{
 					LogSingleton.Instance.Error(ex);
 					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
-					_ = backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
+					backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
 					// The defaults just written are read back, so the returned model comes from
 					// the file. If that reload fails, the outer catch logs it and rethrows.
 					loadModel.Copy(backupSettingRepository.LoadDefault(InjectionModel.AccountId));
@@ -208,7 +207,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				{
 					LogSingleton.Instance.Error(ex);
 					dialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090002__ファイル操作エラー__ファイルのオープンに失敗, null);
-					_ = backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
+					backupSettingRepository.SaveDefault(new BackupSettingModel(), InjectionModel.AccountId);
 					loadModel.Copy(backupSettingRepository.LoadDefault(InjectionModel.AccountId));
 				}
 				catch (Exception)
@@ -452,7 +451,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				ToolSettingModel toolSettingModel = new ToolSettingModel() { IsEnableAutoUpdate = Model.IsEnableAutoUpdate, IsEnableDebugLog = Model.IsEnableDebugLog };
 				try
 				{
-					_ = toolSettingRepository.SaveDefault(toolSettingModel, InjectionModel.AccountId);
+					toolSettingRepository.SaveDefault(toolSettingModel, InjectionModel.AccountId);
 				}
 				catch (Exception ex)
 				{

@@ -1,7 +1,6 @@
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
-using GalmeRen.API.Repositories.Preference.Setting;
 using GalmeRen.API.Utils;
 using Prism.Ioc;
 using Prism.Mvvm;

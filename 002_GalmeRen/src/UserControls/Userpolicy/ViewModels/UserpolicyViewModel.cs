@@ -115,9 +115,9 @@ namespace GalmeRen.UserControls.Userpolicy.ViewModels
             // MEMO: OEM会社コードを書き込む
             OEMCompanySingleton.Instance.SaveCompanyCode(_companyModel);
 
-            // Only customer-account sign-ins can be sent to terminal key registration; in Storage
+            // Only terminal-auth sign-ins can be sent to terminal key registration; in Storage
             // mode that step is skipped even without a key.
-            if (InjectionModel.AuthType == AuthenticationType.CustomerAccount)
+            if (InjectionModel.AuthType == AuthenticationType.TerminalAuth)
             {
                 // MEMO: 契約者アカウントでログインした場合
 

@@ -11,8 +11,6 @@ using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GrpcCore = Grpc.Core;
 using MessagePack;
-using GalmeRen.API.Repositories.Oem;
-using GalmeRen.API.Models.Oem;
 
 namespace GalmeRen.UserControls.WestLineActor.Controllers
 {
@@ -83,7 +81,7 @@ namespace GalmeRen.UserControls.WestLineActor.Controllers
         {
             // The edition is read on each call, but the cached response was fetched with the isOem
             // value of the first call; both use the same app-wide constant, so they agree.
-            bool isOem = (CoreConstFactory.Const.APP_MODE == Core.Const.AppMode.LanmeRexOem);
+            bool isOem = (CoreConstFactory.Const.APP_MODE == Core.Const.AppMode.OEM);
             // The URL list is fetched only while nothing is cached; if the fetch throws, the field
             // stays null and the next call retries.
             if (_westLineActorUrlListResponse == null)
@@ -150,7 +148,7 @@ namespace GalmeRen.UserControls.WestLineActor.Controllers
         {
             // Same load-and-cache path as GetSuccessUrl; whichever getter runs first fills the
             // shared cache.
-            bool isOem = (CoreConstFactory.Const.APP_MODE == Core.Const.AppMode.LanmeRexOem);
+            bool isOem = (CoreConstFactory.Const.APP_MODE == Core.Const.AppMode.OEM);
             if (_westLineActorUrlListResponse == null)
             {
                 CipheredConnectSettingModelRepository connectSettingRepository =
@@ -208,7 +206,7 @@ namespace GalmeRen.UserControls.WestLineActor.Controllers
         {
             // Same load-and-cache path as GetSuccessUrl, with a built-in fallback when the server
             // sends no confirming address.
-            bool isOem = (CoreConstFactory.Const.APP_MODE == Core.Const.AppMode.LanmeRexOem);
+            bool isOem = (CoreConstFactory.Const.APP_MODE == Core.Const.AppMode.OEM);
             if (_westLineActorUrlListResponse == null)
             {
                 CipheredConnectSettingModelRepository connectSettingRepository =

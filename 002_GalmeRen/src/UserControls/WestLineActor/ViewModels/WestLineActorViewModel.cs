@@ -2,8 +2,6 @@ using System;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using GalmeRen.API.Models;
-using GalmeRen.API.Models.CloudApi;
-using GalmeRen.API.Models.ExternalDevice;
 using GalmeRen.API.Models.ExternalInformation;
 using GalmeRen.Const;
 using GalmeRen.Core.Const;

@@ -278,7 +278,7 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
         }
 
         // Error runs always get the colour change, with or without error text.
-        if(_historyModel.Status == BackupHistoryStatus.Error)
+        if(_historyModel.Status == BackupHistoryStatus.Incompleted)
         {
             IsStatusTextColorChange.Value = true;
         }

@@ -13,9 +13,6 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using GalmeRen.ViewModels;
-using WinFormsMessageBox = System.Windows.Forms.MessageBox;
-using WinFormsMessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
-using WinFormsMessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 using Prism.Ioc;
 using Unity;
 using GalmeRen.Controllers.MessageDialog;
@@ -130,7 +127,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                 UndoneFileCount = TotalFileCount - SucceededFileCount - failedFileCnt;
                 IncompletedCount.Value = failedFileCnt.ToString();
                 UndoneCount.Value = UndoneFileCount.ToString();
-                IsNonStatusDetail = _historyModel.Status == RestoreResultStatus.Done;
+                IsNonStatusDetail = _historyModel.Status == RestoreResultStatus.NoErrors;
             }
             catch
             {
@@ -276,7 +273,7 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
             DriveType driveType = DriveType.Unknown;  // ドライブの種類
 
             // まずは排他チェック
-            var msg = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.USERRETRY_EXE_BASE_CHECK);
+            var msg = ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowRestoringItems);
             if (msg is null)
             {
                 msg = FAzConst.MessagesForUsers.E_LVPROE0210_110001__復元リトライ__リトライ対象外CSVファイル; // ユーザーリトライもエラー時のメッセージはこの通常のもの使いまーす

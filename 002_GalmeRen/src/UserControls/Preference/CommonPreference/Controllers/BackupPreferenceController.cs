@@ -68,7 +68,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.Controllers
                     connectSetting.Models.Add(accountConnectSettingModel);
 
                     // ファイルを保存する
-                    _ = connectSettingRepository.SaveDefault(connectSetting);
+                    connectSettingRepository.SaveDefault(connectSetting);
                 }
                 catch (MessagePackSerializationException ex)
                 {
@@ -83,7 +83,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.Controllers
                     connectSetting.Models.Add(accountConnectSettingModel);
 
                     // ファイルを保存する
-                    _ = connectSettingRepository.SaveDefault(connectSetting);
+                    connectSettingRepository.SaveDefault(connectSetting);
                 }
                 catch (Exception)
                 {

@@ -84,7 +84,7 @@ public class BackupInitialSettingModel : BindableBase
 
     private TimeSpan _selectedPauseEndTime = DateTime.Now.TimeOfDay;
 
-    private AutoBackupTiming _autoBackupTiming = AutoBackupTiming.EveryDay;
+    private AutoBackupTiming _autoBackupTiming = AutoBackupTiming.Daily;
 
     private IList<bool> _isEnableBackupTimingOnWeekList =
         new List<bool> { false, false, false, false, false, false, false };

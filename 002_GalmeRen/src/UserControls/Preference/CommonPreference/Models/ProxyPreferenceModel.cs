@@ -42,7 +42,7 @@ internal class ProxyPreferenceModel : BindableBase
     /// <summary>
     /// Defaults describe a direct connection with every text field empty.
     /// </summary>
-    private ProxyUseType _proxyUseType = ProxyUseType.DirectlyConnect;
+    private ProxyUseType _proxyUseType = ProxyUseType.NotUse;
 
     private string _address = string.Empty;
 

@@ -379,7 +379,7 @@ public class BackupDestinationPreferenceViewModel : BindableBase, IDisposable, I
 
             // セキュリティフォルダへのアクセス権限がなく、専用認証モード以外ならバックアップ先画面をスキップさせる
             if (response.SecurityFolderAccess == 0 &&
-                this.InjectionModel.AuthType == API.Const.AuthenticationType.GakunaviOrUserDefined &&
+                this.InjectionModel.AuthType == API.Const.AuthenticationType.LineAuth &&
                 Core.Const.CoreConstFactory.Const.APP_MODE != Core.Const.AppMode.GakunaviMode)
             {
                 // Skipping saves a fresh initialized settings file and requests the main menu, but

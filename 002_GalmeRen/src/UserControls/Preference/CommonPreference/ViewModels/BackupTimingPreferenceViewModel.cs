@@ -92,7 +92,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
         /// <summary>
         /// 自動アップロードの設定
         /// </summary>
-        public ReactiveProperty<AutoBackupTiming> AutoBackupTiming { get; set; } = new(Core.Const.AutoBackupTiming.Weekly);
+        public ReactiveProperty<AutoBackupTiming> AutoBackupTiming { get; set; } = new(Core.Const.AutoBackupTiming.SpecifyTheDayOfWeek);
         /// <summary>
         /// バックアップの曜日(月曜日)を有効にするかどうか
         /// </summary>
@@ -201,7 +201,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
         private void _ModifyAutoBackupTiming(AutoBackupTiming value)
         {
             _model.AutoBackupTiming = value;
-            if (value == Core.Const.AutoBackupTiming.Monthly)
+            if (value == Core.Const.AutoBackupTiming.Daily)
             {
                 this.IsEnableCompletedButton.Value = true;
             }
@@ -223,7 +223,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             _model.IsEnableBackupTimingOnWeekList[listIndex] = value;
 
             // Monthly ignores the day list, so the button stays on even when every day is cleared.
-            if (AutoBackupTiming.Value == Core.Const.AutoBackupTiming.Monthly)
+            if (AutoBackupTiming.Value == Core.Const.AutoBackupTiming.Daily)
             {
                 IsEnableCompletedButton.Value = true;
             }
@@ -553,7 +553,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             _isForcedOutputLog = this.IsInitialSetting.Value;
 
             // 各項目の初期化
-            AutoBackupTiming.Value = Core.Const.AutoBackupTiming.Monthly;
+            AutoBackupTiming.Value = Core.Const.AutoBackupTiming.Daily;
             IsEnableBackupPause.Value = false;
 
             IsEnableBackupTimingOnWeekMon.Value = false;

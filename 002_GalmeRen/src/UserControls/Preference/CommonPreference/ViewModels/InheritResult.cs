@@ -1,9 +1,3 @@
-using GalmeRen.ApplicationSettings.Models;
-using GalmeRen.Controllers.Upload;
-using GalmeRen.Core;
-using GalmeRen.Core.Data;
-using GalmeRen.Services.StorageAccessService;
-using ReactiveProperty.Core;
 
 namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 

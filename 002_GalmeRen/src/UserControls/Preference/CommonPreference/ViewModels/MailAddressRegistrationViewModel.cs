@@ -20,7 +20,6 @@ using System;
 using System.IO;
 using Prism.Common;
 using Unity;
-using System.Runtime.CompilerServices;
 using GalmeRen.Core.Models;
 using Prism.Ioc;
 
@@ -211,16 +210,14 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 			{
 				//メールアドレスチェック要件①_ ＠の前後に空欄があるかないか
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers
-						.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+					MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 				return false;
 			}
 			else if (!Regex.IsMatch(mailAddress, @"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~.-]+@[a-zA-Z0-9-]+[.]+[a-z]"))
 			{
 				//メールアドレスチェック要件②_メールルールに合っているか
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers
-						.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+					MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 				return false;
 			}
 			else if (mailAddress[0].ToString() == "." || mailAddress[mailAddress.Length - 1].ToString() == "." ||
@@ -228,8 +225,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 			{
 				//メールアドレスチェック要件③（正規表現使わない）_第一引数はピリオドで始まっていない、最後がピリオドで終わっていないか
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers
-						.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+					MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 				return false;
 			}
 			else
@@ -245,15 +241,13 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 				{
 					//メールアドレスチェック要件④_@の第二引数で「..」と「.」で始まっているかチェック
 					messageDialogController.ShowDialogAndWriteLog(DialogService,
-						MessagesForUsers
-							.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+						MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 					return false;
 				}
 				else if (!Regex.IsMatch(secondArgument, @"[a-zA-Z]"))
 				{
 					messageDialogController.ShowDialogAndWriteLog(DialogService,
-						MessagesForUsers
-							.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+						MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 					return false;
 				}
 				else if (mailAddress != validationMailAddress)
@@ -319,8 +313,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 		{
 			var messageDialogController = new MessageDialogController(InjectionModel);
 			messageDialogController.ShowDialogAndWriteLog(DialogService,
-				MessagesForUsers
-					.NOW_SETTINGS_ARE_BEING_PASTED_IF_A_WRONG_EMAIL_ADDRESS_IS_PASTED_IT_WONT_BE_ABLE_TO_RETURN_YOUR_3_MONTH_FREE_TRIAL_SO_PLEASE_CHECK_YOUR_EMAIL_ADDRESS_ITSELF_CAREFULLY_BEFORE_GOING_TO_THE_NEXT_PAGE);
+				MessagesForUsers.E_PROA0190_090004__ログイン失敗__確認用のメールアドレスのコピペ不可);
 		}
 
 		#region インターフェース実装

@@ -521,43 +521,43 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
 
                                         //ステータス数を計算
                                         m.CancelledStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => (x.Status == BackupDetailStatus.WaitingForBackup || x.Status == BackupDetailStatus.BackupFailed) && (x.ErrorStatus == BackupDetailErrorStatus.Success || x.ErrorStatus == BackupDetailErrorStatus.ProhibitedCharacterWarning))
+                                            .Where(x => (x.Status == BackupDetailStatus.Wait || x.Status == BackupDetailStatus.Incomplete) && (x.ErrorStatus == BackupDetailErrorStatus.None || x.ErrorStatus == BackupDetailErrorStatus.Cancel))
                                             .Count();
 
                                         m.CapacityShortageStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.InsufficientStorageError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.CapacityShortage)
                                             .Count();
 
                                         m.CommunicationErrorStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.InternetError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.CommunicationError)
                                             .Count();
 
                                         m.MemoryShortageStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.MemoryShortageError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.OutOfMemory)
                                             .Count();
 
                                         m.NoAuthorityStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.NoAuthorityError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.NoAuthority)
                                             .Count();
 
                                         m.PathLengthTooLongStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.PathTooLongError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.PathLengthTooLong)
                                             .Count();
 
                                         m.ProhibitedCharacterStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.ProhibitedCharacterError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.ProhibitedCharacters)
                                             .Count();
 
                                         m.UnexpectedErrorStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupFailed && x.ErrorStatus == BackupDetailErrorStatus.UnexpectedError)
+                                            .Where(x => x.Status == BackupDetailStatus.Incomplete && x.ErrorStatus == BackupDetailErrorStatus.ETC)
                                             .Count();
 
                                         m.CompletedStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupCompleted && x.ErrorStatus == BackupDetailErrorStatus.Success)
+                                            .Where(x => x.Status == BackupDetailStatus.Complete && x.ErrorStatus == BackupDetailErrorStatus.None)
                                             .Count();
 
                                         m.NoDifferenceStatusCount = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.NoDifference && x.ErrorStatus == BackupDetailErrorStatus.Success)
+                                            .Where(x => x.Status == BackupDetailStatus.NoDifference && x.ErrorStatus == BackupDetailErrorStatus.None)
                                             .Count();
 
                                         m.BackupDestObjectPath = backupSettingModel.BackupDestObjectPath;
@@ -566,7 +566,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
                                         // TotalFileSize. For example, completed files of 10 and 20
                                         // bytes plus a failed one give 30.
                                         m.TotalFileSize = autoBackupStatusListModel.Models
-                                            .Where(x => x.Status == BackupDetailStatus.BackupCompleted && x.ErrorStatus == BackupDetailErrorStatus.Success)
+                                            .Where(x => x.Status == BackupDetailStatus.Complete && x.ErrorStatus == BackupDetailErrorStatus.None)
                                             .Sum(x => x.FileSize);
 
                                         m.DeletedFileSize = -1;

@@ -77,7 +77,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
         {
             _model.ProxyUseType = x;
 
-            IsEnableProxySetting.Value = x == API.Const.ProxyUseType.ManualConnect;
+            IsEnableProxySetting.Value = x == API.Const.ProxyUseType.ManuallyInput;
         });
         Address.Subscribe(x => _model.Address = x);
         Port.Subscribe(x => _model.Port = x);
@@ -165,7 +165,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
 
         // The port is checked only for a manual proxy, so a direct connection can be saved with
         // any leftover port text.
-        if (ProxyUseType.Value == API.Const.ProxyUseType.ManualConnect && !_ValidatePort())
+        if (ProxyUseType.Value == API.Const.ProxyUseType.ManuallyInput && !_ValidatePort())
         {
             return;
         }

@@ -1,6 +1,5 @@
 using GalmeRen.API.Models;
 using GalmeRen.Controllers.MessageDialog;
-using GalmeRen.Controllers.Region;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;

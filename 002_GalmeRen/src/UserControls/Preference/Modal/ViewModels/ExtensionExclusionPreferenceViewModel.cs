@@ -9,7 +9,6 @@ using GalmeRen.Const;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Const.Others;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;

@@ -11,7 +11,6 @@ using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Utils;
 using GalmeRen.Models;
-using GalmeRen.Services;
 
 using Google.Protobuf.WellKnownTypes;
 
@@ -47,7 +46,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
 
         public ReactiveProperty<string> IPv6Address { get; set; } = new ReactiveProperty<string>();
         public ReactiveProperty<bool> IsEnabledIPv6Setting { get; } = new ReactiveProperty<bool>();
-        public ReactiveProperty<bool> IsOEMAppMode { get; } = new ReactiveProperty<bool>(CoreConstFactory.Const.APP_MODE == AppMode.OEMMode);
+        public ReactiveProperty<bool> IsOEMAppMode { get; } = new ReactiveProperty<bool>(CoreConstFactory.Const.APP_MODE == AppMode.OEM);
 
         public ReactiveCommand OnLoadedCommand { get; } = new ReactiveCommand();
         public ReactiveCommand OnClickExecSettingButtonCommand { get; } = new ReactiveCommand();
@@ -355,7 +354,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isOutErrorLog)
                     {
-                        LogSingleton.Instance.Debug($"Exec Command Error {arguments}", forcedWrite: _isForcedOutputLog);
+                        LogSingleton.Instance.Debug($"Exec Command Error {arguments}", isForcedOutputLog: _isForcedOutputLog);
                         //ExitCode が -1 の時は Read~~で不正な操作エラー発生
                         try
                         {
@@ -365,8 +364,8 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                             // isOutErrorLog is true.
                             if (p.ExitCode != -1)
                             {
-                                LogSingleton.Instance.Debug($"Standard Output {p.StandardOutput.ReadToEnd()}", forcedWrite: _isForcedOutputLog);
-                                LogSingleton.Instance.Debug($"Standard Error {p.StandardError.ReadToEnd()}", forcedWrite: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug($"Standard Output {p.StandardOutput.ReadToEnd()}", isForcedOutputLog: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug($"Standard Error {p.StandardError.ReadToEnd()}", isForcedOutputLog: _isForcedOutputLog);
                             }
                         }
                         catch (Exception ex)

@@ -11,34 +11,25 @@ using Prism.Services.Dialogs;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 
-using GalmeRen.Utils.Wpf;
 
 using GalmeRen.API.Attributes;
 using GalmeRen.API.Models;
 
 using GalmeRen.Controllers.Grpc;
-using GalmeRen.Controllers.TaskTray;
-using GalmeRen.Controllers.Wpf.ControlHelper.Style;
-using GalmeRen.Controllers.Wpf.ControlHelper.Window;
 using GalmeRen.Controllers.MessageDialog;
-using GalmeRen.Controllers.Notification;
 using GalmeRen.Controllers.ExclusiveFunction;
 using GalmeRen.Controllers.Service;
 
 using GalmeRen.Core.Utils;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Dialogs;
-using GalmeRen.Core.Enums;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Commanders;
-using GalmeRen.Core.Models.ServiceOption;
 
 using GalmeRen.Exceptions;
 
 using GalmeRen.UserControls.Preference.Parts.Models;
 
-using GalmeRen.Controllers.Wpf.ControlHelper.Message;
 using GalmeRen.Utils.Extensions;
 
 namespace GalmeRen.UserControls.Preference.Parts.ViewModels
@@ -155,7 +146,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 try
                 {
                     resultModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (FileNotExistException loadFileNotExist)
@@ -165,7 +156,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                     // Reloading after the save makes the result whatever the repository reads
                     // back, not the in-memory default.
                     resultModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (MessagePack.MessagePackSerializationException messagePackSerializationException)
@@ -173,7 +164,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                     LogSingleton.Instance.Error(messagePackSerializationException);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), _injectionModel.AccountId);
                     resultModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (Exception)
@@ -207,7 +198,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
 
             // A null result means execution is allowed. Otherwise it holds the message to show.
             var checkExcRes = 
-                ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.Running);
+                ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowRunngingBackup);
             if (checkExcRes != null)
             {
                 _ = messageDialogController.ShowDialogAndWriteLog(_dialogService, checkExcRes.Value);
@@ -360,14 +351,14 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 MessageDialogController messageDialogController =
                     new MessageDialogController(_injectionModel);
 
-                if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.IsRunningEachAutoBackup)
+                if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.AlreadyRunngingAutoBackup)
                 {
                     messageDialogController.ShowAndWriteLog(
                         _dialogService
                         , MessagesForUsers.E_PROJ0000_100005__サービス機能__自動バックアップ中メッセージ
                         );
                 }
-                else if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.BackupDestWhiteSpace)
+                else if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.SettingFileFraud)
                 {
                     messageDialogController.ShowAndWriteLog(
                         _dialogService
@@ -405,7 +396,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 try
                 {
                     backupSettingModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (FileNotExistException loadFileNotExist)
