@@ -1,8 +1,11 @@
 // Stand-in for Prism.Wpf regions (Prism.Regions: IRegionManager, RegionManager, navigation, journal),
 // not served by any registry here. A region holds views by name; a ContentControl marked with
-// RegionManager.RegionName shows its active view. A view is found by its type's name.
+// RegionManager.RegionName shows its active view, a Selector (TabControl) all its views with the
+// active one selected. A view is found by its type's name.
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using Prism.Common;
 using Prism.Ioc;
 using Prism.Mvvm;
@@ -129,14 +132,14 @@ public class RegionManager : IRegionManager
     /// <summary>The host joins its region once loaded, when the window around it is there.</summary>
     private static void OnRegionNameChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        var host = (ContentControl)d;
+        var host = (FrameworkElement)d;
         if (host.IsLoaded) _current.Regions[(string)e.NewValue].Attach(host);
         else host.Loaded += OnHostLoaded;
     }
 
     private static void OnHostLoaded(object sender, RoutedEventArgs e)
     {
-        var host = (ContentControl)sender;
+        var host = (FrameworkElement)sender;
         host.Loaded -= OnHostLoaded;
         _current.Regions[GetRegionName(host)].Attach(host);
     }
@@ -169,8 +172,8 @@ public class RegionCollection
 
 public class Region
 {
-    private readonly List<object> _views = new();
-    private ContentControl _host;
+    private readonly ObservableCollection<object> _views = new();
+    private FrameworkElement _host;
 
     internal Region(string name, RegionManager manager)
     {
@@ -203,15 +206,30 @@ public class Region
             foreach (var aware in Aware<IActiveAware>(previous)) aware.IsActive = false;
             if (Aware<IRegionMemberLifetime>(previous).Any(lifetime => !lifetime.KeepAlive)) _views.Remove(previous);
         }
-        if (_host != null) _host.Content = view;
+        Show();
         foreach (var aware in Aware<IActiveAware>(view)) aware.IsActive = true;
     }
 
-    internal void Attach(ContentControl host)
+    internal void Attach(FrameworkElement host)
     {
-        if (_host != null && _host != host) _host.Content = null;
+        if (_host is ContentControl previous && previous != host) previous.Content = null;
         _host = host;
-        host.Content = ActiveView;
+        if (host is Selector selector)
+        {
+            selector.ItemsSource = _views;
+            // Choosing a tab activates its view; selections inside the views bubble up and are left alone.
+            selector.SelectionChanged += (_, e) =>
+            {
+                if (ReferenceEquals(e.OriginalSource, selector) && selector.SelectedItem is { } view) Activate(view);
+            };
+        }
+        Show();
+    }
+
+    private void Show()
+    {
+        if (_host is ContentControl content) content.Content = ActiveView;
+        else if (_host is Selector selector) selector.SelectedItem = ActiveView;
     }
 
     /// <summary>The view and its view model, where they implement T.</summary>
