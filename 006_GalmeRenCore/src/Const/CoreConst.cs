@@ -124,6 +124,11 @@ namespace GalmeRen.Core.Const
         /// </summary>
         VPN = 3,
 
+        /// <summary>
+        /// 復元専用
+        /// </summary>
+        Restore = 4,
+
         // issue 7 (GUI 002): 画面が分岐に使う他の版。この製品の APP_MODE にはならない
         FormalUser = 701,
         Storage = 702,
