@@ -129,6 +129,11 @@ namespace GalmeRen.Core.Const
         /// </summary>
         Restore = 4,
 
+        /// <summary>
+        /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
+        /// </summary>
+        AnyDrive = 5,
+
         // issue 7 (GUI 002): 画面が分岐に使う他の版。この製品の APP_MODE にはならない
         FormalUser = 701,
         Storage = 702,
