@@ -1,4 +1,3 @@
-using GalmeRen.ViewModels;
 using Prism.Mvvm;
 using Prism.Regions;
 using Reactive.Bindings;

@@ -335,7 +335,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
                 else
                 {
                     RegionManager.RequestNavigate
-                        ("ContentRegion", nameof(Login.Views.LoginView));
+                        ("ContentRegion", "LoginView");
                 }
             }
             else
@@ -388,7 +388,7 @@ public class ProxyPreferenceViewModel : BindableBase, IDisposable, INavigationAw
         }
         else
         {
-            RegionManager.RequestNavigate("ContentRegion", nameof(Login.Views.LoginView));
+            RegionManager.RequestNavigate("ContentRegion", "LoginView");
         }
     }
 
