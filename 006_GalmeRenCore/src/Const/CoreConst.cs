@@ -133,6 +133,16 @@ namespace GalmeRen.Core.Const
         /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
         /// </summary>
         AnyDrive = 5,
+
+        // issue 7 (GUI 002): 画面が分岐に使う他の版。この製品の APP_MODE にはならない
+        FormalUser = 701,
+        Storage = 702,
+        CaltevexEastBusiness = 703,
+        ScheduleTaskService = 704,
+        Pandaria = 705,
+        Expert = 706,
+        GAKUENID_MODE = 707,
+        GakunaviMode = 708,
     }
 
     /// <summary>

@@ -1,5 +1,3 @@
-using GalmeRen.Controllers.Upload;
-using GalmeRen.Core;
 
 namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 

@@ -20,7 +20,6 @@ using System;
 using System.IO;
 using Prism.Common;
 using Unity;
-using System.Runtime.CompilerServices;
 using GalmeRen.Core.Models;
 using Prism.Ioc;
 
@@ -166,7 +165,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 				// account exists, else backup-destination setup.
 				if (backupSettingModel.IsInitialized)
 				{
-					RegionManager.RequestNavigate(RegionNames.ContentRegion,
+					RegionManager.RequestNavigate("ContentRegion",
 						"MainMenuView");
 				}
 				else
@@ -176,7 +175,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 						OEMCompanySingleton.Instance.LoadCompanyCode(), InjectionModel.AccountId);
 					if (Directory.Exists(OLD_TOOL_SAVE_PATH))
 					{
-						RegionManager.RequestNavigate(RegionNames.ContentRegion, "OldToolInheritPreferenceView");
+						RegionManager.RequestNavigate("ContentRegion", "OldToolInheritPreferenceView");
 					}
 					else
 					{
@@ -186,7 +185,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 						// first-time setup.
 						navigationParameters.Add("IsInitialSetting", true);
 
-						RegionManager.RequestNavigate(RegionNames.ContentRegion,
+						RegionManager.RequestNavigate("ContentRegion",
 							"BackupDestinationPreferenceView", navigationParameters);
 					}
 				}
@@ -204,23 +203,21 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 			if (mailAddress.Length > MAIL_ADDRESS_CHARACTER_LIMIT)
 			{
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers.MAIL_ADDRESS_EXCEEDED_MAXIMUM_CHARACTER_COUNT);
+					MessagesForUsers.E_PROA0190_090002__ログイン失敗__端末認証失敗_メールアドレス文字数超過);
 				return false;
 			}
 			else if (!Regex.IsMatch(mailAddress, @"[^\s]+@[^\s]+"))
 			{
 				//メールアドレスチェック要件①_ ＠の前後に空欄があるかないか
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers
-						.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+					MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 				return false;
 			}
 			else if (!Regex.IsMatch(mailAddress, @"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~.-]+@[a-zA-Z0-9-]+[.]+[a-z]"))
 			{
 				//メールアドレスチェック要件②_メールルールに合っているか
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers
-						.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+					MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 				return false;
 			}
 			else if (mailAddress[0].ToString() == "." || mailAddress[mailAddress.Length - 1].ToString() == "." ||
@@ -228,8 +225,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 			{
 				//メールアドレスチェック要件③（正規表現使わない）_第一引数はピリオドで始まっていない、最後がピリオドで終わっていないか
 				messageDialogController.ShowDialogAndWriteLog(DialogService,
-					MessagesForUsers
-						.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+					MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 				return false;
 			}
 			else
@@ -245,21 +241,19 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 				{
 					//メールアドレスチェック要件④_@の第二引数で「..」と「.」で始まっているかチェック
 					messageDialogController.ShowDialogAndWriteLog(DialogService,
-						MessagesForUsers
-							.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+						MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 					return false;
 				}
 				else if (!Regex.IsMatch(secondArgument, @"[a-zA-Z]"))
 				{
 					messageDialogController.ShowDialogAndWriteLog(DialogService,
-						MessagesForUsers
-							.MAIL_ADDRESS_SPECIFIED_IS_INCORRECT_NO_SPACES_ARE_ALLOWED_BEFORE_AND_AFTER_THE_DOMAIN_SIGN_);
+						MessagesForUsers.E_PROA0190_090003__ログイン失敗__端末認証失敗_メールアドレス形式の不一致);
 					return false;
 				}
 				else if (mailAddress != validationMailAddress)
 				{
 					messageDialogController.ShowDialogAndWriteLog(DialogService,
-						MessagesForUsers.DOES_NOT_MATCH_WITH_EMAIL_ADDRESS_ENTERED_FOR_CONFIRMATION);
+						MessagesForUsers.E_PROA0190_090005__ログイン失敗__端末認証失敗_メールアドレスの不一致);
 					return false;
 				}
 				else
@@ -301,7 +295,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 					if (cipheredLoginSettingModel.UncipheredLoginId == mailAddress)
 					{
 						messageDialogController.ShowDialogAndWriteLog(DialogService,
-							MessagesForUsers.CAN_NOT_ENTER_THE_EMAIL_ADDRESS_APPLIED_FOR_USER_REGISTRATION_AGAIN);
+							MessagesForUsers.E_PROA0190_090001__ログイン失敗__メールアドレス登録失敗_メールアドレス登録済);
 						return false;
 					}
 
@@ -319,8 +313,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels;
 		{
 			var messageDialogController = new MessageDialogController(InjectionModel);
 			messageDialogController.ShowDialogAndWriteLog(DialogService,
-				MessagesForUsers
-					.NOW_SETTINGS_ARE_BEING_PASTED_IF_A_WRONG_EMAIL_ADDRESS_IS_PASTED_IT_WONT_BE_ABLE_TO_RETURN_YOUR_3_MONTH_FREE_TRIAL_SO_PLEASE_CHECK_YOUR_EMAIL_ADDRESS_ITSELF_CAREFULLY_BEFORE_GOING_TO_THE_NEXT_PAGE);
+				MessagesForUsers.E_PROA0190_090004__ログイン失敗__確認用のメールアドレスのコピペ不可);
 		}
 
 		#region インターフェース実装

@@ -46,7 +46,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
 
         public ReactiveProperty<string> IPv6Address { get; set; } = new ReactiveProperty<string>();
         public ReactiveProperty<bool> IsEnabledIPv6Setting { get; } = new ReactiveProperty<bool>();
-        public ReactiveProperty<bool> IsOEMAppMode { get; } = new ReactiveProperty<bool>(CoreConstFactory.Const.APP_MODE == AppMode.OEMMode);
+        public ReactiveProperty<bool> IsOEMAppMode { get; } = new ReactiveProperty<bool>(CoreConstFactory.Const.APP_MODE == AppMode.OEM);
 
         public ReactiveCommand OnLoadedCommand { get; } = new ReactiveCommand();
         public ReactiveCommand OnClickExecSettingButtonCommand { get; } = new ReactiveCommand();
@@ -187,11 +187,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                     if (result.IsSuccess)
                     {
                         IsEnabledIPv6Setting.Value = true;
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SetIPv6Success);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_PROA0260_090001__接続設定__IPv6アドレス設定完了);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SetIPv6Failed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
                 }
                 catch (Exception ex)
@@ -206,7 +206,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
             }
             else
             {
-                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.SetIPv6Failed);
+                controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
             }
         }
 
@@ -241,11 +241,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -257,11 +257,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -273,11 +273,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -289,11 +289,11 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isTimeout)
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandTimeOut);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090003__接続設定__IPv6設定処理がタイムアウト);
                     }
                     else
                     {
-                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.ExecCommandFailed);
+                        controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_PROA0260_090002__接続設定__IPv6アドレス設定に失敗);
                     }
 
                     return;
@@ -354,7 +354,7 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                 {
                     if (isOutErrorLog)
                     {
-                        LogSingleton.Instance.Debug($"Exec Command Error {arguments}", forcedWrite: _isForcedOutputLog);
+                        LogSingleton.Instance.Debug($"Exec Command Error {arguments}", isForcedOutputLog: _isForcedOutputLog);
                         //ExitCode が -1 の時は Read~~で不正な操作エラー発生
                         try
                         {
@@ -364,8 +364,8 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                             // isOutErrorLog is true.
                             if (p.ExitCode != -1)
                             {
-                                LogSingleton.Instance.Debug($"Standard Output {p.StandardOutput.ReadToEnd()}", forcedWrite: _isForcedOutputLog);
-                                LogSingleton.Instance.Debug($"Standard Error {p.StandardError.ReadToEnd()}", forcedWrite: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug($"Standard Output {p.StandardOutput.ReadToEnd()}", isForcedOutputLog: _isForcedOutputLog);
+                                LogSingleton.Instance.Debug($"Standard Error {p.StandardError.ReadToEnd()}", isForcedOutputLog: _isForcedOutputLog);
                             }
                         }
                         catch (Exception ex)

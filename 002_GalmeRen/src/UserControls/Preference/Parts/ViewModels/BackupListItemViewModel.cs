@@ -146,7 +146,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 try
                 {
                     resultModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (FileNotExistException loadFileNotExist)
@@ -156,7 +156,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                     // Reloading after the save makes the result whatever the repository reads
                     // back, not the in-memory default.
                     resultModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (MessagePack.MessagePackSerializationException messagePackSerializationException)
@@ -164,7 +164,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                     LogSingleton.Instance.Error(messagePackSerializationException);
                     backupSettingRepository.SaveDefault(new BackupSettingModel(), _injectionModel.AccountId);
                     resultModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (Exception)
@@ -198,7 +198,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
 
             // A null result means execution is allowed. Otherwise it holds the message to show.
             var checkExcRes = 
-                ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.Running);
+                ExclusiveFuncController.Instance.CanExecute(ExecutingServiceState.NowRunngingBackup);
             if (checkExcRes != null)
             {
                 _ = messageDialogController.ShowDialogAndWriteLog(_dialogService, checkExcRes.Value);
@@ -220,7 +220,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                     {
                         _ = messageDialogController.ShowDialogAndWriteLog(
                             _dialogService
-                            , MessagesForUsers.PleaseRetryAfterBackupIsCompleted
+                            , MessagesForUsers.E_LVPROF0100_090001__データ補正中に手動バックアップを実行した場合
                             );
                         return;
                     }
@@ -235,7 +235,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 {
                     _ = messageDialogController.ShowDialogAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupDestIsWhiteSpace
+                        , MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                     return;
                 }
@@ -250,11 +250,11 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
 
                 var results = await Task.WhenAll(tasks);
 
-                if (!results.All(x => x == EachAutoBackupStatusCode.Backuped))
+                if (!results.All(x => x == EachAutoBackupStatusCode.None))
                 {
                     _ = messageDialogController.ShowDialogAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupSourceNowSaveBackup
+                        , MessagesForUsers.E_PROJ0000_100005__サービス機能__自動バックアップ中メッセージ
                         );
                     return;
                 }
@@ -292,7 +292,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 {
                     _ = messageDialogController.ShowDialogAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupDestIsWhiteSpace
+                        , MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                     return;
                 }
@@ -305,7 +305,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                         Application.Current.Dispatcher.Invoke(() =>
                         messageDialogController.ShowDialogAndWriteLog(
                             _dialogService
-                            , MessagesForUsers.BackupHasBeenSuspended
+                            , MessagesForUsers.I_COMMON_000001__自動バックアップキャンセル__自動バックアップキャンセル処理中
                             )
                     ));
 #pragma warning restore 4014
@@ -351,18 +351,18 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 MessageDialogController messageDialogController =
                     new MessageDialogController(_injectionModel);
 
-                if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.IsRunningEachAutoBackup)
+                if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.AlreadyRunngingAutoBackup)
                 {
                     messageDialogController.ShowAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupSourceNowSaveBackup
+                        , MessagesForUsers.E_PROJ0000_100005__サービス機能__自動バックアップ中メッセージ
                         );
                 }
-                else if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.BackupDestWhiteSpace)
+                else if (result.ErrorCode == AutoBackupCommanderResult.Types.AutoBackupManualExecErrorCode.SettingFileFraud)
                 {
                     messageDialogController.ShowAndWriteLog(
                         _dialogService
-                        , MessagesForUsers.BackupDestIsWhiteSpace
+                        , MessagesForUsers.E_PROF0100_000001__バックアップエラー__バックアップ先のフォルダの指定が不正もしくは削除済
                         );
                 }
 
@@ -396,7 +396,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                 try
                 {
                     backupSettingModel.Copy(
-                        target: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
+                        from: backupSettingRepository.LoadDefault(_injectionModel.AccountId)
                         );
                 }
                 catch (FileNotExistException loadFileNotExist)
@@ -433,9 +433,9 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
 
                 // Every source, not just this one, must be Backuped before removal is offered. An
                 // empty list passes this test.
-                if (results.All(x => x == EachAutoBackupStatusCode.Backuped))
+                if (results.All(x => x == EachAutoBackupStatusCode.None))
                 {
-                    MessagesForUsers message = MessagesForUsers.RemoveBackupSettingConfirmation;
+                    MessagesForUsers message = MessagesForUsers.W_PROF0100_000001__バックアップフォルダ指定解除__バックアップフォルダ指定解除;
 
                     MessageDialogController controller = new MessageDialogController(_injectionModel);
 
@@ -461,14 +461,14 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
                             LogSingleton.Instance.Error(ex);
                             messageDialogController.ShowDialogAndWriteLog(
                                 _dialogService
-                                , MessagesForUsers.SavingBackupSetting
+                                , MessagesForUsers.E_COMMON_090004__ファイル操作エラー__ファイルの書き込みに失敗
                                 );
                         }
                     }
                 }
                 else
                 {
-                    MessagesForUsers message = MessagesForUsers.BackupSettingItemIsRunningBackup;
+                    MessagesForUsers message = MessagesForUsers.E_COMMON_090034__自動バックアップ中__自動バックアップ中に自動バックアップの設定変更;
                     _ = messageDialogController.ShowDialogAndWriteLog(_dialogService, message);
                 }
             }
