@@ -31,4 +31,9 @@ public enum InternetProtocolType
 	/// (IPv6)
 	/// </summary>
 	WestLine,
+
+	/// <summary>
+	/// issue 9: 開発用 API（タスクトレイの使用量表示が IPv4 と同じに扱う）
+	/// </summary>
+	Swagger,
 }

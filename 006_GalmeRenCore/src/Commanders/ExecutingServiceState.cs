@@ -85,5 +85,37 @@ namespace GalmeRen.Core.Commanders
         /// </summary>
         [ExecutingServiceStateType("アップデート処理")]
         NowUpdating = 1 << 11,
+
+        // issue 9: GUI（タスクトレイ終了確認、アップデート通知）が参照する状態。他の追加と重ならないよう上位ビットに置く
+        [ExecutingServiceStateType("認証処理")]
+        Auth = 1UL << 40,
+
+        [ExecutingServiceStateType("バックアップ履歴取得処理")]
+        FetchBackupHistory = 1UL << 41,
+
+        [ExecutingServiceStateType("終了抑止")]
+        BlockShutdown = 1UL << 42,
+
+        [ExecutingServiceStateType("企業設定更新処理")]
+        UpdateCompanySetting = 1UL << 43,
+
+        [ExecutingServiceStateType("設定変更処理")]
+        PreferenceSetting = 1UL << 44,
+
+        [ExecutingServiceStateType("前処理")]
+        PreProcess = 1UL << 45,
+
+        [ExecutingServiceStateType("更新確認処理")]
+        UpdateCheck = 1UL << 46,
+
+        [ExecutingServiceStateType("使用量確認処理")]
+        UsageCheck = 1UL << 47,
+
+        [ExecutingServiceStateType("検索処理")]
+        Searching = 1UL << 48,
+
+        [ExecutingServiceStateType("クリーンアップ処理")]
+        Cleanuping = 1UL << 49,
+
     }
 }

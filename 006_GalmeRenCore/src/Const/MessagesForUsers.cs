@@ -1247,4 +1247,68 @@ public enum MessagesForUsers
 
 
 		#endregion
+
+		#region issue 9 同期フォルダ・通知・タスクトレイ
+
+		[MessageDescription("ERR_SYNC_FOLDER_CANNOT_LEAVE", "同期フォルダの作成者は脱退できません。", true, true, false, DialogButtonType.OnlyOK)]
+		ERR_SYNC_FOLDER_CANNOT_LEAVE,
+
+		[MessageDescription("ERR_SYNC_FOLDER_DELETE_LOCKED", "他のユーザーがごみ箱を操作中のため、同期予約を解除できません。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		ERR_SYNC_FOLDER_DELETE_LOCKED,
+
+		[MessageDescription("ERR_WORKDIR_NOSPACE", "サーバーの作業領域に空きがないため、処理できませんでした。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		ERR_WORKDIR_NOSPACE,
+
+		[MessageDescription("MI0129", "ライセンス情報の取得に失敗しました。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
+		MI0129,
+
+		[MessageDescription("PreProcessIsInProgressWhenUpdate", "現在、前処理を実行中のためアップデートできません。\n前処理終了後に再度アップデートを行ってください。", true, true, false, DialogButtonType.OnlyOK)]
+		PreProcessIsInProgressWhenUpdate,
+
+		[MessageDescription("UpdateCheckIsInProgressWhenUpdate", "現在、更新確認を実行中のためアップデートできません。\n更新確認終了後に再度アップデートを行ってください。", true, true, false, DialogButtonType.OnlyOK)]
+		UpdateCheckIsInProgressWhenUpdate,
+
+		[MessageDescription("UsageCheckIsInProgressWhenUpdate", "現在、使用量確認を実行中のためアップデートできません。\n使用量確認終了後に再度アップデートを行ってください。", true, true, false, DialogButtonType.OnlyOK)]
+		UsageCheckIsInProgressWhenUpdate,
+
+		[MessageDescription("SearchIsInProgressWhenUpdate", "現在、検索を実行中のためアップデートできません。\n検索終了後に再度アップデートを行ってください。", true, true, false, DialogButtonType.OnlyOK)]
+		SearchIsInProgressWhenUpdate,
+
+		[MessageDescription("CleanupingIsInProgressWhenUpdate", "現在、クリーンアップを実行中のためアップデートできません。\nクリーンアップ終了後に再度アップデートを行ってください。", true, true, false, DialogButtonType.OnlyOK)]
+		CleanupingIsInProgressWhenUpdate,
+
+		[MessageDescription("Q000", "現在認証処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q000,
+
+		[MessageDescription("Q002", "現在認証処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q002,
+
+		[MessageDescription("Q003", "現在自動バックアップ処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q003,
+
+		[MessageDescription("Q004", "現在自動バックアップ処理と認証処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q004,
+
+		[MessageDescription("Q005", "現在復元処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q005,
+
+		[MessageDescription("Q006", "現在復元処理と自動バックアップ処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q006,
+
+		[MessageDescription("Q007", "現在復元処理、自動バックアップ処理と認証処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q007,
+
+		[MessageDescription("Q008", "現在設定の変更処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q008,
+
+		[MessageDescription("Q300", "現在バックアップ履歴の取得処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q300,
+
+		[MessageDescription("Q301", "現在バックアップ履歴の取得処理と認証処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q301,
+
+		[MessageDescription("Q999", "現在複数の処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
+		Q999,
+
+		#endregion issue 9
 }

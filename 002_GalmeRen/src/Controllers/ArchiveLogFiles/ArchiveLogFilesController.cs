@@ -133,7 +133,7 @@ public class ArchiveLogFilesController
             // finally block, so a failed run does not block the next one.
             if (_isRunning)
             {
-                controller.ShowDialogAndWriteLog(dialogService, MessagesForUsers.SYSTEM_008);
+                controller.ShowDialogAndWriteLog(dialogService, MessagesForUsers.E_COMMON_090026__ログおよび設定ファイル出力__ログおよび設定ファイルの出力中);
                 return;
             }
 
@@ -184,7 +184,7 @@ public class ArchiveLogFilesController
                             if(fileCount == 0)
                             {
                                 // ユーザ毎のフォルダ内にファイルがひとつもなければ処理中断
-                                message = MessagesForUsers.SYSTEM_014;
+                                message = MessagesForUsers.E_COMMON_090029__ログおよび設定ファイル出力__出力対象のファイルが存在しない;
                                 return;
                             }
 
@@ -280,20 +280,20 @@ public class ArchiveLogFilesController
                     catch (DirectoryNotFoundException ex)
                     {
                         LogSingleton.Instance.Debug(ex);
-                        message = MessagesForUsers.SYSTEM_014;
+                        message = MessagesForUsers.E_COMMON_090029__ログおよび設定ファイル出力__出力対象のファイルが存在しない;
                         return;
                     }
                     catch (IOException ex)
                     {
                         LogSingleton.Instance.Debug(ex);
-                        message = MessagesForUsers.SYSTEM_019;
+                        message = MessagesForUsers.E_COMMON_090030__ログおよび設定ファイル出力__出力対象ファイルをtemp領域にコピーが失敗;
                         isShowLogFolder = true;
                         return;
                     }
                     catch (Exception ex)
                     {
                         LogSingleton.Instance.Debug(ex);
-                        message = MessagesForUsers.SYSTEM_016;
+                        message = MessagesForUsers.E_COMMON_090032__ログおよび設定ファイル出力__出力対象ファイルのZIP圧縮に失敗;
                         isShowLogFolder = true;
                         return;
                     }
@@ -307,11 +307,11 @@ public class ArchiveLogFilesController
                     catch (Exception ex)
                     {
                         LogSingleton.Instance.Debug(ex);
-                        message = MessagesForUsers.SYSTEM_017;
+                        message = MessagesForUsers.E_COMMON_090031__ログおよび設定ファイル出力__ZIP圧縮後のファイルの移動に失敗;
                         return;
                     }
 
-                    message = MessagesForUsers.SYSTEM_011;
+                    message = MessagesForUsers.I_COMMON_090002__ログおよび設定ファイル出力__ログおよび設定ファイルの出力完了;
                 }
                 finally
                 {

@@ -23,7 +23,7 @@ namespace GalmeRen.Utils.Controls
         }
 
         public static readonly DependencyProperty AuthTypeProperty =
-            DependencyProperty.Register("AuthType", typeof(AuthenticationType), typeof(HeaderArea), new PropertyMetadata(AuthenticationType.Standard));
+            DependencyProperty.Register("AuthType", typeof(AuthenticationType), typeof(HeaderArea), new PropertyMetadata(AuthenticationType.TerminalAuth));
 
         /// <summary>
         /// 認証形式

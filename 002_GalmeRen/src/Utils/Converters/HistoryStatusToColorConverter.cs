@@ -62,9 +62,9 @@ namespace GalmeRen.Utils.Converters
                     return _statusPreparationingColor;
 
                 // バックアップ中断中
-                case BackupHistoryStatus.BeingPausedFromRunning:
+                case BackupHistoryStatus.Pausing:
                 // Both the pausing and the paused states share the orange used for interruption.
-                case BackupHistoryStatus.PausedFromRunning:
+                case BackupHistoryStatus.Paused:
                     return _statusPauseColor;
 
                 // 上記以外

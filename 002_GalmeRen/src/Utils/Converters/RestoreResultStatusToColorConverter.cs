@@ -35,8 +35,8 @@ namespace GalmeRen.Utils.Converters
                 case RestoreResultStatus.Running:
                     return _statusRunningColor;
 
-                // 未開始
-                case RestoreResultStatus.Incompleted:
+                // 完了
+                case RestoreResultStatus.NoErrors:
                     return _statusDefaultColor;
 
                 // 上記以外

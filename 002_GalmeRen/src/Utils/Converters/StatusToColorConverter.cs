@@ -18,8 +18,8 @@ namespace GalmeRen.Utils.Converters
             switch (eachAutoBackupStatusCode)
             {
                 // 実行中断中
-                case EachAutoBackupStatusCode.PreparationTimeout:
-                case EachAutoBackupStatusCode.Pause:
+                case EachAutoBackupStatusCode.Pausing:
+                case EachAutoBackupStatusCode.Paused:
                     return (SolidColorBrush)new BrushConverter().ConvertFromString("#FF9F0A")!;
 
                 // 実行中
@@ -31,7 +31,7 @@ namespace GalmeRen.Utils.Converters
                     return (SolidColorBrush)new BrushConverter().ConvertFromString("#707070")!;
 
                 // 準備中
-                case EachAutoBackupStatusCode.Prepare:
+                case EachAutoBackupStatusCode.Preparing:
                     return (SolidColorBrush)new BrushConverter().ConvertFromString("#2483FF")!;
 
                 // 上記以外

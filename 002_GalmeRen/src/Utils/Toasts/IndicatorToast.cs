@@ -594,7 +594,7 @@ namespace GalmeRen.Utils.Toasts
                 Background = Brushes.White,
             };
 
-            string message = MessagesForUsers.SyncFolderUpdateNotifyMessage.Message();
+            string message = MessagesForUsers.I_LVPROG0270_110001__同期フォルダ__更新通知本文.Message();
 
             var textBox = new TextBox()
             {
@@ -800,13 +800,13 @@ namespace GalmeRen.Utils.Toasts
             MessagesForUsers messagesForUsers;
 
             // OEM mode uses the OEM wording of the failure message.
-            if (CoreConstFactory.Const.APP_MODE.Equals(AppMode.SharpOem))
+            if (CoreConstFactory.Const.APP_MODE.Equals(AppMode.OEM))
             {
-                messagesForUsers = MessagesForUsers.ServiceFaild_byOem;
+                messagesForUsers = MessagesForUsers.E_COMMON_090052__履歴チェック__実行されなかった自動バックアップが存在する状態でPCを起動_OEM;
             }
             else
             {
-                messagesForUsers = MessagesForUsers.ServiceFaild;
+                messagesForUsers = MessagesForUsers.E_COMMON_090051__履歴チェック__実行されなかった自動バックアップが存在する状態でPCを起動_PRO;
             }
 
             indicatorMessage = messagesForUsers.Message();
@@ -823,7 +823,7 @@ namespace GalmeRen.Utils.Toasts
         /// </summary>
         public void MailFaildNotify(CommonInjectionModel injectionModel,IRegionManager regionManager)
         {
-            MessagesForUsers messagesForUsers = MessagesForUsers.MailSendErrorMessage;
+            MessagesForUsers messagesForUsers = MessagesForUsers.E_COMMON_140002__サービス__メール送信失敗;
 
             string indicatorMessage = messagesForUsers.Message();
             bool shouldShowDoNotRedisplayCheckBox = messagesForUsers.ShouldShowDoNotRedisplayCheckBox();
@@ -883,7 +883,7 @@ namespace GalmeRen.Utils.Toasts
             // In OEM mode the product name comes from the company settings. A missing or
             // unreadable file is recreated only when a company code is set. Other load errors are
             // rethrown, and no toast is shown.
-            if (CoreConstFactory.Const.APP_MODE.Equals(AppMode.SharpOem))
+            if (CoreConstFactory.Const.APP_MODE.Equals(AppMode.OEM))
             {
                 CompanySettingModelRepository _repository = SettingFileRepositoryFactory.CreateCompanySettingModelRepository();
                 CompanySettingModel _model = new CompanySettingModel();
@@ -978,7 +978,7 @@ namespace GalmeRen.Utils.Toasts
 
             // OK_CANCEL shows a single OK button. YesNo reuses that button as "はい" and adds "いいえ".
             // Both close the toast on click.
-            if (buttonType == DialogButtonType.OK_CANCEL || buttonType == DialogButtonType.YesNo)
+            if (buttonType == DialogButtonType.OnlyOK || buttonType == DialogButtonType.YesNo)
             {
                 var okButton = new Button
                 {
@@ -1068,13 +1068,13 @@ namespace GalmeRen.Utils.Toasts
                     buttonPanel.Children.Add(noButton);
                 }
             }
-            else if (buttonType == DialogButtonType.TransitionButton)
+            else if (buttonType == DialogButtonType.TransitionView)
             {
                 // Only these three messages get a transition button. Any other message with
                 // TransitionButton shows no button.
                 switch (messageEnum)
                 {
-                    case MessagesForUsers.AutoBackupErrorSessionCookieSave:
+                    case MessagesForUsers.E_COMMON_090048__自動バックアップ失敗__バックアップ状況詳細確認通知:
                         {
                             buttonPanel.Children.Add(CreateTransitionButton("詳細画面を開く", () =>
                             {
@@ -1083,23 +1083,23 @@ namespace GalmeRen.Utils.Toasts
                                 var navigationParameters = new NavigationParameters();
                                 navigationParameters.Add("IsFromBackupErrorMessage", true);
                                 navigationParameters.Add("AutoBackupId", additionalId);
-                                regionManager.RequestNavigate("HistoryRegion", nameof(HistoryRegionSettings.BackupHistoryView), navigationParameters);
-                                regionManager.RequestNavigate("ContentRegion", nameof(ContentRegionSettings.HistoryView));
+                                regionManager.RequestNavigate("HistoryRegion", nameof(UserControls.History.Views.BackupHistoryView), navigationParameters);
+                                regionManager.RequestNavigate("ContentRegion", nameof(UserControls.History.Views.HistoryView));
                             }));
                             break;
                         }
-                    case MessagesForUsers.RestoreErrorSessionCookieSave:
+                    case MessagesForUsers.E_SVC_100001__復元__フォルダファイル復元失敗:
                         {
                             buttonPanel.Children.Add(CreateTransitionButton("詳細画面を開く", () =>
                             {
                                 var navigationParameters = new NavigationParameters();
                                 navigationParameters.Add("RestoreId", additionalId);
-                                regionManager.RequestNavigate("HistoryRegion", nameof(HistoryRegionSettings.RestoreHistoryView), navigationParameters);
-                                regionManager.RequestNavigate("ContentRegion", nameof(ContentRegionSettings.HistoryView));
+                                regionManager.RequestNavigate("HistoryRegion", nameof(UserControls.History.Views.RestoreHistoryView), navigationParameters);
+                                regionManager.RequestNavigate("ContentRegion", nameof(UserControls.History.Views.HistoryView));
                             }));
                             break;
                         }
-                    case MessagesForUsers.MailSendErrorMessage:
+                    case MessagesForUsers.E_COMMON_140002__サービス__メール送信失敗:
                         {
                             buttonPanel.Children.Add(CreateTransitionButton("メール設定画面を開く", () =>
                             {
@@ -1108,8 +1108,8 @@ namespace GalmeRen.Utils.Toasts
                                 // is requested in it.
                                 var navigationParameters = new NavigationParameters();
                                 navigationParameters.Add("IsFromMailSendErrorMessage", true);
-                                regionManager.RequestNavigate("ContentRegion", nameof(ContentRegionSettings.PreferenceView));
-                                regionManager.RequestNavigate("PreferenceRegion", nameof(PreferenceRegionSettings.NotifyPreferenceView), navigationParameters);
+                                regionManager.RequestNavigate("ContentRegion", nameof(UserControls.Preference.Views.PreferenceView));
+                                regionManager.RequestNavigate("PreferenceRegion", nameof(UserControls.Preference.Views.NotifyPreferenceView), navigationParameters);
                             }));
                             break;
                         }
@@ -1516,7 +1516,7 @@ namespace GalmeRen.Utils.Toasts
 
             // The plan change button and its row are added only outside OEM mode, so OEM toasts
             // end after the user table.
-            if (!(CoreConstFactory.Const.APP_MODE.Equals(AppMode.SharpOem)))
+            if (!(CoreConstFactory.Const.APP_MODE.Equals(AppMode.OEM)))
             {
                 var rowProvisionBtn = new RowDefinition
                 {
@@ -1971,7 +1971,7 @@ namespace GalmeRen.Utils.Toasts
 
             // The 42 px button row is added only outside OEM mode, and the checkbox is always
             // placed in row 4.
-            if (!(CoreConstFactory.Const.APP_MODE.Equals(AppMode.SharpOem)))
+            if (!(CoreConstFactory.Const.APP_MODE.Equals(AppMode.OEM)))
             {
                 var rowProvisionBtn = new RowDefinition
                 {
@@ -2094,7 +2094,7 @@ namespace GalmeRen.Utils.Toasts
             string companyName = "サンプル株式会社";
             // In OEM mode the product and company names come from the shared company settings. The
             // load rules are the same as in ServiceMessageNotify.
-            if (CoreConstFactory.Const.APP_MODE.Equals(AppMode.SharpOem))
+            if (CoreConstFactory.Const.APP_MODE.Equals(AppMode.OEM))
             {
                 CompanySettingModelRepository _repository = SettingFileRepositoryFactory.CreateCompanySettingModelRepository();
                 CompanySettingModel _model = new CompanySettingModel();
@@ -2203,17 +2203,11 @@ namespace GalmeRen.Utils.Toasts
                     // ダウンロード・バックアップ中チェック
                     switch (executingServiceModel.Status)
                     {
-                        case ExecutingServiceState.Downloading:
-                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.DownloadingIsInProgressWhenUpdate);
+                        case ExecutingServiceState.NowDownloading:
+                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.E_LVPROH0100_110003__手動アップデート__ダウンロード中はアップデート不可);
                             return;
-                        case ExecutingServiceState.RealtimeDownloading:
-                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.DownloadingIsInProgressWhenUpdate);
-                            return;
-                        case ExecutingServiceState.Backuping:
-                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.BackupingIsInProgressWhenUpdate);
-                            return;
-                        case ExecutingServiceState.RealtimeBackuping:
-                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.BackupingIsInProgressWhenUpdate);
+                        case ExecutingServiceState.NowRunngingBackup:
+                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.E_LVPROH0100_090001__手動アップデート__自動バックアップ中はアップデート不可);
                             return;
                         case ExecutingServiceState.PreProcess:
                             messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.PreProcessIsInProgressWhenUpdate);
@@ -2226,9 +2220,6 @@ namespace GalmeRen.Utils.Toasts
                             return;
                         case ExecutingServiceState.Searching:
                             messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.SearchIsInProgressWhenUpdate);
-                            return;
-                        case ExecutingServiceState.Downloading2:
-                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.DownloadIsInProgressWhenUpdate);
                             return;
                         case ExecutingServiceState.Cleanuping:
                             messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.CleanupingIsInProgressWhenUpdate);
@@ -2245,15 +2236,15 @@ namespace GalmeRen.Utils.Toasts
                         var wrapper = freeBackupDetailResult;
                         freeBackupDetailResult = null;
 
-                        // Any automatic backup state other than Free blocks the update.
-                        if (wrapper.Status != ExecutingServiceState.Free)
+                        // Any automatic backup state other than None blocks the update.
+                        if (wrapper.Status != EachAutoBackupStatusCode.None)
                         {
-                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.InFreeBackupWhenUpdateRunning);
+                            messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.E_LVPROH0100_090001__手動アップデート__自動バックアップ中はアップデート不可);
                             return;
                         }
 
                         // 更新を確認したら、ユーザーに更新の確認のダイアログを出す
-                        var autoUpdateResult = messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.UpdateCheck);
+                        var autoUpdateResult = messageDialogController.ShowDialogAndWriteLog(dialogService, MessagesForUsers.W_PROG0240_090001__最新バージョンアップデート__最新バージョンアップデート確認);
 
                         switch (autoUpdateResult)
                         {

@@ -99,7 +99,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
 
                 // MI0177 is the fallback message: it is kept for exceptions that are not
                 // ApiErrorException and for any status or error code not listed below.
-                MessagesForUsers message = MessagesForUsers.MI0177;
+                MessagesForUsers message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
                 if (e is ApiErrorException apiErr)
                 {
@@ -109,10 +109,10 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                         case System.Net.HttpStatusCode.Unauthorized:        //401
                         case System.Net.HttpStatusCode.MethodNotAllowed:    //405
                         case System.Net.HttpStatusCode.ServiceUnavailable:  //503
-                            message = MessagesForUsers.MI0177;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case System.Net.HttpStatusCode.NotFound:            //404
-                            message = MessagesForUsers.MI0160;
+                            message = MessagesForUsers.E_PROM0000_110012__同期フォルダ__メンバー不正;
                             break;
                         case System.Net.HttpStatusCode.Conflict:            //409
                             // On 409 the message depends on the server's XFBS error code rather
@@ -123,27 +123,27 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                                 case XFBSErrorCode.ERRNUM_XFBS_USER_JUDGE_MEMBER_COUNT:
                                 case XFBSErrorCode.ERRNUM_XFBS_JUDGE_PHYSICAL:
                                 case XFBSErrorCode.ERRNUM_XFBS_JUDGE_CLFOLDER:
-                                    message = MessagesForUsers.MI0177;
+                                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                     break;
                                 case XFBSErrorCode.ERRNUM_SERVER_OPERATION_AUTH_CHK:
-                                    message = MessagesForUsers.MI0001;
+                                    message = MessagesForUsers.E_PROM0000_110004__同期フォルダ__プラン変更無料;
                                     break;
                                 case XFBSErrorCode.ERRNUM_SERVER_RPC_GET_TOKEN:
-                                    message = MessagesForUsers.MI0120;
+                                    message = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                                     break;
                                 case XFBSErrorCode.ERRNUM_AUTH_USER_CHECK_EXIST:
-                                    message = MessagesForUsers.MI0003;
+                                    message = MessagesForUsers.E_PROM0000_110012__同期フォルダ__メンバー不正;
                                     break;
                                 case XFBSErrorCode.ERRNUM_SERVER_PKI_LICENCE_INFO_GET:
                                     message = MessagesForUsers.MI0129;
                                     break;
                                 default:
-                                    message = MessagesForUsers.MI0177;
+                                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                     break;
                             }
                             break;
                         default:
-                            message = MessagesForUsers.MI0177;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                     }
                 }
@@ -210,7 +210,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                     // first entry; this is well below SYNCFOLDER_MEMBER_MAX.
                     response = await client.GetAsync(dataContext.InjectionModel, new FetchSyncFolderGetHistoryRequestModel
                     {
-                        OrderBy = API.Const.SortOrder.Desc,
+                        OrderBy = API.Const.SortOrder.Descending,
                         Limit = 99,
                         Offset = 0,
                     });
@@ -234,7 +234,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
             {
                 LogSingleton.Instance.Error(e);
 
-                MessagesForUsers message = MessagesForUsers.MI0177;
+                MessagesForUsers message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 MessageDialogController dialogController = new MessageDialogController(dataContext.InjectionModel);
                 // Unlike CheckId, 400 is not listed here and falls to the default message, and 404
                 // maps to MI0160 in both.
@@ -245,10 +245,10 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                         case System.Net.HttpStatusCode.Unauthorized:        //401
                         case System.Net.HttpStatusCode.MethodNotAllowed:    //405
                         case System.Net.HttpStatusCode.ServiceUnavailable:  //503
-                            message = MessagesForUsers.MI0177;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                         case System.Net.HttpStatusCode.NotFound:            //404
-                            message = MessagesForUsers.MI0160;
+                            message = MessagesForUsers.E_PROM0000_110012__同期フォルダ__メンバー不正;
                             break;
                         case System.Net.HttpStatusCode.Conflict:            //409
                             // Only two 409 codes map explicitly to MI0177 here; any other unlisted
@@ -257,24 +257,24 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                             {
                                 case XFBSErrorCode.ERRNUM_AUTH_USER_JUDGE_FOLDER_TOTAL:
                                 case XFBSErrorCode.ERRNUM_XFBS_JUDGE_PHYSICAL:
-                                    message = MessagesForUsers.MI0177;
+                                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                     break;
                                 case XFBSErrorCode.ERRNUM_SERVER_OPERATION_AUTH_CHK:
-                                    message = MessagesForUsers.MI0001;
+                                    message = MessagesForUsers.E_PROM0000_110004__同期フォルダ__プラン変更無料;
                                     break;
                                 case XFBSErrorCode.ERRNUM_SERVER_RPC_GET_TOKEN:
-                                    message = MessagesForUsers.MI0120;
+                                    message = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                                     break;
                                 case XFBSErrorCode.ERRNUM_AUTH_USER_CHECK_EXIST:
-                                    message = MessagesForUsers.MI0003;
+                                    message = MessagesForUsers.E_PROM0000_110012__同期フォルダ__メンバー不正;
                                     break;
                                 default:
-                                    message = MessagesForUsers.MI0177;
+                                    message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                     break;
                             }
                             break;
                         default:
-                            message = MessagesForUsers.MI0177;
+                            message = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                             break;
                     }
                 }

@@ -69,7 +69,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
         /// <summary>
         /// 容量制限
         /// </summary>
-        public Core.Const.SyncFolderCapacitySetting LimitCapacity = Core.Const.SyncFolderCapacitySetting.Unlimited;
+        public Core.Const.SyncFolderCapacitySetting LimitCapacity = Core.Const.SyncFolderCapacitySetting.NotSet;
 
         /// <summary>
         /// 使用容量(MB)
@@ -160,7 +160,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                         // 名称
                         FolderName = System.Web.HttpUtility.UrlEncode(FolderName),
                         // 容量制限
-                        LimitCapacity = LimitCapacity == SyncFolderCapacitySetting.Unlimited ? 0 : 1,
+                        LimitCapacity = LimitCapacity == SyncFolderCapacitySetting.NotSet ? 0 : 1,
                         // 使用容量(MB)
                         UsedCapacity = this.UsedCapacity,
                         // アカウントID
@@ -205,7 +205,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                     LogSingleton.Instance.Error(ex);
 
                     // 例外からエラーメッセージを取得する
-                    var messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    var messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     var messageDialogController = new MessageDialogController(
                         this.injectionModel);
 
@@ -255,7 +255,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                     // 名称
                     FolderName = System.Web.HttpUtility.UrlEncode(FolderName),
                     // 容量制限
-                    LimitCapacity = LimitCapacity == SyncFolderCapacitySetting.Unlimited ? 0 : 1,
+                    LimitCapacity = LimitCapacity == SyncFolderCapacitySetting.NotSet ? 0 : 1,
                     // 使用容量(MB)
                     UsedCapacity = this.UsedCapacity,
                     // アカウントID
@@ -297,7 +297,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                     LogSingleton.Instance.Error(ex);
 
                     // 例外からエラーメッセージを取得する
-                    var messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    var messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     var messageDialogController = new MessageDialogController(
                         this.injectionModel);
 
@@ -377,7 +377,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                 LogSingleton.Instance.Error(ex);
 
                 // 後続の処理でエラーが発生していた場合、ダイアログによるエラー表示を行う
-                var errMessage = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                var errMessage = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 var dialogController = new MessageDialogController(this.injectionModel);
 
                 // 例外からエラーメッセージを取得する
@@ -446,7 +446,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                     LogSingleton.Instance.Error(ex);
 
                     // 例外からエラーメッセージを取得する
-                    MessagesForUsers messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    MessagesForUsers messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     var messageDialogController = new MessageDialogController(this.injectionModel);
 
                     if (ex is ApiErrorException apiErr)
@@ -459,12 +459,12 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                             case HttpStatusCode.Unauthorized:
                             case HttpStatusCode.MethodNotAllowed:
                             case HttpStatusCode.ServiceUnavailable:
-                                messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                                messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                 break;
 
                             case HttpStatusCode.NotFound:
                                 // NotFound reuses the edit not-found message for Delete.
-                                messagesForUsers = MessagesForUsers.ERR_SYNC_FOLDER_EDIT_NOTFOUND;
+                                messagesForUsers = MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
                                 break;
 
                             case HttpStatusCode.Conflict:
@@ -472,7 +472,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                                 {
                                     // 他ユーザーが別タブで操作しているため、書き込みはできない。
                                     case XFBSErrorCode.XFBS_WRITE_DENIEDSOFTLOCK:
-                                        messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                                        messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                         break;
 
                                     // 他ユーザーがごみ箱を操作しているため、処理はできない。（ロック）
@@ -484,7 +484,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                                         break;
 
                                     case XFBSErrorCode.XFBS_ACCESS_DENIED:
-                                        messagesForUsers = MessagesForUsers.ERR_ACCESS_DENIED;
+                                        messagesForUsers = MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                                         break;
 
                                     case XFBSErrorCode.XFBS_WORKDIR_NOSPACE:
@@ -492,15 +492,15 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                                         break;
 
                                     case XFBSErrorCode.XFBS_NET_ERROR:
-                                        messagesForUsers = MessagesForUsers.ERR_NET_ERROR;
+                                        messagesForUsers = MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                                         break;
                                     default:
-                                        messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                                        messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                         break;
                                 }
                                 break;
                             default:
-                                messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                                messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                                 break;
                         }
                     }
@@ -564,7 +564,7 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                     LogSingleton.Instance.Error(ex);
 
                     // 例外からエラーメッセージを取得する
-                    var messagesForUsers = MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    var messagesForUsers = MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     var messageDialogController = new MessageDialogController(
                         this.injectionModel);
 
@@ -597,10 +597,10 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                 case HttpStatusCode.BadRequest:
                 case HttpStatusCode.Unauthorized:
                 case HttpStatusCode.MethodNotAllowed:
-                    return MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
 
                 case HttpStatusCode.NotFound:
-                    return MessagesForUsers.ERR_SYNC_FOLDER_EDIT_NOTFOUND;
+                    return MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定;
 
                 // For Conflict, only the service error code picks the message.
                 case HttpStatusCode.Conflict:
@@ -613,29 +613,29 @@ namespace GalmeRen.UserControls.SyncFolder.Models
                         case XFBSErrorCode.XFBS_RECYCLE_LOCKED:
                         case XFBSErrorCode.XFBS_CHUNK_SAVE_FAILED:
                         case XFBSErrorCode.XFBS_CHUNK_SAVE_FAILED_PERMISSION:
-                            return MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                         // Returned when leaving a folder is refused for the folder's owner.
                         case XFBSErrorCode.XFBS_SYNCFOLDER_WITHDRAW_MASTER:
                             return MessagesForUsers.ERR_SYNC_FOLDER_CANNOT_LEAVE;
                         case XFBSErrorCode.XFBS_ACCESS_DENIED:
-                            return MessagesForUsers.ERR_ACCESS_DENIED;
+                            return MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                         case XFBSErrorCode.XFBS_WORKDIR_NOSPACE:
                             return MessagesForUsers.ERR_WORKDIR_NOSPACE;
                         case XFBSErrorCode.XFBS_NET_ERROR:
-                            return MessagesForUsers.ERR_NET_ERROR;
+                            return MessagesForUsers.E_COMMON_090000__通信失敗エラー__通信エラーが発生;
                         case XFBSErrorCode.XFBS_SYNCFULLER_STORAGETE_EXCEEDENCE:
-                            return MessagesForUsers.ERR_STORAGETE_EXCEEDENCE;
+                            return MessagesForUsers.E_PROM0000_110010__同期フォルダ__契約残量超過;
                         case XFBSErrorCode.XFBS_SYNCFULLER_FILEUPLOAD_EXCEEDENCE:
-                            return MessagesForUsers.ERR_SYNCFULLER_FILEUPLOAD_EXCEEDENCE;
+                            return MessagesForUsers.E_PROM0000_110002__同期フォルダ__設定容量超過;
                         case XFBSErrorCode.XFBS_SYNCFULLER_FOLDCR_EXCEEDENCE:
-                            return MessagesForUsers.ERR_SYNCFULLER_FOLDCR_EXCEEDENCE;
+                            return MessagesForUsers.E_PROM0000_110011__同期フォルダ__フォルダ5000超過;
                         default:
-                            return MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                            return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                     }
                 case HttpStatusCode.ServiceUnavailable:
-                    return MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
                 default:
-                    return MessagesForUsers.ERR_API_ERROR_UNKNOWN;
+                    return MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生;
             }
         }
         #endregion

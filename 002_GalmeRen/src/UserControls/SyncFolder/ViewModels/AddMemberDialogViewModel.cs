@@ -180,7 +180,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 // rejects the add. With 4999 it is allowed.
                 if (memberInfo.MemberList.Count + 1 > 5000)
                 {
-                    ShowErrorDialog(MessagesForUsers.SYNC_FOLDER_SYNC_OBJECT_MEMBER_OVER);
+                    ShowErrorDialog(MessagesForUsers.E_PROM0000_110005__同期フォルダ__メンバー5000超過);
                     IsVisibleProgress.Value = false;
                     return;
                 }
@@ -225,26 +225,26 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             if (str.Length > ApiConstFactory.Const.MAIL_ADDRESS_CHARACTER_LIMIT)
             {
                 var ByteSize = "256";
-                ShowErrorDialog(MessagesForUsers.MAIL_ADDRESS_OVER, itemName, ByteSize);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110007__同期フォルダ__文字数エラー, itemName, ByteSize);
                 return false;
             }
             // Both regexes are unanchored, so they only require a matching substring somewhere in
             // the text, not a full-string match.
             if (!Regex.IsMatch(str, @"[^\s]+@[^\s]+"))
             {
-                ShowErrorDialog(MessagesForUsers.MAIL_ADDRESS_FORMAT_FAILED, itemName, null);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110013__同期フォルダ__メアド形式不正, itemName, null);
                 return false;
             }
             if (!Regex.IsMatch(str, @"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~.-]+@[a-zA-Z0-9-]+[.]+[a-z]"))
             {
-                ShowErrorDialog(MessagesForUsers.MAIL_ADDRESS_FORMAT_FAILED, itemName, null);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110013__同期フォルダ__メアド形式不正, itemName, null);
                 return false;
             }
             // The first and last characters of the whole address must not be '.' or '-'.
             if (str[0].ToString() == "." || str[str.Length - 1].ToString() == "." || //ピリオドが先頭、または末尾にある場合
                     str[0].ToString() == "-" || str[str.Length - 1].ToString() == "-") // ハイフンが先頭、または末尾にある場合
             {
-                ShowErrorDialog(MessagesForUsers.MAIL_ADDRESS_FORMAT_FAILED, itemName, null);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110013__同期フォルダ__メアド形式不正, itemName, null);
                 return false;
             }
             // The domain is the part between the first and second '@'. The earlier regexes
@@ -254,14 +254,14 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // separate == 0 test.
             if (DomainName.IndexOf("..") > 0 || DomainName.IndexOf("--") > 0 || DomainName.IndexOf(".") == 0)
             {
-                ShowErrorDialog(MessagesForUsers.MAIL_ADDRESS_FORMAT_FAILED, itemName, null);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110013__同期フォルダ__メアド形式不正, itemName, null);
                 return false;
             }
             // The domain must contain at least one ASCII letter, so an all-digit domain is
             // rejected.
             if (!Regex.IsMatch(DomainName, @"[a-zA-Z]"))
             {
-                ShowErrorDialog(MessagesForUsers.MAIL_ADDRESS_FORMAT_FAILED, itemName, null);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110013__同期フォルダ__メアド形式不正, itemName, null);
                 return false;
             }
             return true;

@@ -144,7 +144,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
 
             // Only the unlimited setting shows "no setting". Any other value shows "set" followed
             // by a full-width space and the used capacity in MB.
-            if (syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.UNLIMITED)
+            if (syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NotSet)
             {
                 LimitCapacity = "設定なし";
             }
@@ -178,7 +178,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             IsVisibleProgress.Value = true;
             // Delete runs through the exclusive-function controller. If another operation holds
             // it, a message is returned and shown here, and the progress is cleared.
-            var exclusiveTask = ExclusiveFuncController.Instance.TryExecute(Core.Commanders.ExecutingServiceState.Other, cts.Token, (ct) => Delete(ct));
+            var exclusiveTask = ExclusiveFuncController.Instance.TryExecute(Core.Commanders.ExecutingServiceState.NowContractorSyncSetting, cts.Token, (ct) => Delete(ct));
             var errorMessage = exclusiveTask.GetMessage();
             if (errorMessage.HasValue)
             {

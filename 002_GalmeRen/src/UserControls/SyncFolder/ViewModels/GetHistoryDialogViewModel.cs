@@ -187,7 +187,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // dialog open.
             if (memberInfo.MemberList.Count + addList.Count > 5000)
             {
-                ShowErrorDialog(MessagesForUsers.SyncFolderMaximumMemberError);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110005__同期フォルダ__メンバー5000超過);
                 IsVisibleProgress.Value = false;
                 return;
             }

@@ -159,7 +159,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // the shared token. On success, progress stays visible until CloseDialogEvent closes
             // the dialog.
             ExclusiveTask exclusiveTask = ExclusiveFuncController.Instance.TryExecute(
-                    GalmeRen.Core.Commanders.ExecutingServiceState.SyncFolderCreate_Service,
+                    GalmeRen.Core.Commanders.ExecutingServiceState.NowContractorSyncSetting,
                     cts.Token,
                     ct =>
                     {
@@ -230,7 +230,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // then throws.
             syncFolderModel = navigationContext.Parameters["SyncFolderModel"] as SyncFolderModel;
             FolderName = syncFolderModel.FolderName;
-            if(syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.DoNotSet)
+            if(syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NotSet)
             {
                 LimitCapacity = "設定しない";
             }

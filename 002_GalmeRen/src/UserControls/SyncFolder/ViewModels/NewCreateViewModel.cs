@@ -114,7 +114,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             {
                 // Count + 1 > 5000 blocks the dialog as soon as 5000 members exist, so at most one
                 // more can be requested. For example, 4999 members still open the dialog.
-                ShowErrorDialog(MessagesForUsers.ERGS006);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110005__同期フォルダ__メンバー5000超過);
             }
             else
             {
@@ -135,7 +135,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // 同期メンバー数が上限の5000に達している場合はメンバー追加できない
             if (memberInfo.MemberList.Count + 1 > 5000)
             {
-                ShowErrorDialog(MessagesForUsers.ERGS006);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110005__同期フォルダ__メンバー5000超過);
             }
             else
             {
@@ -279,7 +279,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 disabled = false;
             }
             // 容量がフォルダごとで、容量が未記入の場合は「次へ」ボタンを無効化
-            else if (LimitCapacity.Value == SyncFolderCapacitySetting.Capacity && (usedCapacity == null || usedCapacity.Trim().Length == 0))
+            else if (LimitCapacity.Value == SyncFolderCapacitySetting.ToSet && (usedCapacity == null || usedCapacity.Trim().Length == 0))
             {
                 disabled = false;
             }
@@ -301,21 +301,21 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             string[] specialChar = "\\/:*?\"<>|".Select(x => x.ToString()).ToArray();
             if (specialChar.Any(x => syncFolderModel.FolderName.Contains(x)))
             {
-                ShowErrorDialog(MessagesForUsers.ERGS007, "同期フォルダ名", "「 \\ / : * ? \" < > | 」");
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110006__同期フォルダ__禁止文字エラー, "同期フォルダ名", "「 \\ / : * ? \" < > | 」");
                 return false;
             }
 
             // フォルダ名チェック：先頭に.(ドット)が入っている場合はエラー
             if (syncFolderModel.FolderName[0].ToString() == ".")
             {
-                ShowErrorDialog(MessagesForUsers.ERGS007, "同期フォルダ名の先頭", "「 . 」");
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110006__同期フォルダ__禁止文字エラー, "同期フォルダ名の先頭", "「 . 」");
                 return false;
             }
 
             // フォルダ名チェック：フォルダ名最大長が255字を超えた場合はエラー
             if (syncFolderModel.FolderName.Length > 255)
             {
-                ShowErrorDialog(MessagesForUsers.ERGS008, "同期フォルダ名", "255");
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110007__同期フォルダ__文字数エラー, "同期フォルダ名", "255");
                 return false;
             }
 
@@ -323,14 +323,14 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             syncFolderModel.FolderName = syncFolderModel.FolderName.Trim();
 
             // 使用容量チェック：半角数字で入力されていない場合はエラー
-            if (LimitCapacity.Value == SyncFolderCapacitySetting.Capacity)
+            if (LimitCapacity.Value == SyncFolderCapacitySetting.ToSet)
             {
                 if (syncFolderModel.UsedCapacity.Trim() == null || syncFolderModel.UsedCapacity.Trim().Length == 0) return false;
                 // The pattern accepts only ASCII digits, one or more. It is tested on the
                 // untrimmed text, so surrounding spaces make it fail.
                 if (!Regex.IsMatch(syncFolderModel.UsedCapacity, @"^[0-9]+$"))
                 {
-                    ShowErrorDialog(MessagesForUsers.ERGS009, "容量の上限設定");
+                    ShowErrorDialog(MessagesForUsers.E_PROM0000_110008__同期フォルダ__半角数字エラー, "容量の上限設定");
                     return false;
                 }
 
@@ -348,7 +348,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             {
                 if (syncFolderModel.Message.Length > 200)
                 {
-                    ShowErrorDialog(MessagesForUsers.ERGS008, "メッセージ", "200");
+                    ShowErrorDialog(MessagesForUsers.E_PROM0000_110007__同期フォルダ__文字数エラー, "メッセージ", "200");
                     return false;
                 }
             }

@@ -144,7 +144,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // Edit runs through the exclusive controller so that it cannot overlap another service
             // task. The token comes from the navigation parameters, so cts must have been set
             // before this command can run.
-            var result = GalmeRen.Controllers.ExclusiveFunction.ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.ChangeFolderSetting, this.cts!.Token, (ct) => { this.Edit(ct); });
+            var result = GalmeRen.Controllers.ExclusiveFunction.ExclusiveFuncController.Instance.TryExecute(ExecutingServiceState.NowContractorSyncSetting, this.cts!.Token, (ct) => { this.Edit(ct); });
             var messageResult = result.GetMessage();
             // A message is returned only when the controller produced one, for example when the
             // task was refused or failed; the dialog is shown and progress is hidden only in that
@@ -215,7 +215,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
         {
             this.syncFolderModel = navigationContext.Parameters["SyncFolderModel"] as SyncFolderModel;
             this.FolderName = this.syncFolderModel.FolderName;
-            if (this.syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.Unlimited)
+            if (this.syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NotSet)
             {
                 this.LimitCapacity = "設定しない";
             }

@@ -213,7 +213,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             if (memberInfo.MemberList.Count + 1 > 5000)
             {
                 //最大メンバー数ダイアログを表示
-                ShowErrorDialog(MessagesForUsers.MaxMemberCount);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110005__同期フォルダ__メンバー5000超過);
                 return;
             }
 
@@ -234,7 +234,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             if (memberInfo.MemberList.Count + 1 > 5000)
             {
                 //最大メンバー数ダイアログを表示
-                ShowErrorDialog(MessagesForUsers.MaxMemberCount);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110005__同期フォルダ__メンバー5000超過);
                 return;
             }
 
@@ -521,7 +521,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             else
             {
                 // A capacity value is required only when a fixed limit is chosen.
-                if (LimitCapacity.Value == SyncFolderCapacitySetting.FixedCapacity)
+                if (LimitCapacity.Value == SyncFolderCapacitySetting.ToSet)
                 {
                     if (usedCapacity == null || usedCapacity.Trim().Length == 0)
                     {
@@ -555,7 +555,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 // 以下の文字を含むことはできません。
                 // \\ / : * ? \" < > |
                 string data2 = "「 \\ / : * ? \" < > | 」";
-                ShowErrorDialog(MessagesForUsers.NameInputError, data1, data2);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110006__同期フォルダ__禁止文字エラー, data1, data2);
                 return false;
             }
 
@@ -567,7 +567,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 // 以下の文字から始めることはできません。
                 // .
                 string data2 = "「 . 」";
-                ShowErrorDialog(MessagesForUsers.NameInputError, data1, data2);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110006__同期フォルダ__禁止文字エラー, data1, data2);
                 return false;
             }
 
@@ -580,7 +580,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 string data2 = "255";
                 // The 255 limit is applied before trimming, so leading and trailing spaces count
                 // toward it.
-                ShowErrorDialog(MessagesForUsers.OverText, data1, data2);
+                ShowErrorDialog(MessagesForUsers.E_PROM0000_110007__同期フォルダ__文字数エラー, data1, data2);
                 return false;
             }
 
@@ -588,7 +588,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             syncFolderModel.FolderName = syncFolderModel.FolderName.Trim();
 
             // ②容量の上限設定
-            if (LimitCapacity.Value == SyncFolderCapacitySetting.FixedCapacity)
+            if (LimitCapacity.Value == SyncFolderCapacitySetting.ToSet)
             {
                 //必須チェック
                 if (syncFolderModel.UsedCapacity.Trim() == null || syncFolderModel.UsedCapacity.Trim().Length == 0) return false;
@@ -600,7 +600,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                     string data1 = "容量の上限設定";
                     // The pattern matches only ASCII digits 0-9 across the whole value, so "1.5",
                     // "-1" and full-width digits are rejected.
-                    ShowErrorDialog(MessagesForUsers.NumericError, data1);
+                    ShowErrorDialog(MessagesForUsers.E_PROM0000_110008__同期フォルダ__半角数字エラー, data1);
                     return false;
                 }
 
@@ -627,7 +627,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                         string data1 = "メッセージ";
                         // 200
                         string data2 = "200";
-                        ShowErrorDialog(MessagesForUsers.OverText, data1, data2);
+                        ShowErrorDialog(MessagesForUsers.E_PROM0000_110007__同期フォルダ__文字数エラー, data1, data2);
                         return false;
                     }
                 }

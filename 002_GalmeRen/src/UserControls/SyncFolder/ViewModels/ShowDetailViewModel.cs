@@ -235,7 +235,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             this.FolderName = this.syncFolderModel.FolderName;
 
             //容量設定有り無し判定
-            if (syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NoSetting)
+            if (syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NotSet)
             {
                 this.LimitCapacity = "設定なし";
             }

@@ -144,7 +144,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             // ExclusiveFuncController runs Withdrawal only when no other SyncFolder operation is
             // running. A non-null message means it was refused, and the user sees that message.
             var exclusiveTask = ExclusiveFuncController.Instance.TryExecute(
-                    ExecutingServiceState.SyncFolder,
+                    ExecutingServiceState.NowContractorSyncSetting,
                     this.cts.Token,
                     (ct) => Withdrawal(ct));
 
@@ -284,7 +284,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
             this.FolderName = this.syncFolderModel.FolderName;
 
             //容量設定有り無し判定
-            if (syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NoSetting)
+            if (syncFolderModel.LimitCapacity == SyncFolderCapacitySetting.NotSet)
             {
                 this.LimitCapacity = "設定なし";
             }

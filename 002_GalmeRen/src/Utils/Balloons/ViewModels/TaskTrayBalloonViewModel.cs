@@ -605,7 +605,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
         {
             var viewModel = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             string url;
-            if (CoreConst.APP_MODE == AppMode.Bulk)
+            if (CoreConst.APP_MODE == AppMode.OEM)
             {
                 var companySettingRepository = Core.Repositories.SettingFileRepositoryFactory.CreateCompanySettingModelRepository();
                 var companySetting = new CompanySettingModel();
@@ -637,8 +637,8 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                 // A missing view model or protocol falls back to the IPv4 admin URL.
                 url = viewModel?.InjectionModel?.InternetProtocol switch
                 {
-                    InternetProtocolType.Ipv4 => companySetting.AdminUrlIpv4,
-                    InternetProtocolType.Ipv6 => companySetting.AdminUrlIpv6,
+                    InternetProtocolType.IPv4 => companySetting.AdminUrlIpv4,
+                    InternetProtocolType.IPv6 => companySetting.AdminUrlIpv6,
                     _ => companySetting.AdminUrlIpv4,
                 };
             }
@@ -646,8 +646,8 @@ namespace GalmeRen.Utils.Balloons.ViewModels
             {
                 // A missing protocol builds the base URL as IPv4. Only Aio uses the separate admin
                 // path.
-                url = UrlUtil.GetBaseUrl(viewModel?.InjectionModel?.InternetProtocol ?? InternetProtocolType.Ipv4) +
-                    (viewModel?.InjectionModel?.InternetProtocol == InternetProtocolType.Aio ? UiConst.ADMIN_SETTING_URL_PATH_AiO_Network : UiConst.ADMIN_SETTING_URL_PATH);
+                url = UrlUtil.GetBaseUrl(viewModel?.InjectionModel?.InternetProtocol ?? InternetProtocolType.IPv4) +
+                    (viewModel?.InjectionModel?.InternetProtocol == InternetProtocolType.AiO_Network ? UiConst.ADMIN_SETTING_URL_PATH_AiO_Network : UiConst.ADMIN_SETTING_URL_PATH);
             }
             // URLチェック.
             if (string.IsNullOrWhiteSpace(url))
@@ -712,7 +712,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
             }
 
             // APのみ、swaggerのみは設定から開けない.
-            if ((viewModel.InjectionModel.InternetProtocol == InternetProtocolType.Ipv4
+            if ((viewModel.InjectionModel.InternetProtocol == InternetProtocolType.IPv4
                 || viewModel.InjectionModel.InternetProtocol == InternetProtocolType.Swagger)
                 && (String.IsNullOrWhiteSpace(accountConnectSettingModel.UncipheredLoggedInAccountId)))
             {
@@ -762,28 +762,28 @@ namespace GalmeRen.Utils.Balloons.ViewModels
             // combination falls through to Q999 and is resolved below.
             switch (executingService.Status)
             {
-                case Core.Commanders.ExecutingServiceState.None:
+                case Core.Commanders.ExecutingServiceState.NotExecuting:
                     msgId = null;
                     break;
-                case Core.Commanders.ExecutingServiceState.Backup:
+                case Core.Commanders.ExecutingServiceState.NowRunngingBackup:
                     msgId = MessagesForUsers.Q003;
                     break;
                 case Core.Commanders.ExecutingServiceState.Auth:
                     msgId = MessagesForUsers.Q000;
                     break;
-                case Core.Commanders.ExecutingServiceState.Backup | Core.Commanders.ExecutingServiceState.Auth:
+                case Core.Commanders.ExecutingServiceState.NowRunngingBackup | Core.Commanders.ExecutingServiceState.Auth:
                     msgId = MessagesForUsers.Q004;
                     break;
-                case Core.Commanders.ExecutingServiceState.Restore:
+                case Core.Commanders.ExecutingServiceState.NowRestoringItems:
                     msgId = MessagesForUsers.Q005;
                     break;
-                case Core.Commanders.ExecutingServiceState.Restore | Core.Commanders.ExecutingServiceState.Auth:
-                    msgId = MessagesForUsers.Q001;
+                case Core.Commanders.ExecutingServiceState.NowRestoringItems | Core.Commanders.ExecutingServiceState.Auth:
+                    msgId = MessagesForUsers.W_COMMON_110015__復元と複数実行中__複数実行中中断確認;
                     break;
-                case Core.Commanders.ExecutingServiceState.Restore | Core.Commanders.ExecutingServiceState.Backup:
+                case Core.Commanders.ExecutingServiceState.NowRestoringItems | Core.Commanders.ExecutingServiceState.NowRunngingBackup:
                     msgId = MessagesForUsers.Q006;
                     break;
-                case Core.Commanders.ExecutingServiceState.Restore | Core.Commanders.ExecutingServiceState.Backup | Core.Commanders.ExecutingServiceState.Auth:
+                case Core.Commanders.ExecutingServiceState.NowRestoringItems | Core.Commanders.ExecutingServiceState.NowRunngingBackup | Core.Commanders.ExecutingServiceState.Auth:
                     msgId = MessagesForUsers.Q007;
                     break;
                 case Core.Commanders.ExecutingServiceState.FetchBackupHistory:
@@ -792,11 +792,11 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                 case Core.Commanders.ExecutingServiceState.FetchBackupHistory | Core.Commanders.ExecutingServiceState.Auth:
                     msgId = MessagesForUsers.Q301;
                     break;
-                case Core.Commanders.ExecutingServiceState.Delete:
-                    msgId = MessagesForUsers.Q330;
+                case Core.Commanders.ExecutingServiceState.NowDeletingItems:
+                    msgId = MessagesForUsers.W_COMMON_100002__削除__削除処理中断確認;
                     break;
-                case Core.Commanders.ExecutingServiceState.Delete | Core.Commanders.ExecutingServiceState.Auth:
-                    msgId = MessagesForUsers.Q331;
+                case Core.Commanders.ExecutingServiceState.NowDeletingItems | Core.Commanders.ExecutingServiceState.Auth:
+                    msgId = MessagesForUsers.W_COMMON_100002__削除__削除処理中断確認;
                     break;
                 default:
                     msgId = MessagesForUsers.Q999;
@@ -814,7 +814,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                 // answer to the last one decides whether the application exits.
                 if (executingService.Status.Includes(Core.Commanders.ExecutingServiceState.BlockShutdown))
                 {
-                    if (executingService.Status.Includes(Core.Commanders.ExecutingServiceState.Backup))
+                    if (executingService.Status.Includes(Core.Commanders.ExecutingServiceState.NowRunngingBackup))
                     {
                         result = dialogController.ShowDialogAndWriteLog(viewModel.DialogService, MessagesForUsers.Q003);
                     }
@@ -829,7 +829,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                         result = dialogController.ShowDialogAndWriteLog(viewModel.DialogService, MessagesForUsers.Q005);
                     }
 
-                    if (executingService.Status.Includes(Core.Commanders.ExecutingServiceState.Restore))
+                    if (executingService.Status.Includes(Core.Commanders.ExecutingServiceState.NowRestoringItems))
                     {
                         result = dialogController.ShowDialogAndWriteLog(viewModel.DialogService, MessagesForUsers.Q006);
                     }
@@ -858,7 +858,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                 result = dialogController.ShowDialogAndWriteLog(viewModel.DialogService, msgId.Value);
             }
 
-            if (result == ButtonResult.OK)
+            if (result == ButtonResult.OK || result == ButtonResult.Yes)
             {
                 // Restore and delete are stopped and exclusive work is cancelled before the HTTP
                 // clients are disposed and the application shuts down.
@@ -889,7 +889,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
             }
 
             // Outside Bulk mode, the fixed application name is always used.
-            if (GalmeRen.Core.Const.CoreConstFactory.Const.APP_MODE != Core.Const.AppMode.Bulk)
+            if (GalmeRen.Core.Const.CoreConstFactory.Const.APP_MODE != Core.Const.AppMode.OEM)
             {
                 return appName;
             }
