@@ -11,8 +11,14 @@ public abstract class TriggerAction
 }
 
 /// <summary>Listens to the named event of the object it is attached to and runs its actions.</summary>
+[System.Windows.Markup.ContentProperty(nameof(Actions))]
 public class EventTrigger(string eventName)
 {
+    /// <summary>For XAML, which names the event through EventName.</summary>
+    public EventTrigger() : this(null) { }
+
+    public string EventName { get; set; } = eventName;
+
     private object _source;
     private Delegate _handler;
 
@@ -20,7 +26,7 @@ public class EventTrigger(string eventName)
 
     public void Attach(object source)
     {
-        var info = source.GetType().GetEvent(eventName) ?? throw new ArgumentException($"{source.GetType()} has no event {eventName}.");
+        var info = source.GetType().GetEvent(EventName) ?? throw new ArgumentException($"{source.GetType()} has no event {EventName}.");
         // Any event whose arguments derive from EventArgs binds to OnSourceEvent.
         var onSourceEvent = typeof(EventTrigger).GetMethod(nameof(OnSourceEvent), BindingFlags.NonPublic | BindingFlags.Instance);
         _handler = Delegate.CreateDelegate(info.EventHandlerType, this, onSourceEvent);
@@ -30,7 +36,7 @@ public class EventTrigger(string eventName)
 
     public void Detach()
     {
-        _source?.GetType().GetEvent(eventName).RemoveEventHandler(_source, _handler);
+        _source?.GetType().GetEvent(EventName).RemoveEventHandler(_source, _handler);
         _source = null;
     }
 

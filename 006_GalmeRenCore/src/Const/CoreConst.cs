@@ -123,6 +123,11 @@ namespace GalmeRen.Core.Const
         /// VPN版
         /// </summary>
         VPN = 3,
+
+        /// <summary>
+        /// issue 9: API 利用（ヘッダに認証形式を出さない）
+        /// </summary>
+        API = 4,
     }
 
     /// <summary>

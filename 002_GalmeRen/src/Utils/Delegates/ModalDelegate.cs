@@ -1,4 +1,3 @@
-using GalmeRen.Utils.Commands;
 
 namespace GalmeRen.Utils.Delegates
 {

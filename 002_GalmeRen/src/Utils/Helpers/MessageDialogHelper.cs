@@ -1,8 +1,6 @@
-using GalmeRen.API.Controllers;
 using GalmeRen.API.Models;
 using GalmeRen.Core;
 using GalmeRen.Core.Attributes;
-using ReactiveProperty.Core;
 using System.ComponentModel;
 using MessagePack;
 

@@ -8,6 +8,7 @@ using GalmeRen.Core.Models;
 using GalmeRen.Exceptions;
 using GalmeRen.ViewModels;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using GalmeRen.Const;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Enums;
 using GalmeRen.Core.Models;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;

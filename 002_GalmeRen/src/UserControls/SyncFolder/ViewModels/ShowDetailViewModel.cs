@@ -4,7 +4,6 @@ using GalmeRen.Core.Commanders;
 using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
-using GalmeRen.Core.Services;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GalmeRen.UserControls.FolderList.Models;

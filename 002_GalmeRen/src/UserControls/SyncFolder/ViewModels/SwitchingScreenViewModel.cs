@@ -1,14 +1,9 @@
 using GalmeRen.Const;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
-using GalmeRen.Core.Helpers;
 using GalmeRen.Core.Models;
-using GalmeRen.Core.Multiprocess;
 using GalmeRen.Core.Repositories;
 using GalmeRen.Core.Utils;
-using GalmeRen.UserControls.AccountStatus.Constants;
-using GalmeRen.UserControls.AccountStatus.Events;
-using GalmeRen.UserControls.AccountStatus.Models;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.SyncFolder.ViewModels;
 using GalmeRen.ViewModels;

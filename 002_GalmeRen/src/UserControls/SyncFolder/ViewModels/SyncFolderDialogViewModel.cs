@@ -17,7 +17,6 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using GalmeRen.Const;
 using Prism.Common;
-using GalmeRen.Commons.WPFBehavior;
 using GalmeRen.Core.Utils;
 using GalmeRen.Core.Const;
 using GalmeRen.UserControls.SyncFolder.Events;
@@ -25,7 +24,6 @@ using static System.Char;
 using System.Windows.Threading;
 using GalmeRen.UserControls.FolderList.Events;
 using GalmeRen.UserControls.FolderList.Models;
-using Prism.Regions.Behaviors;
 
 namespace GalmeRen.UserControls.SyncFolder.ViewModels
 {

@@ -5,7 +5,6 @@ using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.Core.Commanders;
 using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
-using GalmeRen.Core.Services;
 using GalmeRen.Core.Utils;
 using GalmeRen.Exceptions;
 using GalmeRen.ViewModels;

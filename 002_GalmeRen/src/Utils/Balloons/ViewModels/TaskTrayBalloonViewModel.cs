@@ -26,8 +26,6 @@ using GalmeRen.Controllers.MessageDialog;
 using GalmeRen.API.Const;
 using GalmeRen.API.Utils;
 using System.Reflection;
-using CoreConst = GalmeRen.Core.Const.CoreConstFactory.Const;
-using UiConst = GalmeRen.Const.UiConstFactory.Const;
 
 #pragma warning disable CA1816 // Dispose メソッドは、SuppressFinalize を呼び出す必要があります
 
@@ -75,7 +73,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
         public string ToolTipText { get => GalmeRen.Core.Const.CoreConstFactory.Const.APPLICATION_NAME; }
 
         /// <summary>アイコンソース.</summary>
-        public ImageSource IconSource { get => new BitmapImage(new Uri("pack://application:,,," + UiConst.ICON_PATH)); }
+        public ImageSource IconSource { get => new BitmapImage(new Uri("pack://application:,,," + Const.UiConstFactory.Const.ICON_PATH)); }
 
         public ReactiveProperty<string> UserName { get; } = new ReactiveProperty<string>();
 
@@ -562,7 +560,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                     }
                     else
                     {
-                        url = UiConst.SERVICE_INTRODUCTION_URL;
+                        url = Const.UiConstFactory.Const.SERVICE_INTRODUCTION_URL;
                     }
                 }
                 catch (FileNotExistException ex)
@@ -605,7 +603,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
         {
             var viewModel = Application.Current.MainWindow.DataContext as MainWindowViewModel;
             string url;
-            if (CoreConst.APP_MODE == AppMode.OEM)
+            if (CoreConstFactory.Const.APP_MODE == AppMode.OEM)
             {
                 var companySettingRepository = Core.Repositories.SettingFileRepositoryFactory.CreateCompanySettingModelRepository();
                 var companySetting = new CompanySettingModel();
@@ -647,7 +645,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                 // A missing protocol builds the base URL as IPv4. Only Aio uses the separate admin
                 // path.
                 url = UrlUtil.GetBaseUrl(viewModel?.InjectionModel?.InternetProtocol ?? InternetProtocolType.IPv4) +
-                    (viewModel?.InjectionModel?.InternetProtocol == InternetProtocolType.AiO_Network ? UiConst.ADMIN_SETTING_URL_PATH_AiO_Network : UiConst.ADMIN_SETTING_URL_PATH);
+                    (viewModel?.InjectionModel?.InternetProtocol == InternetProtocolType.AiO_Network ? Const.UiConstFactory.Const.ADMIN_SETTING_URL_PATH_AiO_Network : Const.UiConstFactory.Const.ADMIN_SETTING_URL_PATH);
             }
             // URLチェック.
             if (string.IsNullOrWhiteSpace(url))
@@ -867,7 +865,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
 
                 // リソース解放. HttpはUnity終了時に行う.
                 Controllers.ExclusiveFunction.ParallelActionDispatcherSingleton.Cancel();
-                await Controllers.ExclusiveFunction.ExclusiveFuncController.Instance.Cancel(doRelease: true);
+                await Controllers.ExclusiveFunction.ExclusiveFuncController.Instance.Cancel(exitingApp: true);
                 API.Repositories.HttpClientManager.Dispose();
 
                 Application.Current.Shutdown();
@@ -880,7 +878,7 @@ namespace GalmeRen.Utils.Balloons.ViewModels
         /// <returns>アプリケーション名.</returns>
         private async Task<string> _GetAppNameAsync()
         {
-            var appName = UiConst.APPLICATION_NAME;
+            var appName = Const.UiConstFactory.Const.APPLICATION_NAME;
 
             var dataContext = (Application.Current.MainWindow as MainWindow)?.DataContext as MainWindowViewModel;
             if (dataContext == null)
