@@ -125,9 +125,14 @@ namespace GalmeRen.Core.Const
         VPN = 3,
 
         /// <summary>
+        /// 復元専用
+        /// </summary>
+        Restore = 4,
+
+        /// <summary>
         /// issue 9: API 利用（ヘッダに認証形式を出さない）
         /// </summary>
-        API = 4,
+        API = 5,
     }
 
     /// <summary>
