@@ -130,9 +130,14 @@ namespace GalmeRen.Core.Const
         Restore = 4,
 
         /// <summary>
+        /// AnyDrive版 (GUI の残量通知が契約内容とプラン変更先を API から出す版)
+        /// </summary>
+        AnyDrive = 5,
+
+        /// <summary>
         /// issue 9: API 利用（ヘッダに認証形式を出さない）
         /// </summary>
-        API = 5,
+        API = 6,
     }
 
     /// <summary>
