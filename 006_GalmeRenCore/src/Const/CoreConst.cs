@@ -143,6 +143,10 @@ namespace GalmeRen.Core.Const
         Expert = 706,
         GAKUENID_MODE = 707,
         GakunaviMode = 708,
+        /// <summary>
+        /// issue 9: API 利用（ヘッダに認証形式を出さない）
+        /// </summary>
+        API = 6,
     }
 
     /// <summary>
