@@ -41,4 +41,9 @@ public enum InternetProtocolType
 	/// フィルタのみhttps化対象 待機系
 	/// </summary>
 	FILER_ONLY_HTTPS_STAND_BY,
+
+	/// <summary>
+	/// issue 9: 開発用 API（タスクトレイの使用量表示が IPv4 と同じに扱う）
+	/// </summary>
+	Swagger,
 }
