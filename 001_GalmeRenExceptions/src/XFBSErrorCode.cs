@@ -578,6 +578,9 @@ public enum XFBSErrorCode
     ErrPathLengthLimmitation = 8138,
     ErrDuplicate = 8139,
     ErrPathInvalid = 8140,
+    // MainWindowEventController.cs（起動部の残り）
+    Code07_EncodingError = 8141,
+    Code32_MultipleNumberOfFolderSearchResult = 8142,
     /// <summary>
     /// The codes from 10000 upward are server-side failure categories, set apart from the numbered
     /// business-rule codes below 200. Their values must match the server exactly, because the

@@ -257,19 +257,19 @@ namespace GalmeRen.Controllers.MainWindow
                 // every other case falls back to the same generic message.
                 MessagesForUsers message = ex.StatusCode switch
                 {
-                    HttpStatusCode.NotFound => MessagesForUsers.MessageId_AEI0101001,
+                    HttpStatusCode.NotFound => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
                     HttpStatusCode.Conflict => ex.XFBSErrorCode switch
                     {
-                        XFBSErrorCode.Code07_EncodingError => MessagesForUsers.MessageId_AEI0101009,
-                        XFBSErrorCode.Code31_FolderDoesNotExist => MessagesForUsers.MessageId_AEI0101002,
-                        XFBSErrorCode.Code32_MultipleNumberOfFolderSearchResult => MessagesForUsers.MessageId_AEI0101003,
-                        XFBSErrorCode.Code43_FolderItemListMaximumLimitExceeded => MessagesForUsers.MessageId_AEI0101004,
-                        _ => MessagesForUsers.MessageId_AEI0101009,
+                        XFBSErrorCode.Code07_EncodingError => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode._19_ExistenceIsimpossible => MessagesForUsers.E_COMMON_090007__ファイル操作エラー__存在しないフォルダおよびファイルが指定,
+                        XFBSErrorCode.Code32_MultipleNumberOfFolderSearchResult => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        XFBSErrorCode._28_LimitOver => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                        _ => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
                     },
-                    HttpStatusCode.Unauthorized => MessagesForUsers.MessageId_AEI0101009,
-                    HttpStatusCode.MethodNotAllowed => MessagesForUsers.MessageId_AEI0101009,
-                    HttpStatusCode.ServiceUnavailable => MessagesForUsers.MessageId_AEI0101009,
-                    _ => MessagesForUsers.MessageId_AEI0101009,
+                    HttpStatusCode.Unauthorized => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                    HttpStatusCode.MethodNotAllowed => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                    HttpStatusCode.ServiceUnavailable => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
+                    _ => MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生,
                 };
                 LogSingleton.Instance.Error(message.Message());
                 return;
