@@ -143,8 +143,6 @@ namespace GalmeRen.Core.Const
         Expert = 706,
         GAKUENID_MODE = 707,
         GakunaviMode = 708,
-        // issue 8: 起動部の残り (MainWindowEventController) が分岐に使う専用ツールの版
-        Appli = 709,
         /// <summary>
         /// issue 9: API 利用（ヘッダに認証形式を出さない）
         /// </summary>

@@ -342,7 +342,7 @@ namespace GalmeRen.Controllers.MainWindow
             }
 
             // 指定クライアントモードの時(専用ツールモードの時)は通知メッセージは表示しない
-            if (CoreConstFactory.Const.APP_MODE == AppMode.Appli)
+            if (CoreConstFactory.Const.APP_MODE == AppMode.OEM)
             {
                 return;
             }
@@ -543,7 +543,7 @@ namespace GalmeRen.Controllers.MainWindow
                 deleteTargetDirectoryList.Add(LogSingleton.Instance.GetLogFileDirectory(string.Empty));
 
                 // フィンテック向けバージョンの場合
-                if (CoreConstFactory.Const.APP_MODE == AppMode.Appli)
+                if (CoreConstFactory.Const.APP_MODE == AppMode.OEM)
                 {
                     // 法人会社コードを使用したディレクトリを探す
                     deleteTargetDirectoryList.Add(LogSingleton.Instance.GetLogFileDirectory(OEMCompanySingleton.Instance.LoadCompanyCode()));
@@ -619,7 +619,7 @@ namespace GalmeRen.Controllers.MainWindow
                 deleteTargetDirectoryList.Add(Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, CoreConstFactory.Const.DIFF_COMPARE_DELETE_LIST_CSV_FOLDERNAME_SUFFIX, InjectionModel.AccountId));
 
                 // フィンテック向けバージョンの場合
-                if (CoreConstFactory.Const.APP_MODE == AppMode.Appli)
+                if (CoreConstFactory.Const.APP_MODE == AppMode.OEM)
                 {
                     // 法人会社コードを使用したディレクトリを探す
                     deleteTargetDirectoryList.Add(Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, Core.Utils.OEMCompanySingleton.Instance.LoadCompanyCode(), CoreConstFactory.Const.ERROR_LIST_CSV_FOLDERNAME_SUFFIX, InjectionModel.AccountId));
