@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using GalmeRen.UserControls.FolderList.ViewModels;
 
 namespace GalmeRen.UserControls.FolderList.Views
 {
@@ -8,11 +9,21 @@ namespace GalmeRen.UserControls.FolderList.Views
     public partial class OnlineFolderTreeView : UserControl
     {
         /// <summary>
-        /// Code-behind only loads the XAML; tree behaviour lives in the bound view model.
+        /// 選択、ドラッグ、メニューはバインドしたビューモデルが行う。ここでは選択要求（FolderToShowAndSelect）を受けて
+        /// 親を展開し、対象を選択状態にする（TreeView の SelectedItemChanged がビューモデルへ届く）
         /// </summary>
         public OnlineFolderTreeView()
         {
             InitializeComponent();
+            DataContextChanged += (_, e) =>
+                (e.NewValue as AbstructFolderTreeViewModel)?.NodeSelectionManager.FolderToShowAndSelect.Subscribe(ShowAndSelect);
+        }
+
+        private static void ShowAndSelect(FolderTreeItemViewModel folder)
+        {
+            if (folder == null) return;
+            for (var parent = folder.Parent; parent != null; parent = parent.Parent) parent.IsExpanded.Value = true;
+            folder.IsSelected.Value = true;
         }
 
 

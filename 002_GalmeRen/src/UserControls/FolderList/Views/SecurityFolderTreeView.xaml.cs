@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using GalmeRen.UserControls.FolderList.ViewModels;
 
 namespace GalmeRen.UserControls.FolderList.Views
 {
@@ -9,11 +10,21 @@ namespace GalmeRen.UserControls.FolderList.Views
     public partial class SecurityFolderTreeView : UserControl
     {
         /// <summary>
-        /// Code-behind only loads the XAML; selection, drag and menu logic live in the view model.
+        /// 選択、ドラッグ、メニューはバインドしたビューモデルが行う。ここでは選択要求（FolderToShowAndSelect）を受けて
+        /// 親を展開し、対象を選択状態にする（TreeView の SelectedItemChanged がビューモデルへ届く）
         /// </summary>
         public SecurityFolderTreeView()
         {
-            InitializeComponent();            
+            InitializeComponent();
+            DataContextChanged += (_, e) =>
+                (e.NewValue as AbstructFolderTreeViewModel)?.NodeSelectionManager.FolderToShowAndSelect.Subscribe(ShowAndSelect);
+        }
+
+        private static void ShowAndSelect(FolderTreeItemViewModel folder)
+        {
+            if (folder == null) return;
+            for (var parent = folder.Parent; parent != null; parent = parent.Parent) parent.IsExpanded.Value = true;
+            folder.IsSelected.Value = true;
         }
     }
 }
