@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using GalmeRen.UserControls.Restore.ViewModels;
 
 namespace GalmeRen.UserControls.Restore.Views
 {
@@ -7,12 +9,17 @@ namespace GalmeRen.UserControls.Restore.Views
     /// </summary>
     public partial class RestorePointSelectorDialogView : UserControl
     {
-        /// <summary>
-        /// Code-behind only loads the XAML; the view has no logic of its own.
-        /// </summary>
         public RestorePointSelectorDialogView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// PasswordBox はバインドできないので、入力をビューモデルの Password に渡す
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is RestorePointSelectorDialogViewModel viewModel) viewModel.Password.Value = PasswordBox.Password;
         }
     }
 }
