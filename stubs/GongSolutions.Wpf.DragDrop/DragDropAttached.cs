@@ -57,10 +57,12 @@ public static class DragDrop
         var element = (UIElement)d;
         element.PreviewMouseLeftButtonDown -= OnPreviewMouseLeftButtonDown;
         element.PreviewMouseMove -= OnPreviewMouseMove;
+        element.PreviewMouseLeftButtonUp -= OnPreviewMouseLeftButtonUp;
         if ((bool)e.NewValue)
         {
             element.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
             element.PreviewMouseMove += OnPreviewMouseMove;
+            element.PreviewMouseLeftButtonUp += OnPreviewMouseLeftButtonUp;
         }
     }
 
@@ -96,6 +98,8 @@ public static class DragDrop
         _dragStart = e.GetPosition((IInputElement)sender);
         _pressedItem = ItemOf(ContainerOf(e.OriginalSource, sender));
     }
+
+    private static void OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => _pressedItem = null;
 
     private static void OnPreviewMouseMove(object sender, MouseEventArgs e)
     {

@@ -16,14 +16,18 @@ namespace GalmeRen.UserControls.FolderList.Views
         {
             InitializeComponent();
             DataContextChanged += (_, e) =>
-                (e.NewValue as AbstructFolderTreeViewModel)?.NodeSelectionManager.FolderToShowAndSelect.Subscribe(ShowAndSelect);
-        }
-
-        private static void ShowAndSelect(FolderTreeItemViewModel folder)
-        {
-            if (folder == null) return;
-            for (var parent = folder.Parent; parent != null; parent = parent.Parent) parent.IsExpanded.Value = true;
-            folder.IsSelected.Value = true;
+            {
+                if (e.NewValue is not AbstructFolderTreeViewModel viewModel) return;
+                var request = viewModel.NodeSelectionManager.FolderToShowAndSelect;
+                request.Subscribe(folder =>
+                {
+                    if (folder == null) return;
+                    for (var parent = folder.Parent; parent != null; parent = parent.Parent) parent.IsExpanded.Value = true;
+                    folder.IsSelected.Value = true;
+                    // 要求は一度で消費する（同じフォルダーへの次の要求も届くように）
+                    request.Value = null;
+                });
+            };
         }
 
 
