@@ -398,6 +398,15 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
                 SelectedFolder = null;
                 clickedtFolder = null;
                 FolderToShowAndSelect = new ReactivePropertySlim<FolderTreeItemViewModel>(null, ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe).AddTo(disposables);
+                // 表示・選択の要求を受けて親を展開し、対象を選択状態にする（TreeView の SelectedItemChanged がビューモデルへ届く）。
+                // 要求は一度で消費する（同じフォルダーへの次の要求も届くように）
+                FolderToShowAndSelect.Subscribe(folder =>
+                {
+                    if (folder == null) return;
+                    for (var parent = folder.Parent; parent != null; parent = parent.Parent) parent.IsExpanded.Value = true;
+                    folder.IsSelected.Value = true;
+                    FolderToShowAndSelect.Value = null;
+                }).AddTo(disposables);
                 _ = ChangeMouseState(MouseState.Init);
             }
 

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using GalmeRen.UserControls.FolderList.ViewModels;
 
 namespace GalmeRen.UserControls.FolderList.Views
 {
@@ -9,25 +8,11 @@ namespace GalmeRen.UserControls.FolderList.Views
     public partial class OnlineFolderTreeView : UserControl
     {
         /// <summary>
-        /// 選択、ドラッグ、メニューはバインドしたビューモデルが行う。ここでは選択要求（FolderToShowAndSelect）を受けて
-        /// 親を展開し、対象を選択状態にする（TreeView の SelectedItemChanged がビューモデルへ届く）
+        /// Code-behind only loads the XAML; tree behaviour lives in the bound view model.
         /// </summary>
         public OnlineFolderTreeView()
         {
             InitializeComponent();
-            DataContextChanged += (_, e) =>
-            {
-                if (e.NewValue is not AbstructFolderTreeViewModel viewModel) return;
-                var request = viewModel.NodeSelectionManager.FolderToShowAndSelect;
-                request.Subscribe(folder =>
-                {
-                    if (folder == null) return;
-                    for (var parent = folder.Parent; parent != null; parent = parent.Parent) parent.IsExpanded.Value = true;
-                    folder.IsSelected.Value = true;
-                    // 要求は一度で消費する（同じフォルダーへの次の要求も届くように）
-                    request.Value = null;
-                });
-            };
         }
 
 
