@@ -16,13 +16,16 @@ namespace GalmeRen.UserControls.Login.Views
         {
             InitializeComponent();
             // PasswordBox はバインドできないため、ビューモデルのパスワードと双方向に写す
-            DataContextChanged += (_, _) =>
+            DependencyPropertyChangedEventHandler subscribePassword = (_, _) =>
             {
                 if (DataContext is LoginViewModel vm)
                 {
                     vm.Password.Subscribe(x => { if (PasswordBox.Password != (x ?? string.Empty)) PasswordBox.Password = x ?? string.Empty; });
                 }
             };
+            DataContextChanged += subscribePassword;
+            // AutoWireViewModel は InitializeComponent の中で DataContext を設定するので、設定済みのビューモデルにも購読する
+            subscribePassword(this, default);
         }
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
