@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using GalmeRen.UserControls.NetworkDriveRestoreDialog.ViewModels;
 
 namespace GalmeRen.UserControls.NetworkDriveRestoreDialog.Views
 {
@@ -14,6 +16,14 @@ namespace GalmeRen.UserControls.NetworkDriveRestoreDialog.Views
         {
             // Loads the XAML-defined content for this dialog view.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// PasswordBox はバインドできないので、入力をビューモデルの Password に渡す
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is NetworkDriveRestoreDialogViewModel viewModel) viewModel.Password.Value = PasswordBox.Password;
         }
     }
 }
