@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using GalmeRen.UserControls.NetworkDriveDialog.ViewModels;
 
 namespace GalmeRen.UserControls.NetworkDriveDialog.Views
 {
@@ -14,6 +16,14 @@ namespace GalmeRen.UserControls.NetworkDriveDialog.Views
         {
             // Loads the XAML-defined content, including the merged notification theme resources.
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// PasswordBox はバインドできないので、入力をビューモデルの Password に渡す
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is NetworkDriveDialogViewModel viewModel) viewModel.Password.Value = PasswordBox.Password;
         }
     }
 }
