@@ -91,7 +91,7 @@ static IResult Xml(object m)
     using (var w = XmlWriter.Create(ms, new XmlWriterSettings { Encoding = new UTF8Encoding(false) })) new XmlSerializer(m.GetType()).Serialize(w, m);
     return Results.Bytes(ms.ToArray(), "application/xml; charset=utf-8");
 }
-static List<T> Of<T>(IEnumerable<Node> ns, bool folders) where T : new() => ns.Where(n => n.IsFolder == folders).Select(n => Store.Fill<T>(Store.Fields(n))).ToList();
+static List<T> Of<T>(IEnumerable<Node> ns, bool folders, Account a) where T : new() => ns.Where(n => n.IsFolder == folders).Select(n => Store.Fill<T>(Store.Fields(n, a))).ToList();
 static DateTime At(string s) => string.IsNullOrEmpty(s) ? DateTime.MaxValue : DateTime.TryParse(s, out var d) ? d : throw Fail.Input("target_date");
 
 // 一覧と検索の絞り込み・並べ替え・ページ
@@ -118,8 +118,8 @@ IResult Listing(HttpContext c, IEnumerable<Node> items, bool search)
     c.Response.Headers[k.HEADER_X_FBS_RESULT_COUNT] = page.Count.ToString();
     c.Response.Headers[k.HEADER_X_FBS_RESULT_ALL_COUNT] = all.Count.ToString();
     return search
-        ? Xml(new SearchObjectInfoResponseModel { FolderObjects = Of<SearchFolderObjectInfoInnerModel>(page, true), FileObjects = Of<SearchFileObjectInfoInnerModel>(page, false) })
-        : Xml(new FetchObjectInfoResponseModelNew { FolderObjects = Of<FetchFolderObjectInfoInnerModel>(page, true), FileObjects = Of<FetchFileObjectInfoInnerModel>(page, false) });
+        ? Xml(new SearchObjectInfoResponseModel { FolderObjects = Of<SearchFolderObjectInfoInnerModel>(page, true, A(c)), FileObjects = Of<SearchFileObjectInfoInnerModel>(page, false, A(c)) })
+        : Xml(new FetchObjectInfoResponseModelNew { FolderObjects = Of<FetchFolderObjectInfoInnerModel>(page, true, A(c)), FileObjects = Of<FetchFileObjectInfoInnerModel>(page, false, A(c)) });
 }
 // ファイルの中身を返す。X-FBS-File-Offset と X-FBS-Filepart-Size があればその範囲だけ
 IResult Content(HttpContext c, Gen g)
@@ -170,18 +170,18 @@ app.MapPost(S + "/agreement", (HttpContext c) => { lock (store) { var a = A(c); 
 foreach (var (p, security) in new[] { (S, false), (Sec, true) })
 {
     app.MapGet(p + "/folder/list", (HttpContext c) => { lock (store) return Listing(c, store.Tops(A(c), security), false); });
-    app.MapGet(p + "/folder/{id}/list", (HttpContext c, string id) => { lock (store) return Listing(c, store.Get(A(c), id, true).Children.Where(n => n.Visible), false); });
+    app.MapGet(p + "/folder/{id}/list", (HttpContext c, string id) => { lock (store) return Listing(c, store.Kids(A(c), store.Get(A(c), id, true)), false); });
     IResult AllList(HttpContext c, IEnumerable<Node> all)
     {
         var files = all.Where(n => !n.IsFolder).ToList();
         return Xml(new FetchAllObjectInfoResponseModel
         {
             TotalFileSize = files.Sum(n => n.Size), TotalFileCount = files.Count, TotalFolderCount = all.Count(n => n.IsFolder),
-            Objects = Page(Filter(all, c.Request.Query), c.Request.Query).Select(n => Store.Fill<FetchAllObjectInfoInnerModel>(Store.Fields(n))).ToList(),
+            Objects = Page(Filter(all, c.Request.Query), c.Request.Query).Select(n => Store.Fill<FetchAllObjectInfoInnerModel>(Store.Fields(n, A(c)))).ToList(),
         });
     }
-    app.MapGet(p + "/folder/all_list", (HttpContext c) => { lock (store) return AllList(c, store.Tops(A(c), security).SelectMany(n => n.All.Prepend(n)).ToList()); });
-    app.MapGet(p + "/folder/{id}/all_list", (HttpContext c, string id) => { lock (store) return AllList(c, store.Get(A(c), id, true).All.ToList()); });
+    app.MapGet(p + "/folder/all_list", (HttpContext c) => { lock (store) return AllList(c, store.Below(A(c), security ? A(c).SecRoot : A(c).Root).ToList()); });
+    app.MapGet(p + "/folder/{id}/all_list", (HttpContext c, string id) => { lock (store) return AllList(c, store.Below(A(c), store.Get(A(c), id, true)).ToList()); });
     app.MapPost(p + "/file/delete", async (HttpContext c) =>
     {
         var ids = (await Form(c))["file_id[]"];
@@ -200,14 +200,14 @@ app.MapGet(S + "/file/{id}", (HttpContext c, string id) =>
     lock (store)
     {
         var n = store.Get(A(c), id);
-        var file = Store.Fill<FileDetailResponseInnerModel>(Store.Fields(n));
+        var file = Store.Fill<FileDetailResponseInnerModel>(Store.Fields(n, A(c)));
         file.Generations = n.Gens.Select(g => new GenerationInnerModel { TargetDate = Store.Time(g.Time), GenerationNumberStr = g.Number.ToString(), FileSizeStr = g.Data.Length.ToString() }).ToList();
         return Xml(new FetchFileDetailResponseModel { ObjectInfo = file });
     }
 });
-app.MapGet(Sec + "/file/{id}", (HttpContext c, string id) => { lock (store) return Xml(new FetchSecurityFileDetailResponseModel { ObjectInfo = Store.Fill<FileSecurityDetailResponseInnerModel>(Store.Fields(store.Get(A(c), id))) }); });
-app.MapGet(S + "/file/info/{id}", (HttpContext c, string id) => { lock (store) return Xml(new FetchFileDetailInfoResponseModel { ObjectInfo = Store.Fill<FileDetailInfoResponseInnerModel>(Store.Fields(store.Get(A(c), id))) }); });
-app.MapGet(Sec + "/file/info/{id}", (HttpContext c, string id) => { lock (store) return Xml(new FetchSecurityFileDetailInfoResponseModel { ObjectInfo = Store.Fill<FileSecurityFileDetailInfoResponseInnerModel>(Store.Fields(store.Get(A(c), id))) }); });
+app.MapGet(Sec + "/file/{id}", (HttpContext c, string id) => { lock (store) return Xml(new FetchSecurityFileDetailResponseModel { ObjectInfo = Store.Fill<FileSecurityDetailResponseInnerModel>(Store.Fields(store.Get(A(c), id), A(c))) }); });
+app.MapGet(S + "/file/info/{id}", (HttpContext c, string id) => { lock (store) return Xml(new FetchFileDetailInfoResponseModel { ObjectInfo = Store.Fill<FileDetailInfoResponseInnerModel>(Store.Fields(store.Get(A(c), id), A(c))) }); });
+app.MapGet(Sec + "/file/info/{id}", (HttpContext c, string id) => { lock (store) return Xml(new FetchSecurityFileDetailInfoResponseModel { ObjectInfo = Store.Fill<FileSecurityFileDetailInfoResponseInnerModel>(Store.Fields(store.Get(A(c), id), A(c))) }); });
 app.MapPut(S + "/file/{id}", async (HttpContext c, string id) =>
 {
     string name = Need((await Form(c))["file_name"], "file_name");
@@ -285,7 +285,7 @@ app.MapGet(S + "/filesearch", (HttpContext c) =>
     lock (store)
     {
         string target = c.Request.Query["target_folder_id"];
-        return Listing(c, string.IsNullOrEmpty(target) ? store.Tops(A(c), false).SelectMany(n => n.All.Prepend(n)) : store.Get(A(c), target, true).All, true);
+        return Listing(c, store.Below(A(c), string.IsNullOrEmpty(target) ? A(c).Root : store.Get(A(c), target, true)), true);
     }
 });
 app.MapPost(S + "/folder/{id}/upload", async (HttpContext c, string id) =>
@@ -386,7 +386,7 @@ foreach (var p in new[] { S + "/autobackup", Sec })
             var files = top.Self.Where(n => !n.IsFolder).Select(n => (n, g: n.Gens.LastOrDefault(g => g.Time <= at))).Where(x => x.g != null)
                 .Select(x => new BackupFile
                 {
-                    FileId = x.n.Id, FilePath = Store.Fields(x.n)["file_path"], FilePathWithNickname = Store.Fields(x.n)["file_path"], FileName = x.n.Name,
+                    FileId = x.n.Id, FilePath = Store.Fields(x.n, A(c))["file_path"], FilePathWithNickname = Store.Fields(x.n, A(c))["file_path"], FileName = x.n.Name,
                     FileRelativePath = string.Join(':', (top.IsFolder ? x.n.Chain.SkipWhile(y => y != top).Skip(1) : [x.n]).Select(y => y.Name)),
                     FileSize = x.g.Data.Length, FolderFlg = 2, AtimeStr = x.g.Atime.ToString(), MtimeStr = x.g.Mtime.ToString(), HiddenFlg = x.n.Hidden ? 1 : 0,
                 }).OrderBy(b => b.FileRelativePath, StringComparer.Ordinal).ToList();
@@ -418,9 +418,9 @@ IResult SyncSave(HttpContext c, IFormCollection f, Node n)
 {
     var a = A(c);
     string name = Need(f["folder_name"], "folder_name");
-    if (store.Tops(a, false).Any(x => x.Name == name && x != n)) throw Fail.Exists;
+    if (store.Kids(a, a.SyncRoot).Any(x => x.Name == name && x != n)) throw Fail.Exists;
     var members = f["account_id[]"].Select(id => store.Accounts.Values.FirstOrDefault(x => x.Id == id && x != a) ?? throw new Fail(404, XFBSErrorCode._7_NotRegistration, "no such member")).Distinct().ToList();
-    n ??= store.Add(a, a.Root, name, true);
+    n ??= store.Add(a, a.SyncRoot, name, true);
     n.Name = name;
     n.Sync ??= new SyncInfo { Creator = a, Created = DateTime.Now };
     (n.Sync.Members, n.Sync.Limit, n.Sync.Used, n.Sync.Message, n.Sync.Updated) = (members, (int)Num(f["limit_capacity"], "limit_capacity", 0), f["used_capacity"], f["message"], DateTime.Now);
@@ -437,7 +437,7 @@ app.MapGet(S + "/sync/{id}", (HttpContext c, string id) =>
     lock (store)
     {
         var s = Sync(A(c), id, false);
-        var info = Store.Fill<SyncFolderInfo>(Store.Fields(SyncNode(s)));
+        var info = Store.Fill<SyncFolderInfo>(Store.Fields(SyncNode(s), A(c)));
         (info.LimitCapacity, info.UsedCapacity, info.Message, info.CreateDate, info.UpdateDate) = (s.Limit, s.Used, s.Message, Store.Time(s.Created), Store.Time(s.Updated));
         (info.AccountId, info.LoginId, info.Email, info.SyncConfiguration) = (s.Creator.Id, s.Creator.Login, s.Creator.Email, s.Creator == A(c) ? "0" : "1");
         info.MembersInfo = s.Members.Select(m => new SyncFolderMembers { AccountId = m.Id, LoginId = m.Login, Email = m.Email }).ToList();
@@ -495,7 +495,7 @@ app.MapGet(S + "/sync/update", (HttpContext c) =>
         {
             FoldersList = changed.Select(n =>
             {
-                var x = Store.Fill<SyncFolderUpdateNoticeInfo>(Store.Fields(n));
+                var x = Store.Fill<SyncFolderUpdateNoticeInfo>(Store.Fields(n, a));
                 (x.CreateDate, x.UpdateDate) = (Store.Time(n.Sync.Created), Store.Time(n.Sync.Updated));
                 return x;
             }).ToList(),

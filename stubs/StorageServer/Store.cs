@@ -23,7 +23,7 @@ public class Account
     public string Id, Login, Password, Nickname, Email = "";
     public int Registration;
     public long Capacity;
-    public Node Root, SecRoot;
+    public Node Root, SecRoot, SyncRoot;
     public List<Account> History = [];
     public Dictionary<Node, DateTime> Read = [];
     public HashSet<string> Terminals = [];
@@ -76,7 +76,8 @@ public class Node
     /// <summary>アップロードの途中で世代をまだ持たないファイルは見えない。</summary>
     public bool Visible => IsFolder || Gens.Count > 0;
     public long Size => Gens.Count > 0 ? Gens[^1].Data.Length : 0;
-    public Node Top => Parent.IsRoot ? this : Parent.Top;
+    /// <summary>一番上のフォルダ。同期フォルダの中では、その同期フォルダ。</summary>
+    public Node Top => Parent.IsRoot || Sync != null ? this : Parent.Top;
     public IEnumerable<Node> Chain => IsRoot ? [] : Parent.Chain.Append(this);
     /// <summary>配下のすべて（自身を含まない）。</summary>
     public IEnumerable<Node> All => Children.Where(c => c.Visible).SelectMany(c => c.All.Prepend(c));
@@ -111,6 +112,8 @@ public class Store
         a.Root = new Node { Id = NewId(), IsFolder = true, Owner = a };
         a.SecRoot = new Node { Id = NewId(), IsFolder = true, Owner = a };
         Add(a, a.Root, "マイフォルダ", true).Type = "1";
+        // 同期フォルダのルート（種別 d）。作った同期フォルダと加わっている同期フォルダがこの下に並ぶ
+        (a.SyncRoot = Add(a, a.Root, "同期フォルダ", true)).Type = "d";
         Add(a, a.SecRoot, "セキュリティフォルダ", true).Type = "3";
         Accounts[a.Login] = a;
     }
@@ -134,9 +137,15 @@ public class Store
         return n;
     }
 
-    /// <summary>オンライン領域または保護領域の一番上に見えるもの。オンライン領域には加わっている同期フォルダも並ぶ。</summary>
-    public IEnumerable<Node> Tops(Account a, bool security) => security ? a.SecRoot.Children.Where(c => c.Visible) :
-        a.Root.Children.Where(c => c.Visible).Concat(Nodes.Values.Where(n => n.Sync != null && n.Sync.Members.Contains(a)));
+    /// <summary>オンライン領域または保護領域の一番上に見えるもの。</summary>
+    public IEnumerable<Node> Tops(Account a, bool security) => Kids(a, security ? a.SecRoot : a.Root);
+
+    /// <summary>a に見える子。同期フォルダのルートには加わっている同期フォルダも並ぶ。</summary>
+    public IEnumerable<Node> Kids(Account a, Node n) =>
+        n.Children.Where(c => c.Visible).Concat(n == a.SyncRoot ? Nodes.Values.Where(x => x.Sync != null && x.Sync.Members.Contains(a)) : []);
+
+    /// <summary>a に見える配下のすべて（自身を含まない）。</summary>
+    public IEnumerable<Node> Below(Account a, Node n) => Kids(a, n).SelectMany(c => Below(a, c).Prepend(c));
 
     public Node Add(Account a, Node parent, string name, bool folder)
     {
@@ -210,10 +219,13 @@ public class Store
 
     public static string SizeText(long b) => b < 1024 ? $"{b}B" : b < 1 << 20 ? $"{b / 1024.0:0.#}KB" : b < 1 << 30 ? $"{b / 1048576.0:0.#}MB" : $"{b / 1073741824.0:0.#}GB";
 
-    /// <summary>一覧・詳細の応答に入れるファイル・フォルダの値。XML の要素名で引く。</summary>
-    public static Dictionary<string, string> Fields(Node n)
+    /// <summary>一覧・詳細の応答に入れるファイル・フォルダの値を、たずねたアカウント a から見て。XML の要素名で引く。</summary>
+    public static Dictionary<string, string> Fields(Node n, Account a)
     {
         var chain = n.Chain.ToList();
+        // 加わっている同期フォルダは a の同期フォルダのルートの下にある
+        bool member = n.Top.Sync is { } s && s.Creator != a;
+        if (member) chain[0] = a.SyncRoot;
         var v = new Dictionary<string, string>
         {
             ["account_id"] = n.Owner.Id, ["login_id"] = n.Owner.Login, ["nickname"] = n.Owner.Nickname,
@@ -221,11 +233,11 @@ public class Store
             ["file_path"] = "/" + string.Join("/", chain.Select(x => x.Name)),
             ["file_id_path"] = "/" + string.Join("/", chain.Select(x => x.Id)),
             ["file_type"] = n.Type, ["parent_file_type"] = n.Parent.IsRoot ? "0" : n.Parent.Type,
-            ["storage_folder"] = n.Top.Sync != null ? "5" : n.Top.Type, ["storage_sub_folder"] = "0",
+            ["storage_folder"] = chain[0].Type == "d" ? "5" : chain[0].Type, ["storage_sub_folder"] = "0",
             ["folder_flg"] = n.IsFolder ? "1" : "2", ["save_time"] = Time(n.SaveTime),
             ["modified_time"] = Time(n.Gens.Count > 0 && n.Gens[^1].Mtime > 0 ? DateTimeOffset.FromUnixTimeSeconds(n.Gens[^1].Mtime).LocalDateTime : n.SaveTime),
             ["file_size"] = n.Size.ToString(), ["extension"] = Path.GetExtension(n.Name).TrimStart('.'),
-            ["sync_configuration"] = n.Top.Sync is { } s && s.Creator != n.Owner ? "1" : "0",
+            ["sync_configuration"] = member ? "1" : "0",
         };
         v["file_path_with_nickname"] = v["file_path"];
         foreach (var flag in new[] { "share_status", "attachment", "exclusion", "view_only", "auto_delete", "file_placement_limit",

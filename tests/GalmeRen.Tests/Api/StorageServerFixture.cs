@@ -98,12 +98,12 @@ public abstract class StorageServerTestBase
         return new CommonInjectionModel { LoginId = user, AccountId = response.AccountId, SessionId = response.SessionId, InternetProtocol = Line };
     }
 
-    /// <summary>ルートの一覧に並ぶ一番上のフォルダ（マイフォルダ）の ID。</summary>
-    protected static async Task<string> MyFolderAsync(CommonInjectionModel login)
+    /// <summary>ルートの一覧に並ぶ一番上のフォルダ（既定はマイフォルダ、"d" は同期フォルダのルート）の ID。</summary>
+    protected static async Task<string> MyFolderAsync(CommonInjectionModel login, string type = "1")
     {
         using var client = new FetchRootFolderObjectInfoRepository().GetClient(Line);
         var response = await client.GetAsync(login, new FetchRootObjectInfoRequestModel());
-        return response.FolderObjects.Single(f => f.FolderType == "1").FolderId;
+        return response.FolderObjects.Single(f => f.FolderType == type).FolderId;
     }
 
     protected static async Task<string> CreateFolderAsync(CommonInjectionModel login, string parentId, string name)

@@ -2,8 +2,10 @@ using System.Net;
 using System.Web;
 using GalmeRen.API.Const;
 using GalmeRen.API.Models.EMail;
+using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.API.Models.SyncFolder;
 using GalmeRen.API.Repositories;
+using GalmeRen.API.Repositories.FileSystemObject;
 using GalmeRen.API.Repositories.SyncFolder;
 using GalmeRen.Exceptions;
 using Xunit;
@@ -11,7 +13,7 @@ using static GalmeRen.Tests.Api.StorageServerFixture;
 
 namespace GalmeRen.Tests.Api;
 
-/// <summary>同期フォルダを作り、編集し、メンバーが読んで脱退し、作成者が削除する。GUI の SyncFolderModel・MemberModel と同じクライアントを使う。</summary>
+/// <summary>同期フォルダを作り、編集し、作成者とメンバーがそれぞれのルートの下に見て、メンバーが読んで脱退し、作成者が削除する。GUI の SyncFolderModel・MemberModel と同じクライアントを使う。</summary>
 public class SyncFolderTests(StorageServerFixture server) : StorageServerTestBase(server)
 {
     [Fact]
@@ -35,6 +37,14 @@ public class SyncFolderTests(StorageServerFixture server) : StorageServerTestBas
         {
             var edited = await edit.PutAsync(owner, id, new FetchSyncFolderNewCreateRequestModel { FolderName = name + "-2", LimitCapacity = 0, UsedCapacity = "", AccountId = [memberId], Message = "hello" });
             Assert.Equal((name + "-2", Member), (edited!.File!.FolderName, edited.File.MembersList!.Single().LoginId));
+        }
+        // 同じ同期フォルダが作成者とメンバーそれぞれの同期フォルダのルート（種別 d）の下に並び、作成者と出るのは作成者にだけ
+        foreach (var (who, creator) in new[] { (owner, true), (member, false) })
+        {
+            var root = await MyFolderAsync(who, "d");
+            using var list = new FetchObjectInfoRepositoryNew().GetClient(Line);
+            var folder = (await list.GetAsync(who, root, new FetchObjectInfoRequestModelNew { SortBy = "name", Limit = 100, Kind = Kind.All })).FolderObjects.Single(f => f.FolderId == id);
+            Assert.Equal(($"/{root}/{id}", creator), (folder.FolderIdPath, folder.IsSyncFolderCreator));
         }
 
         // メンバーには更新のお知らせが一度だけ届き、詳細が読める
