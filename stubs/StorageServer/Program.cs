@@ -134,16 +134,30 @@ Backup Running(Account a, HttpContext c) =>
         ? b : throw new Fail(409, XFBSErrorCode._5_ConflictState, "no running auto-backup with this id");
 
 // ---- 認証・会員 ----
-app.MapGet(S + "/image_auth/image_id", () => { lock (store) { var id = store.NewId(); store.ImageIds.Add(id); return Xml(new CaptchaAuthIdResponseModel { ImageId = id }); } });
+// 画像認証: 画像 ID ごとに答えを決めてコンソールに書く。画像は etc/captcha.png（代役なので文字のない無地）
+app.MapGet(S + "/image_auth/image_id", (HttpContext c) =>
+{
+    lock (store)
+    {
+        var id = store.NewId();
+        Console.WriteLine($"image id {id}: {store.ImageIds[id] = Random.Shared.Next(1000, 10000).ToString()}");
+        return Xml(new CaptchaAuthIdResponseModel { ImageId = id, CaptchaUrl = $"{c.Request.Scheme}://{c.Request.Host}/etc/captcha.png?image_id={id}" });
+    }
+});
 app.MapPost(S + "/image_auth/login", async (HttpContext c) =>
 {
     var f = await Form(c);
     lock (store)
     {
-        string login = Need(f["login_id"], "login_id"), password = Need(f["password"], "password"), image = f["image_id"];
-        if (!string.IsNullOrEmpty(image) && !store.ImageIds.Remove(image)) throw new Fail(401, XFBSErrorCode._40_ForceImageMode, "unknown image id");
+        string login = f["login_id"], password = f["password"];
+        if (string.IsNullOrWhiteSpace(login) || string.IsNullOrWhiteSpace(password)) throw new Fail(409, XFBSErrorCode._27_Uninputted, "login_id or password is blank");
+        // 3 回続けてパスワードを誤ったログイン ID には、画像 ID（一度きり）とその正しい答えが来るまで画像認証を求める。
+        // それ以外のときの画像 ID は見ない（GUI は通ったログインの画像 ID をサービスのログインにも渡す）
+        if (store.Misses.GetValueOrDefault(login) >= 3 && !(store.ImageIds.Remove(f["image_id"].ToString(), out var answer) && answer == f["image_authentication"]))
+            throw new Fail(401, XFBSErrorCode._39_ImageAuthenticationMode, "image authentication required");
         if (!store.Accounts.TryGetValue(login, out var a)) throw new Fail(401, XFBSErrorCode._7_NotRegistration, "no such login id");
-        if (a.Password != password) throw new Fail(401, XFBSErrorCode._68_PasswordWrong, "wrong password");
+        if (a.Password != password) { store.Misses[login] = store.Misses.GetValueOrDefault(login) + 1; throw new Fail(401, XFBSErrorCode._68_PasswordWrong, "wrong password"); }
+        store.Misses.Remove(login);
         var session = Guid.NewGuid().ToString("N");
         store.Sessions[session] = a;
         c.Response.Headers[k.HEADER_X_FBS_SESSION_ID] = session;

@@ -91,7 +91,10 @@ public class Store
     public readonly Dictionary<string, Account> Accounts = [];
     public readonly Dictionary<string, Node> Nodes = [];
     public readonly Dictionary<string, Account> Sessions = [];
-    public readonly HashSet<string> ImageIds = [];
+    /// <summary>画像 ID とその答え。</summary>
+    public readonly Dictionary<string, string> ImageIds = [];
+    /// <summary>ログイン ID ごとの、続けてパスワードを誤った回数。</summary>
+    public readonly Dictionary<string, int> Misses = [];
     public readonly Dictionary<string, Backup> Backups = [];
     private int _next = 1000;
     private DateTime _lastStamp;

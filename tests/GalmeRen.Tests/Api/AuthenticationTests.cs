@@ -1,4 +1,5 @@
 using System.Net;
+using System.Text.RegularExpressions;
 using GalmeRen.API.Models;
 using GalmeRen.API.Models.Authentication;
 using GalmeRen.API.Models.EMail;
@@ -12,7 +13,7 @@ using Xunit;
 
 namespace GalmeRen.Tests.Api;
 
-/// <summary>ログイン・セッション確認・ログアウトと会員情報を、代役サーバーに対して 003 のクライアントで行う。</summary>
+/// <summary>ログイン・画像認証・セッション確認・ログアウトと会員情報を、代役サーバーに対して 003 のクライアントで行う。</summary>
 public class AuthenticationTests(StorageServerFixture server) : StorageServerTestBase(server)
 {
     [Fact]
@@ -34,11 +35,35 @@ public class AuthenticationTests(StorageServerFixture server) : StorageServerTes
     }
 
     [Fact]
-    public async Task WrongPasswordIsRefused()
+    public async Task WrongPasswordsTurnOnCaptchaUntilItIsAnswered()
     {
-        var ex = await Assert.ThrowsAsync<ApiErrorException>(() => LoginAsync(password: "wrong"));
-        Assert.Equal(HttpStatusCode.Unauthorized, ex.StatusCode);
-        Assert.Equal(XFBSErrorCode._68_PasswordWrong, ex.XFBSErrorCode);
+        // 空のログイン ID は 409 と 27 で返る
+        var blank = await Assert.ThrowsAsync<ApiErrorException>(() => LoginAsync(user: ""));
+        Assert.Equal((HttpStatusCode.Conflict, XFBSErrorCode._27_Uninputted), (blank.StatusCode, blank.XFBSErrorCode));
+        for (int i = 0; i < 3; i++)
+        {
+            var ex = await Assert.ThrowsAsync<ApiErrorException>(() => LoginAsync(password: "wrong"));
+            Assert.Equal((HttpStatusCode.Unauthorized, XFBSErrorCode._68_PasswordWrong), (ex.StatusCode, ex.XFBSErrorCode));
+        }
+
+        // 3 回誤ると、正しいパスワードでも、答えの違う画像 ID でも、画像認証を求められる
+        using var login = new LoginRepository().GetClient(Line);
+        using var captcha = new CaptchaAuthIdRepository().GetClient(Line);
+        Task<LoginResponseModel> With(string imageId, string answer) =>
+            login.PostAsync(new LoginRequestModel { LoginId = StorageServerFixture.User, Password = StorageServerFixture.Password, ImageId = imageId, ImageAuthentication = answer });
+        Assert.Equal(XFBSErrorCode._39_ImageAuthenticationMode, (await Assert.ThrowsAsync<ApiErrorException>(() => LoginAsync())).XFBSErrorCode);
+        var first = (await captcha.GetAsync())!;
+        Assert.Equal(XFBSErrorCode._39_ImageAuthenticationMode, (await Assert.ThrowsAsync<ApiErrorException>(() => With(first.ImageId!, "x"))).XFBSErrorCode);
+
+        // GUI が見せる画像を取り、サーバーがコンソールに書いた答えを送ると通る。続いてサービスが同じ画像 ID と答えでログインしても通る
+        var image = (await captcha.GetAsync())!;
+        using (var http = new HttpClient())
+            Assert.Equal("image/png", (await http.GetAsync(image.CaptchaUrl)).EnsureSuccessStatusCode().Content.Headers.ContentType!.MediaType);
+        string answer = "";
+        for (var until = DateTime.Now.AddSeconds(10); answer == "" && DateTime.Now < until; await Task.Delay(50))
+            answer = Regex.Match(Server.Output, $"image id {image.ImageId}: (\\d+)").Groups[1].Value;
+        Assert.False(string.IsNullOrEmpty((await With(image.ImageId!, answer)).SessionId));
+        Assert.False(string.IsNullOrEmpty((await With(image.ImageId!, answer)).SessionId));
     }
 
     [Fact]

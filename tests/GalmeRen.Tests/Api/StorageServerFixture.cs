@@ -63,6 +63,9 @@ public sealed class StorageServerFixture : IDisposable
         }
     }
 
+    /// <summary>サーバーのコンソール出力（画像 ID の答えもここに出る）。</summary>
+    public string Output { get { lock (_log) return _log.ToString(); } }
+
     public void Dispose()
     {
         _server.Kill(true);
@@ -81,9 +84,11 @@ public class StorageServerCollection : ICollectionFixture<StorageServerFixture>
 public abstract class StorageServerTestBase
 {
     protected const InternetProtocolType Line = InternetProtocolType.IPv6;
+    protected readonly StorageServerFixture Server;
 
     protected StorageServerTestBase(StorageServerFixture server)
     {
+        Server = server;
         // 他のテストが接続先を変えて戻すことがあるので、テストごとに設定する
         Environment.SetEnvironmentVariable("GALMEREN_API_BASE_URL", "http://127.0.0.1");
         HttpClientManager.SetProxySetting(new ApiProxySettingModel(ProxyUseType.NotUse, "", 0, "", ""));
