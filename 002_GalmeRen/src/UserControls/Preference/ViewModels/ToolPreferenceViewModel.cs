@@ -173,8 +173,8 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 				}
 				// イベント処理を起こさない
 				_isLoading = true;
-				IsEnableAutoUpdate.Value = loadModel.IsEnableAutoUpdate;
-				IsEnableDebugLog.Value = loadModel.IsEnableDebugLog;
+				IsEnableAutoUpdate.Value = Model.IsEnableAutoUpdate = loadModel.IsEnableAutoUpdate;
+				IsEnableDebugLog.Value = Model.IsEnableDebugLog = loadModel.IsEnableDebugLog;
 				_isLoading = false;
 				// Controls are enabled only after a load that did not throw.
 				IsEnableControl.Value = true;
