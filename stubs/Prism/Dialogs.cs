@@ -1,6 +1,7 @@
 // Stand-in for Prism.Wpf dialogs (Prism.Services.Dialogs: IDialogService, DialogService, DialogWindow,
 // IDialogAware, parameters and results), not served by any registry here. The service opens the view
-// registered with RegisterDialog in a DialogWindow whose DataContext is the view's view model.
+// registered with RegisterDialog in a DialogWindow whose DataContext is the view's view model, styled
+// by Dialog.WindowStyle when the view sets it.
 using System.Windows;
 using System.Windows.Data;
 using Prism.Common;
@@ -71,6 +72,17 @@ public interface IDialogService
     void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback);
 }
 
+/// <summary>Dialog.WindowStyle set on a dialog's view styles the window that shows it.</summary>
+public static class Dialog
+{
+    public static readonly DependencyProperty WindowStyleProperty = DependencyProperty.RegisterAttached(
+        "WindowStyle", typeof(Style), typeof(Dialog), new PropertyMetadata(null));
+
+    public static Style GetWindowStyle(DependencyObject obj) => (Style)obj.GetValue(WindowStyleProperty);
+
+    public static void SetWindowStyle(DependencyObject obj, Style value) => obj.SetValue(WindowStyleProperty, value);
+}
+
 public class DialogWindow : Window
 {
     public DialogWindow()
@@ -104,6 +116,7 @@ public class DialogService : IDialogService
             ?? throw new InvalidOperationException($"The view model of dialog '{name}' does not implement IDialogAware.");
         window.DataContext = dialog;
         window.Content = view;
+        if (Dialog.GetWindowStyle(view) is { } style) window.Style = style;
         var owner = Application.Current.MainWindow;
         if (owner != null && owner != window && owner.IsVisible) window.Owner = owner;
 

@@ -8,6 +8,7 @@ using System.Windows.Markup;
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Mvvm")]
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Regions")]
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Unity")]
+[assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Services.Dialogs")]
 
 namespace Prism.Mvvm;
 
