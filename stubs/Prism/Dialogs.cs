@@ -114,6 +114,8 @@ public class DialogService : IDialogService
         ViewModelLocator.AutoWireIfUnset(view);
         var dialog = view.DataContext as IDialogAware
             ?? throw new InvalidOperationException($"The view model of dialog '{name}' does not implement IDialogAware.");
+        // As in the library, the view model is opened before the window gets it as DataContext.
+        dialog.OnDialogOpened(parameters ?? new DialogParameters());
         window.DataContext = dialog;
         window.Content = view;
         if (Dialog.GetWindowStyle(view) is { } style) window.Style = style;
@@ -136,7 +138,6 @@ public class DialogService : IDialogService
             callback?.Invoke(result ?? new DialogResult());
         };
 
-        dialog.OnDialogOpened(parameters ?? new DialogParameters());
         if (modal) window.ShowDialog();
         else window.Show();
     }
