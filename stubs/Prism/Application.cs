@@ -108,11 +108,14 @@ namespace Prism.Unity
         {
             base.OnStartup(e);
             _container = new UnityContainerExtension(new UnityContainer());
+            // The one dialog service is resolved both as IDialogService and as DialogService.
+            var dialogService = new DialogService(_container);
             _container.Unity
                 .RegisterInstance<IContainerProvider>(_container)
                 .RegisterInstance<IContainerRegistry>(_container)
                 .RegisterInstance<IRegionManager>(new RegionManager(_container))
-                .RegisterInstance<IDialogService>(new DialogService(_container))
+                .RegisterInstance<IDialogService>(dialogService)
+                .RegisterInstance(dialogService)
                 .RegisterInstance<IEventAggregator>(new EventAggregator());
             RegisterTypes(_container);
             ConfigureViewModelLocator();
