@@ -29,12 +29,15 @@ public class NotificationManager
     /// <summary>
     /// Shows content (an element, or a NotificationContent drawn as a card) until expirationTime has
     /// passed (never, when it is too long for a timer, such as TimeSpan.MaxValue) or it is closed.
-    /// onClose runs once when it closes.
+    /// onClose runs once when it closes. Each notification has a close button at its top right.
     /// </summary>
     public void Show(object content, string areaName = "", TimeSpan? expirationTime = null, Action onClose = null)
     {
         var area = NotificationArea.Find(areaName) ?? ScreenArea();
-        var notification = new Controls.Notification { Content = content is NotificationContent card ? Card(card) : content };
+        var body = content is NotificationContent card ? Card(card) : content as UIElement ?? new ContentPresenter { Content = content };
+        var closeButton = new Button { Content = "×", HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Top };
+        Controls.Notification.SetCloseOnClick(closeButton, true);
+        var notification = new Controls.Notification { Content = new Grid { Children = { body, closeButton } } };
         notification.Show(area, expirationTime, onClose);
     }
 
