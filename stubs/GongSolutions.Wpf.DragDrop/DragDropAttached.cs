@@ -81,12 +81,16 @@ public static class DragDrop
         }
     }
 
-    /// <summary>The item container (ListViewItem, DataGridRow, TreeViewItem...) that holds the element, or null.</summary>
+    /// <summary>
+    /// The item container of owner (ListViewItem, DataGridRow) or the tree item that holds the element, or null;
+    /// containers of other items controls inside owner (DataGrid column headers and cells) do not count.
+    /// </summary>
     private static FrameworkElement ContainerOf(object source, object owner)
     {
         for (var d = source as DependencyObject; d != null && d != owner;
              d = d is Visual ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d))
-            if (d is FrameworkElement element && ItemsControl.ItemsControlFromItemContainer(element) != null) return element;
+            if (d is FrameworkElement element && ItemsControl.ItemsControlFromItemContainer(element) is { } itemsControl &&
+                (itemsControl == owner || element is TreeViewItem)) return element;
         return null;
     }
 
