@@ -41,7 +41,10 @@ public class TriggerCollection : FreezableCollection<EventTrigger>
     protected override Freezable CreateInstanceCore() => throw new NotSupportedException();
 }
 
-/// <summary>Runs its command, when it can run, with CommandParameter or else the event's arguments.</summary>
+/// <summary>
+/// Runs its command, when it can run, with CommandParameter, or else with the event's arguments when
+/// PassEventArgsToCommand is set.
+/// </summary>
 public class InvokeCommandAction : TriggerAction
 {
     public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
@@ -56,15 +59,24 @@ public class InvokeCommandAction : TriggerAction
         set => SetValue(CommandProperty, value);
     }
 
+    public static readonly DependencyProperty PassEventArgsToCommandProperty = DependencyProperty.Register(
+        nameof(PassEventArgsToCommand), typeof(bool), typeof(InvokeCommandAction));
+
     public object CommandParameter
     {
         get => GetValue(CommandParameterProperty);
         set => SetValue(CommandParameterProperty, value);
     }
 
+    public bool PassEventArgsToCommand
+    {
+        get => (bool)GetValue(PassEventArgsToCommandProperty);
+        set => SetValue(PassEventArgsToCommandProperty, value);
+    }
+
     protected internal override void Invoke(object parameter)
     {
-        var argument = CommandParameter ?? parameter;
+        var argument = CommandParameter ?? (PassEventArgsToCommand ? parameter : null);
         if (Command?.CanExecute(argument) == true) Command.Execute(argument);
     }
 
