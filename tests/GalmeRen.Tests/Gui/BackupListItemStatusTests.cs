@@ -13,7 +13,7 @@ namespace GalmeRen.Tests.Gui;
 /// 設定画面のバックアップ元の行: サービスが答える各自動バックアップの状態から、ボタンと進捗の表示を決める。
 /// サービスは AutoBackupCommander.BindService で立て、ポートはサービスと同じ GrpcSetting.msg に置く。
 /// </summary>
-public sealed class Issue7AutoBackupStatusTests : IDisposable
+public sealed class BackupListItemStatusTests : IDisposable
 {
     private static readonly string SettingPath = Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, "GrpcSetting.msg");
     private readonly Server _server;
@@ -29,7 +29,7 @@ public sealed class Issue7AutoBackupStatusTests : IDisposable
             });
     }
 
-    public Issue7AutoBackupStatusTests()
+    public BackupListItemStatusTests()
     {
         _server = new Server
         {

@@ -15,7 +15,7 @@ namespace GalmeRen.Tests.Gui;
 /// フォルダ一覧のアップロード（UploadController）とダウンロード（DownloadController）を、OperationActionModel と同じ呼び方で代役サーバーに対して行う。
 /// 画面側（FolderModel・PasteModel・ダイアログ）は WPF の Dispatcher と Application を作るので、ここでは走らない。
 /// </summary>
-public class Issue8TransferTests(StorageServerFixture server) : StorageServerTestBase(server)
+public class UploadDownloadControllerTests(StorageServerFixture server) : StorageServerTestBase(server)
 {
     [Fact]
     public async Task UploadsALocalFolderInPartsAndDownloadsItBack()

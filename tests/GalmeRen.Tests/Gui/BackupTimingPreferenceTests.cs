@@ -7,7 +7,7 @@ namespace GalmeRen.Tests.Gui;
 /// <summary>
 /// 自動バックアップのタイミング設定: 毎日なら完了できる。曜日指定なら一つ以上の曜日が要る。
 /// </summary>
-public class Issue7BackupTimingTests
+public class BackupTimingPreferenceTests
 {
     [Fact]
     public void CompletingNeedsADayOnlyWhenDaysOfTheWeekAreChosen()

@@ -10,7 +10,7 @@ namespace GalmeRen.Tests.Gui;
 /// 復元の世代選択ダイアログのモデルが、代役サーバーから復元ポイント（世代の時刻）を読む。
 /// 接続設定の読み込み（設定リポジトリ）は Windows でしか読めないが、モデルはその失敗を記録して先へ進む。
 /// </summary>
-public class Issue8RestorePointTests(StorageServerFixture server) : StorageServerTestBase(server)
+public class RestorePointSelectorTests(StorageServerFixture server) : StorageServerTestBase(server)
 {
     [Fact]
     public async Task ReadsTheGenerationsOfAFileNewestFirst()

@@ -9,7 +9,7 @@ namespace GalmeRen.Tests.Gui;
 /// ログ・設定ファイルの出力: ログフォルダを下位フォルダごと ZIP に入れる。.msg は JSON に変換したものと元のファイルの両方、
 /// SQLite の -shm/-wal は入れない。
 /// </summary>
-public class Issue6ArchiveLogFilesTests
+public class ArchiveLogFilesControllerTests
 {
     [Fact]
     public void ArchivesALogFolderWithSettingsAsJsonAndWithoutSqliteSideFiles()

@@ -8,7 +8,7 @@ using static GalmeRen.Tests.Api.StorageServerFixture;
 namespace GalmeRen.Tests.Gui;
 
 /// <summary>使用量インジケーターとお知らせ: ToastController・MainWindowEventController と同じく IndicatorControllerFactory から読む。</summary>
-public class Issue9IndicatorTests(StorageServerFixture server) : StorageServerTestBase(server)
+public class IndicatorControllerTests(StorageServerFixture server) : StorageServerTestBase(server)
 {
     [Fact]
     public async Task UsageGrowsWithUploadsAndMessagesAreRead()

@@ -9,7 +9,7 @@ namespace GalmeRen.Tests.Gui;
 /// <summary>
 /// 履歴画面の行: 復元履歴はデータベースから新しい順に頁ごとに読み、各行の表示は履歴から作る。
 /// </summary>
-public class Issue7HistoryRowsTests : IDisposable
+public class HistoryRowsTests : IDisposable
 {
     private readonly string companyCode = $"test-{Guid.NewGuid():N}";
 
