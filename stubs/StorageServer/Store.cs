@@ -107,7 +107,7 @@ public class Store
     {
         var p = spec.Split(':');
         if (p.Length < 2 || p[0] == "" || p[1] == "") throw new ArgumentException("account must be login:password[:capacityGB]: " + spec);
-        var a = new Account { Id = NewId(), Login = p[0], Password = p[1], Nickname = p[0], Capacity = (p.Length > 2 ? long.Parse(p[2]) : 100) << 30 };
+        var a = new Account { Id = NewId(), Login = p[0], Password = p[1], Nickname = p[0], Capacity = (long)((p.Length > 2 ? double.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture) : 100) * (1L << 30)) };
         a.Root = new Node { Id = NewId(), IsFolder = true, Owner = a };
         a.SecRoot = new Node { Id = NewId(), IsFolder = true, Owner = a };
         Add(a, a.Root, "マイフォルダ", true).Type = "1";

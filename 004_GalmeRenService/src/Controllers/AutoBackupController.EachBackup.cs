@@ -149,9 +149,10 @@ public partial class AutoBackupController
                     {
                         await backupObject(folder);
                     }
-                    // ファイルは実行多重度で並列にアップロードする
+                    // ファイルは実行多重度で並列にアップロードする（容量不足になったら取得をやめ、残りは後で容量不足とする）
                     await backupSourceRepository.GetUploadSourceObjects(isRetry, hasBackupError)
                         .Where(x => !x.IsFolder)
+                        .TakeWhile(_ => !isCapacityShortage)
                         .ForEachAsync(_parallelProcessesCount, backupObject, cancellationToken);
                 }
                 cancellationToken.ThrowIfCancellationRequested();

@@ -15,12 +15,13 @@ using Xunit;
 namespace GalmeRen.Tests.Api;
 
 /// <summary>
-/// 保存サービスの代役 stubs/StorageServer を、テストの実行につき一度、二つのアカウント（member は容量 1GB）を与えて子プロセスで立てる。
+/// 保存サービスの代役 stubs/StorageServer を、テストの実行につき一度、三つのアカウント（member は容量 1GB、small は約 1KB）を与えて子プロセスで立てる。
 /// 127.0.0.1:80 がふさがっていれば、その旨の例外で止める。
 /// </summary>
 public sealed class StorageServerFixture : IDisposable
 {
     public const string User = "tester", Password = "pass-1", Member = "member", MemberPassword = "pass-2";
+    public const string Small = "small", SmallPassword = "pass-3";
     private readonly Process _server;
     private readonly StringBuilder _log = new();
 
@@ -44,7 +45,7 @@ public sealed class StorageServerFixture : IDisposable
         if (!File.Exists(dll)) throw new FileNotFoundException("build stubs/StorageServer first", dll);
 
         var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-        foreach (var arg in new[] { dll, "--account", $"{User}:{Password}", "--account", $"{Member}:{MemberPassword}:1" }) start.ArgumentList.Add(arg);
+        foreach (var arg in new[] { dll, "--account", $"{User}:{Password}", "--account", $"{Member}:{MemberPassword}:1", "--account", $"{Small}:{SmallPassword}:0.000001" }) start.ArgumentList.Add(arg);
         _server = Process.Start(start)!;
         _server.OutputDataReceived += (_, e) => { lock (_log) _log.AppendLine(e.Data); };
         _server.ErrorDataReceived += (_, e) => { lock (_log) _log.AppendLine(e.Data); };

@@ -15,7 +15,7 @@ namespace GalmeRen.Tests.Service;
 
 /// <summary>
 /// ExecEachBackupAsync がテストの作ったフォルダを代役サーバーへバックアップし、2回目は変わった分だけを送り、
-/// 消したものをサーバーから差分比較削除する。
+/// 消したものをサーバーから差分比較削除する。容量が一杯になれば、残りを容量不足として実行を終える。
 /// </summary>
 public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerTestBase(server), IDisposable
 {
@@ -54,7 +54,7 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
             DiffDeleteTiming = DiffDeleteTimingMode.AutoBackup,
         };
 
-        Assert.Equal(3, await RunAsync(login, connectSetting, backupSetting, backupSource));
+        Assert.Equal(3, Completed(await RunAsync(login, connectSetting, backupSetting, backupSource)));
         var tree = await ServerTreeAsync(login, backupSource.ServerRootObjectId);
         Assert.Equal(new[] { "a.txt", "sub", "sub/b.txt", "sub/c.bin" }, tree.Keys.Order());
         Assert.Equal(3000, tree["sub/c.bin"].FileSize);
@@ -65,7 +65,7 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
         File.Delete(Path.Combine(src, "sub", "c.bin"));
 
         // 送り直したのは b.txt だけ: 世代は b.txt に2つ、a.txt に1つ
-        Assert.Equal(1, await RunAsync(login, connectSetting, backupSetting, backupSource));
+        Assert.Equal(1, Completed(await RunAsync(login, connectSetting, backupSetting, backupSource)));
         tree = await ServerTreeAsync(login, backupSource.ServerRootObjectId);
         Assert.Equal(new[] { "a.txt", "sub", "sub/b.txt" }, tree.Keys.Order());
         Assert.Equal(14, tree["sub/b.txt"].FileSize);
@@ -73,10 +73,29 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
         Assert.Equal(1, await RestorePointCountAsync(login, tree["a.txt"].FileId));
     }
 
+    [Fact]
+    public async Task FullQuotaEndsTheRunAndMarksTheRestCapacityShortage()
+    {
+        var login = await LoginAsync(StorageServerFixture.Small, StorageServerFixture.SmallPassword);
+        var dest = await CreateFolderAsync(login, await MyFolderAsync(login), Unique("dest"));
+        var src = Directory.CreateDirectory(Path.Combine(_work, Unique("src"))).FullName;
+        // 約 1KB の容量には 600 バイトのファイルが一つだけ入る
+        for (var i = 0; i < 12; i++) File.WriteAllBytes(Path.Combine(src, $"{i}.bin"), new byte[600]);
+        var backupSource = new BackupSourceModel { BackupSourceFolderFullPath = src, ClientAutoBackupId = "backup-2" };
+        backupSource.ServerRootObjectId = await CreateFolderAsync(login, dest, Path.GetFileName(src));
+        var backupSetting = new BackupSettingModel { BackupDestObjectId = dest, BackupSourceList = [backupSource], ExcludeExtensionList = [] };
+
+        // 容量が一杯になっても実行は終わり（時間切れの中断にならず）、送れなかったファイルはすべて容量不足になる
+        using var timeout = new CancellationTokenSource(TimeSpan.FromMinutes(1));
+        var files = await RunAsync(login, new CipheredConnectSettingModel { InternetProtocol = Line }, backupSetting, backupSource, timeout.Token);
+        Assert.Equal(1, Completed(files));
+        Assert.All(files.Where(x => x.Status != BackupDetailStatus.Complete), x => Assert.Equal((BackupDetailStatus.Incomplete, BackupDetailErrorStatus.CapacityShortage), (x.Status, x.ErrorStatus)));
+    }
+
     private string DbPath => Path.Combine(_work, "AutoBackupStatuses.sqlite");
 
-    /// <summary>一回分の自動バックアップ（バックアップ元１件）を実行し、アップロードしたファイルの数を返す</summary>
-    private async Task<int> RunAsync(CommonInjectionModel login, CipheredConnectSettingModel connectSetting, BackupSettingModel backupSetting, BackupSourceModel backupSource)
+    /// <summary>一回分の自動バックアップ（バックアップ元１件）を実行し、ファイルの結果を返す</summary>
+    private async Task<List<BackupFileSystemObjectModel>> RunAsync(CommonInjectionModel login, CipheredConnectSettingModel connectSetting, BackupSettingModel backupSetting, BackupSourceModel backupSource, CancellationToken cancellationToken = default)
     {
         var connectionString = new SQLiteConnectionStringBuilder { DataSource = DbPath, JournalMode = SQLiteJournalModeEnum.Wal }.ConnectionString;
         IAutoBackupStatusesRepository Statuses(AutoBackupStatusesRepositoryType type) => AutoBackupStatusesBySQLiteRepository.Create(new AutoBackupStatusesForSQLiteContainer
@@ -102,10 +121,12 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
         var controller = new Controller();
         await controller.FetchServerUploadedListAsync(diffCompare, connectSetting, login, backupSource.ServerRootObjectId);
         await controller.ExecEachBackupAsync(login, connectSetting, new ToolSettingModel(), backupSetting, backupSource, previous, current, sourceRepository, diffCompare,
-            false, backupSetting.BackupDestObjectId, Guid.NewGuid(), true, BackupHistoryErrorStatus.None, CancellationToken.None);
+            false, backupSetting.BackupDestObjectId, Guid.NewGuid(), true, BackupHistoryErrorStatus.None, cancellationToken);
         Assert.Equal(AutoBackupExecStatus.Completed, controller.AutoBackupTargetStatuses[backupSource.ClientAutoBackupId]);
-        return sourceRepository.GetAllObjects().Count(x => !x.IsFolder && x.Status == BackupDetailStatus.Complete);
+        return sourceRepository.GetAllObjects().Where(x => !x.IsFolder).ToList();
     }
+
+    private static int Completed(IEnumerable<BackupFileSystemObjectModel> files) => files.Count(x => x.Status == BackupDetailStatus.Complete);
 
     private static async Task<Dictionary<string, FileModel>> ServerTreeAsync(CommonInjectionModel login, string folderId, string prefix = "")
     {
