@@ -100,9 +100,8 @@ namespace GalmeRen.Service
                 LogSingleton.Instance.Debug("ログイン済,ログインID=" + this._injectionModel.LoginId, isForcedOutputLog: !this._IsLogin());
                 this._accountConnectSetting = connectSetting.FindByAccountId(this._injectionModel.AccountId);
                 this._injectionModel.TerminalAuthId = this._accountConnectSetting.UncipheredTerminalAuthId;
-                // IPv6 maps to JWT and every other protocol to FSJWT. The same mapping is repeated
-                // for a new login and must stay in step with it.
-                this._injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv6 ? AuthenticationType.LineAuth : AuthenticationType.TerminalAuth;
+                // GUI（LoginViewModel）と同じく、IPv4・AiO は端末認証、それ以外は回線認証
+                this._injectionModel.AuthType = connectSetting.InternetProtocol is InternetProtocolType.IPv4 or InternetProtocolType.AiO_Network or InternetProtocolType.AiO_Internet ? AuthenticationType.TerminalAuth : AuthenticationType.LineAuth;
                 this._injectionModel.InternetProtocol = connectSetting.InternetProtocol;
                 return true;
             }
@@ -134,7 +133,7 @@ namespace GalmeRen.Service
                     this._injectionModel.AccountId = loginResponse.AccountId;
                     this._injectionModel.SessionId = loginResponse.SessionId;
                     this._injectionModel.TerminalAuthId = this._accountConnectSetting.UncipheredTerminalAuthId;
-                    this._injectionModel.AuthType = connectSetting.InternetProtocol == InternetProtocolType.IPv6 ? AuthenticationType.LineAuth : AuthenticationType.TerminalAuth;
+                    this._injectionModel.AuthType = connectSetting.InternetProtocol is InternetProtocolType.IPv4 or InternetProtocolType.AiO_Network or InternetProtocolType.AiO_Internet ? AuthenticationType.TerminalAuth : AuthenticationType.LineAuth;
                     this._injectionModel.InternetProtocol = connectSetting.InternetProtocol;
 
                     // Set before the remaining steps. An exception thrown after this point still
