@@ -440,7 +440,7 @@ public partial class Worker : BackgroundService
                     // プロセス名をハードコードしています
                     var GUIName = CoreConstFactory.Const.APP_MODE == AppMode.OEM
                         ? "BackupStorageServiceLargeVolumesBkTool"
-                        : "QuaroZa";
+                        : System.Reflection.Assembly.GetExecutingAssembly().GetName().Name.Split(".")[0]; // アップデートで終了させるGUIと同じプロセス名
 
                     // The update is skipped while the desktop client is open, and also when any
                     // process name cannot be read, so an unreadable process list means no update.
