@@ -157,7 +157,7 @@ public partial class Worker : BackgroundService
                 .Where(x => x.ClientAutoBackupId == request.ClientAutoBackupId)
                 .FirstOrDefault();
 
-            if (backupSetting == null)
+            if (backupSource == null)
             {
                 LogSingleton.Instance.Debug("バックアップ元フォルダがありません", isForcedOutputLog: !_IsLogin());
 
