@@ -418,8 +418,8 @@ namespace GalmeRen.Service
             await _OnStateChanged(ServiceControllerStatus.Stopped);
             // The timers are disposed and the shared token cancelled before the base stop waits
             // for ExecuteAsync, so no timer callback starts new work while it winds down.
-            _loginSessionTimer.Dispose();
-            _updateTimer.Dispose();
+            _loginSessionTimer?.Dispose();
+            _updateTimer?.Dispose();
             _ctsForServiceFunctions.Cancel();
             await base.StopAsync(cancellationToken);
             // The detector is closed and then set to null, so it is not closed twice if stop runs
