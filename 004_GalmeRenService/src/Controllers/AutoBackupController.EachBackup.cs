@@ -141,7 +141,8 @@ public partial class AutoBackupController
                         // 次の取得で再び選ばれないよう、処理前にアップロード中にする
                         uploadSource.Status = BackupDetailStatus.Uploading;
                         backupSourceRepository.UpdateObject(uploadSource);
-                        isCapacityShortage |= await _BackupObjectAsync(injectionModel, connectSetting, backupSetting, backupSource, backupSourceRepository, currentStatusesRepository, uploadSource, autoBackupId, rootFolderFullPath, backupDestObjectId, isLast, bufferSize, cancellationToken);
+                        // 待つ前に読んだ値で、並列の他のファイルが立てた容量不足を消さないよう、待った後に合わせる
+                        isCapacityShortage = await _BackupObjectAsync(injectionModel, connectSetting, backupSetting, backupSource, backupSourceRepository, currentStatusesRepository, uploadSource, autoBackupId, rootFolderFullPath, backupDestObjectId, isLast, bufferSize, cancellationToken) || isCapacityShortage;
                     };
 
                     // フォルダは親から順に１件ずつ作成する
