@@ -239,6 +239,7 @@ namespace GalmeRen.UserControls.ImportantMatterDescription.ViewModels {
             // A missing or non-boolean parameter counts as false, which hides the checkbox and
             // shows the back button.
             IsVisibleCheckBox.Value = (navigationContext.Parameters["IsVisibleCheckBox"] as bool?) ?? false;
+            IsVisibleToNextButton.Value = IsVisibleCheckBox.Value;
             IsVisibleBackButton.Value = !IsVisibleCheckBox.Value;
             // Exceptions are force-logged only when the checkbox is shown; the next-button handler
             // reads the same flag.
