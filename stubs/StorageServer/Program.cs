@@ -453,7 +453,7 @@ app.MapGet(S + "/sync/{id}", (HttpContext c, string id) =>
         var s = Sync(A(c), id, false);
         var info = Store.Fill<SyncFolderInfo>(Store.Fields(SyncNode(s), A(c)));
         (info.LimitCapacity, info.UsedCapacity, info.Message, info.CreateDate, info.UpdateDate) = (s.Limit, s.Used, s.Message, Store.Time(s.Created), Store.Time(s.Updated));
-        (info.AccountId, info.LoginId, info.Email, info.SyncConfiguration) = (s.Creator.Id, s.Creator.Login, s.Creator.Email, s.Creator == A(c) ? "0" : "1");
+        (info.AccountId, info.LoginId, info.Email) = (s.Creator.Id, s.Creator.Login, s.Creator.Email);
         info.MembersInfo = s.Members.Select(m => new SyncFolderMembers { AccountId = m.Id, LoginId = m.Login, Email = m.Email }).ToList();
         return Xml(new FetchSyncFolderGetDetailResponseModel { File = [info] });
     }
