@@ -10,15 +10,12 @@ using Prism.Modularity;
 using Prism.Unity;
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Management;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using GalmeRen.Controllers.Service;
-using log4net.Config;
 
 namespace GalmeRen
 {
@@ -188,7 +185,7 @@ namespace GalmeRen
                 return null;
             }
             // log4netを構成する
-            XmlConfigurator.Configure(new FileInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)));
+            LogSingleton.Instance.ChangeOutputPath();
             return Container.Resolve<MainWindow>();
         }
 
