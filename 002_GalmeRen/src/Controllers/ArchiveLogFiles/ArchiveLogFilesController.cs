@@ -406,7 +406,7 @@ public class ArchiveLogFilesController
             // CSV export instead of the backup-status export.
             if (archiveTarget.Name.Equals("RestoreHistories.sqlite", StringComparison.OrdinalIgnoreCase))
             {
-                RestoreHistoryModelRepository repo = SettingFileRepositoryFactory.CreateRestoreHistoryListModelRepository(accountId);
+                RestoreHistoryModelRepository repo = SettingFileRepositoryFactory.CreateRestoreHistoryListModelRepository(directoryInfo.Name);
                 using var memoryStream = repo.CreateCsvForArchive();
                 _Archive(memoryStream, zipArchive, joinPath.Replace(ConstFileExtensionsExtension.GetName(ConstFileExtensions.SQLITE), ConstFileExtensionsExtension.GetName(ConstFileExtensions.CSV)));
             }
