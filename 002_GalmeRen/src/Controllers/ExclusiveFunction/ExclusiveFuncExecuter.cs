@@ -36,6 +36,7 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 		public ExclusiveTask TryExecute(ExecutingServiceState stateToChange, CancellationToken ct, Action<CancellationToken> action)
 		{
 			CancellationTokenSource? cts = null;
+			bool mustRelease = false;
 
 			var exTask = new ExclusiveTask(stateToChange);
 			try
@@ -69,6 +70,7 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 				else
 				{
 					exTask.Message = null;
+					mustRelease = true;
 					exTask.SetCts(cts);
 
 					// Rights are released in the worker's finally even when the action throws,
@@ -102,6 +104,7 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 								cts.Dispose();
 							}
 						});
+					mustRelease = false;
 
 					lock (this)
 					{
@@ -115,9 +118,19 @@ namespace GalmeRen.Controllers.ExclusiveFunction
 			}
 			catch (Exception ex)
 			{
-				// Reached on any exception, including a failed rights request, so release is sent
-				// for this state even if it was never granted.
-				client.ReleaseFuncExecutingRights(new ExecuteFuncType() { Status = (ulong)(stateToChange) });
+				// Reached on any exception; release is sent only when rights were granted
+				// and the worker that would release them was not started.
+				if (mustRelease)
+				{
+					try
+					{
+						client.ReleaseFuncExecutingRights(new ExecuteFuncType() { Status = (ulong)(stateToChange) });
+					}
+					catch (Exception releaseEx)
+					{
+						LogSingleton.Instance.Error(releaseEx);
+					}
+				}
 				cts?.Dispose();
 				LogSingleton.Instance.Error(ex);
 			}
