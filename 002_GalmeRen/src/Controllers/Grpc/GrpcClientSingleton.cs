@@ -92,10 +92,11 @@ namespace GalmeRen.Controllers.Grpc
 						{
 							Port = CoreConstFactory.Const.GRPC_PORT
 						};
-						// A missing or unreadable file is replaced with the default port, but the
-						// port in use is not changed here; the rewritten file changes the update
-						// time, so the next access applies it.
+						// A missing or unreadable file is replaced with the default port, which is
+						// applied at once; the rewritten file changes the update time, so the next
+						// access reads it again.
 						settingRepos.SaveDefault(model);
+						_thiz.UsePort = model.Port;
 					}
 					catch (MessagePack.MessagePackSerializationException ex)
 					{
@@ -105,6 +106,7 @@ namespace GalmeRen.Controllers.Grpc
 							Port = CoreConstFactory.Const.GRPC_PORT
 						};
 						settingRepos.SaveDefault(model);
+						_thiz.UsePort = model.Port;
 					}
 					catch (Exception)
 					{
