@@ -496,9 +496,9 @@ namespace GalmeRen.Controllers.MainWindow
                 // アセンブリからバージョンキー取得
                 Version toolVersion = Assembly.GetExecutingAssembly().GetName().Version;
 
-                // A notice is raised only when the remote version string compares greater than the
-                // assembly version string. Equal or older strings do nothing.
-                if (response.Version.CompareTo(toolVersion.ToString()) == 1)
+                // A notice is raised only when the remote version compares greater than the
+                // assembly version. Equal or older versions do nothing.
+                if (Version.TryParse(response.Version, out Version remoteVersion) && remoteVersion.CompareTo(toolVersion) > 0)
                 {
                     // 取得したxmlの内容で更新通知が実行可能かどうかを判定します
                     // ダウンロードリンクのURLは相対パスなのでここで絶対パスに変換しています
