@@ -55,11 +55,19 @@ namespace GalmeRen.Controllers.Service
             // Blocks until PowerShell exits. The exit code is not read, so success can only be
             // seen afterwards through IsRunning.
             var psi = new System.Diagnostics.ProcessStartInfo("powershell", "Start-Service -Name " + CoreConstFactory.Const.SERVICE_NAME);
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             psi.Verb = "runas";
-            psi.CreateNoWindow = true;
-            var p = System.Diagnostics.Process.Start(psi);
-            p.WaitForExit();
+            psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+            try
+            {
+                var p = System.Diagnostics.Process.Start(psi);
+                p.WaitForExit();
+            }
+            catch (System.ComponentModel.Win32Exception e)
+            {
+                // A declined elevation prompt throws here; the service is left as it was.
+                LogSingleton.Instance.Error(e);
+            }
         }
 
         /// <summary>
@@ -68,11 +76,19 @@ namespace GalmeRen.Controllers.Service
         public void Stop()
         {
             var psi = new System.Diagnostics.ProcessStartInfo("powershell", "Stop-Service -Name " + CoreConstFactory.Const.SERVICE_NAME);
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             psi.Verb = "runas";
-            psi.CreateNoWindow = true;
-            var p = System.Diagnostics.Process.Start(psi);
-            p.WaitForExit();
+            psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+            try
+            {
+                var p = System.Diagnostics.Process.Start(psi);
+                p.WaitForExit();
+            }
+            catch (System.ComponentModel.Win32Exception e)
+            {
+                // A declined elevation prompt throws here; the service is left as it was.
+                LogSingleton.Instance.Error(e);
+            }
         }
     }
 }
