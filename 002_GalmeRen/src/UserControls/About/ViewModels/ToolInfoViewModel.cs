@@ -364,9 +364,9 @@ namespace GalmeRen.UserControls.About.ViewModels
                 // above.
                 var client = versionCheckXmlRepository.GetClient(connectSetting.InternetProtocol);
                 var response = await client.GetAsync(InjectionModel, Core.Const.CoreConstFactory.Const.STATIC_REMOTE_FILE_SERVICE_NAME);
-                // Only a CompareTo result of exactly 1 sets the flag that offers the update. Every
+                // Only a positive CompareTo result sets the flag that offers the update. Every
                 // other result shows the up-to-date message instead.
-                if (response.Version.CompareTo(Assembly.GetExecutingAssembly().GetName().Version.ToString()) == 1)
+                if (System.Version.Parse(response.Version).CompareTo(Assembly.GetExecutingAssembly().GetName().Version) > 0)
                 {
                     IsNotLatestVersion.Value = true;
                 }
