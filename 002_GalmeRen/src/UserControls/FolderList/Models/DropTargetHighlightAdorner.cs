@@ -73,9 +73,17 @@ namespace GalmeRen.UserControls.FolderList.Models
                     tagetHeight = ((Control)targetItem).FontSize * 2;
                 }
                 if (targetItem is DataGridRow) {
-                    // Stays 0 if the row was not known when the adorner was built, and the
-                    // rectangle size then goes negative.
-                    targetWidth = _highlightWidth;
+                    // Taken from the grid's columns here if the row was not known when the
+                    // adorner was built.
+                    var grid = base.DropInfo.VisualTarget as DataGrid;
+                    if (_highlightWidth <= 0 && grid != null) {
+                        foreach (var col in grid.Columns) {
+                            _highlightWidth += col.Width.DisplayValue;
+                        }
+                    }
+                    if (_highlightWidth > 0) {
+                        targetWidth = _highlightWidth;
+                    }
                 }
 
                 //塗るための大きさを決める
