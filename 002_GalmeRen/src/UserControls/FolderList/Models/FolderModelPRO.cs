@@ -296,12 +296,14 @@ namespace GalmeRen.UserControls.FolderList.Models
             {
                 // 共有フォルダ or 共有クラウドは、配下にファイルorフォルダがあれば表示
                 var childResponse = await folderModel.GetTreeObjectInfo(target.FolderId, strageType, useCache: true);
-                // On a fetch failure, the children already loaded decide. The indexer throws if
-                // the folder ID is not registered.
+                // On a fetch failure, the children already loaded decide. A folder ID that is not
+                // registered yet has no loaded children and is left out.
                 if (childResponse == null)
                 {
                     // この階層は既に取得済みなのでエラーにせずスルーする
-                    return FolderModel.ObjectIdTreeItems[target.FolderId].Children.Count <= 0;
+                    if (!FolderModel.ObjectIdTreeItems.TryGetValue(target.FolderId, out var loadedFolder))
+                        return true;
+                    return loadedFolder.Children.Count <= 0;
                 }
                 else if (childResponse.FolderObjects.Count <= 0)
                 {
