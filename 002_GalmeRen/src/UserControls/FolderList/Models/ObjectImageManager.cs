@@ -105,9 +105,9 @@ namespace GalmeRen.UserControls.FolderList.Models
 
 				using (var thumbnailClient = SecurityOnlineFactory.GetDownloadFileClient(InternetProtocol, isOnline))
 				{
-					// A non-empty ThumbUrl skips the download. Passing null makes SetIconImage
+					// An empty ThumbUrl skips the download. Passing null makes SetIconImage
 					// fall back to the file-type icon.
-					if (!String.IsNullOrEmpty(item.ThumbUrl))
+					if (String.IsNullOrEmpty(item.ThumbUrl))
 					{
 						setThumbnail(null);
 						return;
