@@ -2845,20 +2845,20 @@ namespace GalmeRen.UserControls.FolderList.Models
         /// <returns></returns>
         private bool CheckPasteTargetChildFolder(string parentFolderIdPath, List<IObjectItemModel> pasteItems)
         {
-            bool IsSame = true;
+            bool IsSame = false;
 
             foreach (var pasteItem in pasteItems)
             {
-                // This is a plain string prefix test. A target "/r/a/b" starts with the item path
-                // "/r/a", so it is treated as lying under it. A target equal to the item path also
+                // This is a path-segment prefix test. A target "/r/a/b" starts with the item path
+                // "/r/a" plus "/", so it is treated as lying under it. A target equal to the item path also
                 // passes.
-                if (!parentFolderIdPath.StartsWith(pasteItem.ObjectIdPath))
+                if (parentFolderIdPath == pasteItem.ObjectIdPath || parentFolderIdPath.StartsWith(pasteItem.ObjectIdPath + "/"))
                 {
-                    IsSame = false;
+                    IsSame = true;
                     break;
                 }
             }
-            // Every paste item must be a prefix of the target for this to be true. An empty list
+            // Any one paste item that the target lies under makes this true. An empty list
             // gives false.
             return (pasteItems.Count <= 0) ? false : IsSame;
         }
