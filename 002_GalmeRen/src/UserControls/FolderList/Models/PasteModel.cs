@@ -531,6 +531,15 @@ namespace GalmeRen.UserControls.FolderList.Models
 
 			// コピー先の取得
 			FetchFolderObjectInfoInnerModel destinationObject = destinationList.FolderObjects.FirstOrDefault(c => c.FolderName == targetModel.SourceText);
+			for (int destOffset = FetchLimit; destinationObject == null && destOffset < destinationList.ResultAllCount; destOffset += FetchLimit)
+			{
+				destinationList = await GetTargetList(targetModel.DestinationObjectId, destOffset);
+				if (destinationList == null)
+				{
+					return false;
+				}
+				destinationObject = destinationList.FolderObjects.FirstOrDefault(c => c.FolderName == targetModel.SourceText);
+			}
 
 			// コピー済み（キャンセルされている等）なので、処理終了
 			if (destinationObject == null)
@@ -721,7 +730,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 			if (destinationObject.ObjectType != EnumObjectType.Folder) return false;
 			// Moving an item onto itself or into its current parent would change nothing, so it is
 			// skipped and counted as success.
-			if (objectItemModel.ObjectId == destinationObject.Parent.ObjectId ||
+			if (objectItemModel.ObjectId == destinationObject.Parent?.ObjectId ||
 				objectItemModel.ObjectId == destinationObject.ObjectId)
 			{
 				return true;
