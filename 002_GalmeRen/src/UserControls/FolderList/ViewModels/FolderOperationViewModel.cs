@@ -657,7 +657,10 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
             IsSearchResultDisplayed
                 .Subscribe(x =>
                 {
-                    SearchResultTextChangeAction();
+                    if (x)
+                    {
+                        SearchResultTextChangeAction();
+                    }
                 })
                 .AddTo(disposables);
 
