@@ -81,9 +81,10 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
         /// </summary>
         private void CopyAction()
         {
-            // The target is set again before each action because ClosingContextMenuAction clears
-            // curContextMenuTarget, and the menu may close before the command runs.
-            folderModel.OperationActionModel.SetTarget(curContextMenuTarget);
+            // The target is set again only while curContextMenuTarget is held, because
+            // ClosingContextMenuAction clears it and the menu may close before the command runs;
+            // otherwise the target set on open is kept.
+            if (curContextMenuTarget != null) folderModel.OperationActionModel.SetTarget(curContextMenuTarget);
             folderModel.OperationActionModel.CopyAction();
         }
 
@@ -92,7 +93,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
         /// </summary>
         private void CutAction()
         {
-            this.folderModel.OperationActionModel.SetTarget(this.curContextMenuTarget);
+            if (this.curContextMenuTarget != null) this.folderModel.OperationActionModel.SetTarget(this.curContextMenuTarget);
             this.folderModel.OperationActionModel.CutAction();
         }
 
@@ -101,7 +102,7 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
         /// </summary>
         private void PasteAction()
         {
-            this.folderModel.OperationActionModel.SetTarget(this.curContextMenuTarget);
+            if (this.curContextMenuTarget != null) this.folderModel.OperationActionModel.SetTarget(this.curContextMenuTarget);
             this.folderModel.OperationActionModel.PasteAction();
         }
         #endregion
