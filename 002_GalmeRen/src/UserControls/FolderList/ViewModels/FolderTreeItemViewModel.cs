@@ -96,13 +96,13 @@ namespace GalmeRen.UserControls.FolderList.ViewModels
         }
 
         /// <summary>
-        /// Recursive search, but an item that has children is checked only through its children, so
-        /// a match on such an item's own ObjectId is not found.
+        /// Recursive search; each item's own ObjectId is checked, then its children.
         /// </summary>
         public bool ExistsObjectId(string objectId)
         {
             foreach (var item in Children)
             {
+                if (item.ObjectId == objectId) return true;
                 if (item.Children.Count > 0)
                 {
                     if (item.ExistsObjectId(objectId)) return true;
