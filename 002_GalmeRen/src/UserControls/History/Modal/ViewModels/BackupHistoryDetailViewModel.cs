@@ -119,15 +119,16 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
         {
             try
             {
-                // The copy keeps the source file name. An existing file of that name is deleted
-                // first because CopyTo without overwrite throws when the target exists.
+                // The copy keeps the source file name. An existing file of that name, other than the
+                // source itself, is deleted first because CopyTo without overwrite throws when the target exists.
                 var fileInfo = new FileInfo(_historyModel.DeleteCSVPath);
                 string path = Path.Combine(dialog.FileName, fileInfo.Name);
-                if (File.Exists(path))
+                bool isSameFile = string.Equals(Path.GetFullPath(path), fileInfo.FullName, StringComparison.OrdinalIgnoreCase);
+                if (File.Exists(path) && !isSameFile)
                 {
                     File.Delete(path);
                 }
-                fileInfo.CopyTo(path);
+                if (!isSameFile) fileInfo.CopyTo(path);
                 messaDialog.ShowDialogAndWriteLog
                     (DialogService, MessagesForUsers.I_PROE0110_000002__バックアップ状況詳細__削除ファイル一覧の出力完了);
             }
@@ -167,11 +168,12 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
             {
                 var fileInfo = new FileInfo(_historyModel.ErrorCSVPath);
                 string path = Path.Combine(dialog.FileName, fileInfo.Name);
-                if (File.Exists(path))
+                bool isSameFile = string.Equals(Path.GetFullPath(path), fileInfo.FullName, StringComparison.OrdinalIgnoreCase);
+                if (File.Exists(path) && !isSameFile)
                 {
                     File.Delete(path);
                 }
-                fileInfo.CopyTo(path);
+                if (!isSameFile) fileInfo.CopyTo(path);
                 messaDialog.ShowDialogAndWriteLog
                     (DialogService, MessagesForUsers.I_PROE0110_000001__バックアップ状況詳細__エラー情報の出力完了);
             }
@@ -240,7 +242,7 @@ public class BackupHistoryDetailViewModel : BindableBase, IDisposable, INavigati
             {
                 int incompleteFileCount = 0;
                 // Text that is not a number counts the same as zero.
-                if (!int.TryParse(_historyModel.TotalObjectCount, out incompleteFileCount) ||
+                if (!int.TryParse(_historyModel.IncompletedCount, out incompleteFileCount) ||
                     incompleteFileCount == 0)
                 {
                     // 取得した数が0の場合はエラーのあるファイルが無いためボタン非表示かつ、ステータスは完了
