@@ -189,8 +189,18 @@ namespace GalmeRen.UserControls.History.ViewModels
 
             _autoUpdateHistoriesTimer = new ReactiveTimer(TimeSpan.FromSeconds(1));
             // Each tick runs the update asynchronously. An exception that is not handled inside it
-            // is rethrown out of the subscription.
-            _autoUpdateHistoriesTimer.Subscribe(async _ => await _UpdateHistoriesAction(false));
+            // is logged here, and the next tick tries again.
+            _autoUpdateHistoriesTimer.Subscribe(async _ =>
+            {
+                try
+                {
+                    await _UpdateHistoriesAction(false);
+                }
+                catch (Exception e)
+                {
+                    LogSingleton.Instance.Error(e);
+                }
+            });
 
             // Any non-digit character typed into the page box is swallowed, so only digits reach
             // CurrentPage.
