@@ -162,6 +162,11 @@ namespace GalmeRen.UserControls.History.ViewModels
         /// 最終履歴
         /// </summary>
         private RestoreIndivisualHistoryModel _lastHistory = null;
+
+        /// <summary>
+        /// 詳細ダイアログ表示中フラグ
+        /// </summary>
+        private bool _isDetailOpen = false;
         #endregion
 
         #region constructor
@@ -224,7 +229,17 @@ namespace GalmeRen.UserControls.History.ViewModels
             // Every second the timer tick re-checks the newest history entry; _ShowCurrentPage
             // redraws the page only when that entry has changed.
             _updateTimer = new ReactiveTimer(TimeSpan.FromSeconds(1));
-            _ = _updateTimer.Subscribe(async (_) => await _ShowCurrentPage());
+            _ = _updateTimer.Subscribe(async (_) =>
+            {
+                try
+                {
+                    await _ShowCurrentPage();
+                }
+                catch (Exception)
+                {
+                    // 例外は _ShowCurrentPage 内で記録済み
+                }
+            });
 
             // Any non-digit character in the typed text marks the input as handled, so only digits
             // reach the page box. Range checks happen later in _ModifyCurrentPage.
@@ -252,7 +267,10 @@ namespace GalmeRen.UserControls.History.ViewModels
                 // task, which the timer subscription awaits.
                 try
                 {
-                    IsEnableControl.Value = true;
+                    if (!_isDetailOpen)
+                    {
+                        IsEnableControl.Value = true;
+                    }
 
                     RestoreIndivisualHistoryModel model = null;
                     // 処理中のモデルを守る
@@ -408,6 +426,7 @@ namespace GalmeRen.UserControls.History.ViewModels
             ModalDelegateModel.CloseModalDelegate = new CloseModalDelegate(_OnCloseHistoryDetail);
 
             // The list controls stay disabled until _OnCloseHistoryDetail runs.
+            _isDetailOpen = true;
             IsEnableControl.Value = false;
 
             // The region name and view name must match the registered ModalRegion and
@@ -425,6 +444,7 @@ namespace GalmeRen.UserControls.History.ViewModels
         {
             // This re-enables the list controls that were disabled while the detail dialog was
             // open.
+            _isDetailOpen = false;
             IsEnableControl.Value = true;
         }
 
