@@ -265,7 +265,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.Controllers
             var driveLetter = new DirectoryInfo(autoBackupFolderPath).Root.ToString()?[..1];
             // Only the first character of the root is used. For a path such as "Z:\data" the root
             // is "Z:\", so "z" is passed to DriveInfo.
-            var driveInfo = new DriveInfo(driveLetter?.ToLower()!);
+            var driveInfo = !string.IsNullOrEmpty(driveLetter) && char.IsLetter(driveLetter[0]) ? new DriveInfo(driveLetter.ToLower()) : null;
 
             var newBackupSource = new BackupSourceModel
             {
@@ -276,7 +276,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.Controllers
             };
 
             // ネットワークドライブの場合
-            if (driveInfo.DriveType == DriveType.Network)
+            if (driveInfo?.DriveType == DriveType.Network)
             {
                 // For network drives only, the supplied credentials are stored even when null.
                 // Local folders keep no credentials.
