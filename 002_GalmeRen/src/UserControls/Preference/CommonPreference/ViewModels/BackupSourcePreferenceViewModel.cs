@@ -728,9 +728,18 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
         /// </summary>
         private bool _IsAddedParentFolder(string filePath, IEnumerable<string> backupSourceList)
         {
-            // The comparison is exact and case-sensitive, with no trailing-separator
-            // normalization.
-            return backupSourceList.Any(x => x == Path.GetDirectoryName(filePath));
+            // Every ancestor is compared. The comparison is exact and case-sensitive, with no
+            // trailing-separator normalization.
+            var parent = Path.GetDirectoryName(filePath);
+            while (parent != null)
+            {
+                if (backupSourceList.Any(x => x == parent))
+                {
+                    return true;
+                }
+                parent = Path.GetDirectoryName(parent);
+            }
+            return false;
         }
 
         /// <summary>
