@@ -380,7 +380,10 @@ namespace GalmeRen.UserControls.Preference.Modal.ViewModels
                     return false;
                 }
 
-                p.Kill();
+                if (!p.HasExited)
+                {
+                    p.Kill();
+                }
             }
 
             return true;
