@@ -417,7 +417,7 @@ namespace GalmeRen.UserControls.Preference.Parts.ViewModels
             catch (Exception ex)
             {
                 LogSingleton.Instance.Error(ex);
-                throw;
+                return;
             }
 
             try
