@@ -99,7 +99,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
         }
         /// <summary>
         /// Holds the last value accepted by a successful backup check and is the source for every
-        /// revert. It starts as a fresh model and _LoadSetting does not write to it.
+        /// revert. It starts as a fresh model and _LoadSetting fills it from the settings file.
         /// </summary>
         private GalmeRen.UserControls.Preference.Models.NotifyPreferenceModel _model = new NotifyPreferenceModel();
 
@@ -644,6 +644,9 @@ namespace GalmeRen.UserControls.Preference.ViewModels
             IsEnableUsageNotify.Value = model.IsEnableUsageNotify;
             IsEnableEmailNotify.Value = model.IsEnableMailNotify;
             MailNotifyType.Value = model.MailNotifyType;
+            _model.IsEnableUsageNotify = model.IsEnableUsageNotify;
+            _model.IsEnableEmailNotify = model.IsEnableMailNotify;
+            _model.NotifyType = model.MailNotifyType;
             // There are three display states. If the address is blank, it shows "not set" in a
             // normal colour. If an address is present and IsEnableSend is Failure, it shows
             // "cannot send" in red. Any other address state shows "set" in a normal colour.
