@@ -115,8 +115,8 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 IsVisibleProgress.Value = false;
                 return;
             }
-            // The account id is unknown at this point. It is filled in only after CheckId succeeds
-            // and the member passes the duplicate test.
+            // The account id is unknown at this point. It is filled in only after CheckId succeeds,
+            // before the duplicate test.
             var addMemberInfo = new MemberViewModel(new Member(loginId, mailAddress, "",false, true, true));
 
             var connectSettingRepository = SettingFileRepositoryFactory.CreateCipheredConnectSettingModelRepository();
@@ -172,6 +172,7 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                 IsVisibleProgress.Value = false;
                 return;
             }
+            addMemberInfo.AccountId.Value = accountId;
             // A duplicate is not reported as an error. The "added" summary below still shows the
             // entered values, but no event is published.
             if (!CheckDuplicate(addMemberInfo))
@@ -184,7 +185,6 @@ namespace GalmeRen.UserControls.SyncFolder.ViewModels
                     IsVisibleProgress.Value = false;
                     return;
                 }
-                addMemberInfo.AccountId.Value = accountId;
                 List <MemberViewModel> memberModel= new List<MemberViewModel>();
                 memberModel.Add(addMemberInfo);
                 eventAggregator.GetEvent<Events.AddMemberEvent>().Publish(memberModel);
