@@ -54,8 +54,8 @@ public class TaskTrayBalloonModel : BindableBase
     }
     public string DeleteExecutingName
     {
-        get => _backupExecutingName;
-        set => SetProperty(ref _backupExecutingName, value);
+        get => _deleteExecutingName;
+        set => SetProperty(ref _deleteExecutingName, value);
     }
 
     public long CurrentDeletedFailureCount
@@ -134,6 +134,8 @@ public class TaskTrayBalloonModel : BindableBase
 
 
     private string _backupExecutingName=string.Empty;
+
+    private string _deleteExecutingName=string.Empty;
 
     /// <summary>
     /// Starts as null until first set, unlike the name field, which starts empty.
