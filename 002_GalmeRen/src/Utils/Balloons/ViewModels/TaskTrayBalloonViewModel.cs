@@ -494,6 +494,9 @@ namespace GalmeRen.Utils.Balloons.ViewModels
         /// </summary>
         public void Dispose()
         {
+            this._timer.Stop();
+            this._disposables.Dispose();
+            this._timer.Dispose();
         }
 
         /// <summary>
