@@ -18,13 +18,21 @@ namespace GalmeRen.Utils.Behaviors {
             base.OnAttached();
         }
 
+        private RubberBandAdorner _adorner;
+        private AdornerLayer _layer;
+
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e) {
-            RubberBandAdorner _adorner = new RubberBandAdorner(this.AssociatedObject);
+            if (this._layer != null) {
+                this._layer.Remove(this._adorner);
+                this._layer = null;
+            }
+            this._adorner ??= new RubberBandAdorner(this.AssociatedObject);
             var layer = AdornerLayer.GetAdornerLayer(this.AssociatedObject);
             // With no AdornerLayer above the Selector, no adorner is added and rubber-band
             // selection does not appear.
             if (layer != null) {
-                layer.Add(_adorner);
+                layer.Add(this._adorner);
+                this._layer = layer;
             }
         }
 
