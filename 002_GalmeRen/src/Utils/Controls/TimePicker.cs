@@ -15,7 +15,7 @@ namespace GalmeRen.Utils.Controls
             nameof(SelectedTime),
             typeof(TimeSpan),
             typeof(TimePicker),
-            new FrameworkPropertyMetadata(DateTime.Now.TimeOfDay, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            new FrameworkPropertyMetadata(DateTime.Now.TimeOfDay, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(_ChangeSelectedTime)));
         
         public static readonly DependencyProperty SelectedHourProperty = DependencyProperty.Register(
             nameof(SelectedHour),
@@ -35,6 +35,8 @@ namespace GalmeRen.Utils.Controls
         public TimePicker()
         {
             InitializeComponent();
+            SetCurrentValue(SelectedHourProperty, SelectedTime.Hours);
+            SetCurrentValue(SelectedMinuteProperty, SelectedTime.Minutes);
 
             // Lists back the hour and minute choices: 0 to 23 and 0 to 59.
             for (var i = 0; i < 24; i++)
@@ -54,13 +56,23 @@ namespace GalmeRen.Utils.Controls
         private static void _ChangeSelectedHour(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var picker = (TimePicker)d;
-            picker.SelectedHour = (int)e.NewValue;
+            if (picker.SelectedTime.Hours != (int)e.NewValue)
+                picker.SelectedHour = (int)e.NewValue;
+        }
+
+        private static void _ChangeSelectedTime(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var picker = (TimePicker)d;
+            var time = (TimeSpan)e.NewValue;
+            picker.SetCurrentValue(SelectedHourProperty, time.Hours);
+            picker.SetCurrentValue(SelectedMinuteProperty, time.Minutes);
         }
         
         private static void _ChangeSelectedMinute(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var picker = (TimePicker)d;
-            picker.SelectedMinute = (int)e.NewValue;
+            if (picker.SelectedTime.Minutes != (int)e.NewValue)
+                picker.SelectedMinute = (int)e.NewValue;
         }
         
         public TimeSpan SelectedTime
