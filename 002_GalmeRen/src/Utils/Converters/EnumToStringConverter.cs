@@ -27,10 +27,10 @@ namespace GalmeRen.Utils.Converters
             object? enumValue = Enum.Parse(value!.GetType(), value_s);
 
             System.Reflection.MemberInfo[] memberInfo = enumValue.GetType().GetMember(enumValue.ToString()!);
-            // Assumes every member carries a DescriptionAttribute; a member without one makes
-            // attributes empty and the indexing below throws.
+            // A member without a DescriptionAttribute leaves attributes empty and falls back to
+            // the member name below.
             object?[] attributes = memberInfo[0].GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
-            string description = ((System.ComponentModel.DescriptionAttribute)attributes[0]).Description;
+            string description = attributes.Length > 0 ? ((System.ComponentModel.DescriptionAttribute)attributes[0]!).Description : string.Empty;
             if (string.IsNullOrWhiteSpace(description))
             {
                 return enumValue.ToString();
