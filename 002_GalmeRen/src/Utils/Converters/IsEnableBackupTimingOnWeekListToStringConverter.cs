@@ -12,7 +12,9 @@ namespace GalmeRen.Utils.Converters
         )
         {
             // A missing daily flag or weekday list yields empty text instead of throwing.
-            if (values == null || (values[0] == null || values[1] == null))
+            if (values == null || (values[0] == null || values[1] == null)
+                || values[0] == System.Windows.DependencyProperty.UnsetValue
+                || values[1] == System.Windows.DependencyProperty.UnsetValue)
             {
                 return string.Empty;
             }
