@@ -390,6 +390,11 @@ namespace GalmeRen.Utils.Toasts
                     isCheckBoxChecked = checkBox.IsChecked ?? false;
                 };
 
+                checkBox.Unchecked += (sender, args) =>
+                {
+                    isCheckBoxChecked = false;
+                };
+
                 content.Children.Add(checkBox);
             }
         
@@ -941,8 +946,8 @@ namespace GalmeRen.Utils.Toasts
 
             // 再表示しないチェックボックス
             bool isCheckBoxChecked = false;
-            // isCheckBoxChecked is set only from the Checked event. Once ticked, it stays true for
-            // this toast.
+            // isCheckBoxChecked follows the Checked and Unchecked events, so it matches the box's
+            // current state.
             if (shouldShowDoNotRedisplayCheckBox)
             {
                 var checkBox = new CheckBox
@@ -961,6 +966,11 @@ namespace GalmeRen.Utils.Toasts
                 checkBox.Checked += (sender, args) =>
                 {
                     isCheckBoxChecked = checkBox.IsChecked ?? false;
+                };
+
+                checkBox.Unchecked += (sender, args) =>
+                {
+                    isCheckBoxChecked = false;
                 };
 
                 textPanel.Children.Add(checkBox);
