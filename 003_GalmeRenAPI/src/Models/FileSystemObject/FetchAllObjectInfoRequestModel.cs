@@ -1,3 +1,4 @@
+using System.Globalization;
 using GalmeRen.API.Attributes;
 using GalmeRen.API.Const;
 
@@ -35,9 +36,9 @@ public record FetchAllObjectInfoRequestModel : RequestModelBase<FetchAllObjectIn
     [QueryStringKey(4, "from_date_time", false, false)]
     public string FromDateTimeStr
     {
-        // A null date sends an empty string; the "/" separator follows the current culture's date
-        // separator.
-        get { return FromDateTime?.ToString("yyyy/MM/dd") ?? ""; }
+        // A null date sends an empty string; the date is always formatted with "/" as the
+        // separator, regardless of the current culture.
+        get { return FromDateTime?.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) ?? ""; }
     }
 
     public DateTime? FromDateTime { get; set; } = default!;
@@ -45,7 +46,7 @@ public record FetchAllObjectInfoRequestModel : RequestModelBase<FetchAllObjectIn
     [QueryStringKey(5, "to_date_time", false, false)]
     public string ToDateTimeStr
     {
-        get { return ToDateTime?.ToString("yyyy/MM/dd") ?? ""; }
+        get { return ToDateTime?.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) ?? ""; }
     }
 
     public DateTime? ToDateTime { get; set; } = default!;
