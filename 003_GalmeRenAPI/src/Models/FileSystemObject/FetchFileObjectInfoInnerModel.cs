@@ -107,10 +107,11 @@ public record FetchFileObjectInfoInnerModel
     public DateTime ModifiedTime
     {
         // DateTime.Parse throws a FormatException on an empty string and an ArgumentNullException
-        // on null. The existing summary says folders return an empty modified_time, so reading
-        // this property on a folder throws. Parsing also follows the current culture, so the same
-        // text can give different results on machines with other settings.
-        get => DateTime.Parse(ModifiedTimeStr);
+        // on null. The existing summary says folders return an empty modified_time, so an empty
+        // or missing value returns default(DateTime) instead of being parsed. Parsing also follows
+        // the current culture, so the same text can give different results on machines with other
+        // settings.
+        get => string.IsNullOrEmpty(ModifiedTimeStr) ? default : DateTime.Parse(ModifiedTimeStr);
     }
 
     /// <summary>
