@@ -301,15 +301,14 @@ public class FileDetailResponseInnerModel
 }
 
 /// <summary>
-/// Root element "tags" with items named "tag"; Tags uses an interface type, so XmlSerializer cannot
-/// create the list itself.
+/// Root element "tags" with items named "tag" directly under it.
 /// </summary>
 [Serializable]
 [XmlRoot("tags")]
 public class TagsListModel
 {
-    [XmlArrayItem("tag")]
-    public IList<TagsInnerModel> Tags { get; set; }
+    [XmlElement("tag")]
+    public List<TagsInnerModel> Tags { get; set; }
 }
 
 [Serializable]
@@ -387,10 +386,9 @@ public class ExifModel
     public InnerValueListModel<int> StripOffsets { get; set; }
 
     /// <summary>
-    /// The same element name as ImageHeight; XmlSerializer rejects two members bound to one element
-    /// name in the same type.
+    /// Not bound to XML; the ImageLength element is read into ImageHeight.
     /// </summary>
-    [XmlElement("ImageLength")] public string value { get; set; }
+    [XmlIgnore] public string value { get; set; }
 
     [XmlElement("RowsPerStrip")] public int? RowsPerStrip { get; set; }
 
@@ -470,9 +468,9 @@ public class ExifModel
 public class InnerValueListModel<T>
 {
     /// <summary>
-    /// A public field of interface type; XmlSerializer needs a concrete, creatable list here.
+    /// Each "value" child of the tag's element is one entry.
     /// </summary>
-    [XmlArrayItem("value")]
-    public IList<T> Value;
+    [XmlElement("value")]
+    public List<T> Value;
 }
 #pragma warning restore CS1591
