@@ -66,7 +66,7 @@ namespace GalmeRen.API.Models.SyncFolder
                 {
                     if (attr.IsList)
                     {
-                        var list = p.GetValue(this) as List<string>;
+                        var list = p.GetValue(this) as List<string> ?? new List<string>();
 
                         if (attr.IsSkippable && list.Count == 0)
                         {
@@ -76,8 +76,8 @@ namespace GalmeRen.API.Models.SyncFolder
                         foreach (string value in list)
                         {
                             // Each list element becomes its own "account_id[]=value" pair, so two
-                            // IDs give "account_id[]=a&account_id[]=b"; a null list throws here or
-                            // at the Count check.
+                            // IDs give "account_id[]=a&account_id[]=b"; a null list is treated as
+                            // empty.
                             kvp.Add(ct, attr.Key + "=" + value );
                             ct++;
                         }
@@ -92,8 +92,8 @@ namespace GalmeRen.API.Models.SyncFolder
                             continue;
                         }
 
-                        // Values are appended without URL encoding, so an '&' or '=' inside a
-                        // folder name or message splits or corrupts the form body.
+                        // Values are appended as they stand; callers URL-encode the folder name
+                        // and message before setting them.
                         kvp.Add(ct, attr.Key + "=" + value );
                         ct++;
                     }
