@@ -15,7 +15,7 @@ public record AutoBackupEndResponseModel : IHttpResponseHeaders
     /// 自動バックアップ終了の履歴情報
     /// </summary>
     [XmlElement("history")]
-    private AutoBackupEndResponseHistoryModel History { get; set; } = null!;
+    public AutoBackupEndResponseHistoryModel History { get; set; } = null!;
 
     /// <summary>
     /// HTTPレスポンスヘッダー
@@ -27,7 +27,7 @@ public record AutoBackupEndResponseModel : IHttpResponseHeaders
     /// <inheritdoc/>
     public override string ToString()
     {
-        // History is private, so it is never printed; only ResponseHeaders appears in the output.
+        // History is never printed; only ResponseHeaders appears in the output.
         var s = new StringBuilder();
         s.Append("AutoBackupEndResponseModel");
         s.Append(" { ");
