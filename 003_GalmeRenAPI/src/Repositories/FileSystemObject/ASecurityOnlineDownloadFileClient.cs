@@ -127,10 +127,13 @@ namespace GalmeRen.API.Repositories.FileSystemObject
                 {
                     try
                     {
-                        // On any failure, including cancellation, this removes the partly written
-                        // file. Delete errors are swallowed so the original exception is the one
-                        // rethrown.
-                        File.Delete(targetFilePath);
+                        // On any failure while writing to disk, including cancellation, this removes
+                        // the partly written file. Delete errors are swallowed so the original
+                        // exception is the one rethrown.
+                        if (!(imageSize == ImageSize.Thumb || isPartialFileDownload))
+                        {
+                            File.Delete(targetFilePath);
+                        }
                     }
                     catch
                     {
