@@ -299,6 +299,8 @@ namespace GalmeRen.Service.Controllers
             {
                 await dataCorrectionSemaphore.WaitAsync(cancellationToken);
             }
+            try
+            {
 
             var autoBackupHistoryRepository = SettingFileRepositoryFactory.CreateAutoBackupHistoryListModelRepository();
             // One history group per run holds one entry for every source, all starting as
@@ -698,9 +700,13 @@ namespace GalmeRen.Service.Controllers
             ExecStatus = AutoBackupExecStatus.None;
             AutoBackupTargetStatuses.Clear();
 
+            }
+            finally
+            {
             // The semaphore is released only when one was passed in, matching the wait taken
             // before the history was created.
             dataCorrectionSemaphore?.Release();
+            }
 
             LogSingleton.Instance.Info("自動バックアップ(全体) 終了");
         }
@@ -753,6 +759,8 @@ namespace GalmeRen.Service.Controllers
             {
                 await dataCorrectionSemaphore.WaitAsync();
             }
+            try
+            {
 
             var autoBackupHistoryRepository = SettingFileRepositoryFactory.CreateAutoBackupHistoryListModelRepository();
             Guid groupId = autoBackupHistoryRepository.AddAutoBackupHistory(backupSources, injectionModel.AccountId, AutoBackupExecMode.Manual, BackupHistoryStatus.Waiting);
@@ -1019,7 +1027,11 @@ namespace GalmeRen.Service.Controllers
             ExecStatus = AutoBackupExecStatus.None;
             AutoBackupTargetStatuses.Clear();
 
+            }
+            finally
+            {
             dataCorrectionSemaphore?.Release();
+            }
 
             LogSingleton.Instance.Info("自動バックアップ(手動) 終了");
         }
@@ -1485,6 +1497,7 @@ namespace GalmeRen.Service.Controllers
                 if (!isLast)
                 {
                     fileSystemObject.Status = BackupDetailStatus.Retry;
+                    return fileSystemObject;
                 }
                 else
                 {
