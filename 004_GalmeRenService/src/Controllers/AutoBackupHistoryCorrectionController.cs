@@ -57,9 +57,9 @@ public class AutoBackupHistoryCorrectionController
                 throw;
             }
 
-            // First() throws when the history list is empty, and that exception is not caught
-            // here, so the whole correction fails.
-            var history = historyList.Models.OrderByDescending(x => x.BeginTime).First();
+            // With an empty history list there is nothing to correct.
+            var history = historyList.Models.OrderByDescending(x => x.BeginTime).FirstOrDefault();
+            if (history is null) return;
 
             var dataCorrectList = new DataCorrectList();
 
