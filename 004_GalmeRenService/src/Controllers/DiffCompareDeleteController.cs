@@ -100,7 +100,7 @@ namespace GalmeRen.Service.Controllers
                             deleteSource.DeleteStatus = DiffCompareDeleteStatus.None;
                             diffCompareRepository.Upsert(deleteSource);
                         }
-                        catch (Exception exception)
+                        catch (Exception exception) when (!(exception is OperationCanceledException && cancellationToken.IsCancellationRequested))
                         {
                             LogSingleton.Instance.Error(exception);
                             LogSingleton.Instance.Debug("予期せぬ例外エラー");
