@@ -170,6 +170,9 @@ namespace GalmeRen.Service.Controllers.Restore
             lock (this)
             {
                 this.errState = RestoreIndivisualStatus.None;
+                // A run whose setup fails before its history is created must not finish the
+                // previous run's history.
+                this.historyManager = null;
                 // The source is linked to the dispatcher's token, so a global shutdown also
                 // cancels this restore. A new source is created on each run because the previous
                 // one is disposed in finally.
@@ -245,6 +248,13 @@ namespace GalmeRen.Service.Controllers.Restore
                 {
                     LogSingleton.Instance.Error(ex.Message);
                     LogSingleton.Instance.Debug(ex.StackTrace);
+                    lock (this)
+                    {
+                        if (this.errState == RestoreIndivisualStatus.None)
+                        {
+                            this.errState = RestoreIndivisualStatus.OtherErr;
+                        }
+                    }
                 }
                 finally
                 {
@@ -269,16 +279,16 @@ namespace GalmeRen.Service.Controllers.Restore
                     }
                     else
                     {
-                        logWriter?.RewriteHeader(DateTime.Now, status, this.historyManager.HasNotDoneFiles());
+                        logWriter?.RewriteHeader(DateTime.Now, status, this.historyManager?.HasNotDoneFiles() ?? false);
                     }
                     
-                    this.historyManager.UpdateResultStatus(status);
-                    this.historyManager.Save(DateTime.Now);
+                    this.historyManager?.UpdateResultStatus(status);
+                    this.historyManager?.Save(DateTime.Now);
                     // Every result other than Succeeded, including Cancelled, sends the user a
                     // failure notification that carries the RestoreId.
                     if (RestoreResultStatus.NoErrors != status)
                     {
-                        var restoreId = this.historyManager.GetCurrentHistoryInfo().RestoreId.ToString();
+                        var restoreId = this.historyManager?.GetCurrentHistoryInfo()?.RestoreId.ToString() ?? string.Empty;
 
                         var failedMessage = MessagesForUsers.E_SVC_100001__復元__フォルダファイル復元失敗;
                         var notifyResult = new NotifyResult
