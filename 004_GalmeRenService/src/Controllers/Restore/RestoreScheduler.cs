@@ -82,7 +82,16 @@ namespace GalmeRen.Service.Controllers.Restore
         public void Execute(Action action)
         {
             LogSingleton.Instance.Debug("復元個別処理開始");
-            AddAction(action);
+            lock (this)
+            {
+                // Nothing is queued after cancellation, so there is nothing to wait for.
+                if (IsCancelled())
+                {
+                    return;
+                }
+                this.dispatcher.Add(this, action);
+                this.addedActionCnt++;
+            }
             // AutoResetEvent lets one waiter through per Set, so only one Execute caller is
             // released each time the count reaches zero.
             this.completedEvent.WaitOne();
