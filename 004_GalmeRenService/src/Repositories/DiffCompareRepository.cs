@@ -133,9 +133,11 @@ namespace GalmeRen.Service.Repositories
         public void UpsertbyDivisionUnit(ServerUploadedObjectModel model)
         {
             // The semaphore is created in RaiseFindBegin, so RaiseFindBegin must run before this
-            // method and RaiseFindEnd must not run until every call has returned. If an exception
-            // occurs inside the lock, Release is never reached and later callers block.
+            // method and RaiseFindEnd must not run until every call has returned. Release runs in a
+            // finally block, so an exception inside the lock does not block later callers.
             _semaphore.Wait();
+            try
+            {
             _addCount = Interlocked.Increment(ref _addCount);
             lock (_locker)
             {
@@ -175,7 +177,11 @@ namespace GalmeRen.Service.Repositories
                     RamPerformanceMonitorSingleton.Instance.RecordPerformance($"{nameof(DiffCompareRepository)}.{nameof(UpsertbyDivisionUnit)}(): _Context.SaveChanges()実行");
                 }
             }
-            _semaphore.Release();
+            }
+            finally
+            {
+                _semaphore.Release();
+            }
         }
         /// <summary>
         /// 差分比較終了時の定型処理
