@@ -416,6 +416,26 @@ public class FileSystemObjectFinder
                 LogSingleton.Instance.Debug(e);
                 throw;
             }
+            catch (Exception e)
+            {
+                LogSingleton.Instance.Debug(e);
+                _repository.Delete(Path.GetFullPath(basePath));
+                _repository.Add(new BackupFileSystemObjectModel
+                {
+                    ObjectFullPath = Path.GetFullPath(basePath),
+                    IsFolder = true,
+                    LastUpdatedAt = DateTime.Now,
+                    FileSize = 0,
+                    IsHidden = false,
+                    IsNoAuthority = true,
+                    IsTarget = true,
+                    Status = BackupDetailStatus.Incomplete,
+                    ErrorStatus = BackupDetailErrorStatus.NoAuthority
+                }); // 親フォルダを追加
+                LogSingleton.Instance.Error(MessagesForUsers.E_SVC_090006__自動バックアップ失敗__権限が無いフォルダおよびファイルが存在.GenerateMessage() +
+                                            $" path:[{basePath}]");
+                return;
+            }
         }
 
         // Logged once per folder no matter how many children failed.
