@@ -626,7 +626,7 @@ public partial class Worker : BackgroundService
             try
             {
                 var task = _ExecLoginAsync(x.ImageId, x.ImageAuthentication);
-                task.Wait();
+                task.GetAwaiter().GetResult();
                 result.IsSuccess = true;
             }
             catch (FileNotExistException ex)
@@ -950,7 +950,7 @@ public partial class Worker : BackgroundService
         try
         {
             var task = _ExecLoginAsync(null, null);
-            task.Wait();
+            task.GetAwaiter().GetResult();
         }
         catch (FileNotExistException ex)
         {
