@@ -229,6 +229,11 @@ namespace GalmeRen.Service
                     cipheredLoginSettingRepository.SaveDefault(new CipheredLoginSettingModel());
                 }
             }
+            catch (System.TimeoutException ex)
+            {
+                // A timed-out request keeps the saved credentials.
+                LogSingleton.Instance.Error(ex);
+            }
             catch (Exception ex)
             {
                 // This also catches the unknown-app-mode exception thrown above.
