@@ -368,7 +368,7 @@ public partial class Worker : BackgroundService
 
     /// <summary>
     /// As an async void timer callback, an exception that escapes this method is not observed by
-    /// the caller; the rethrow when loading backup settings leaves this way.
+    /// the caller; an unexpected failure when loading backup settings is logged and ends the call.
     /// </summary>
     private async void _ExecAutoUpdate(object stateInfo)
     {
@@ -426,7 +426,7 @@ public partial class Worker : BackgroundService
             catch (Exception e)
             {
                 LogSingleton.Instance.Error(e);
-                throw; //とりあえずキャッチして投げ直す
+                return;
             }
 
             if (toolSetting.IsEnableAutoUpdate)
