@@ -166,10 +166,9 @@ namespace GalmeRen.Service
                                 // values are saved, so the same gap is found and processed again
                                 // at the next start.
                                 model.StartingAt = startTime;// 未実行履歴作成が正常に終了した場合のみこの起動時間を記録する
-                                // EndedAt is set after StartingAt, so EndedAt > StartingAt still
-                                // holds on the next start. Without a recorded stop in between,
-                                // that start is therefore treated as a rerun again.
-                                model.EndedAt = DateTime.Now;
+                                // EndedAt is set to the same time as StartingAt, so the next start
+                                // is treated as a rerun only when a stop is recorded in between.
+                                model.EndedAt = startTime;
                             }
                             catch (Exception ex)
                             {
