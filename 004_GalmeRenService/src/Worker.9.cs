@@ -43,7 +43,7 @@ namespace GalmeRen.Service
             var result = new AutoBackupCommanderResult();
 
             var backupSettingRepository = SettingFileRepositoryFactory.CreateBackupSettingModelRepository();
-            BackupSettingModel backupSetting = new BackupSettingModel();
+            BackupSettingModel? backupSetting = null;
 
             // The default backup setting load below reads the logged-in account id, so login has
             // to come first.
@@ -131,8 +131,8 @@ namespace GalmeRen.Service
                 }, 3, 5);
             }
 
-            // The load above starts from a new model and takes any value LoadDefault returns; a
-            // missing or broken file leaves the new model in place, so this check only catches
+            // The load above starts from null and takes any value LoadDefault returns; a
+            // missing or broken file leaves it null, so this check catches those cases as well as
             // null coming back from LoadDefault.
             if (backupSetting == null)
             {
