@@ -54,7 +54,8 @@ namespace GalmeRen.Updater
             var process = Process.Start(new ProcessStartInfo(installerPath, "/quiet /instal")
             {
                 CreateNoWindow = false,
-                UseShellExecute = false,
+                // The runas verb needs shell execute, which only Windows offers for it.
+                UseShellExecute = OperatingSystem.IsWindows(),
                 Verb = "runas"
             });
 
