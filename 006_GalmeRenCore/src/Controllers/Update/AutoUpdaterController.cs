@@ -54,7 +54,7 @@ namespace GalmeRen.Core.Controllers.Update
             var client = repository.GetClient(connectSetting.InternetProtocol);
             var response = await client.GetAsync(injectionModel, CoreConstFactory.Const.STATIC_REMOTE_FILE_SERVICE_NAME);
             // バージョンが最新なら何もしない
-            if (response.Version.CompareTo(version.ToString()) <= 0)
+            if (Version.TryParse(response.Version, out var remoteVersion) ? remoteVersion.CompareTo(version) <= 0 : response.Version.CompareTo(version.ToString()) <= 0)
             {
                 throw new GalmeRenAppException("");
             }
