@@ -95,8 +95,10 @@ namespace GalmeRen.Core.Extensions
         private static bool _HasPermission(System.Security.AccessControl.AuthorizationRuleCollection accessRules, System.Security.AccessControl.FileSystemRights right)
         {
             bool hasRight = false, denyRight = false;
+            using var identity = System.Security.Principal.WindowsIdentity.GetCurrent();
             foreach (System.Security.AccessControl.FileSystemAccessRule ace in accessRules)
             {
+                if (!ace.IdentityReference.Equals(identity.User) && (identity.Groups == null || !identity.Groups.Contains(ace.IdentityReference))) { continue; }
                 if ((right & ace.FileSystemRights) != right) { continue; }
 
                 if (ace.AccessControlType == System.Security.AccessControl.AccessControlType.Allow)
