@@ -346,8 +346,8 @@ namespace GalmeRen.Core.Models
         }
 
         /// <summary>
-        /// OldErrorStatus is not copied, so the target keeps its own value and its ErrorStatus may
-        /// differ from the source's.
+        /// OldErrorStatus is copied along with the counts, so the target's ErrorStatus matches the
+        /// source's.
         /// </summary>
         public void Copy(AutoBackupIndividualHistoryModel from)
         {
@@ -364,6 +364,7 @@ namespace GalmeRen.Core.Models
             TotalObjectCount = from.TotalObjectCount;
             TotalFileSize = from.TotalFileSize;
             Status = from.Status;
+            OldErrorStatus = from.OldErrorStatus;
             BackupDestObjectPath = from.BackupDestObjectPath;
             CompletedStatusCount = from.CompletedStatusCount;
             NoDifferenceStatusCount = from.NoDifferenceStatusCount;
