@@ -47,7 +47,7 @@ namespace GalmeRen.Core.Models
         /// </summary>
         [MessagePack.Key("FullPath")]
         [CSVHeader(0, "FullPath")]
-        [Index("IX_AutoBackupStatus_Unique", 1, IsUnique = true)]
+        [Index("IX_AutoBackupStatus_Unique", 2, IsUnique = true)]
         [Index("IX_AutoBackupStatus", 2)]
         [Required]
         [Column(Order = 2)]
