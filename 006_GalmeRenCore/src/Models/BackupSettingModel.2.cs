@@ -282,11 +282,14 @@ public record BackupSettingModel : ICopyable<BackupSettingModel>
         // The target list object is kept and refilled instead of being replaced. The items
         // themselves are shared with the source, so a change to one BackupSourceModel shows
         // through both settings.
-        this.BackupSourceList.Clear();
-
-        foreach (var item in from.BackupSourceList)
+        if (!ReferenceEquals(this.BackupSourceList, from.BackupSourceList))
         {
-            this.BackupSourceList.Add(item);
+            this.BackupSourceList.Clear();
+
+            foreach (var item in from.BackupSourceList)
+            {
+                this.BackupSourceList.Add(item);
+            }
         }
 
         // If both instances hold the same list, for example after a with-expression, clearing it
