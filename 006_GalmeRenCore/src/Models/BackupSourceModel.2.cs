@@ -245,13 +245,13 @@ public record BackupSourceModel : ICopyable<BackupSourceModel>
     ///     ></param>
     public void Copy(BackupSourceModel from)
     {
-        // Overwrites this instance in place. ServerRootObjectId is not assigned here and keeps
-        // this instance's current value. The ciphered arrays are shared with the source rather
+        // Overwrites this instance in place. The ciphered arrays are shared with the source rather
         // than cloned.
         this.BackupSourceFolderFullPath = from.BackupSourceFolderFullPath;
         this.NetworkDrivePhysicalPath = from.NetworkDrivePhysicalPath;
         this.CreatedAt = from.CreatedAt;
         this.ClientAutoBackupId = from.ClientAutoBackupId;
+        this.ServerRootObjectId = from.ServerRootObjectId;
         this.IsNoAuthority = from.IsNoAuthority;
         this.IsEnableDirectlyUnderTheFolder = from.IsEnableDirectlyUnderTheFolder;
         this.LastDiffCompareDeleteDate = from.LastDiffCompareDeleteDate;
