@@ -79,8 +79,7 @@ namespace GalmeRen.Core.Models
 
         /// <summary>
         /// The byte arrays are assigned by reference, so both instances share the same ciphertext
-        /// buffers. Accounts are deep-copied but appended, not replaced, so copying into a
-        /// non-empty instance keeps its old entries and can duplicate accounts.
+        /// buffers. Accounts are deep-copied and replace any entries this instance already held.
         /// </summary>
         public void Copy(CipheredConnectSettingModel from)
         {
@@ -90,7 +89,9 @@ namespace GalmeRen.Core.Models
             ProxyUseType = from.ProxyUseType;
             ProxyPort = from.ProxyPort;
             InternetProtocol = from.InternetProtocol;
-            foreach (var model in from.Models)
+            var sourceModels = from.Models;
+            Models = new List<CipheredAccountConnectSettingModel>();
+            foreach (var model in sourceModels)
             {
                 var newOne = new CipheredAccountConnectSettingModel();
                 newOne.Copy(model);
