@@ -74,7 +74,7 @@ namespace GalmeRen.Core.OldToolConverter
             }
             try
             {
-                using (FileStream fs = File.Open(filePath, FileMode.Open))
+                using (FileStream fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     id = Directory.GetParent(filePath).Name;
                     // A parent folder whose name is not 32 characters long is not used as the
