@@ -49,7 +49,7 @@ public class OldToolBackupSettingsConverter : IDatConvert<BackupSettingModel>
         #endregion
         try
         {
-            using (FileStream fs = File.Open(filePath, FileMode.Open))
+            using (FileStream fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 sourceObjectId = Directory.GetParent(filePath).Name;
                 //フォルダ名が32桁でない場合は現在日時で代用
