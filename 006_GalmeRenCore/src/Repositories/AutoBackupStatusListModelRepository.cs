@@ -141,9 +141,8 @@ namespace GalmeRen.Core.Repositories
                 foreach (var item in data)
                 {
                     sb.AppendLine();
-                    // Values are written without quoting, so a comma in a path shifts the
-                    // following columns.
-                    sb.AppendFormat("{0}{1}", item.FullPath, ",");
+                    // The path is quoted when it holds a comma, a quote or a line break.
+                    sb.AppendFormat("{0}{1}", EscapeCsvField(item.FullPath), ",");
                     sb.AppendFormat("{0}{1}", item.ObjectId, ",");
                     sb.AppendFormat("{0}{1}", item.FileSize, ",");
                     sb.AppendFormat("{0}{1}", item.LastUpdatedUnixTime, ",");
@@ -296,7 +295,17 @@ namespace GalmeRen.Core.Repositories
         /// </summary>
         private string MakeCsvLine(object[] array)
         {
-            return string.Join(",", array.Select(item => item == null ? string.Empty : item.ToString()).ToArray()) + System.Environment.NewLine;
+            return string.Join(",", array.Select(item => EscapeCsvField(item)).ToArray()) + System.Environment.NewLine;
+        }
+
+        private static string EscapeCsvField(object item)
+        {
+            var value = item == null ? string.Empty : item.ToString();
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
     }
 }
