@@ -18,8 +18,8 @@ namespace GalmeRen.Core.Repositories
     {
         private readonly TextWriter writer;
         /// <summary>
-        /// Number of failure lines written so far. WriteErrorLog stops at MAX_OUTPUT_ERR_CNT, so
-        /// this never passes that cap.
+        /// Number of failure lines written so far. WriteErrorLog stops writing at MAX_OUTPUT_ERR_CNT,
+        /// and this goes one past that cap only when a failure line is dropped.
         /// </summary>
         private int errCnt;
         private readonly string errCsvlogPath;
@@ -103,6 +103,7 @@ namespace GalmeRen.Core.Repositories
         public void RewriteHeader(DateTime endDateTime, RestoreResultStatus resultStatus, bool hasNotDoneFiles)
         {
             string tmpFile = string.Empty;
+            bool rewritten = false;
             try
             {
                 // Picks the first free name of the form path.1, path.2, and so on, so an existing
@@ -120,8 +121,8 @@ namespace GalmeRen.Core.Repositories
                 using (StreamReader sr = new StreamReader(tmpFile, Encoding.UTF8))
                 using (StreamWriter sw = new StreamWriter(errCsvlogPath, false, Encoding.UTF8))
                 {
-                    // errCnt is stopped at MAX_OUTPUT_ERR_CNT in WriteErrorLog, so this
-                    // strictly-greater test holds only if the counter passes the cap. The over-cap
+                    // errCnt goes past MAX_OUTPUT_ERR_CNT in WriteErrorLog only when a line is
+                    // dropped, so this strictly-greater test holds only in that case. The over-cap
                     // line is formatted with the literal 200, not with the constant.
                     if (errCnt > MAX_OUTPUT_ERR_CNT)
                     {
@@ -154,6 +155,7 @@ namespace GalmeRen.Core.Repositories
                     }
                     sw.Flush();
                 }
+                rewritten = true;
             }
             catch
             {
@@ -162,8 +164,9 @@ namespace GalmeRen.Core.Repositories
             finally
             {
                 // tmpFile is still empty if the name loop never ran. File.Exists returns false for
-                // an empty path, so nothing is deleted in that case.
-                if (File.Exists(tmpFile))
+                // an empty path, so nothing is deleted in that case. The moved copy is kept if the
+                // rewrite did not finish.
+                if (rewritten && File.Exists(tmpFile))
                 {
                     File.Delete(tmpFile);
                 }
@@ -198,6 +201,10 @@ namespace GalmeRen.Core.Repositories
                             WriteLine(string.Format(ERRMSG, ex.relativeFilePath, statusStr, id, isHidden, lastWriteTime));
                             errCnt++;
                         }
+                    }
+                    else if (errCnt == MAX_OUTPUT_ERR_CNT && ex.restoreFileInfo != null)
+                    {
+                        errCnt++;
                     }
                 }
             }
@@ -436,10 +443,10 @@ namespace GalmeRen.Core.Repositories
 
         private static readonly Regex regHeaderLine = new("^(\\[\\*[0-9\\.]+\\]) (.+)$");
         /// <summary>
-        /// Exactly five comma fields, and path and status must not be empty. A path that contains a
-        /// comma does not match, and that line is skipped.
+        /// Five comma fields, and path and status must not be empty. The path may contain commas;
+        /// the last four fields may not.
         /// </summary>
-        private static readonly Regex regFaiedInfoLine = new("^([^,]+),([^,]+),([^,]*),([^,]*),([^,]*)$");
+        private static readonly Regex regFaiedInfoLine = new("^(.+),([^,]+),([^,]*),([^,]*),([^,]*)$");
 
         public FailedRestoreInfo? ReadNextFailedInfo()
         {
