@@ -182,7 +182,7 @@ namespace GalmeRen.Core.Repositories
             {
                 // Save the file
                 using (var sw = new System.IO.FileStream(localFilePath
-                    , System.IO.FileMode.OpenOrCreate
+                    , System.IO.FileMode.Create
                     , System.IO.FileAccess.Write))
                 { 
                 sw.Write(data);
