@@ -29,10 +29,19 @@ namespace GalmeRen.Core.Utils
     /// <typeparam name="T">IDisposableを実装したクラスの型</typeparam>
     public class DisposableThreadLocal<T> : ThreadLocal<T> where T : IDisposable
     {
+        private bool _disposed;
+
         public DisposableThreadLocal(Func<T> valueFactory) : base(valueFactory, true) { }
 
         protected override void Dispose(bool disposing)
         {
+            if (!disposing || _disposed)
+            {
+                base.Dispose(disposing);
+                return;
+            }
+            _disposed = true;
+
             var exceptions = new List<Exception>();
 
             foreach (var disposable in Values.OfType<IDisposable>())
