@@ -589,16 +589,16 @@ namespace GalmeRen.Core.Utils
                 {
                     // Any other failure leaves the file unchanged and returns defaults. The
                     // account id is written to the log.
-                    Instance.Error("AccountId is flaud / AccountId: " + this.AccountId);
-                    Instance.Error(lastEx);
+                    Instance.Error("AccountId is flaud / AccountId: " + this.AccountId, isForcedOutputLog: true);
+                    Instance.Error(lastEx, isForcedOutputLog: true);
                 }
             }
             catch (Exception ex)
             {
                 // Only exceptions thrown from the handlers above, such as SaveDefault or the
                 // logging calls, get here. They are rethrown, and the log methods in this class
-                // swallow them.
-                Instance.Debug(ex);
+                // swallow them. The call is forced, so it does not read the settings again.
+                Instance.Debug(ex, isForcedOutputLog: true);
                 throw;
             }
             return retModel;
