@@ -39,6 +39,7 @@ namespace GalmeRen.Core.Utils
         /// </summary>
         private readonly ParallelActionDispatcher dispatcher;
         private CancellationToken cancellationToken;
+        private readonly Dictionary<Action, CancellationToken> actionTokens = new Dictionary<Action, CancellationToken>();
 
         public ParallelActionExecuter(ParallelActionDispatcher dispatcher)
         {
@@ -73,6 +74,7 @@ namespace GalmeRen.Core.Utils
             // the whole batch is registered.
             lock (this)
             {
+                completedEvent.Reset();
                 foreach (var action in actionList)
                 {
                     AddAction(action);
@@ -97,6 +99,7 @@ namespace GalmeRen.Core.Utils
                     // Registered before queuing, so the Remove in DispatchAction always finds the
                     // entry.
                     this.executingActions.Add(data.action, data.t);
+                    actionTokens[data.action] = cancellationToken;
                     this.dispatcher.Add(this, data.action);
                 }
             }
@@ -124,11 +127,19 @@ namespace GalmeRen.Core.Utils
         /// <param name="action"></param>
         public void DispatchAction(Action action)
         {
+            CancellationToken token;
+            lock (this)
+            {
+                if (!actionTokens.TryGetValue(action, out token))
+                {
+                    token = cancellationToken;
+                }
+            }
             try
             {
                 // A cancelled action is skipped, but the finally block still removes it, so the
                 // count can still reach zero.
-                if (!cancellationToken.IsCancellationRequested)
+                if (!token.IsCancellationRequested)
                 {
                     action();
                 }
@@ -146,6 +157,7 @@ namespace GalmeRen.Core.Utils
                     // Removing an unknown action is a no-op. The event is set every time the count
                     // reaches zero.
                     executingActions.Remove(action);
+                    actionTokens.Remove(action);
                     if (executingActions.Count == 0)
                     {
                         completedEvent.Set();
