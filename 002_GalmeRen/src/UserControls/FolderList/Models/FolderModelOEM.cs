@@ -61,11 +61,11 @@ namespace GalmeRen.UserControls.FolderList.Models
                     //ストレージのみ使用できる場合、空のフォルダーを除外する。
                     var childResponse =  await folderModel.GetTreeObjectInfo(target.FolderId, strageType, null, true);
 
-                    // A failed fetch falls back to the already built tree node, which throws if
-                    // the folder id has never been added.
+                    // A failed fetch falls back to the already built tree node. A folder id that
+                    // has never been added has no loaded children and is left out.
                     if (childResponse == null)
                     {
-                        return FolderModel.ObjectIdTreeItems[target.FolderId].Children.Count <= 0;
+                        return !FolderModel.ObjectIdTreeItems.TryGetValue(target.FolderId, out var loadedFolder) || loadedFolder.Children.Count <= 0;
                     }
                     // Only an empty list excludes the folder; any other result falls through and
                     // returns false.
@@ -96,7 +96,7 @@ namespace GalmeRen.UserControls.FolderList.Models
 
                     if (childResponse == null)
                     {
-                        return FolderModel.ObjectIdTreeItems[target.FolderId].Children.Count <= 0;
+                        return !FolderModel.ObjectIdTreeItems.TryGetValue(target.FolderId, out var loadedFolder) || loadedFolder.Children.Count <= 0;
                     }
                     if (childResponse.FolderObjects.Count <= 0)
                     {
