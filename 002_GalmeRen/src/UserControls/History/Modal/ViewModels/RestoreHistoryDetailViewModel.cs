@@ -231,14 +231,15 @@ namespace GalmeRen.UserControls.History.Modal.ViewModels
                 {
                     FileInfo errorCSVInf = new FileInfo(_historyModel.ErrorCSVPath);
                     var outputFilePath = Path.Combine(dialog.FileName, errorCSVInf.Name);
+                    bool isSameFile = string.Equals(Path.GetFullPath(outputFilePath), errorCSVInf.FullName, StringComparison.OrdinalIgnoreCase);
 
-                    if (File.Exists(outputFilePath))
+                    if (File.Exists(outputFilePath) && !isSameFile)
                     {
                         File.SetAttributes(outputFilePath, FileAttributes.Normal);
                         File.Delete(outputFilePath);
                     }
 
-                    errorCSVInf.CopyTo(outputFilePath);
+                    if (!isSameFile) errorCSVInf.CopyTo(outputFilePath);
                     _messageDialogController.ShowDialogAndWriteLog(this.DialogService, FAzConst.MessagesForUsers.I_LVPROE0210_100001__復元状況詳細__エラー情報の出力完了);
                 }
                 catch (Exception ex)
