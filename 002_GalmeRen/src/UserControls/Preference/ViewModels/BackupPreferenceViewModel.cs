@@ -922,7 +922,7 @@ namespace GalmeRen.UserControls.Preference.ViewModels
 			catch (Exception e)
 			{
 				LogSingleton.Instance.Error(e, ".\\GalmeRen\\UserControls\\Preference\\ViewModels\\BackupPreferenceViewModel.cs", "_UpdateAutoBackupListStatuses");
-				throw;
+				return;
 			}
 
             // Only the count is compared. With 3 sources in the file and 3 rows shown, no reload
