@@ -41,6 +41,23 @@ public class TransferTests(StorageServerFixture server) : StorageServerTestBase(
     }
 
     [Fact]
+    public async Task CancelledPartLeavesFileAtTargetPath()
+    {
+        var login = await LoginAsync();
+        var folder = await CreateFolderAsync(login, await MyFolderAsync(login), Unique("transfer"));
+        var id = await UploadAsync(login, folder, "data.bin", new byte[100], 10_000);
+        var path = Path.Combine(Path.GetTempPath(), Unique("kept.bin"));
+        using var part = new DownloadFileRepository().GetClient(Line);
+        await part.DownloadAsync(login, id, path, new DownloadFileRequestModel(), (0, 100));
+
+        // 範囲の読み込みはメモリに取るだけなので、中断されても、そのパスにあるファイルは残る
+        File.WriteAllText(path, "local");
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => part.ResponseBodyReaderMethod(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StreamContent(new MemoryStream(new byte[100])) }, new CancellationToken(true)));
+        Assert.Equal("local", File.ReadAllText(path));
+        File.Delete(path);
+    }
+
+    [Fact]
     public async Task PartAtWrongOffsetIsRefused()
     {
         var login = await LoginAsync();
