@@ -57,7 +57,7 @@ public record FetchObjectInfoRequestModelNew : RequestModelBase<FetchObjectInfoR
     ///     開始日時のクエリ文字列を取得する
     /// </summary>
     [QueryStringKey(5, "from_date_time", false, false)]
-    public string FromDateTimeStr => FromDateTime?.ToString("yyyy/MM/dd") ?? "";
+    public string FromDateTimeStr => FromDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
 
     /// <summary>
     ///     開始日時
@@ -68,7 +68,7 @@ public record FetchObjectInfoRequestModelNew : RequestModelBase<FetchObjectInfoR
     ///     終了日時のクエリ文字列を取得する
     /// </summary>
     [QueryStringKey(6, "to_date_time", false, false)]
-    public string ToDateTimeStr => ToDateTime?.ToString("yyyy/MM/dd") ?? "";
+    public string ToDateTimeStr => ToDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
 
     /// <summary>
     ///     終了日時
