@@ -61,9 +61,9 @@ public record FetchObjectInfoRequestModel : RequestModelBase<FetchObjectInfoRequ
     [QueryStringKey(5, "from_date_time", isSkippable: false)]
     public string FromDateTimeStr
     {
-        // Sent as an empty string when unset, since isSkippable is false; the format uses the
-        // current culture's date separator.
-        get => FromDateTime?.ToString("yyyy/MM/dd") ?? "";
+        // Sent as an empty string when unset, since isSkippable is false; the separator is
+        // always "/", whatever the current culture.
+        get => FromDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
     }
 
     public DateTime? FromDateTime { get; set; }
@@ -73,7 +73,7 @@ public record FetchObjectInfoRequestModel : RequestModelBase<FetchObjectInfoRequ
     {
         // Formatted like FromDateTimeStr; only the date part is sent, so the time of day is
         // dropped.
-        get => ToDateTime?.ToString("yyyy/MM/dd") ?? "";
+        get => ToDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
     }
 
     public DateTime? ToDateTime { get; set; }
