@@ -101,7 +101,7 @@ namespace GalmeRen.API.Models.FileSystemObject
         /// フォーマットは yyyy/MM/ddで、アジェルで変換しています
         /// </remarks>
         [QueryStringKey(5, "from_date_time", false, false)]
-        public string FromDateTimeStr => FromDateTime?.ToString("yyyy/MM/dd") ?? "";
+        public string FromDateTimeStr => FromDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
 
         /// <summary>
         /// 検索開始日付
@@ -112,7 +112,7 @@ namespace GalmeRen.API.Models.FileSystemObject
         /// 検索終了日付
         /// </summary>
         [QueryStringKey(6, "to_date_time", false, false)]
-        public string ToDateTimeStr => ToDateTime?.ToString("yyyy/MM/dd") ?? "";
+        public string ToDateTimeStr => ToDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
 
         /// <summary>
         /// 検索終了日付
