@@ -70,7 +70,7 @@ namespace GalmeRen.API.Models.FileSystemObject
     /// 開始日付・開始日時です (Nullable)
     /// </summary>
     [QueryStringKey(7, "from_date_time")]
-    public string FromDateTimeStr => FromDateTime?.ToString("yyyy/MM/dd") ?? "";
+    public string FromDateTimeStr => FromDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
 
     /// <summary>
     /// 開始日付・開始日時です (Nullable)
@@ -81,7 +81,7 @@ namespace GalmeRen.API.Models.FileSystemObject
     /// 終了日付・終了時刻です (Nullable)
     /// </summary>
     [QueryStringKey(8, "to_date_time")]
-    public string ToDateTimeStr => ToDateTime?.ToString("yyyy/MM/dd") ?? "";
+    public string ToDateTimeStr => ToDateTime?.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture) ?? "";
 
     /// <summary>
     /// 終了日付・終了時刻です (Nullable)
