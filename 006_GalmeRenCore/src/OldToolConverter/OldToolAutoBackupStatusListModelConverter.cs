@@ -78,7 +78,7 @@ namespace GalmeRen.Core.OldToolConverter
             }
             try
             {
-                using (FileStream fs = File.Open(filePath, FileMode.Open))
+                using (FileStream fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     id = Directory.GetParent(filePath).Name;
                     // A parent folder name that is not 32 characters long is not treated as a
@@ -322,7 +322,7 @@ namespace GalmeRen.Core.OldToolConverter
         {
             try
             {
-                using (FileStream fs = File.Open(filePath, FileMode.Open))
+                using (FileStream fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     if (fs != null)
                     {
