@@ -56,4 +56,25 @@ public class SettingModelTests
         Assert.Equal("secret", source.UncipheredNetworkDrivePassword);
         Assert.Equal(bytes, MessagePackSerializer.Serialize(read, options));
     }
+
+    [Fact]
+    public void HistoryListCopiedAfterLoadKeepsStoredErrorStatus()
+    {
+        // 履歴の追加は保存済みの一覧を読んで Copy し、新しい回を足して書き戻す
+        var stored = new AutoBackupHistoryListModel();
+        stored.Models.Add(new AutoBackupHistoryModel());
+        stored.Models[0].Models.Add(new AutoBackupIndividualHistoryModel
+        {
+            Status = BackupHistoryStatus.Incompleted,
+            OldErrorStatus = BackupHistoryErrorStatus.CommunicationError,
+        });
+
+        var options = MessagePackSerializerOptions.Standard.WithResolver(
+            CompositeResolver.Create(GeneratedMessagePackResolver.Instance, StandardResolver.Instance));
+        var histories = new AutoBackupHistoryListModel();
+        histories.Copy(MessagePackSerializer.Deserialize<AutoBackupHistoryListModel>(MessagePackSerializer.Serialize(stored, options)));
+
+        var item = Assert.Single(Assert.Single(histories.Models).Models);
+        Assert.Equal(BackupHistoryErrorStatus.CommunicationError, item.ErrorStatus);
+    }
 }
