@@ -122,4 +122,24 @@ public class OldToolConverterTests : IDisposable
         Assert.False(setting.IsEnableDiffCompareDelete);
         Assert.Equal(DiffDeleteTimingMode.Monthly, setting.DiffDeleteTiming);
     }
+
+    [Fact]
+    public void DatFilesStillOpenInAnotherReaderConvert()
+    {
+        // 旧ツールなど別の読み手が開いたままの .dat も読み取りで開いて変換する
+        var settingsPath = new Dat(false).Flag('1').Flag('1').Raw(new byte[7]).Number(0, 4).Number(0, 4).Number(0, 4).Number(0, 4)
+            .Number(0, 4).Number(0, 4).Flag('0').Text("DEST").Number(0, 4).Flag('1').Flag('0').Flag('0')
+            .Save(Path.Combine(dir, "FBSBackupSettings.dat"));
+        var historyPath = new Dat(false).Number(0, 4).Save(Path.Combine(dir, "FBSBackupHistoryList.dat"));
+        var statusPath = new Dat(false).Raw(Encoding.Unicode.GetBytes("Ver4200\0")).Number(0, 4).Save(Path.Combine(dir, "FBSBackupHistoryFileList.dat"));
+        using var settingsReader = File.OpenRead(settingsPath);
+        using var historyReader = File.OpenRead(historyPath);
+        using var statusReader = File.OpenRead(statusPath);
+
+        Assert.True(new OldToolBackupSettingsConverter().Deserialize(settingsPath).IsEnableAutoBackup);
+        Assert.Empty(Assert.Single(new OldToolBackupHistoryListModelConverter().Deserialize(historyPath).Models).Models);
+        var converter = new OldToolAutoBackupStatusListModelConverter();
+        converter.CheckVersion(statusPath);
+        Assert.Empty(converter.Deserialize(statusPath).Models);
+    }
 }
