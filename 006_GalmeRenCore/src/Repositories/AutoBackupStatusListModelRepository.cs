@@ -298,7 +298,7 @@ namespace GalmeRen.Core.Repositories
             return string.Join(",", array.Select(item => EscapeCsvField(item)).ToArray()) + System.Environment.NewLine;
         }
 
-        private static string EscapeCsvField(object item)
+        internal static string EscapeCsvField(object item)
         {
             var value = item == null ? string.Empty : item.ToString();
             if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
