@@ -47,4 +47,32 @@ public class RestoreLogTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void FailedFileWithCommaInPathIsReadBackWithTheLaterOnes()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"restore-{Guid.NewGuid()}.csv");
+        var mtime = new DateTime(2024, 3, 4, 5, 6, 7);
+        try
+        {
+            using (var stream = new StreamWriter(path))
+            {
+                var writer = new RestoreLogWriter(stream, path, isUserRetry: false);
+                writer.WriteHeader_1_2_3_4(DateTime.Now, DateTime.Now, "backup/2024/docs", "/restore/to", "SRCID", "POINT1");
+                writer.WriteHeader_5_6_7("2", RestoreResultStatus.Running);
+                writer.WriteErrorLog(new RestoreException("docs/a,b.txt", "/restore/to/docs/a,b.txt", RestoreIndivisualStatus.CommunicationErr, null, null,
+                    new RestoreDownloadFile("FILE-A", "docs/a,b.txt", mtime, mtime, false, 0)));
+                writer.WriteErrorLog(new RestoreException("docs/c.txt", "/restore/to/docs/c.txt", RestoreIndivisualStatus.CommunicationErr, null, null,
+                    new RestoreDownloadFile("FILE-C", "docs/c.txt", mtime, mtime, false, 0)));
+            }
+
+            using var reader = new RestoreLogReader(path);
+            var failed = reader.ReadFailedFileInfo(10);
+            Assert.Equal(new[] { ("docs/a,b.txt", "FILE-A"), ("docs/c.txt", "FILE-C") }, failed.Select(x => (x.FilePath, x.FileId)));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }
