@@ -532,7 +532,7 @@ public partial class Worker : BackgroundService
             var result = new AutoBackupCommanderResult();
 
             var backupSettingRepository = SettingFileRepositoryFactory.CreateBackupSettingModelRepository();
-            BackupSettingModel backupSetting = new();
+            BackupSettingModel? backupSetting = null;
 
             if (!_IsLogin())
             {
