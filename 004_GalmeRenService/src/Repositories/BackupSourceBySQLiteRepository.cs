@@ -157,6 +157,8 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
         // only created in RaiseFindBegin. Calling them before RaiseFindBegin or after RaiseFindEnd
         // meets null or disposed objects.
         _semaphore.Wait();
+        try
+        {
 
         // Objects flagged with prohibited characters skip carry-over, server comparison and the
         // path length check. They are still recorded below with whatever status they arrived with.
@@ -288,8 +290,11 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
                 RamPerformanceMonitorSingleton.Instance.RecordPerformance("BackupSourceBySQLiteRepository.Add(): _Context.SaveChanges()実行");
             }
         }
-
-        _semaphore.Release();
+        }
+        finally
+        {
+            _semaphore.Release();
+        }
     }
 
     /// <summary>
@@ -317,6 +322,8 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
     public void Delete(string fullPath)
     {
         _semaphore.Wait();
+        try
+        {
 
         // Pending adds are committed first so that the lookup below, which runs on a fresh
         // context, can see rows added earlier in this transaction.
@@ -379,8 +386,11 @@ public class BackupSourceBySQLiteRepository : SQLiteRepositoryInvokerBase, IBack
 
             _Transaction = _Connection.Value.BeginTransaction();
         }
-
-        _semaphore.Release();
+        }
+        finally
+        {
+            _semaphore.Release();
+        }
     }
 
     /// <summary>
