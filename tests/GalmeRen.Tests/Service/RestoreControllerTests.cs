@@ -69,4 +69,38 @@ public class RestoreControllerTests(StorageServerFixture server) : StorageServer
         }
         File.Delete(log);
     }
+
+    [Fact]
+    public async Task ARestoreWhoseConnectSettingCannotBeReadIsReportedAsFailed()
+    {
+        var login = await LoginAsync();
+        var (controller, notifies, dispatcher) = NewController();
+        var name = Unique("restore");
+
+        var result = controller.RestoreAll(login, Task.FromException<CipheredConnectSettingModel>(new IOException("broken")), new RestoreInfo { ObjectId = "0", ObjectName = name, TargetDate = "20240101000000", DestFolderPath = _dest, SourceFolderPath = "src" });
+        Assert.True(result.IsAccepted);
+        await RestoreTask(controller);
+        dispatcher.CancelTokenSource.Cancel();
+
+        // 成功でなく失敗として通知され、エラー一覧も残る
+        Assert.Equal((long)MessagesForUsers.E_SVC_100001__復元__フォルダファイル復元失敗, Assert.Single(notifies).EnumMessageId);
+        File.Delete(Assert.Single(Logs(login.AccountId, name)));
+    }
+
+    /// <summary>復元の失敗を通知するワーカー（コンストラクタは Windows 専用のため実行しない）と配送ループを与えた RestoreController</summary>
+    private static (RestoreController, List<NotifyResult>, ParallelActionDispatcher) NewController()
+    {
+        var worker = (Worker)RuntimeHelpers.GetUninitializedObject(typeof(Worker));
+        var notifies = new List<NotifyResult>();
+        typeof(Worker).GetField("_notifyList", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(worker, notifies);
+        var dispatcher = new ParallelActionDispatcher(3, new CancellationTokenSource());
+        dispatcher.BeginExecLoop();
+        return (new RestoreController(worker, dispatcher), notifies, dispatcher);
+    }
+
+    /// <summary>その名前の復元のエラー一覧</summary>
+    private static string[] Logs(string accountId, string name)
+        => Directory.GetFiles(Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, OEMCompanySingleton.Instance.LoadCompanyCode(), CoreConstFactory.Const.ERROR_LIST_RESTORE_CSV_FOLDERNAME_SUFFIX, accountId), name + "_*");
+
+    private static Task RestoreTask(RestoreController controller) => (Task)typeof(RestoreController).GetField("task", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(controller)!;
 }
