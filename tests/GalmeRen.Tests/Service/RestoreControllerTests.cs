@@ -87,6 +87,30 @@ public class RestoreControllerTests(StorageServerFixture server) : StorageServer
         File.Delete(Assert.Single(Logs(login.AccountId, name)));
     }
 
+    [Fact]
+    public async Task CancelRightAfterTheStartEndsTheRestoreAsCancelled()
+    {
+        var login = await LoginAsync();
+        var (controller, notifies, dispatcher) = NewController();
+        var connectSetting = new TaskCompletionSource<CipheredConnectSettingModel>();
+        var name = Unique("restore");
+        Assert.True(controller.RestoreAll(login, connectSetting.Task, new RestoreInfo { ObjectId = "0", ObjectName = name, TargetDate = "20240101000000", DestFolderPath = _dest, SourceFolderPath = "src" }).IsAccepted);
+
+        // 復元が接続設定を待つ間に取り消す
+        var cts = (CancellationTokenSource)typeof(RestoreController).GetField("cts", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(controller)!;
+        var cancel = Task.Run(controller.Cancel);
+        Assert.True(SpinWait.SpinUntil(() => cts.IsCancellationRequested, TimeSpan.FromSeconds(10)));
+        connectSetting.SetResult(new CipheredConnectSettingModel { InternetProtocol = Line });
+
+        // 取り消しは終わり、復元は失敗（取り消し）として通知され、次の復元を始められる
+        Assert.True(cancel.Wait(TimeSpan.FromSeconds(30)));
+        Assert.Equal((long)MessagesForUsers.E_SVC_100001__復元__フォルダファイル復元失敗, Assert.Single(notifies).EnumMessageId);
+        Assert.Null(ExecutingServiceFunction.Instance.TryChangeState(ExecutingServiceState.NowRestoringItems));
+        ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.NowRestoringItems);
+        dispatcher.CancelTokenSource.Cancel();
+        File.Delete(Assert.Single(Logs(login.AccountId, name)));
+    }
+
     /// <summary>復元の失敗を通知するワーカー（コンストラクタは Windows 専用のため実行しない）と配送ループを与えた RestoreController</summary>
     private static (RestoreController, List<NotifyResult>, ParallelActionDispatcher) NewController()
     {
