@@ -1,5 +1,7 @@
 using System.IO.Compression;
 using GalmeRen.Controllers.ArchiveLogFiles;
+using GalmeRen.Core.Const;
+using GalmeRen.Core.Repositories;
 using MessagePack;
 using Xunit;
 
@@ -7,7 +9,7 @@ namespace GalmeRen.Tests.Gui;
 
 /// <summary>
 /// ログ・設定ファイルの出力: ログフォルダを下位フォルダごと ZIP に入れる。.msg は JSON に変換したものと元のファイルの両方、
-/// SQLite の -shm/-wal は入れない。
+/// SQLite の -shm/-wal は入れない。復元履歴は、そのフォルダのユーザーの履歴を CSV にして入れる。
 /// </summary>
 public class ArchiveLogFilesControllerTests
 {
@@ -46,6 +48,36 @@ public class ArchiveLogFilesControllerTests
         finally
         {
             root.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void AnAdministratorsArchiveHoldsEachUsersOwnRestoreHistory()
+    {
+        var user = $"user-{Guid.NewGuid():N}";
+        var admin = $"admin-{Guid.NewGuid():N}";
+        try
+        {
+            new RestoreHistoryModelRepository(string.Empty, user).AddNewHistory("/restore/to", new DateTime(2024, 6, 1, 8, 0, 0), "/logs/restore.csv");
+
+            // 管理者はユーザーごとのフォルダを自分のアカウントIDで渡す
+            using var zipStream = new MemoryStream();
+            using (var archive = new ZipArchive(zipStream, ZipArchiveMode.Create, leaveOpen: true))
+            {
+                new ArchiveLogFilesController()._ExecuteArchive(admin, new DirectoryInfo(Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, user)), archive, string.Empty);
+            }
+
+            using var read = new ZipArchive(new MemoryStream(zipStream.ToArray()), ZipArchiveMode.Read);
+            using var csv = new StreamReader(read.GetEntry(Path.Combine(user, "RestoreHistories.csv"))!.Open());
+            Assert.Contains("/restore/to", csv.ReadToEnd());
+        }
+        finally
+        {
+            foreach (var id in new[] { user, admin })
+            {
+                var dir = Path.Combine(CoreConstFactory.Const.LOCAL_FILE_BASE_DIR_PATH, id);
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
         }
     }
 }
