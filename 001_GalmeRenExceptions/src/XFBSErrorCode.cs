@@ -424,7 +424,7 @@ public enum XFBSErrorCode
     _154_SequenceLimit = 154,
     _156_NeverWestLineAuth = 156,
     _157_LoginIDEmailExist = 157,
-    // issue 8: フォルダ一覧・ファイル操作の画面が判定に使うコード。既存のコードに同じ意味のものが無いため追加（値はこの一覧の通し番号）
+    // フォルダ一覧・ファイル操作の画面が判定に使うコード。既存のコードに同じ意味のものが無いため追加（値はこの一覧の通し番号）
     // ObjectImageManager.cs
     ADMIN_ACCOUNT_EXIST = 8001,
     ILLEGAL_FILE_NAME = 8002,
@@ -590,7 +590,7 @@ public enum XFBSErrorCode
     _20000_InternalInconsistency = 20000,
     _40000_UnexpectedError = 40000,
 
-    // issue 9: 同期フォルダ画面が判定するエラーコード（番号の対応する既存の値がないもの）
+    // 同期フォルダ画面が判定するエラーコード（番号の対応する既存の値がないもの）
     ANOTHER_EDIT_IN_PROGRESS,
     Conflict_ConflictPartnerError,
     Conflict_ConflictSyncFolderNameError,

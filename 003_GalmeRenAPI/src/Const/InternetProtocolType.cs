@@ -43,7 +43,7 @@ public enum InternetProtocolType
 	FILER_ONLY_HTTPS_STAND_BY,
 
 	/// <summary>
-	/// issue 9: 開発用 API（タスクトレイの使用量表示が IPv4 と同じに扱う）
+	/// 開発用 API（タスクトレイの使用量表示が IPv4 と同じに扱う）
 	/// </summary>
 	Swagger,
 }

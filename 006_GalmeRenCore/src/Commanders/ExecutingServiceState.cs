@@ -86,7 +86,7 @@ namespace GalmeRen.Core.Commanders
         [ExecutingServiceStateType("アップデート処理")]
         NowUpdating = 1 << 11,
 
-        // issue 9: GUI（タスクトレイ終了確認、アップデート通知）が参照する状態。他の追加と重ならないよう上位ビットに置く
+        // GUI（タスクトレイ終了確認、アップデート通知）が参照する状態。他の追加と重ならないよう上位ビットに置く
         [ExecutingServiceStateType("認証処理")]
         Auth = 1UL << 40,
 

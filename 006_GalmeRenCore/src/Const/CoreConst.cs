@@ -134,7 +134,7 @@ namespace GalmeRen.Core.Const
         /// </summary>
         AnyDrive = 5,
 
-        // issue 7 (GUI 002): 画面が分岐に使う他の版。この製品の APP_MODE にはならない
+        // 画面が分岐に使う他の版。この製品の APP_MODE にはならない
         FormalUser = 701,
         Storage = 702,
         CaltevexEastBusiness = 703,
@@ -144,7 +144,7 @@ namespace GalmeRen.Core.Const
         GAKUENID_MODE = 707,
         GakunaviMode = 708,
         /// <summary>
-        /// issue 9: API 利用（ヘッダに認証形式を出さない）
+        /// API 利用（ヘッダに認証形式を出さない）
         /// </summary>
         API = 6,
     }

@@ -633,7 +633,7 @@ public enum MessagesForUsers
 
 		#endregion
 
-		#region issue 8 フォルダ一覧・ファイル操作
+		#region フォルダ一覧・ファイル操作
 
 		[MessageDescription("E_PROJ0000_110042", "フォルダ・ファイルの移行処理中のため、この操作は行えません。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
 		I10118,
@@ -671,7 +671,7 @@ public enum MessagesForUsers
 		[MessageDescription("E_PROJ0000_100006", "プレビューを作成中です。しばらくしてから再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
 		MESSAGE_CODE_404_05,
 
-		#endregion issue 8
+		#endregion
 
 		#region 同期フォルダ
 
@@ -1289,7 +1289,7 @@ public enum MessagesForUsers
 
 		#endregion
 
-		#region issue 9 同期フォルダ・通知・タスクトレイ
+		#region 同期フォルダ・通知・タスクトレイ
 
 		[MessageDescription("ERR_SYNC_FOLDER_CANNOT_LEAVE", "同期フォルダの作成者は脱退できません。", true, true, false, DialogButtonType.OnlyOK)]
 		ERR_SYNC_FOLDER_CANNOT_LEAVE,
@@ -1351,7 +1351,7 @@ public enum MessagesForUsers
 		[MessageDescription("Q999", "現在複数の処理を実行中です。\nツールを終了した場合、実行中の処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
 		Q999,
 
-		#endregion issue 9
+		#endregion
 		#region ツール終了確認 (GUI)
 
 		[MessageDescription("W_COMMON_150001", "現在ストレージへのバックアップ処理中です。\nツールを終了した場合、バックアップ処理は中断されますがよろしいですか？", true, true, false, DialogButtonType.YesNo)]
@@ -1383,7 +1383,7 @@ public enum MessagesForUsers
 
 		#endregion ツール終了確認 (GUI)
 
-		#region issue 7 (GUI 002): ログイン・設定画面が使い、既存に同じ意味のものがないメッセージ
+		#region ログイン・設定画面が使い、既存に同じ意味のものがないメッセージ
 		[MessageDescription("W_COMMON_070001", "セキュリティフォルダへのアクセス権限がないため、自動バックアップを設定できません。\nご契約者（管理者）へお問い合わせください。", true, true, false, DialogButtonType.OnlyOK)]
 		W_COMMON_070001__自動バックアップ設定__セキュリティフォルダへのアクセス権限なし,
 		[MessageDescription("E_COMMON_070002", "テストメールの送信が完了していないため、設定を保存できませんでした。\nテストメールを送信してから「設定完了」ボタンを押下してください。", true, true, false, DialogButtonType.OnlyOK)]
@@ -1394,5 +1394,5 @@ public enum MessagesForUsers
 		W_COMMON_070004__ログイン失敗__メールアドレス未確認,
 		[MessageDescription("E_PROA0270_070001", "入力された端末認証キーは、過去6日以内に別の端末で使用されたため登録できません。\n時間をおいて再度お試しください。", true, true, false, DialogButtonType.OnlyOK)]
 		E_PROA0270_070001__ログイン失敗__端末認証失敗_過去6日以内に他の端末で使用,
-		#endregion issue 7
+		#endregion
 }

@@ -48,7 +48,7 @@ public enum VirtualFolderType
     /// 手動バックアップ対象ユーザフォルダ
     /// </summary>
     UserFolder,
-    // issue 8: PRO 版のフォルダ一覧（FolderModelPRO）が検索可否を分ける共有フォルダの分類
+    // PRO 版のフォルダ一覧（FolderModelPRO）が検索可否を分ける共有フォルダの分類
     /// <summary>
     /// 共有クラウドフォルダ
     /// </summary>

@@ -29,7 +29,7 @@ public class UploadDownloadControllerTests(StorageServerFixture server) : Storag
         new Random(8).NextBytes(big);
         File.WriteAllBytes(Path.Combine(top, "big.bin"), big);
         Directory.CreateDirectory(Path.Combine(top, "sub"));
-        File.WriteAllText(Path.Combine(top, "sub", "a.txt"), "issue 8");
+        File.WriteAllText(Path.Combine(top, "sub", "a.txt"), "sample");
 
         using var cts = new CancellationTokenSource();
         var dispatcher = new ParallelActionDispatcher(3, cts);
@@ -47,7 +47,7 @@ public class UploadDownloadControllerTests(StorageServerFixture server) : Storag
         downloader.BeginDownload(new DownloadParams { IsOnline = true, Generation = "", DownloadItems = [new DownloadItem(topOnServer, back)] }, cts.Token);
         Assert.Equal((2, 2, 0), (downloader.TotalFileCnt, downloader.SucceededFileCnt, downloader.FailedCnt));
         Assert.Equal(big, File.ReadAllBytes(Path.Combine(back, "top", "big.bin")));
-        Assert.Equal("issue 8", File.ReadAllText(Path.Combine(back, "top", "sub", "a.txt")));
+        Assert.Equal("sample", File.ReadAllText(Path.Combine(back, "top", "sub", "a.txt")));
         cts.Cancel();
         Directory.Delete(local, true);
     }
