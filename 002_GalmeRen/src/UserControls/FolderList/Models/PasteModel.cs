@@ -290,9 +290,9 @@ namespace GalmeRen.UserControls.FolderList.Models
 							break;
 						}
 
-						// Same value as D_FOLDER_LIST_SCREEN_COPY_FILE_COUNT_LIMIT. Reaching 10000
+						// Reaching 10000
 						// objects (folders plus files) stops this item and all remaining ones.
-						if (10000 <= totalList?.totalCount)
+						if (D_FOLDER_LIST_SCREEN_COPY_FILE_COUNT_LIMIT <= totalList?.totalCount)
 						{
 							ErrMessages.Add(MessagesForUsers.E_PROJ0000_110007__コピー__コピー元ファイル数超過);
 							break;
