@@ -32,15 +32,11 @@ namespace GalmeRen.Core.Utils
 
             var res = createPath(folderName, ref env);
 
-            if (res.Length < 260) return res;
+            if (res.Length < CoreConstFactory.Const.MAX_PATH_LENGTH) return res;
 
-            var fldrNmStr = folderName;
+            var dif = res.Length - CoreConstFactory.Const.MAX_PATH_LENGTH + 1;
 
-            var fNmStr = fldrNmStr!;
-
-            var dif = res.Length - 260 + 1;
-
-            return createPath(fNmStr[..^dif], ref env);
+            return createPath(folderName[..^dif], ref env);
         }
 
         /// <summary>
