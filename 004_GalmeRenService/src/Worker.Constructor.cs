@@ -919,9 +919,7 @@ public partial class Worker : BackgroundService
         );
 
         const int MAXPORT = 65_535;
-        var defaltBeginPort = consts.GRPC_PORT;
-        var nowBeginPort = defaltBeginPort;
-        var loopEndPort = 65_535;
+        var nowBeginPort = consts.GRPC_PORT;
         for (; nowBeginPort <= MAXPORT; nowBeginPort++)
         {
             try
@@ -942,7 +940,7 @@ public partial class Worker : BackgroundService
             catch (IOException ex)
             {
                 LogSingleton.Instance.Error(ex);
-                if (nowBeginPort < loopEndPort) continue;
+                if (nowBeginPort < MAXPORT) continue;
                 throw;
             }
         }
