@@ -980,7 +980,7 @@ namespace GalmeRen.Utils.Toasts
             var buttonPanel = new StackPanel()
             {
                 Height = 55,
-                Width = 342,
+                Width = _NOTIFICATION_WIDTH,
                 Margin = new Thickness(0, 16, 0, 16),
                 Orientation = System.Windows.Controls.Orientation.Horizontal,
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Left
