@@ -96,9 +96,9 @@ namespace GalmeRen.UserControls.FolderList.Models
                         var files = new List<string>((string[])((DataObject)dropInfo.Data).GetData(DataFormats.FileDrop, false));
                         // The clipboard is passed in as well, because the paste check also weighs
                         // what is currently cut or copied.
-                        var cutataObj = Clipboard.GetDataObject();
+                        var clipboardData = Clipboard.GetDataObject();
                         var tmpModel = folderModel.OperationCheckModel.
-                                            CheckStateDraging(objTarget, objTarget, null, files, OperationCheckModel.ConvClipboradParam(cutataObj));
+                                            CheckStateDraging(objTarget, objTarget, null, files, OperationCheckModel.ConvClipboradParam(clipboardData));
                         // The drop is allowed only where a paste into the same target would be
                         // enabled, so drag and paste follow one rule.
                         var isCanPaste = tmpModel.Paste.IsEnabled.Value;
