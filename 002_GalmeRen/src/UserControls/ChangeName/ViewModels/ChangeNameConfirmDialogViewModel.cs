@@ -160,14 +160,14 @@ namespace GalmeRen.UserControls.ChangeName.ViewModels
             Title = Application.Current.MainWindow.Title;
 
             // パラメータから、変更操作対象の名称、オブジェクトID、フォルダ構成画面表示の接続設定を取得
-            ChangeNameSourceObjectId.Value = (string)parameters.GetValue<string>("ChangeNameSourceObjectId");
-            OldName = (string)parameters.GetValue<string>("ChangeNameSourceObjectName");
+            ChangeNameSourceObjectId.Value = parameters.GetValue<string>("ChangeNameSourceObjectId");
+            OldName = parameters.GetValue<string>("ChangeNameSourceObjectName");
             // Starting NewName equal to OldName keeps the change button disabled until the user
             // actually edits the name.
             NewName.Value = OldName;
             // The connection settings come from the folder model rather than the dialog
             // parameters, so the rename targets the folder currently shown.
-            ConnectSetting = (CipheredConnectSettingModel)folderModel.ConnectSetting;
+            ConnectSetting = folderModel.ConnectSetting;
 
         }
 

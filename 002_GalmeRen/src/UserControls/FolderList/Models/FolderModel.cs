@@ -2182,12 +2182,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 if (selectedFolder != null && selectedFolder.Type == FolderType.SyncFolder)
                                 {
                                     // 同期フォルダ下の直下以外の検索処理
-                                    await SearchSyncFolderItemListActionAsync((String)seachKeyword, cts.Token);
+                                    await SearchSyncFolderItemListActionAsync(seachKeyword, cts.Token);
                                 }
                                 else
                                 {
                                     // 通常の検索処理
-                                    await SearchFolderItemListActionAsync((String)seachKeyword, cts.Token);
+                                    await SearchFolderItemListActionAsync(seachKeyword, cts.Token);
                                 }
                             }
                             break;
@@ -2225,12 +2225,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     if (selectedFolder != null && selectedFolder.Type == FolderType.SyncFolder)
                     {
                         // 同期フォルダ下の直下以外の検索処理
-                        await SearchSyncFolderItemListActionAsync((String)SearchedKeyword, Cts.Token, isDispMessage);
+                        await SearchSyncFolderItemListActionAsync(SearchedKeyword, Cts.Token, isDispMessage);
                     }
                     else
                     {
                         // 通常の検索処理
-                        await SearchFolderItemListActionAsync((String)SearchedKeyword, Cts.Token, isDispMessage);
+                        await SearchFolderItemListActionAsync(SearchedKeyword, Cts.Token, isDispMessage);
                     }
                 }
             }
@@ -2812,11 +2812,11 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             var element = ListItems.FirstOrDefault(item => item.ObjectId == objectId);
             if (element != null)
             {
-                applyChange.Invoke((ObjectItemModel)element, newName);
+                applyChange.Invoke(element, newName);
             }
             if (ObjectIdTreeItems.TryGetValue(objectId, out FolderTreeItemViewModel treeItem))
             {
-                applyChange.Invoke((ObjectItemModel)treeItem, newName);
+                applyChange.Invoke(treeItem, newName);
             }
         }
 
