@@ -15,13 +15,13 @@ namespace GalmeRen.Core.Utils
         /// <returns>ハッシュ化した文字列</returns>
         public static string CreateSHA256Hash(string baseStr)
         {
-            using (var md5 = SHA256.Create())
+            using (var sha256 = SHA256.Create())
             {
                 //文字列をByte型配列に変換
                 byte[] dataBytes = Encoding.UTF8.GetBytes(baseStr);
 
                 //ハッシュ値を算出
-                byte[] bs = md5.ComputeHash(dataBytes);
+                byte[] bs = sha256.ComputeHash(dataBytes);
 
                 string result = string.Empty;
 
