@@ -82,15 +82,10 @@ namespace GalmeRen.Service.Controllers.Restore
         public void Execute(Action action)
         {
             LogSingleton.Instance.Debug("復元個別処理開始");
-            lock (this)
+            // Nothing is queued after cancellation, so there is nothing to wait for.
+            if (!AddAction(action))
             {
-                // Nothing is queued after cancellation, so there is nothing to wait for.
-                if (IsCancelled())
-                {
-                    return;
-                }
-                this.dispatcher.Add(this, action);
-                this.addedActionCnt++;
+                return;
             }
             // AutoResetEvent lets one waiter through per Set, so only one Execute caller is
             // released each time the count reaches zero.
@@ -101,24 +96,26 @@ namespace GalmeRen.Service.Controllers.Restore
         /// 呼び出し側の排他制御
         /// </summary>
         /// <param name="action"></param>
-        public void AddAction(Action action)
+        /// <returns>false when nothing was queued because the run is cancelled</returns>
+        public bool AddAction(Action action)
         {
-            // After cancellation nothing is queued, so the in-flight count can only go down and
-            // the waiter is released.
-            if (IsCancelled())
-            {
-                return;
-            }
-
             // ここから
             lock (this)
             {
+                // After cancellation nothing is queued, so the in-flight count can only go down and
+                // the waiter is released.
+                if (IsCancelled())
+                {
+                    return false;
+                }
+
                 this.dispatcher.Add(this, action);
                 // Counted under the lock together with the Add, so DispatchAction cannot see zero
                 // between the two steps.
                 this.addedActionCnt++;
             }
             // ここまで、メモリ保護のためロックを行っています
+            return true;
         }
 
         /// <summary>
