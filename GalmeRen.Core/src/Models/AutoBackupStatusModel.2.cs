@@ -215,7 +215,7 @@ namespace GalmeRen.Core.Models
                     }
 
                     // Order keys must be unique, as in the header, or Add throws.
-                    sortDict.Add(csvHeaderAttribute.Order, Repositories.AutoBackupStatusListModelRepository.EscapeCsvField(returnString));
+                    sortDict.Add(csvHeaderAttribute.Order, Utils.CommonUtil.EscapeCsvField(returnString));
                 }
             }
 

@@ -170,7 +170,7 @@ namespace GalmeRen.Core.Models
                         valStr = description;
                     }
                 }
-                dict.Add(attr.Order, Repositories.AutoBackupStatusListModelRepository.EscapeCsvField(valStr));
+                dict.Add(attr.Order, Utils.CommonUtil.EscapeCsvField(valStr));
             }
 
             var orderedAry = dict.OrderBy(x => x.Key);

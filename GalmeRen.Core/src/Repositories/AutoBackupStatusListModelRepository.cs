@@ -142,7 +142,7 @@ namespace GalmeRen.Core.Repositories
                 {
                     sb.AppendLine();
                     // The path is quoted when it holds a comma, a quote or a line break.
-                    sb.AppendFormat("{0}{1}", EscapeCsvField(item.FullPath), ",");
+                    sb.AppendFormat("{0}{1}", CommonUtil.EscapeCsvField(item.FullPath), ",");
                     sb.AppendFormat("{0}{1}", item.ObjectId, ",");
                     sb.AppendFormat("{0}{1}", item.FileSize, ",");
                     sb.AppendFormat("{0}{1}", item.LastUpdatedUnixTime, ",");
@@ -295,17 +295,7 @@ namespace GalmeRen.Core.Repositories
         /// </summary>
         private string MakeCsvLine(object[] array)
         {
-            return string.Join(",", array.Select(item => EscapeCsvField(item)).ToArray()) + System.Environment.NewLine;
-        }
-
-        internal static string EscapeCsvField(object item)
-        {
-            var value = item == null ? string.Empty : item.ToString();
-            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
-            {
-                return value;
-            }
-            return "\"" + value.Replace("\"", "\"\"") + "\"";
+            return string.Join(",", array.Select(item => CommonUtil.EscapeCsvField(item)).ToArray()) + System.Environment.NewLine;
         }
     }
 }

@@ -207,13 +207,13 @@ namespace GalmeRen.Core.Repositories
 
                     builder.AppendFormat("{0}{1}", target.BeginTime, CommonConstStrings.COMMA);
                     builder.AppendFormat("{0}{1}", target.EndTime, CommonConstStrings.COMMA);
-                    builder.AppendFormat("{0}{1}", AutoBackupStatusListModelRepository.EscapeCsvField(target.SrcFolder), CommonConstStrings.COMMA);
-                    builder.AppendFormat("{0}{1}", AutoBackupStatusListModelRepository.EscapeCsvField(target.DstFolder), CommonConstStrings.COMMA);
+                    builder.AppendFormat("{0}{1}", CommonUtil.EscapeCsvField(target.SrcFolder), CommonConstStrings.COMMA);
+                    builder.AppendFormat("{0}{1}", CommonUtil.EscapeCsvField(target.DstFolder), CommonConstStrings.COMMA);
                     builder.AppendFormat("{0}{1}", target.ResultStatus, CommonConstStrings.COMMA);
                     builder.AppendFormat("{0}{1}", target.TotalFileCount, CommonConstStrings.COMMA);
                     builder.AppendFormat("{0}{1}", target.SucceededFileCount, CommonConstStrings.COMMA);
                     builder.AppendFormat("{0}{1}", target.FailedFileCount, CommonConstStrings.COMMA);
-                    builder.Append(AutoBackupStatusListModelRepository.EscapeCsvField(target.ErrCsvFilePath));
+                    builder.Append(CommonUtil.EscapeCsvField(target.ErrCsvFilePath));
 
                     result.Write(Encoding.UTF8.GetBytes(builder.ToString()));
                     builder.Clear();

@@ -207,6 +207,19 @@ namespace GalmeRen.Core.Utils
                 }
             }
         }
+
+        /// <summary>
+        /// CSV の 1 項目: カンマ、引用符、改行を含む値だけを引用符で囲む
+        /// </summary>
+        internal static string EscapeCsvField(object item)
+        {
+            var value = item == null ? string.Empty : item.ToString();
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
+        }
         #endregion
     }
 }
