@@ -1867,12 +1867,14 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         /// </summary>
         public async Task AddTreeFolder(IObjectItemModel folder)
         {
+            bool isLocked = false;
             try
             {
                 // Cancels whatever operation holds the semaphore, so it can release it before this
                 // one waits.
                 Cts = Cancel(Cts);
                 await Semaphore.WaitAsync(Cts.Token);
+                isLocked = true;
                 ThrowIfCancel(Cts.Token);
                 string targetFolderId = folder.ObjectId;
                 string parentIdPath = folder.ObjectIdPath;
@@ -1989,9 +1991,9 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             }
             finally
             {
-                // Release only when the semaphore is held. When WaitAsync was cancelled, the count
-                // is still 1 and must not be raised.
-                if (Semaphore.CurrentCount <= 0)
+                // Release only when this call got the semaphore. When WaitAsync was cancelled, it
+                // may be held by another operation and must not be released here.
+                if (isLocked)
                     Semaphore.Release();
             }
         }
@@ -2005,10 +2007,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 return;
             }
+            bool isLocked = false;
             try
             {
                 Cts = Cancel(Cts);
                 await Semaphore.WaitAsync(Cts.Token);
+                isLocked = true;
                 ThrowIfCancel(Cts.Token);
                 using (ToggleHelper.FalseToTrue(this.IsEnableControlFolderList))
                 {
@@ -2020,7 +2024,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             }
             finally
             {
-                if (Semaphore.CurrentCount <= 0)
+                if (isLocked)
                     Semaphore.Release();
             }
         }
@@ -2214,10 +2218,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         public async Task SearchFolderItemListAction(bool isDispMessage)
         {
             using var toggle = new ScopedRefCount(InListAcquisitionSettter);
+            bool isLocked = false;
             try
             {
                 Cts = Cancel(Cts);
                 await Semaphore.WaitAsync(Cts.Token);
+                isLocked = true;
                 ThrowIfCancel(Cts.Token);
                 IsEnableControlFolderList.Value = false;
                 using (ScopedRefCountBool _ = new ScopedRefCountBool(IsSearchProcessing))
@@ -2239,7 +2245,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             }
             finally
             {
-                if (Semaphore.CurrentCount <= 0)
+                if (isLocked)
                     Semaphore.Release();
                 // Runs even after cancellation, so the list is always enabled again.
                 IsEnableControlFolderList.Value = true;
@@ -2256,12 +2262,14 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
             using var toggle = new ScopedRefCount(InListAcquisitionSettter);
             using var toggle2 = new ScopedRefCountBool(IsTreeListLoading);
+            bool isLocked = false;
 
             try
             {
                 //開いていたToken削除・キャンセルする。
                 var cts = Cts = Cancel(Cts);
                 await Semaphore.WaitAsync(cts.Token);
+                isLocked = true;
                 ThrowIfCancel(cts.Token);
 
                 SyncFolderUpdateBadgeModel syncFolderUpdateBadgeModel = new SyncFolderUpdateBadgeModel(InjectionModel);
@@ -2398,7 +2406,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             {
                 target.InAcquisition = false;
 
-                if (Semaphore.CurrentCount <= 0)
+                if (isLocked)
                     Semaphore.Release();
             }
         }
