@@ -2415,15 +2415,16 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
         /// <summary>ルートフォルダアイテム情報取得処理</summary>
         public async Task<Boolean> GetRootFolderItemListActionAsync(CancellationToken? token = null, bool isReload = false)
         {
+            bool isLocked = false;
             try
             {
                 // A caller passing a token already holds the semaphore. Only a call without one
-                // cancels and acquires it here, yet the finally block releases a held semaphore in
-                // both cases.
+                // cancels and acquires it here, and only then does the finally block release it.
                 if (token == null)
                 {
                     Cts = Cancel(Cts);
                     await Semaphore.WaitAsync(Cts.Token);
+                    isLocked = true;
                     ThrowIfCancel(Cts.Token);
                 }
 
@@ -2448,7 +2449,7 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
             }
             finally
             {
-                if (Semaphore.CurrentCount <= 0)
+                if (isLocked)
                     Semaphore.Release();
             }
         }
