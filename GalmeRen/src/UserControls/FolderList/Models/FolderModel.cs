@@ -1209,7 +1209,8 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                     //同期フォルダ中メンバー管理ｉ配下の全フォルダのフォルダIDを検索のマスタとして取得
                     if (syncOwnerMemberFolderIdList == null)
                     {
-                        syncOwnerMemberFolderIdList = new List<string>();
+                        // 取得失敗・キャンセル時に途中までのリストが残らないよう、全件取得後に保持する
+                        List<string> memberFolderIdList = new List<string>();
                         int pageNo = 1;
 
                         while (true)
@@ -1219,6 +1220,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             // selection or the reload flag changes.
                             FetchObjectInfoResponseModelNew response = await GetObjectInfo(selectedFolder.ObjectId, pageNo, ThreeStateOrderBy.Ascending, SortByType.Name, selectedFolder.StrageType, token, Kind.All, false);
 
+                            // 取得失敗時（エラーは取得処理内で処理済み）は検索を終了する
+                            if (response == null)
+                            {
+                                return ListItems;
+                            }
+
                             if (response.ResultCount < 1)
                             {
                                 break;
@@ -1226,11 +1233,13 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
 
                             foreach (FetchFolderObjectInfoInnerModel syncFolder in response.FolderObjects)
                             {
-                                syncOwnerMemberFolderIdList.Add(syncFolder.FolderId);
+                                memberFolderIdList.Add(syncFolder.FolderId);
                             }
 
                             pageNo++;
                         }
+
+                        syncOwnerMemberFolderIdList = memberFolderIdList;
 
                         syncOwnerMemberFolderSearchIdxList = new List<int>() { 0 };
                         syncOwnerMemberFolderSearchOffsetList = new List<int>() { 0 };
