@@ -1273,6 +1273,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             // results.
                             SearchObjectInfoResponseModel response = await SearchObjectInfo(syncOwnerMemberFolderIdList[count], keyword, tmpOffset, ThreeStateOrderBy.Ascending, SortByType.Name, token, 100, 0);
 
+                            // 取得失敗時・フォルダ一覧非表示時は検索を終了する
+                            if (response == null)
+                            {
+                                return ListItems;
+                            }
+
                             if (response.ResultCount < 1)
                             {
                                 break;
@@ -1348,6 +1354,12 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 SearchObjectInfoResponseModel response = await SearchObjectInfo(syncOwnerMemberFolderIdList[count], keyword, tmpOffset, ThreeStateOrderBy.Ascending, SortByType.Name, token, 1, 0);
 
                                 ThrowIfCancel(token);
+
+                                // 取得失敗時は次ページなしとして扱う
+                                if (response == null)
+                                {
+                                    break;
+                                }
 
                                 if (response.FolderObjects.Count > 0 || response.FileObjects.Count > 0)
                                 {
