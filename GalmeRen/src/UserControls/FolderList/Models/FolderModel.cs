@@ -1439,6 +1439,11 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                 var syncFolderUpdateBadgeModel = new SyncFolderUpdateBadgeModel(InjectionModel);
                 syncFolderUpdateBadgeModel.Load();
                 var response = await GetFileDetail(parentObjectId, Cts.Token);
+                // 取得失敗時は親フォルダなしとして扱う
+                if (response == null)
+                {
+                    return null;
+                }
                 FolderTreeItemViewModel parentFolder = new FolderTreeItemViewModel(InjectionModel, response.FileName, response.FilePath, response.SaveTime, response.ObjectId, response.FileIdPath, InjectionModel.AccountId, InjectionModel.LoginId, response.FileType, response.ParentFileType, EnumObjectType.Folder,
                     VirtualFolderType.Other, strageType,response.StorageFolder?.ToString(), response.StorageSubFolder.ToString(), response.ThumbUrl, response.IsShared, response.IsAttachment, response.IsEnableAutoDelete, response.IsViewOnly, syncFolderUpdateBadgeModel.IsUpdate(parentObjectId),
                     response.IsSyncConfiguration, response.AutoDeleteDate, response.AutoDeleteState, true, null, null, true);
