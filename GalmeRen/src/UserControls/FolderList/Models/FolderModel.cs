@@ -1979,6 +1979,11 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                                 page++;
                                 response = await GetTreeObjectInfo(id, folder.StrageType, page, Cts.Token);
                             }
+                            // 追加ページの取得に失敗した場合、以降の階層は挿入できないため終了する
+                            if (response == null)
+                            {
+                                break;
+                            }
                         }
                         foreach (FetchFolderObjectInfoInnerModel item in response.FolderObjects)
                         {
@@ -2010,6 +2015,11 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             }
                         }
                     }                    
+                    else
+                    {
+                        // この階層を取得できない場合、以降の階層を誤った親に挿入しないよう終了する
+                        break;
+                    }
                 }
             }
             catch (OperationCanceledException)
