@@ -1557,20 +1557,17 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                         if (item != null)
                         {
                             // Running on the dispatcher serializes the shared counter and list
-                            // updates across the parallel actions. cnt counts every hit, including
-                            // those outside the page, so it can serve as the total.
+                            // updates across the parallel actions. cnt counts every hit, so it can
+                            // serve as the total. Every hit is added here, and the page is cut out
+                            // after sorting, since the actions finish in any order.
                             dispatcher.Invoke(() =>
                             {
                                 ++cnt;
-                                // アクセス権を確認した件数が検索範囲に含まれている or 全件取得
-                                if (cnt >= startCnt && cnt <= endCnt || page == 0)
-                                {
-                                    // マニュアルバックアップはここで対応
-                                    FolderTreeItemViewModel addFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, target.LoginId, item.FolderType,
-                                    item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.UserFolder,StrageType.Security,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
-                                    item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, null);
-                                    manualRootFolder.Add(addFolder);
-                                }
+                                // マニュアルバックアップはここで対応
+                                FolderTreeItemViewModel addFolder = new FolderTreeItemViewModel(InjectionModel, VirtualManualBackupFolderName, item.FolderPath, item.SaveTimeStr, item.FolderId, item.FolderIdPath, item.AccountId, target.LoginId, item.FolderType,
+                                item.ParentFolderType, EnumObjectType.Folder, VirtualFolderType.UserFolder,StrageType.Security,item.StorageFolder.ToString(), item.StorageSubFolder.ToString(), item.ThumbUrl, (item.ShareStatus == 0 ? false : true), false,
+                                item.IsEnableAutoDelete, item.IsViewOnly, false, item.IsSyncFolderCreator, item.AutoDeleteDate, item.AutoDeleteState, item.CanDownload, null);
+                                manualRootFolder.Add(addFolder);
                             });
                         }
                     }
@@ -1607,6 +1604,11 @@ private ExecutingServiceState curExecutingServiceState = ExecutingServiceState.N
                             int y = targets.FindIndex(x => x.LoginId == folder2.LoginId);
                             return (x < y) ? -1 : (x == y) ? 0 : 1;
                         });
+                        // アクセス権を確認した件数が検索範囲に含まれているもののみ残す（page 0 は全件取得）
+                        if (page != 0)
+                        {
+                            manualRootFolder = manualRootFolder.Skip(startCnt - 1).Take(endCnt - startCnt + 1).ToList();
+                        }
                     }
                 }
                 else
