@@ -634,7 +634,8 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
             // In OEM mode with IPv6, the background service updates its host settings before the
             // login call. If the service cannot be reached, it is started or restarted in the same
             // way as the release below. The 10-second wait applies even when the service is not
-            // registered, and then the update is tried once more.
+            // registered, and then the update is tried once more. A second failure shows
+            // AnErrorOccured and returns to the login screen.
             try
             {
                 // 認証サービスへホスト設定切替を試行する
@@ -665,8 +666,21 @@ class LoginViewModel : BindableBase, IDisposable, IJournalAware, INavigationAwar
                 }
                 await Task.Delay(TimeSpan.FromSeconds(10));
 
-                var grpcClient = GrpcClientSingleton.Instance.Client;
-                var result = await grpcClient.ExecUpdateHostsSettingAsync(new());
+                try
+                {
+                    var grpcClient = GrpcClientSingleton.Instance.Client;
+                    var result = await grpcClient.ExecUpdateHostsSettingAsync(new());
+                }
+                // 再試行でもサービスとの疎通ができなかった場合はログイン画面に戻す
+                catch (RpcException retryEx)
+                {
+                    LogSingleton.Instance.Error(retryEx, isForcedOutputLog: false);
+                    controller.ShowDialogAndWriteLog(DialogService, MessagesForUsers.E_COMMON_090012__システムエラー__予期せぬエラーが発生);
+                    var paramReturnLogin = new NavigationParameters();
+                    paramReturnLogin.Add("LoginId", model.LoginId);
+                    RegionManager.RequestNavigate("ContentRegion", "LoginView", paramReturnLogin);
+                    return;
+                }
             }
         }
 
