@@ -142,6 +142,8 @@ namespace GalmeRen.Views {
                     }
                 } else if (status.Status.Includes(ExecutingServiceState.Disable)) {
                     result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.CancelOngoingExecution);
+                } else if (System.Numerics.BitOperations.PopCount((ulong)status.Status) > 1) {
+                    result = mdc.ShowDialogAndWriteLog(_dialogService, MessagesForUsers.CancelOngoingExecution);
                 } else {
                     result = ButtonResult.Yes;
                 }

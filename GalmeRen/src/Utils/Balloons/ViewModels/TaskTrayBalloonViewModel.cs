@@ -849,6 +849,10 @@ namespace GalmeRen.Utils.Balloons.ViewModels
                 {
                     result = dialogController.ShowDialogAndWriteLog(viewModel.DialogService, MessagesForUsers.Q002);
                 }
+                else if (System.Numerics.BitOperations.PopCount((ulong)executingService.Status) > 1)
+                {
+                    result = dialogController.ShowDialogAndWriteLog(viewModel.DialogService, MessagesForUsers.Q999);
+                }
                 else
                 {
                     result = ButtonResult.OK;
