@@ -817,10 +817,20 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
 
             var messageDialogController = new MessageDialogController(InjectionModel);
 
-            _TurnOffAutoBackupForOldTool(settingBasePath);
-            _dispatcher.Invoke(() =>
-                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_000001__自動バックアップ設定__専用ツールの自動バックアップ設定をOFF)
+            try
+            {
+                _TurnOffAutoBackupForOldTool(settingBasePath);
+                _dispatcher.Invoke(() =>
+                        messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_000001__自動バックアップ設定__専用ツールの自動バックアップ設定をOFF)
+                        );
+            }
+            catch (Exception ex)
+            {
+                LogSingleton.Instance.Error(ex, LogFilePath, nameof(_OnClickDontInheritButtonAction), 829, _isForcedOutputLog);
+                _dispatcher.Invoke(() =>
+                    messageDialogController.ShowDialogAndWriteLog(DialogService, MessagesForUsers.I_LVPROR0100_090004__自動バックアップ設定__専用ツールの自動バックアップ設定をOFFに出来なかった場合)
                     );
+            }
 
             // 旧ツールのタスクスケジューラーを削除
             try
