@@ -629,12 +629,21 @@ namespace GalmeRen.ViewModels
                 LogSingleton.Instance.Info($"スリープ復帰を検知");
                 var grpcClient = Controllers.Grpc.GrpcClientSingleton.Instance.Client;
                 // This call is outside the try below, so if it fails the restart path is not
-                // taken.
-                var result = await grpcClient.CheckBackupOnSleepingAsync(new Empty());
-                if (result.HasNotExecutedDuringSleep)
+                // taken. A service that cannot be reached yet is only logged here, so the session
+                // check below still runs; the service timer restarts the service on its next tick.
+                try
                 {
-                    var indicatorToast = new IndicatorToast();
-                    indicatorToast.ShowMessageNotify(this.InjectionModel, this.RegionManager, MessagesForUsers.E_COMMON_090011__スリープチェック__スリープ復帰時に未実行のバックアップ履歴が存在する);
+                    var result = await grpcClient.CheckBackupOnSleepingAsync(new Empty());
+                    if (result.HasNotExecutedDuringSleep)
+                    {
+                        var indicatorToast = new IndicatorToast();
+                        indicatorToast.ShowMessageNotify(this.InjectionModel, this.RegionManager, MessagesForUsers.E_COMMON_090011__スリープチェック__スリープ復帰時に未実行のバックアップ履歴が存在する);
+                    }
+                }
+                //接続失敗時はセッション確認を継続する
+                catch (RpcException ex)
+                {
+                    LogSingleton.Instance.Debug(ex);
                 }
                 try
                 {
