@@ -74,6 +74,17 @@ public class UploadDownloadControllerTests(StorageServerFixture server) : Storag
     }
 
     [Fact]
+    public void AnItemInsideAFolderIsCheckedByThatFolderType()
+    {
+        // 一般フォルダの中のアイテムは、自身の種類ではなく親フォルダの種類で判定される
+        var back = Path.Combine(Path.GetTempPath(), "back");
+        var parent = new DownloadFolderItem(new DownloadItem(new FetchFolderObjectInfoInnerModel { FolderId = "f", FolderName = "top", FolderType = "9" }, back));
+        var file = new DownloadItem(new FetchFileObjectInfoInnerModel { FileId = "a", FileName = "a.txt", FileType = "2" }, Path.Combine(back, "top"));
+        Assert.True(file.IsDownloadble(false, parent));
+        Assert.False(file.IsDownloadble(false));
+    }
+
+    [Fact]
     public void RepeatedCancelsOfAnUploadAreShownOnceAsAFailure()
     {
         var errors = new ErrorMessagesForUpload();

@@ -184,9 +184,9 @@ namespace GalmeRen.Controllers.Download
         /// <returns>チェック結果（True:ダウンロード可能）</returns>
         private bool IsDownloadble(bool isAdmin, FolderType checkFolderType)
         {
-            // Only this item's own FolderType is tested. The checkFolderType argument does not
-            // affect the result.
-            if (this.FolderType != FolderType.NormalFolderOrFile)
+            // The folder type given by the caller is tested: the item's own type for a top-level
+            // item, the parent folder's type for an item inside a folder being downloaded.
+            if (checkFolderType != FolderType.NormalFolderOrFile)
             {
                 return false;
             }
