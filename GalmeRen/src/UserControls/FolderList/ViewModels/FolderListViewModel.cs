@@ -121,6 +121,8 @@ public class FolderListViewModel : BindableBase, IDisposable, INavigationAware
     private async void ClickHeaderSortAction(object args)
     {
         var dataGridSortingEventArgs = (DataGridSortingEventArgs)args;
+        // フォルダ未選択時は再取得する対象がないため何もしない
+        if (folderModel.SelectedFolder == null) return;
         // The recycle bin always sorts by name ascending regardless of which header was clicked.
         if (folderModel.SelectedFolder.Type == FolderType.Unknown)
         {
