@@ -175,7 +175,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             OnClickBackButtonCommand.Subscribe(_ => _OnClickBackButtonAction());
 
             // ReactiveProperty sends its current value as soon as it is subscribed, so this runs
-            // once right away with Weekly. Every later change keeps _model and the completion
+            // once right away with SpecifyTheDayOfWeek. Every later change keeps _model and the completion
             // button in step.
             AutoBackupTiming.Subscribe(x => _ModifyAutoBackupTiming(x));
             IsEnableBackupPause.Subscribe(x => _model.IsEnableBackupPause = x);
@@ -207,8 +207,8 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             }
             else
             {
-                // Only a non-monthly schedule needs at least one chosen day. For example, Weekly
-                // with all seven days false disables the button.
+                // Only a day-of-week schedule needs at least one chosen day. With all seven days
+                // false, SpecifyTheDayOfWeek disables the button.
                 this.IsEnableCompletedButton.Value = _model.IsEnableBackupTimingOnWeekList.Contains(true);
             }
         }
@@ -222,7 +222,7 @@ namespace GalmeRen.UserControls.Preference.CommonPreference.ViewModels
             // stays right whatever order the days and the timing are set in.
             _model.IsEnableBackupTimingOnWeekList[listIndex] = value;
 
-            // Monthly ignores the day list, so the button stays on even when every day is cleared.
+            // Daily ignores the day list, so the button stays on even when every day is cleared.
             if (AutoBackupTiming.Value == Core.Const.AutoBackupTiming.Daily)
             {
                 IsEnableCompletedButton.Value = true;
