@@ -84,7 +84,7 @@ namespace GalmeRen.Service.Repositories
         public IEnumerable<AutoBackupStatusModel> GetBackupStatuses()
         {
             return _InvokeDbOperation(_ConnectionString , (AutoBackupDbContext context) => {
-                return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType);
+                return context.AutoBackupStatuses.Where(x => x.RepositoryType == this._RepositoryType).ToList();
             });
         }
 
@@ -170,7 +170,7 @@ namespace GalmeRen.Service.Repositories
                                       x.RepositoryType == this._RepositoryType
                                    && x.ErrorStatus != BackupDetailErrorStatus.None
                                    && x.Status != BackupDetailStatus.NotApplicable)
-                                   .Select(x => x.ErrorStatus).Distinct().OrderBy(x => x);
+                                   .Select(x => x.ErrorStatus).Distinct().OrderBy(x => x).ToList();
             });
             if(statuses.Any(x => x == BackupDetailErrorStatus.Cancel) == true)
             {

@@ -92,7 +92,26 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
         Assert.All(files.Where(x => x.Status != BackupDetailStatus.Complete), x => Assert.Equal((BackupDetailStatus.Incomplete, BackupDetailErrorStatus.CapacityShortage), (x.Status, x.ErrorStatus)));
     }
 
+    [Fact]
+    public void StatusesAreReadBeforeTheirContextCloses()
+    {
+        var current = Statuses(AutoBackupStatusesRepositoryType.Current);
+        current.Upsert(new AutoBackupStatusModel { FullPath = @"C:\src\done.txt", Status = BackupDetailStatus.Complete, ErrorStatus = BackupDetailErrorStatus.None }, AutoBackupStatusesRepositoryType.Previous);
+        current.Upsert(new AutoBackupStatusModel { FullPath = @"C:\src\stale.txt", Status = BackupDetailStatus.Incomplete, ErrorStatus = BackupDetailErrorStatus.CapacityShortage });
+        Assert.Equal(BackupDetailErrorStatus.CapacityShortage, current.GetErrorStatusSummary());
+        Assert.Equal(@"C:\src\stale.txt", Assert.Single(current.GetBackupStatuses()).FullPath);
+    }
+
     private string DbPath => Path.Combine(_work, "AutoBackupStatuses.sqlite");
+
+    private IAutoBackupStatusesRepository Statuses(AutoBackupStatusesRepositoryType type) => AutoBackupStatusesBySQLiteRepository.Create(new AutoBackupStatusesForSQLiteContainer
+    {
+        ConnectionString = new SQLiteConnectionStringBuilder { DataSource = DbPath }.ConnectionString,
+        AccountId = "account",
+        ClientAutoBackupId = "backup-3",
+        BackupSourceFolderFullPath = @"C:\src",
+        RepositoryType = type,
+    });
 
     /// <summary>一回分の自動バックアップ（バックアップ元１件）を実行し、ファイルの結果を返す</summary>
     private async Task<List<BackupFileSystemObjectModel>> RunAsync(CommonInjectionModel login, CipheredConnectSettingModel connectSetting, BackupSettingModel backupSetting, BackupSourceModel backupSource, CancellationToken cancellationToken = default)
