@@ -370,7 +370,7 @@ namespace GalmeRen.Service.Repositories
             lock (_locker)
             {
                 //New（current）初期化
-                _InvokeDbOperation(_ConnectionString, (AutoBackupDbContext context) =>
+                _InvokeDbOperationWithSave(_ConnectionString, (AutoBackupDbContext context) =>
                     context.AutoBackupStatuses.RemoveRange(
                              context.AutoBackupStatuses.Where(x => x.RepositoryType == AutoBackupStatusesRepositoryType.Current)
                     )

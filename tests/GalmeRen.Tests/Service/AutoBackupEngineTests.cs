@@ -93,13 +93,18 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
     }
 
     [Fact]
-    public void StatusesAreReadBeforeTheirContextCloses()
+    public void NextRunStartsFromTheLastRunsDoneRowsAndSummarisesErrors()
     {
         var current = Statuses(AutoBackupStatusesRepositoryType.Current);
         current.Upsert(new AutoBackupStatusModel { FullPath = @"C:\src\done.txt", Status = BackupDetailStatus.Complete, ErrorStatus = BackupDetailErrorStatus.None }, AutoBackupStatusesRepositoryType.Previous);
         current.Upsert(new AutoBackupStatusModel { FullPath = @"C:\src\stale.txt", Status = BackupDetailStatus.Incomplete, ErrorStatus = BackupDetailErrorStatus.CapacityShortage });
         Assert.Equal(BackupDetailErrorStatus.CapacityShortage, current.GetErrorStatusSummary());
         Assert.Equal(@"C:\src\stale.txt", Assert.Single(current.GetBackupStatuses()).FullPath);
+
+        // 前回の未完了の行は今回の一覧から消え、完了した行だけが引き継がれる
+        current.TraceCompleteOrPreviousToCurrent(current, CancellationToken.None);
+        Assert.False(current.HasFullPath(@"C:\src\stale.txt"));
+        Assert.Equal(BackupDetailStatus.NoDifference, Assert.Single(current.GetBackupStatuses()).Status);
     }
 
     private string DbPath => Path.Combine(_work, "AutoBackupStatuses.sqlite");
