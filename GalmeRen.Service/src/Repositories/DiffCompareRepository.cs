@@ -228,6 +228,7 @@ namespace GalmeRen.Service.Repositories
             var shouldDeleteObjects = _InvokeDbOperation(
                 this._ConnectionString,
                 context => context.ServerUploadedObjects
+                                  .Where(x => x.ObjectId == serverObjectId)
                                   .OrderByDescending(x => x.PathDelimiterCount)
                                   .Take(100)
                                   .ToList());

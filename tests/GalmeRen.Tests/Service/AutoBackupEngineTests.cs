@@ -107,6 +107,15 @@ public class AutoBackupEngineTests(StorageServerFixture server) : StorageServerT
         Assert.Equal(BackupDetailStatus.NoDifference, Assert.Single(current.GetBackupStatuses()).Status);
     }
 
+    [Fact]
+    public void ServerUploadedObjectsAreLookedUpByTheirId()
+    {
+        var diffCompare = DiffCompareRepository.Create(new SQLiteConnectionStringBuilder { DataSource = DbPath }.ConnectionString, false, true);
+        diffCompare.Upsert(new ServerUploadedObjectModel { RecordId = Guid.NewGuid(), RelativePath = @"src\a.txt", ObjectId = "id-a" });
+        diffCompare.Upsert(new ServerUploadedObjectModel { RecordId = Guid.NewGuid(), RelativePath = @"src\sub\b.txt", ObjectId = "id-b" });
+        Assert.Equal(@"src\a.txt", Assert.Single(diffCompare.GetServerUploadedObjects("id-a")).RelativePath);
+    }
+
     private string DbPath => Path.Combine(_work, "AutoBackupStatuses.sqlite");
 
     private IAutoBackupStatusesRepository Statuses(AutoBackupStatusesRepositoryType type) => AutoBackupStatusesBySQLiteRepository.Create(new AutoBackupStatusesForSQLiteContainer
