@@ -1,7 +1,10 @@
+using System.Reflection;
 using GalmeRen.API.Const;
+using GalmeRen.API.Models;
 using GalmeRen.API.Models.FileSystemObject;
 using GalmeRen.API.Repositories.FileSystemObject;
 using GalmeRen.Core.Commanders;
+using GalmeRen.Core.Const;
 using GalmeRen.Core.Models;
 using GalmeRen.Service.Controllers.Delete;
 using GalmeRen.Tests.Api;
@@ -44,5 +47,25 @@ public class DeleteFileFolderListControllerTests(StorageServerFixture server) : 
         Assert.Empty(left.Folders!);
         // 削除の実行権は手放されている
         Assert.Equal(0UL, ExecutingServiceFunction.Instance.GetCurrentExcutingServiceFunctionState().Status);
+    }
+
+    [Fact]
+    public void ARejectedRequestKeepsTheErrorsOfTheRunningDelete()
+    {
+        var controller = new DeleteFileFolderListController(null!, new CancellationTokenSource());
+        var errors = typeof(DeleteFileFolderListController).GetField("errStateList", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        // 実行中の削除が記録したエラー
+        errors.SetValue(controller, new List<(string, DeleteResultStatus, bool)> { ("gone", DeleteResultStatus.InvalidSettings, true) });
+        Assert.Null(ExecutingServiceFunction.Instance.TryChangeState(ExecutingServiceState.NowDeletingItems));
+        try
+        {
+            var result = controller.DeleteFileFolderListAsync(new CommonInjectionModel(), Task.FromResult<CipheredConnectSettingModel?>(new CipheredConnectSettingModel()), []);
+            Assert.False(result.IsAccepted);
+            Assert.Single((List<(string, DeleteResultStatus, bool)>)errors.GetValue(controller)!);
+        }
+        finally
+        {
+            ExecutingServiceFunction.Instance.RemoveExecutingState(ExecutingServiceState.NowDeletingItems);
+        }
     }
 }

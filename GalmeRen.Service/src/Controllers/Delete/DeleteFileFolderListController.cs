@@ -97,9 +97,6 @@ namespace GalmeRen.Service.Controllers.Delete
             // 実行結果
             ProcessFileItemsResult ret = new ProcessFileItemsResult();
 
-            // Errors from the previous run are discarded before the new run starts.
-            this.errStateList = new List<(string, DeleteResultStatus, bool)>();
-
             ExecutingServiceState stateToExec = ExecutingServiceState.NowDeletingItems;
             // A non-null result means another conflicting service state is active, so the request
             // is rejected without starting a task.
@@ -112,6 +109,9 @@ namespace GalmeRen.Service.Controllers.Delete
                 ret.IsAccepted = false;
                 return ret;
             }
+
+            // Errors from the previous run are discarded before the new run starts.
+            this.errStateList = new List<(string, DeleteResultStatus, bool)>();
 
             // 実行ステータスを実行中へ
             ExecStatus = CurrentDeleteResult.Types.EnumDeleteStatusCode.Preparing;
