@@ -463,8 +463,7 @@ namespace GalmeRen.Service.Controllers.Delete
             }
         }
         /// <summary>
-        /// Records the matching error status for the current name, except for Conflict with a code
-        /// other than UserIsInactive, which records nothing.
+        /// Records the matching error status for the current name.
         /// </summary>
         private MessagesForUsers GenerateErrorMessage(ApiErrorException ex)
         {
@@ -491,8 +490,10 @@ namespace GalmeRen.Service.Controllers.Delete
                                 return MessagesForUsers.E_COMMON_090008__ファイル操作エラー__ファイルおよびフォルダに対するアクセス権限がない;
                             }
                         case XFBSErrorCode._30_DeleteAuthority:
+                            this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.InvalidSettings, this.isSelectObject));
                             return MessagesForUsers.E_SVC_100003__削除__削除フォルダファイル不正;
                         default:
+                            this.errStateList.Add((this.CurrentExecutingName, DeleteResultStatus.OtherErr, this.isSelectObject));
                             return MessagesForUsers.E_SVC_100006__削除__システムエラー;
                     }
             }
